@@ -1,0 +1,26 @@
+#region
+
+using System.Collections.Generic;
+
+#endregion
+
+namespace Telvanor.Configuration
+{
+    public class ParametersChangeEventArgs : System.EventArgs
+    {
+        private ICollection<string> _parameters;
+        private int _userID;
+
+        public ICollection<string> Parameters
+        {
+            get { return _parameters; }
+            private set { _parameters = value; }
+        }
+
+        public int UserID
+        {
+            get { return _userID; }
+            private set { _userID = value; }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Telvanor.GUI.Common.Controls.StatusPanel
+{
+    /// <summary>
+    /// ConnectedImages
+    /// </summary>
+    enum ImageType
+    {
+        Connect,
+        Disconnect,
+        ConnectionError
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace Telvanor.GUI.Common.Forms
+{
+    [Flags]
+    public enum FormLayout
+    {
+        None                    = 0,
+        Configuration           = 0x1,
+        Managment               = 0x2,
+        Monitoring              = 0x4,
+        ConfigurationVertical   = 0x8,
+        SchemasConfigurator     = 0x10,
+        SchemasARM              = 0x20
+
+    }
+}

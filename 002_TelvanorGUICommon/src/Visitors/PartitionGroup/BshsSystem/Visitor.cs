@@ -1,0 +1,91 @@
+using Core.DeviceTypes;
+using Core.tree;
+using Engine;
+using Engine.Controls.Common;
+using Telvanor.Configuration;
+using Core;
+using Telvanor.GUI.Common.TreeEnvironment;
+
+namespace Telvanor.GUI.Common.Visitors.PartitionGroup.BshsSystem
+{
+	public sealed class Visitor : CommonControlVisitor
+	{
+		public Visitor(CommonTreeModel treeModel, NodesList nodes, DataController control, TreeHolder holder)
+			: base(treeModel, nodes, control, holder)
+		{
+			viewMode = ViewModes.All;
+		}
+
+		public override void Visit(TreeEntity context, RootTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, SystemTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, SegmentTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, SegmentControlTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, SegmentDevTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, StreletcExpanderTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, StreletcRouterTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, StreletcSensorTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, StreletcPartitionTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, LonPartitionTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, RelayOutputNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, LonPartitionGroupTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, RelayGroupTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, AlertZoneTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, HWUserGroupTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, HWUserTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, Bshes8PartitionTreeNode node)
+		{
+		}
+
+		public override void Visit(TreeEntity context, Bshes8TrailTreeNode node)
+		{
+		}
+	}
+}

@@ -1,0 +1,44 @@
+using Core.Common.Descriptions;
+using Core.tree;
+using Engine.Controls.Common;
+using Engine.Utils.TextGenerators;
+using Localization;
+
+namespace Telvanor.GUI.Common.Visitors.PropertiesForm
+{
+    internal sealed class DescriptionVisitor : CommonDescriptionVisitor
+    {
+        public override void Visit(DescriptionContext e, SystemTreeNode node)
+        {
+            e.NodeText = new StaticFirstKeyDecorator(node.CustomAddres,
+                                                     LocString.KeyToString("System"),
+                                                     node.CustomName);
+        }
+
+        public override void Visit(DescriptionContext e, SegmentTreeNode node)
+        {
+            e.NodeText = NodeTextGenerator.FirstKey(node);
+        }
+
+        public override void Visit(DescriptionContext e, SegmentControlTreeNode node)
+        {
+            e.NodeText = NodeTextGenerator.FirstAddress(node);
+        }
+
+
+        public override void Visit(DescriptionContext e, SegmentDevTreeNode node)
+        {
+            e.NodeText = NodeTextGenerator.FirstAddress(node);
+        }
+
+        public override void Visit(DescriptionContext e, RropTrailTreeNode node)
+        {
+            e.NodeText = new CustomStaticDecorator(
+                (node.Info.Number - 45).ToString(),
+                node.Info.TypeName,
+                node.CustomName,
+                CustomStaticDecorator.Style.KeyValue,
+                CustomStaticDecorator.StaticMember.FirstDescription);
+        }
+    }
+}

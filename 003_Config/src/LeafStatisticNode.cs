@@ -1,0 +1,10 @@
+internal sealed class LeafStatisticNode : StatisticNode
+{
+	public override bool IsLeaf
+	{
+		get
+		{
+			return true;
+		}
+	}
+}

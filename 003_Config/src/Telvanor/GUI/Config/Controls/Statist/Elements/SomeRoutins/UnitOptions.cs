@@ -1,0 +1,34 @@
+namespace Telvanor.GUI.Config.Controls.Statist.Elements.SomeRoutins
+{
+    public class UnitOptions
+    {
+        private string groupTitle;
+        private object[] p;
+        private bool always;
+        private bool needSum;
+
+        public string GroupTitle
+        {
+            get { return groupTitle; }
+            set { groupTitle = value; }
+        }
+
+        public object[] Parameters
+        {
+            get { return p; }
+            set { p = value; }
+        }
+
+        public bool AlwaysShown
+        {
+            get { return always; }
+            set { always = value; }
+        }
+
+        public bool NeedSum
+        {
+            get { return needSum; }
+            set { needSum = value; }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Telvanor.GUI.Config.Forms
+{
+	public enum FileAction
+	{
+		Undefine,
+		CreateNew,
+		Open,
+	}
+}

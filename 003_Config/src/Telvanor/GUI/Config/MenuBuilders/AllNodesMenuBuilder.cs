@@ -1,0 +1,13 @@
+using Core.Commands;
+using Engine.MenuBuilders;
+
+namespace Telvanor.GUI.Config.MenuBuilders
+{
+	public class AllNodesMenuBuilder : DefaultMenuBuilder
+	{
+		protected override int GetViewMode()
+		{
+			return 7;
+		}
+	}
+}

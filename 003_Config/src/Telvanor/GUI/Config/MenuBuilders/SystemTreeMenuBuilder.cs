@@ -1,0 +1,23 @@
+using Core.Commands;
+using Engine.MenuBuilders;
+using Localization;
+
+namespace Telvanor.GUI.Config.MenuBuilders
+{
+	public class SystemTreeMenuBuilder : DefaultMenuBuilder
+	{
+		protected override int GetViewMode()
+		{
+			return 101;
+		}
+
+		protected override void AddMenuGroups()
+		{
+			menuGroups.Add(5, new MenuGroup(LocString.KeyToString("GROUP_NODE_SECTION"), (CommandType)9));
+			menuGroups.Add(10, new MenuGroup(LocString.KeyToString("GROUP_NODE_SECTION"), (CommandType)1));
+			menuGroups.Add(20, new MenuGroup(LocString.KeyToString("READ_FROM_ORION"), (CommandType)11));
+			menuGroups.Add(30, new MenuGroup(LocString.KeyToString("MENU_TREE_COUNT"), (CommandType)10));
+			menuGroups.Add(40, new MenuGroup(LocString.KeyToString("MANAGE_ORION"), (CommandType)12));
+		}
+	}
+}

@@ -1,0 +1,22 @@
+internal sealed class TitleStatisticNode : StatisticNode
+{
+	public override bool IsLeaf
+	{
+		get
+		{
+			return false;
+		}
+	}
+
+	public override string Text
+	{
+		get
+		{
+			return StringTable.A(-625385294);
+		}
+		set
+		{
+			base.Text = value;
+		}
+	}
+}

@@ -1,0 +1,1431 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Core;
+using Core.DeviceTypes;
+using Core.Programmers;
+using Engine.Exceptions;
+using Engine.Utils;
+using Engine.Utils.TextGenerators;
+using Localization;
+namespace Engine
+{
+	public abstract class BaseConfigThread
+	{
+		protected const int maxRowLenght = 32;
+		protected Core.Logger.Logger log;
+		protected readonly DataController dc;
+		protected readonly BaseAdapterFactory nf;
+		protected Segment segmentInfo;
+		protected Core.DeviceTypes.System systemInfo;
+		protected Core.tree.SegmentTreeNode segmentNode;
+		protected IAdapter adapter;
+		protected readonly Thread thread;
+		protected int globalProgress;
+		protected int currentProgress;
+		protected bool stop;
+		private readonly ChangeProgress changeProgress;
+		private readonly ShowSpeed showSpeed;
+		private readonly CloseForm closeForm;
+		protected bool result;
+		protected bool MaySetProgressBySelf;
+		protected readonly Random rnd;
+		protected Core.tree.DeviceTreeNode adapterNode;
+		protected Guid adapterNodeGuid;
+		protected Core.DeviceCustomInfo adapterInfo;
+		protected Core.tree.DeviceTreeNode currNode;
+		protected Core.tree.DeviceTreeNode ksNode;
+		protected int writed_readed;
+		public abstract void ThreadProc();
+		public bool Result
+		{
+			get
+			{
+				return this.result;
+			}
+		}
+		public ThreadState ThreadState
+		{
+			get
+			{
+				return this.thread.ThreadState;
+			}
+		}
+		private void OnSpeedTimerElapsed(object sender, System.Timers.ElapsedEventArgs e)
+		{
+			this.ShowSpeed(string.Format(v.A(1571050121), this.writed_readed));
+			this.writed_readed = 0;
+		}
+		private void ThreadEntry()
+		{
+			this.ThreadProc();
+		}
+		public virtual void Start()
+		{
+			this.thread.Start();
+		}
+		public virtual void Stop()
+		{
+			this.stop = true;
+		}
+		public void Abort()
+		{
+			this.stop = true;
+			this.thread.Abort();
+		}
+		public bool IsStarted()
+		{
+			return this.thread.ThreadState == System.Threading.ThreadState.Running;
+		}
+		public ChangeProgress OnChange
+		{
+			get
+			{
+				return this.changeProgress;
+			}
+		}
+		protected Core.Programmers.BaseProgrammer GetProgrammer(Core.DeviceCustomInfo segment, Core.DeviceCustomInfo ksInfo)
+		{
+			ksInfo.Programmer = this.GetProgrammer(ksInfo, false);
+			if (ksInfo.Programmer == null)
+			{
+				return null;
+			}
+			string text = string.Format(v.A(1571050108), ksInfo.Programmer.GetVersion());
+			Core.Programmers.BaseProgrammer result = Core.DevFactory.Instance.GetProgrammer(segment.GetType(), text);
+			if (result == null)
+			{
+				this.log.Error(v.A(1571050051), new object[]{
+					text
+				});
+			}
+			return result;
+		}
+		protected Core.Programmers.BaseProgrammer GetProgrammer(Core.DeviceCustomInfo info)
+		{
+			return this.GetProgrammer(info, true);
+		}
+		protected Core.Programmers.BaseProgrammer GetProgrammer(Core.DeviceCustomInfo info, bool showError)
+		{
+			Core.Programmers.BaseProgrammer result;
+			try
+			{
+				string text = this.GetVersion(info);
+				if (string.IsNullOrEmpty(text))
+				{
+					this.log.Error(v.A(1571050008), new object[]{
+						info.Owner.Text,
+						info.Addres
+					});
+					if (showError)
+					{
+						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571049825)), info.Owner.Text));
+					}
+					return null;
+				}
+				if (info.FirmwareVersion == 255)
+				{
+					if (showError)
+					{
+						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571049799)), info.Owner.Text));
+					}
+					return null;
+				}
+				Core.Programmers.BaseProgrammer programmer = Core.DevFactory.Instance.GetProgrammer(info.GetType(), text);
+				if (programmer == null)
+				{
+					this.log.Error(v.A(1571049780), new object[]{
+						info.GetType(),
+						text
+					});
+				}
+				result = programmer;
+			}
+			catch (System.ApplicationException)
+			{
+				if (showError)
+				{
+					this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571049825)), info.Owner.Text));
+				}
+				result = null;
+			}
+			return result;
+		}
+		protected bool UpdateAddres(IAddres newNidAddres, DeviceCustomInfo info, Core.tree.CustomTreeNode node)
+		{
+			if (this.adapterNode != null && this.adapterNode.Guid == node.Guid)
+			{
+				return true;
+			}
+			if (info is IMultipleAddress)
+			{
+				return this.UpdateAddres(info, node);
+			}
+			if (!(info is LonDevice) || (newNidAddres == null && !((LonDevice)info).IsNeedSetAddress))
+			{
+				return true;
+			}
+			IAddres addres = info.Addres;
+			if (newNidAddres == null)
+			{
+				newNidAddres = this.nf.CreateAddres(info, addres.GetNID());
+			}
+			if (!this.adapter.UpdateDomain(newNidAddres, addres))
+			{
+				this.log.Error(v.A(1571049637), new object[]{
+					node.Text,
+					addres,
+					newNidAddres
+				});
+				this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571049496)), node.Text));
+				return false;
+			}
+			if (!this.adapter.UpdateAddress(newNidAddres, node.Guid == this.ksNode.Guid))
+			{
+				this.log.Error(v.A(1571051514), new object[]{
+					node.Text,
+					newNidAddres
+				});
+				this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051377)), node.Text));
+				return false;
+			}
+			if (!this.ResetTransiver(newNidAddres, node))
+			{
+				this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051347)), node.Text));
+				return false;
+			}
+			if (addres.GetNID() != null)
+			{
+				this.dc.DeleteNid(this, Engine.Utils.Arrays.ArrayToString(addres.GetNID()));
+			}
+			addres.SetNID(newNidAddres.GetNID());
+			addres.SetPID(newNidAddres.GetPID());
+			addres.SetCryptoKey(newNidAddres.GetCryptoKey());
+			this.dc.SetNid(this, Engine.Utils.Arrays.ArrayToString(addres.GetNID()), node);
+			((LonDevice)info).IsNeedSetAddress = false;
+			((LonDevice)info).IsNeedReset = true;
+			if (((LonDevice)info).WasImported)
+			{
+				((LonDevice)info).WasImported = false;
+			}
+			return true;
+		}
+		protected bool UpdateAddres(DeviceCustomInfo info, Core.tree.CustomTreeNode node)
+		{
+			IMultipleAddress multipleAddress = info as IMultipleAddress;
+			if (multipleAddress == null)
+			{
+				return false;
+			}
+			for (int i = 0; i < multipleAddress.GetCount(); i++)
+			{
+				IAddres foundAddres = multipleAddress.GetFoundAddres(i);
+				if (foundAddres != null || ((LonDevice)info).IsNeedSetAddress)
+				{
+					IAddres addres = multipleAddress.GetAddres(i);
+					if (foundAddres == null)
+					{
+						foundAddres = this.nf.CreateAddres(info, addres.GetNID());
+					}
+					if (!this.adapter.UpdateDomain(foundAddres, addres))
+					{
+						this.log.Error(v.A(1571049637), new object[]{
+							node.Text,
+							addres,
+							foundAddres
+						});
+						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571049496)), node.Text));
+						return false;
+					}
+					if (!this.adapter.UpdateAddress(foundAddres, node.Guid == this.ksNode.Guid))
+					{
+						this.log.Error(v.A(1571051514), new object[]{
+							node.Text,
+							foundAddres
+						});
+						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051377)), node.Text));
+						return false;
+					}
+					((LonDevice)info).IsNeedReset = true;
+					if (addres.GetNID() != null)
+					{
+						this.dc.DeleteNid(this, Engine.Utils.Arrays.ArrayToString(addres.GetNID()));
+					}
+					addres.SetNID(foundAddres.GetNID());
+					addres.SetPID(foundAddres.GetPID());
+					addres.SetCryptoKey(foundAddres.GetCryptoKey());
+					this.dc.SetNid(this, Engine.Utils.Arrays.ArrayToString(addres.GetNID()), node);
+					multipleAddress.SetFoundAddres(i, null);
+				}
+			}
+			((LonDevice)info).IsNeedSetAddress = false;
+			if (((LonDevice)info).WasImported)
+			{
+				((LonDevice)info).WasImported = false;
+			}
+			return true;
+		}
+		protected bool LeaveDomain(DeviceCustomInfo info, Core.tree.CustomTreeNode node)
+		{
+			if (info is IMultipleAddress)
+			{
+				for (int i = 0; i < ((IMultipleAddress)info).GetMaxCount(); i++)
+				{
+					IAddres addres = ((IMultipleAddress)info).GetAddres(i);
+					if (addres != null)
+					{
+						if (addres.GetNID() != null && !this.adapter.LeaveDomain(this.nf.CreateAddres(info, addres.GetNID())))
+						{
+							return false;
+						}
+					}
+				}
+				return true;
+			}
+			return this.adapter.LeaveDomain(this.nf.CreateAddres(info, info.Addres.GetNID()));
+		}
+		protected bool IsNeedSwitchEncript(DeviceCustomInfo info)
+		{
+			if (this.adapterNode != null && this.adapterNode.Guid == info.Owner.Guid)
+			{
+				return false;
+			}
+			IMultipleAddress multipleAddress = info as IMultipleAddress;
+			if (multipleAddress != null)
+			{
+				for (int i = 0; i < multipleAddress.GetCount(); i++)
+				{
+					if (this.systemInfo.IsCryptoEnable != multipleAddress.GetAddres(i).IsCryptoEnable() || !Engine.Utils.Arrays.Equal(this.systemInfo.CryptoKey, multipleAddress.GetAddres(i).GetCryptoKey()))
+					{
+						return true;
+					}
+				}
+				return false;
+			}
+			return this.systemInfo.IsCryptoEnable != info.Addres.IsCryptoEnable() || !Engine.Utils.Arrays.Equal(this.systemInfo.CryptoKey, info.Addres.GetCryptoKey());
+		}
+		protected bool SwitchEncript(DeviceCustomInfo info, Core.tree.CustomTreeNode node, byte[] cryptoKey)
+		{
+			IMultipleAddress multipleAddress = info as IMultipleAddress;
+			if (multipleAddress != null)
+			{
+				for (int i = 0; i < multipleAddress.GetCount(); i++)
+				{
+					IAddres addres = multipleAddress.GetAddres(i);
+					if (!Engine.Utils.Arrays.Equal(cryptoKey, addres.GetCryptoKey()))
+					{
+						IAddres nid = this.GetNid(node, addres);
+						if (nid == null)
+						{
+							this.log.Error(v.A(1571051317), new object[]{
+								node.Text,
+								addres
+							});
+							this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051230)), node.Text, addres));
+							return false;
+						}
+						addres.SetPID(nid.GetPID());
+						if (addres.GetPID()[6] < 3 || (info.Type == 22 && info.SubType == 0 && info.FirmwareVersion < 3))
+						{
+							this.log.Error(v.A(1571051168), new object[]{
+								addres.GetPID()[6],
+								info.FirmwareVersion
+							});
+							this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051069)), node.Text));
+							return false;
+						}
+						bool flag = info.Type == 26 && (info.SubType == 2 || info.SubType == 3);
+						if (!this.adapter.SwitchEncript(addres, cryptoKey, !flag, false))
+						{
+							this.log.Error(v.A(1571051008), new object[]{
+								node.Text,
+								addres
+							});
+							this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571050891)), node.Text));
+							return false;
+						}
+					}
+				}
+				if (!this.adapter.Reset(info.Addres))
+				{
+					this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571050861)), this.currNode.Text));
+					return false;
+				}
+				for (int i = 0; i < multipleAddress.GetCount(); i++)
+				{
+					IAddres addres = multipleAddress.GetAddres(i);
+					if (!Engine.Utils.Arrays.Equal(cryptoKey, addres.GetCryptoKey()))
+					{
+						addres.SetCryptoKey(cryptoKey);
+						if (!this.IsOnline(addres))
+						{
+							this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571050891)), node.Text));
+							return false;
+						}
+					}
+				}
+			}
+			else
+			{
+				IAddres nid = this.GetNid(node, info.Addres);
+				if (nid == null)
+				{
+					this.log.Error(v.A(1571051317), new object[]{
+						node.Text,
+						info.Addres
+					});
+					this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571050831)), node.Text));
+					return false;
+				}
+				bool flag = info.Type == 26 && (info.SubType == 2 || info.SubType == 3);
+				info.Addres.SetPID(nid.GetPID());
+				if (!flag)
+				{
+					if (info.Addres.GetPID()[6] < 3 || (info.Type == 22 && info.SubType == 0 && info.FirmwareVersion < 3))
+					{
+						this.log.Error(v.A(1571051168), new object[]{
+							info.Addres.GetPID()[6],
+							info.FirmwareVersion
+						});
+						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051069)), node.Text));
+						return false;
+					}
+				}
+				if (!flag)
+				{
+					if (!this.adapter.SwitchEncript(info.Addres, cryptoKey, true, true))
+					{
+						this.log.Error(v.A(1571051008), new object[]{
+							node.Text,
+							info.Addres
+						});
+						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571050891)), node.Text));
+						return false;
+					}
+				}
+				else
+				{
+					info.Addres.SetCryptoKey(cryptoKey);
+				}
+			}
+			ApplicationManager.Instance.GetConfigurationCheker().Touch();
+			return true;
+		}
+		protected bool ResetTransiver(IAddres addres, Core.tree.CustomTreeNode node)
+		{
+			if (!this.adapter.ClearStatus(addres))
+			{
+				this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051347)), node.Text));
+				return false;
+			}
+			for (int i = 0; i <= 4; i++)
+			{
+				if (i == 4)
+				{
+					this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051347)), node.Text));
+					return false;
+				}
+				if (!this.adapter.SetNodeMode(addres, 2, 0))
+				{
+					this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051347)), node.Text));
+					return false;
+				}
+				Thread.Sleep(330);
+				BaseMessage baseMessage = this.adapter.QueryStatus(addres);
+				if (baseMessage != null)
+				{
+					if (baseMessage.Data != null)
+					{
+						int num = (int)(baseMessage.Data[10] & 31);
+						if (num == 20)
+						{
+							break;
+						}
+					}
+				}
+			}
+			return true;
+		}
+		protected bool IsOnline(IAddres addres)
+		{
+			int i;
+			for (i = 0; i < 4; i++)
+			{
+				BaseMessage baseMessage = this.adapter.ReadRAM(addres, 2, 0);
+				if (baseMessage != null && baseMessage.Data != null)
+				{
+					break;
+				}
+				Thread.Sleep(500);
+			}
+			if (i >= 4)
+			{
+				return false;
+			}
+			return true;
+		}
+		protected bool IsOnline(DeviceCustomInfo info)
+		{
+			int num;
+			for (num = 0; num < ((info.Type == 23 && info.SubType == 3) ? 10 : 4); num++)
+			{
+				BaseMessage baseMessage = this.adapter.ReadRAM(info.Addres, 2, 0);
+				if (baseMessage != null && baseMessage.Data != null)
+				{
+					break;
+				}
+				Thread.Sleep(500);
+			}
+			if (num >= (int)((info.Type == 23 && info.SubType == 3) ? 10 : 4))
+			{
+				return false;
+			}
+			return true;
+		}
+		protected void ClearNid(DeviceCustomInfo info)
+		{
+			IMultipleAddress multipleAddress = info as IMultipleAddress;
+			if (multipleAddress != null)
+			{
+				for (int i = 0; i < multipleAddress.GetCount(); i++)
+				{
+					IAddres addres = multipleAddress.GetAddres(i);
+					if (addres.GetNID() != null)
+					{
+						this.dc.DeleteNid(this, Engine.Utils.Arrays.ArrayToString(addres.GetNID()));
+					}
+					addres.SetNID(null);
+				}
+				return;
+			}
+			if (info.Addres.GetNID() != null)
+			{
+				this.dc.DeleteNid(this, Engine.Utils.Arrays.ArrayToString(info.Addres.GetNID()));
+			}
+			info.Addres.SetNID(null);
+		}
+		protected bool CleanDataMaps(Core.tree.DeviceTreeNode node, Core.Programmers.BaseProgrammer programmer)
+		{
+			if (!(programmer is ICheckCRC))
+			{
+				return true;
+			}
+			DeviceCustomInfo deviceInfo = node.GetDeviceInfo();
+			BaseCheckerCRC checkerCRC = ((ICheckCRC)programmer).GetCheckerCRC(deviceInfo);
+			List<DataMap> list = new List<DataMap>
+			{
+				checkerCRC.GetMainCrcMap()
+			};
+			if (!this.ReadDataMaps(deviceInfo, list))
+			{
+				this.EndProcessWithError(this.log.Error(v.A(1571050798), new object[]{
+					node.Text
+				}));
+				return false;
+			}
+			if (checkerCRC.GetMainCrc() != 0 && checkerCRC.GetMainCrc() != -1)
+			{
+				return true;
+			}
+			list = checkerCRC.GetLoadDataMaps();
+			if (!this.ReadDataMaps(deviceInfo, list))
+			{
+				this.log.Error(v.A(1571050751), new object[]{
+					node.Text
+				});
+				return false;
+			}
+			foreach (DataMap current in (DataMapTable)list[0])
+			{
+				if (!current.Data.All(b => b == 0 || b == 255))
+				{
+					return true;
+				}
+			}
+			this.ChangeGlobalProcess(30, LocString.KeyToString(v.A(1571050680)));
+			if (!programmer.Clear(node))
+			{
+				string text = string.Format(LocString.KeyToString(v.A(1571050653)), node.Text);
+				this.log.Error(text, new object[0]);
+				this.EndProcessWithError(text);
+				return false;
+			}
+			List<DataMap> clearDataMaps = programmer.GetClearDataMaps();
+			if (clearDataMaps.Count != 0)
+			{
+				this.adapter.SetCommand(deviceInfo.Addres, 11, new byte[1], 1);
+			}
+			this.ChangeGlobalProcess(40, LocString.KeyToString(v.A(1571050594)));
+			if (!this.WriteDataMaps(deviceInfo.Addres, clearDataMaps))
+			{
+				this.log.Error(v.A(1571050567), new object[]
+				{
+					this.currNode.Text,
+					deviceInfo.Addres
+				});
+				this.EndProcessWithError(LocString.KeyToString(v.A(1571052520)));
+				return false;
+			}
+			return true;
+		}
+		protected bool ProcessCrc(Core.tree.DeviceTreeNode node, ICheckCRC programmer, List<DataMap> allDataMaplist, bool needReset)
+		{
+			DeviceCustomInfo deviceInfo = node.GetDeviceInfo();
+			if (deviceInfo.CheckerCRC == null)
+			{
+				deviceInfo.CheckerCRC = programmer.GetCheckerCRC(deviceInfo);
+			}
+			if (needReset)
+			{
+				deviceInfo.CheckerCRC.ResetData();
+			}
+			List<DataMap> list = new List<DataMap>
+			{
+				deviceInfo.CheckerCRC.GetMainCrcMap()
+			};
+			if (!this.ReadDataMaps(deviceInfo, list))
+			{
+				this.log.Error(v.A(1571050798), new object[]{
+					node.Text
+				});
+				return false;
+			}
+			deviceInfo.CheckerCRC.ProcessCRC(allDataMaplist);
+			if (deviceInfo.CheckerCRC.IsNeedReadCRC())
+			{
+				list = deviceInfo.CheckerCRC.GetLoadDataMaps();
+				if (!this.ReadDataMaps(deviceInfo, list))
+				{
+					this.log.Error(v.A(1571050751), new object[]{
+						node.Text
+					});
+					return false;
+				}
+			}
+			List<DataMap> list2 = deviceInfo.CheckerCRC.FilterDataMaps(allDataMaplist);
+			if (!this.WriteDataMaps(deviceInfo.Addres, list2))
+			{
+				this.log.Error(v.A(1571052493), new object[]{
+					node.Text
+				});
+				return false;
+			}
+			if (deviceInfo.CheckerCRC.IsNeedWriteCRC())
+			{
+				list = deviceInfo.CheckerCRC.GetDiffCrcDataMaps();
+				if (!this.WriteDataMaps(deviceInfo.Addres, list))
+				{
+					this.log.Error(v.A(1571052434), new object[]{
+						node.Text
+					});
+					return false;
+				}
+			}
+			deviceInfo.CheckerCRC.ApplyCurrentCRC();
+			List<DataMap> list3 = new List<DataMap>();
+			list3.Add(deviceInfo.CheckerCRC.GetMainCrcMap());
+			list = list3;
+			if (!this.WriteDataMaps(deviceInfo.Addres, list))
+			{
+				this.log.Error(v.A(1571052345), new object[]{
+					node.Text
+				});
+				return false;
+			}
+			return true;
+		}
+		public static bool SilentProcessCrc(Core.tree.DeviceTreeNode ksNode, Core.tree.CustomTreeNode currNode, ICheckCRC programmer, List<DataMap> allDataMaplist)
+		{
+			DeviceCustomInfo deviceInfo = ksNode.GetDeviceInfo();
+			if (deviceInfo.CheckerCRC == null)
+			{
+				deviceInfo.CheckerCRC = programmer.GetCheckerCRC(deviceInfo);
+			}
+			if (ksNode.Guid == currNode.Guid)
+			{
+				deviceInfo.CheckerCRC.ResetData();
+			}
+			deviceInfo.CheckerCRC.ProcessCRC(allDataMaplist);
+			deviceInfo.CheckerCRC.ApplyCurrentCRC();
+			return true;
+		}
+		protected virtual string GetVersion(DeviceCustomInfo info)
+		{
+			if (info == null)
+			{
+				return string.Empty;
+			}
+			byte b;
+			byte b2;
+			if (info is NetworkAdapter && info.SubType != 0)
+			{
+				b = info.Type;
+				b2 = info.SubType;
+				info.FirmwareVersion = 0;
+			}
+			else
+			{
+				if (this.adapterNode != null && this.adapterNode.Guid == info.OwnerGUID)
+				{
+					b = info.Type;
+					b2 = info.SubType;
+					info.FirmwareVersion = (int)this.adapter.GetVersion();
+				}
+				else
+				{
+					if (info.Addres.IsEqual(this.adapter.GetAddress()))
+					{
+						b = info.Type;
+						b2 = info.SubType;
+						info.FirmwareVersion = (int)this.adapter.GetVersion();
+					}
+					else
+					{
+						BaseMessage baseMessage = this.adapter.ReadRAM(info.Addres, 2, 0);
+						IMultipleAddress multipleAddress = info as IMultipleAddress;
+						if (baseMessage == null || baseMessage.Data == null)
+						{
+							if (multipleAddress != null)
+							{
+								for (int i = 0; i < multipleAddress.GetCount(); i++)
+								{
+									IAddres addres = multipleAddress.GetAddres(i);
+									if (!info.Addres.IsEqual(addres))
+									{
+										baseMessage = this.adapter.ReadRAM(addres, 2, 0);
+										if (baseMessage != null && baseMessage.Data != null)
+										{
+											multipleAddress.SetCurrentAddresesIndex(i);
+											break;
+										}
+									}
+								}
+							}
+						}
+						if (baseMessage == null || baseMessage.Data == null)
+						{
+							return null;
+						}
+						b = (byte)((int)baseMessage.Data[0] & 31);
+						b2 = (byte)((int)(baseMessage.Data[0] >> 5 & 7));
+						info.FirmwareVersion = (int)baseMessage.Data[1];
+					}
+				}
+			}
+			Core.DeviceTypes.DeviceDescription deviceDescription = ApplicationManager.Instance.GetDevicesCollection().GetDeviceDescription((int)b, (int)b2);
+			if (b != info.Type || b2 != info.SubType)
+			{
+				string message = string.Format(LocString.KeyToString(v.A(1571052236)), TextDecorator.Run(info.Owner), deviceDescription.Name);
+				throw new FoundKsgException(message, deviceDescription);
+			}
+			return string.Format(v.A(1571052207), deviceDescription.Key, info.FirmwareVersion);
+		}
+		protected void SetNetInterfaceAddres(IAddres addres, int segmentNumber)
+		{
+			addres.SegmentAddres = (byte)segmentNumber;
+			this.adapter.SetAddress(addres);
+		}
+		protected bool SetNetInterfaceAddres(int segmentNumber)
+		{
+			IAddres address = this.adapter.GetAddress();
+			if (address == null)
+			{
+				return false;
+			}
+			if ((int)address.SegmentAddres != segmentNumber)
+			{
+				address.SegmentAddres = (byte)segmentNumber;
+				for (byte b = 1; b < 127; b += 1)
+				{
+					address.NodeAddres = b;
+					IAddres addres = this.adapter.FindDevice(address);
+					if (addres == null)
+					{
+						this.adapter.SetAddress(address);
+						break;
+					}
+				}
+			}
+			return true;
+		}
+		protected void StartProcess(string str)
+		{
+			if (this.stop)
+			{
+				throw new StopConfigThreadException();
+			}
+			this.globalProgress = 0;
+			this.currentProgress = 0;
+			this.ChangeGlobalDescription(str);
+		}
+		protected void EndProcess(string str)
+		{
+			this.globalProgress = 100;
+			this.currentProgress = 100;
+			this.ChangeGlobalDescription(str);
+		}
+		protected void CloseProcess()
+		{
+			if (this.closeForm != null)
+			{
+				this.closeForm();
+			}
+		}
+		protected void EndProcessWithError(string str)
+		{
+			this.globalProgress = -1;
+			this.currentProgress = -1;
+			this.ChangeGlobalDescription(str);
+		}
+		protected void ChangeGlobalProcess(int process)
+		{
+			if (this.stop)
+			{
+				throw new StopConfigThreadException();
+			}
+			this.globalProgress = process;
+			if (this.OnChange != null)
+			{
+				this.OnChange(this.globalProgress, string.Empty, this.currentProgress, string.Empty);
+			}
+		}
+		protected void ChangeGlobalProcess(int process, string str)
+		{
+			if (this.stop)
+			{
+				throw new StopConfigThreadException();
+			}
+			this.log.Info(string.Format(v.A(1571052218), str, process));
+			this.globalProgress = process;
+			this.currentProgress = 0;
+			if (this.OnChange != null)
+			{
+				this.OnChange(this.globalProgress, str, this.currentProgress, string.Empty);
+			}
+		}
+		protected void ShowSpeed(string str)
+		{
+			if (this.showSpeed != null)
+			{
+				this.showSpeed(str);
+			}
+		}
+		protected void ChangeCurrentProcess(int process, string str)
+		{
+			if (this.stop)
+			{
+				throw new StopConfigThreadException();
+			}
+			this.log.Info(string.Format(v.A(1571052145), str));
+			this.currentProgress = process;
+			if (this.OnChange != null)
+			{
+				this.OnChange(this.globalProgress, string.Empty, this.currentProgress, str);
+			}
+		}
+		protected void ChangeCurrentProcess(int process)
+		{
+			this.ChangeCurrentProcess(process, string.Empty);
+		}
+		protected void ChangeGlobalDescription(string str)
+		{
+			this.log.Info(string.Format(v.A(1571052145), str));
+			if (this.OnChange != null)
+			{
+				this.OnChange(this.globalProgress, str, this.currentProgress, string.Empty);
+			}
+		}
+		protected void ChangeCurrentDescription(string str)
+		{
+			if (this.stop)
+			{
+				throw new StopConfigThreadException();
+			}
+			this.log.Info(string.Format(v.A(1571052145), str));
+			if (this.OnChange != null)
+			{
+				this.OnChange(this.globalProgress, string.Empty, this.currentProgress, str);
+			}
+		}
+		protected bool WriteDataMaps(DeviceCustomInfo info, Dictionary<Core.tree.CustomTreeNode, DataMap> maplist)
+		{
+			List<DataMap> list = new List<DataMap>();
+			foreach (KeyValuePair<Core.tree.CustomTreeNode, DataMap> current in maplist)
+			{
+				list.Add(current.Value);
+			}
+			return this.WriteDataMaps(info.Addres, list);
+		}
+		protected bool ReadDataMaps(DeviceCustomInfo info, Dictionary<Core.tree.CustomTreeNode, DataMap> maplist)
+		{
+			List<DataMap> list = new List<DataMap>();
+			foreach (KeyValuePair<Core.tree.CustomTreeNode, DataMap> current in maplist)
+			{
+				list.Add(current.Value);
+			}
+			return this.ReadDataMaps(info, list);
+		}
+		protected bool ReadDataMaps(DeviceCustomInfo info, IEnumerable<DataMap> maplist)
+		{
+			return this.ReadDataMaps(info, maplist, false);
+		}
+		protected bool ReadDataMaps(DeviceCustomInfo info, IEnumerable<DataMap> maplist, bool myself)
+		{
+			foreach (DataMap current in maplist)
+			{
+				int offset = current.Offset;
+				int size = current.Size;
+				int num = 0;
+				int num2 = size / 32;
+				if (num2 * 32 < size)
+				{
+					num2++;
+				}
+				double num3 = 100.0 / (double)num2;
+				double num4 = 0.0;
+				byte[] array = new byte[size];
+				while (num != size)
+				{
+					if (this.stop)
+					{
+						throw new StopConfigThreadException();
+					}
+					num4 += num3;
+					this.ChangeCurrentProcess((int)num4, LocString.KeyToString(v.A(1571052074)));
+					int num5 = Math.Min(32, size - num);
+					BaseMessage baseMessage = this.ReadBlock(myself ? null : info.Addres, num5, offset + num, current.MapType);
+					if (baseMessage == null || baseMessage.Data == null)
+					{
+						return false;
+					}
+					byte[] data = baseMessage.Data;
+					Array.Copy(data, 0, array, num, num5);
+					num += num5;
+				}
+				current.SetMap(array);
+			}
+			return true;
+		}
+		protected bool WriteDataMaps(IAddres addres, List<DataMap> maplist)
+		{
+			return this.WriteDataMaps(addres, maplist, 0, 0);
+		}
+		protected bool WriteDataMapsLinearly(IAddres addres, List<DataMap> maplist, int start, int end)
+		{
+			byte[] array = new byte[32];
+			int num = 0;
+			int num2 = 0;
+			DataMapType dataMapType = DataMapType.None;
+			DataMapType b = DataMapType.None;
+			int num3 = 0;
+			List<DataMap> list = new List<DataMap>();
+			int num4 = 0;
+			int num5 = 0;
+			int num6 = 0;
+			double num7 = (double)(end - start) / (double)maplist.Count;
+			double num8 = (double)start;
+			int num9 = 0;
+			int num10 = 0;
+			foreach (DataMap current in maplist)
+			{
+				if (current.MemSetter)
+				{
+					list.Add(current);
+				}
+				else
+				{
+					num9 += current.Data.Length;
+				}
+			}
+			foreach (DataMap current in list)
+			{
+				if (num7 > 0.0)
+				{
+					if (this.MaySetProgressBySelf)
+					{
+						this.ChangeGlobalProcess((int)num8);
+					}
+					num8 += num7;
+				}
+				if (!this.MemSetDataMap(addres, current))
+				{
+					return false;
+				}
+			}
+			this.ChangeCurrentDescription(LocString.KeyToString(v.A(1571052044)));
+			foreach (DataMap current in maplist)
+			{
+				if (!current.MemSetter)
+				{
+					if (num7 > 0.0)
+					{
+						if (this.MaySetProgressBySelf)
+						{
+							this.ChangeGlobalProcess((int)num8);
+						}
+						num8 += num7;
+					}
+					byte[] map = current.GetMap();
+					int num11 = 32 - num;
+					int num12 = map.Length;
+					if (num != 0)
+					{
+						if (b != current.MapType || num3 != current.Offset || num12 > num11)
+						{
+							if (!this.WriteBlock(addres, array, num, num2, dataMapType, true))
+							{
+								return false;
+							}
+							num10 += num;
+							this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
+							num = 0;
+							dataMapType = DataMapType.None;
+							num11 = 32;
+						}
+					}
+					if (num12 > num11)
+					{
+						num5 = 0;
+						num4 = Math.Min(num12, 32);
+						num6 = map.Length / num4;
+						if (num6 * 32 < num12)
+						{
+							num6++;
+						}
+						for (int i = 0; i < num6; i++)
+						{
+							num4 = Math.Min(num12 - num5, num4);
+							byte[] data = new byte[num4];
+							Array.Copy(map, num5, data, 0, num4);
+							if (!this.WriteBlock(addres, data, num4, current.Offset + num5, current.MapType, true))
+							{
+								return false;
+							}
+							num10 += num4;
+							this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
+							num5 += num4;
+						}
+					}
+					else
+					{
+						if (num == 0)
+						{
+							num2 = current.Offset;
+							dataMapType = current.MapType;
+						}
+						num5 = 0;
+						num4 = Math.Min(num12, num11);
+						num6 = num12 / num4;
+						for (int i = 0; i < num6; i++)
+						{
+							Array.Copy(map, num5, array, num, num4);
+							num += num4;
+							num5 += num4;
+							num3 = current.Offset + num5;
+						}
+						b = current.MapType;
+					}
+				}
+			}
+			if (num != 0)
+			{
+				if (!this.WriteBlock(addres, array, num, num2, dataMapType, true))
+				{
+					return false;
+				}
+				num10 += num;
+				this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
+			}
+			return true;
+		}
+		protected bool WriteDataMaps(IAddres addres, List<DataMap> maplist, int start, int end)
+		{
+			byte[] array = new byte[32];
+			int num = 0;
+			int num2 = 0;
+			DataMapType dataMapType = DataMapType.None;
+			DataMapType b = DataMapType.None;
+			int num3 = 0;
+			List<DataMap> list = new List<DataMap>();
+			int num4 = 0;
+			int num5 = 0;
+			int num6 = 0;
+			double num7 = (double)(end - start) / (double)maplist.Count;
+			double num8 = (double)start;
+			int num9 = 0;
+			int num10 = 0;
+			foreach (DataMap current in maplist)
+			{
+				if (current.MemSetter)
+				{
+					list.Add(current);
+				}
+				else
+				{
+					num9 += current.Data.Length;
+				}
+			}
+			foreach (DataMap current in list)
+			{
+				if (num7 > 0.0)
+				{
+					if (this.MaySetProgressBySelf)
+					{
+						this.ChangeGlobalProcess((int)num8);
+					}
+					num8 += num7;
+				}
+				if (!this.MemSetDataMap(addres, current))
+				{
+					return false;
+				}
+			}
+			this.ChangeCurrentDescription(LocString.KeyToString(v.A(1571052044)));
+			foreach (DataMap current in maplist)
+			{
+				if (!current.MemSetter)
+				{
+					if (num7 > 0.0)
+					{
+						if (this.MaySetProgressBySelf)
+						{
+							this.ChangeGlobalProcess((int)num8);
+						}
+						num8 += num7;
+					}
+					byte[] map = current.GetMap();
+					int num11 = 32 - num;
+					int num12 = map.Length;
+					if (num != 0)
+					{
+						if (b != current.MapType || num3 != current.Offset || num12 > num11)
+						{
+							if (!this.WriteBlock(addres, array, num, num2, dataMapType, false))
+							{
+								return false;
+							}
+							num10 += num;
+							this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
+							num = 0;
+							dataMapType = DataMapType.None;
+							num11 = 32;
+						}
+					}
+					int num13 = num2 / 64;
+					int num14 = (num3 + num12 - 1) / 64;
+					if (num != 0 && num13 != num14)
+					{
+						if (!this.WriteBlock(addres, array, num, num2, dataMapType, false))
+						{
+							return false;
+						}
+						num10 += num;
+						this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
+						num = 0;
+						dataMapType = DataMapType.None;
+						num11 = 32;
+					}
+					if (num12 > num11)
+					{
+						num5 = 0;
+						num4 = Math.Min(num12, 32);
+						num6 = map.Length / num4;
+						if (num6 * 32 < num12)
+						{
+							num6++;
+						}
+						for (int i = 0; i < num6; i++)
+						{
+							num4 = Math.Min(num12 - num5, num4);
+							byte[] data = new byte[num4];
+							Array.Copy(map, num5, data, 0, num4);
+							if (!this.WriteBlock(addres, data, num4, current.Offset + num5, current.MapType, false))
+							{
+								return false;
+							}
+							num10 += num4;
+							this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
+							num5 += num4;
+						}
+					}
+					else
+					{
+						if (num == 0)
+						{
+							num2 = current.Offset;
+							dataMapType = current.MapType;
+						}
+						num5 = 0;
+						num4 = Math.Min(num12, num11);
+						num6 = num12 / num4;
+						for (int i = 0; i < num6; i++)
+						{
+							Array.Copy(map, num5, array, num, num4);
+							num += num4;
+							num5 += num4;
+							num3 = current.Offset + num5;
+						}
+						b = current.MapType;
+					}
+				}
+			}
+			if (num != 0)
+			{
+				if (!this.WriteBlock(addres, array, num, num2, dataMapType, false))
+				{
+					return false;
+				}
+				num10 += num;
+				this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
+			}
+			return true;
+		}
+		private bool MemSetDataMap(IAddres addres, DataMap dataMap)
+		{
+			try
+			{
+				int num = dataMap.Offset;
+				int num2 = dataMap.Size;
+				byte mask = dataMap.Mask;
+				int num3 = 0;
+				int num4 = 1;
+				int num5 = 1;
+				if (num2 > 4096)
+				{
+					num5 = num2 / 4096;
+					if (num5 * 4096 < num2)
+					{
+						num5++;
+					}
+				}
+				double num6 = 100.0 / (double)num5;
+				double num7 = 0.0;
+				this.ChangeCurrentProcess((int)num7, LocString.KeyToString(v.A(1571052056)));
+				while (num3 != num2)
+				{
+					if (this.stop)
+					{
+						throw new StopConfigThreadException();
+					}
+					num7 += num6;
+					this.ChangeCurrentProcess((int)num7, string.Format(LocString.KeyToString(v.A(1571052026)), num4, num5));
+					int num8 = Math.Min(4096, num2 - num3);
+					int num9 = 0;
+					while (num9 < 4)
+					{
+						if (!this.adapter.MemSet(addres, num + num3, (short)(num8 - 1), mask))
+						{
+							num9++;
+						}
+						else
+						{
+							num3 += num8;
+							num4++;
+							break;
+						}
+					}
+					if (num9 >= 4)
+					{
+						return false;
+					}
+				}
+				this.ChangeCurrentProcess(100, LocString.KeyToString(v.A(1571052056)));
+			}
+			catch
+			{
+				return false;
+			}
+			return true;
+		}
+		protected byte[] ReadMem(DeviceCustomInfo info, DataMapType memType, int offset, int size)
+		{
+			BaseMessage baseMessage;
+			byte[] array = null;
+			if (size < 32)
+			{
+				baseMessage = this.ReadBlock(info.Addres, size, offset, memType);
+				if (baseMessage != null && baseMessage.Data != null)
+				{
+					array = baseMessage.Data;
+				}
+			}
+			else
+			{
+				array = new byte[size];
+				int num = size / 32;
+				for (int i = 0; i < num; i++)
+				{
+					if (this.stop)
+					{
+						throw new StopConfigThreadException();
+					}
+					int index = i * 32 + offset;
+					baseMessage = this.ReadBlock(info.Addres, 32, index, memType);
+					if (baseMessage != null && baseMessage.Data != null)
+					{
+						Array.Copy(baseMessage.Data, 0, array, i * 32, 32);
+					}
+					else
+					{
+						return null;
+					}
+				}
+			}
+			return array;
+		}
+		private BaseMessage ReadBlock(IAddres addres, int size, int offset, DataMapType mapType)
+		{
+			this.writed_readed++;
+			switch (mapType)
+			{
+			case DataMapType.ROM:
+				return this.adapter.ReadROM(addres, size, offset);
+			case DataMapType.ExtROM:
+				return this.adapter.ReadExtROM(addres, size, offset);
+			case DataMapType.RAM:
+				return this.adapter.ReadRAM(addres, size, offset);
+			case DataMapType.ExtRAM:
+				return this.adapter.ReadExtRAM(addres, size, offset);
+			case DataMapType.FfROM:
+				return this.adapter.ReadFfROM(addres, size, offset);
+			case DataMapType.Command:
+				return this.adapter.SetCommand(addres, 256, new byte[]
+				{
+					(byte)size
+				}, offset);
+			default:
+				return null;
+			}
+		}
+		private bool WriteBlock(IAddres addres, byte[] data, int size, int offset, DataMapType mapType, bool linearly)
+		{
+			bool result;
+			try
+			{
+				bool flag = false;
+				int num = offset / 64;
+				int num2 = (offset + size - 1) / 64;
+				if (!linearly && num != num2)
+				{
+					int num3 = num2 * 64 - offset;
+					byte[] array = new byte[num3];
+					Array.Copy(data, 0, array, 0, num3);
+					switch (mapType)
+					{
+					case DataMapType.ROM:
+						flag = this.adapter.WriteROM(addres, array, num3, offset);
+						this.writed_readed++;
+						break;
+					case DataMapType.ExtROM:
+						flag = this.adapter.WriteExtROM(addres, array, num3, offset);
+						this.writed_readed++;
+						break;
+					}
+					if (!flag)
+					{
+						result = false;
+						return result;
+					}
+					int num4 = size - num3;
+					array = new byte[num4];
+					Array.Copy(data, num3, array, 0, num4);
+					switch (mapType)
+					{
+					case DataMapType.ROM:
+						flag = this.adapter.WriteROM(addres, array, num4, offset + num3);
+						this.writed_readed++;
+						break;
+					case DataMapType.ExtROM:
+						flag = this.adapter.WriteExtROM(addres, array, num4, offset + num3);
+						this.writed_readed++;
+						break;
+					}
+					result = flag;
+				}
+				else
+				{
+					switch (mapType)
+					{
+					case DataMapType.ROM:
+						flag = this.adapter.WriteROM(addres, data, size, offset);
+						this.writed_readed++;
+						break;
+					case DataMapType.ExtROM:
+						flag = this.adapter.WriteExtROM(addres, data, size, offset);
+						this.writed_readed++;
+						break;
+					}
+					result = flag;
+				}
+			}
+			catch
+			{
+				result = false;
+			}
+			return result;
+		}
+		protected IAddres GetNid(Core.tree.CustomTreeNode currentNode, IAddres addres)
+		{
+			if (this.adapterNode != null && this.adapterNode.Guid == currentNode.Guid)
+			{
+				return this.adapter.GetAdapterNid();
+			}
+			return this.adapter.GetNid(addres);
+		}
+		protected virtual bool SendProgrammCompleted(DeviceCustomInfo info, bool isNewDevice)
+		{
+			DeviceCustomInfo deviceInfo = this.ksNode.GetDeviceInfo();
+			byte[] array = this.PatternCrutch(deviceInfo, info);
+			if (array == null)
+			{
+				return false;
+			}
+			if (info.Type == 22 && info.SubType == 0 && !isNewDevice)
+			{
+				this.adapter.SetCommand(info.Addres, 2, array, array.Length);
+			}
+			else
+			{
+				if (info.Type == 22 && info.SubType == 2 && !isNewDevice)
+				{
+					this.adapter.SetCommand(info.Addres, 2, array, array.Length);
+				}
+				else
+				{
+					this.adapter.SetCommand(deviceInfo.Addres, 2, array, array.Length);
+				}
+			}
+			return true;
+		}
+		protected byte[] PatternCrutch(DeviceCustomInfo ksInfo, DeviceCustomInfo info)
+		{
+			byte[] array = new byte[16];
+			BaseMessage baseMessage = this.adapter.ReadRAM(ksInfo.Addres, 6, 13);
+			if (baseMessage == null || baseMessage.Data == null)
+			{
+				return null;
+			}
+			byte[] array2 = Core.Events.DateTimeConverter.CreateDateTimeArray(baseMessage.Data);
+			if (array2 == null)
+			{
+				return null;
+			}
+			Array.Copy(array2, array, array2.Length);
+			array[3] |= 128;
+			array[4] = 57;
+			array[5] = (byte)(info.Number >> 8);
+			array[6] = (byte)info.Number;
+			array[7] = (byte)(info.Number << 1);
+			int num = info.PartitionNumber - 1;
+			if ((num & 256) > 0)
+			{
+				array[7] |= 1;
+			}
+			array[8] = (byte)num;
+			array[9] = info.Type;
+			array[9] = (byte)((int)array[9] | (int)(info.SubType << 5));
+			return array;
+		}
+	}
+}

@@ -1,0 +1,21 @@
+namespace Engine.Commands.AddressManagment
+{
+  public abstract class CustomManageAlarmResetCommand : CustomManageCommand
+  {
+    /// <summary>
+    /// Позвращает тип команды
+    /// </summary>
+    protected override byte GetCommandType()
+    {
+        return 4;
+    }
+
+    /// <summary>
+    /// Возвращает параметр
+    /// </summary>
+    protected override byte GetPar()
+    {
+      return 0;
+    }
+  }
+}

@@ -1,0 +1,24 @@
+using System.Windows.Forms;
+using Core.tree;
+using Core.Common;
+using Core;
+using Core.Managment;
+using Core.Managment.TreeManagment;
+using Core.Exceptions;
+using Core.DeviceTypes;
+using Crad.Windows.Forms.CommandManagment.Commands;
+using Localization;
+
+namespace Engine.Commands.AddressManagment
+{
+    /// <summary>
+    /// Установка чувствительности
+    /// </summary>
+    public abstract class CustomManageSetSensitivityCommand : CustomManageCommand
+    {
+        protected override byte GetCommandType()
+        {
+            return 1;
+        }        
+    }
+}

@@ -1,0 +1,30 @@
+using Core.tree;
+using Core.Common;
+using Core;
+using Core.Commands;
+using Core.Managment;
+using Core.Managment.TreeManagment;
+using Core.Exceptions;
+using Core.DeviceTypes;
+using Crad.Windows.Forms.CommandManagment.Commands;
+using Localization;
+
+
+namespace Engine.Commands.AddressManagment
+{
+    /// <summary>
+    /// Тестирование
+    /// </summary>
+    public abstract class CustomManageTestingCommand : CustomManageCommand
+    {
+        protected override byte GetCommandType()
+        {
+            return 2;
+        }
+
+        protected override byte GetPar()
+        {
+            return 0;
+        }
+    }
+}

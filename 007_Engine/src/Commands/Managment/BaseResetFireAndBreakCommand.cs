@@ -1,0 +1,22 @@
+using Core.BaseObjectModel;
+using Core.Commands;
+using Core.Commands.Params;
+using Core.Common;
+using Core.DataObjects;
+using Core.tree;
+using Localization;
+
+
+namespace Engine.Commands.Managment
+{
+    /// <summary>
+    /// базовая команда синхронного сброса тревоги для 8 разделов pro: разделов и групп разделов
+    /// </summary>
+    public class BaseResetFireAndBreakCommand : SimpleManagmentCommand
+    {
+        public override string GetIconKey()
+        {
+            return "BSHES_8_OPA_CANCEL";
+        }
+    }
+}

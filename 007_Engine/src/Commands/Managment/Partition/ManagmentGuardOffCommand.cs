@@ -1,0 +1,27 @@
+using Core.Commands;
+using Core.Commands.Params;
+using Core.tree;
+using Localization;
+using Engine.Dialogs;
+using System.Windows.Forms;
+using Core;
+using Core.MessageProvider;
+using System.Collections.Generic;
+using Core.Common;
+
+namespace Engine.Commands.Managment.Partition
+{
+    /// <summary>
+    /// команда синхронного снятия с охраны для разделов 8re pro
+    /// </summary>
+    public class ManagmentGuardOffCommand : BaseGuardOffCommand
+    {
+        public override void ProcessCommand(IEnumerable<PairGuids> nodesGuid, BaseParams parameters)
+        {
+            managmentCommandType = ManagmentCommandType.GuardOff;
+            partitionType = false;
+            base.ProcessCommand(ManagmentPartitionUtils.PreCommandCheck(nodesGuid, false), parameters);
+            result = new OkResult();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+
+namespace Engine.Controls.Actions
+{
+    public interface IContextMenuStripItem
+    {
+        Keys GetShortcutKeys();
+        void SetShortcutKeys(Keys keys);
+    }
+}

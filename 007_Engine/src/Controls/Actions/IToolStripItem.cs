@@ -1,0 +1,7 @@
+namespace Engine.Controls.Actions
+{
+    public interface IToolStripItem
+    {
+        string ToolStripName { set; get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Engine.Guardant
+{
+    public interface ILicenseTimer
+    {
+        int GetTimerLieft();
+    }
+}

@@ -1,0 +1,10 @@
+using Core.Managment;
+using Core.StationDeployment;
+
+namespace Engine.Managment {
+	public abstract class BaseDeviceInputManagment : BaseDeviceManagment {
+		protected override ManagmentItemCondition GetManagmentItemConditionByItemEvent() {
+			return ManagmentUtils.ChangeConditionByEvent(ManagmentItemEvent, ManagmentItemCondition, ManagmentItemCondition.None);
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using System;
+
+
+namespace Engine.Update
+{
+    public delegate void DownloadChangeProgress(int currentPosition, string currentDescription);
+
+    public class HexFileInfo
+    {
+        public String path;
+        public String date;
+    }
+
+    public interface IFirmwareUpdater
+    {
+        bool UpdateAvailable(int current, int type, int subtype, out int newVersion);
+        String GetFirmwareFileName();
+        void UpdatePath();
+    }
+}

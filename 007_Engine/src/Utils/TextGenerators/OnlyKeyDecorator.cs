@@ -1,0 +1,36 @@
+using Core.Common.Descriptions;
+
+namespace Engine.Utils.TextGenerators
+{
+  public partial class OnlyKeyDecorator : CustomTextDecorator
+  {
+    public OnlyKeyDecorator(string Key)
+    {
+      this.typeTitle = Key;
+    }
+
+    public override string Text()
+    {
+      if (string.IsNullOrEmpty(this.Description))
+        return string.Format(v.A(1571078575), (object) this.TypeTitle);
+      return string.Format(v.A(1571078678), (object) this.TypeTitle, (object) this.Description);
+    }
+
+    public OnlyKeyDecorator(string Key, string Description)
+    {
+      this.typeTitle = Key;
+      this.description = Description;
+    }
+
+    public override string TypeTitle
+    {
+      get
+      {
+        return base.TypeTitle;
+      }
+      set
+      {
+      }
+    }
+  }
+}

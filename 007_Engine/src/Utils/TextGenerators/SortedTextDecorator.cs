@@ -1,0 +1,245 @@
+using Core.tree;
+using Core.tree.Utils;
+
+namespace Engine.Utils.TextGenerators
+{
+  public class SortedTextDecorator : TextDecorator
+  {
+    public static string Run(CustomTreeNode customNode)
+    {
+      SortedTextDecorator sortedTextDecorator = new SortedTextDecorator();
+      customNode.AcceptVisitor<string>(string.Empty, (IVisitor<string>) sortedTextDecorator);
+      return sortedTextDecorator.Name;
+    }
+
+    public override void Visit(string context, StreletcSensorTreeNode node)
+    {
+      CustomTreeNode parent = ((System.Windows.Forms.TreeNode) node).Parent as CustomTreeNode;
+      CustomTreeNode grandParent = ((System.Windows.Forms.TreeNode) parent).Parent as CustomTreeNode;
+      if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
+      {
+        this.name = string.Format(v.A(1571078565), new object[5]
+        {
+          (object) grandParent.Info.Number,
+          (object) grandParent.CustomKey,
+          (object) parent.CustomAddres,
+          (object) int.Parse(((CustomTreeNode) node).CustomAddres),
+          (object) ((CustomTreeNode) node).CustomKey
+        });
+        return;
+      }
+      this.name = string.Format(v.A(1571078533), new object[6]
+      {
+        (object) grandParent.Info.Number,
+        (object) grandParent.CustomKey,
+        (object) parent.CustomAddres,
+        (object) int.Parse(((CustomTreeNode) node).CustomAddres),
+        (object) ((CustomTreeNode) node).CustomKey,
+        (object) ((CustomTreeNode) node).CustomName
+      });
+    }
+
+    public override void Visit(string context, StreletcTrailTreeNode node)
+    {
+      CustomTreeNode parent = ((System.Windows.Forms.TreeNode) node).Parent as CustomTreeNode;
+      CustomTreeNode grandParent = ((System.Windows.Forms.TreeNode) parent).Parent as CustomTreeNode;
+      CustomTreeNode greatGrandParent = ((System.Windows.Forms.TreeNode) grandParent).Parent as CustomTreeNode;
+      if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
+      {
+        this.name = string.Format(v.A(1571078527), new object[7]
+        {
+          (object) greatGrandParent.Info.Number,
+          (object) greatGrandParent.CustomKey,
+          (object) grandParent.CustomAddres,
+          (object) int.Parse(parent.CustomAddres),
+          (object) parent.CustomKey,
+          (object) Localization.LocString.KeyToString(v.A(1571078485)),
+          (object) ((CustomTreeNode) node).CustomAddres
+        });
+        return;
+      }
+      this.name = string.Format(v.A(1571078458), new object[8]
+      {
+        (object) greatGrandParent.Info.Number,
+        (object) greatGrandParent.CustomKey,
+        (object) grandParent.CustomAddres,
+        (object) int.Parse(parent.CustomAddres),
+        (object) parent.CustomKey,
+        (object) Localization.LocString.KeyToString(v.A(1571078485)),
+        (object) ((CustomTreeNode) node).CustomAddres,
+        (object) ((CustomTreeNode) node).CustomName
+      });
+    }
+
+    public override void Visit(string context, Bshes8TrailTreeNode node)
+    {
+      CustomTreeNode parent = ((System.Windows.Forms.TreeNode) node).Parent as CustomTreeNode;
+      if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
+      {
+        this.name = string.Format(v.A(1571078378), new object[4]
+        {
+          (object) parent.Info.Number,
+          (object) parent.CustomKey,
+          (object) ((CustomTreeNode) node).CustomAddres,
+          (object) ((CustomTreeNode) node).CustomKey
+        });
+        return;
+      }
+      this.name = string.Format(v.A(1571078384), new object[5]
+      {
+        (object) parent.Info.Number,
+        (object) parent.CustomKey,
+        (object) ((CustomTreeNode) node).CustomAddres,
+        (object) ((CustomTreeNode) node).CustomKey,
+        (object) ((CustomTreeNode) node).CustomName
+      });
+    }
+
+    public override void Visit(string context, BR3TrailTreeNode node)
+    {
+      CustomTreeNode parent = ((System.Windows.Forms.TreeNode) node).Parent as CustomTreeNode;
+      if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
+      {
+        this.name = string.Format(v.A(1571078378), new object[4]
+        {
+          (object) parent.Info.Number,
+          (object) parent.CustomKey,
+          (object) ((CustomTreeNode) node).CustomAddres,
+          (object) ((CustomTreeNode) node).CustomKey
+        });
+        return;
+      }
+      this.name = string.Format(v.A(1571078384), new object[5]
+      {
+        (object) parent.Info.Number,
+        (object) parent.CustomKey,
+        (object) ((CustomTreeNode) node).CustomAddres,
+        (object) ((CustomTreeNode) node).CustomKey,
+        (object) ((CustomTreeNode) node).CustomName
+      });
+    }
+
+    public override void Visit(string context, StartTrailTreeNode node)
+    {
+      CustomTreeNode parent = ((System.Windows.Forms.TreeNode) node).Parent as CustomTreeNode;
+      if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
+      {
+        this.name = string.Format(v.A(1571078378), new object[4]
+        {
+          (object) parent.Info.Number,
+          (object) parent.CustomKey,
+          (object) ((CustomTreeNode) node).CustomAddres,
+          (object) ((CustomTreeNode) node).CustomKey
+        });
+        return;
+      }
+      this.name = string.Format(v.A(1571078384), new object[5]
+      {
+        (object) parent.Info.Number,
+        (object) parent.CustomKey,
+        (object) ((CustomTreeNode) node).CustomAddres,
+        (object) ((CustomTreeNode) node).CustomKey,
+        (object) ((CustomTreeNode) node).CustomName
+      });
+    }
+
+    public override void Visit(string context, StreletcExpanderTreeNode node)
+    {
+      CustomTreeNode parent = ((System.Windows.Forms.TreeNode) node).Parent as CustomTreeNode;
+      if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
+      {
+        this.name = string.Format(v.A(1571078352), new object[4]
+        {
+          (object) parent.Info.Number,
+          (object) parent.CustomKey,
+          (object) ((CustomTreeNode) node).CustomAddres,
+          (object) ((CustomTreeNode) node).CustomKey
+        });
+        return;
+      }
+      this.name = string.Format(v.A(1571078327), new object[5]
+      {
+        (object) parent.Info.Number,
+        (object) parent.CustomKey,
+        (object) ((CustomTreeNode) node).CustomAddres,
+        (object) ((CustomTreeNode) node).CustomKey,
+        (object) ((CustomTreeNode) node).CustomName
+      });
+    }
+
+    public override void Visit(string context, StreletcRouterTreeNode node)
+    {
+      CustomTreeNode parent = ((System.Windows.Forms.TreeNode) node).Parent as CustomTreeNode;
+      if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
+      {
+        this.name = string.Format(v.A(1571078352), new object[4]
+        {
+          (object) parent.Info.Number,
+          (object) parent.CustomKey,
+          (object) ((CustomTreeNode) node).CustomAddres,
+          (object) ((CustomTreeNode) node).CustomKey
+        });
+        return;
+      }
+      this.name = string.Format(v.A(1571078327), new object[5]
+      {
+        (object) parent.Info.Number,
+        (object) parent.CustomKey,
+        (object) ((CustomTreeNode) node).CustomAddres,
+        (object) ((CustomTreeNode) node).CustomKey,
+        (object) ((CustomTreeNode) node).CustomName
+      });
+    }
+
+    public override void Visit(string context, RropTrailTreeNode node)
+    {
+      CustomTreeNode parent = ((System.Windows.Forms.TreeNode) node).Parent as CustomTreeNode;
+      CustomTreeNode grandParent = ((System.Windows.Forms.TreeNode) parent).Parent as CustomTreeNode;
+      if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
+      {
+        this.name = string.Format(v.A(1571078296), new object[5]
+        {
+          (object) grandParent.Info.Number,
+          (object) grandParent.CustomKey,
+          (object) parent.CustomAddres,
+          (object) int.Parse(((CustomTreeNode) node).CustomAddres),
+          (object) ((CustomTreeNode) node).CustomKey
+        });
+        return;
+      }
+      this.name = string.Format(v.A(1571078270), new object[6]
+      {
+        (object) grandParent.Info.Number,
+        (object) grandParent.CustomKey,
+        (object) parent.CustomAddres,
+        (object) int.Parse(((CustomTreeNode) node).CustomAddres),
+        (object) ((CustomTreeNode) node).CustomKey,
+        (object) ((CustomTreeNode) node).CustomName
+      });
+    }
+
+    public override void Visit(string context, Core.tree.BSLChildTreeNode node)
+    {
+      CustomTreeNode parent = ((System.Windows.Forms.TreeNode) node).Parent as CustomTreeNode;
+      if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
+      {
+        this.name = string.Format(v.A(1571078378), new object[4]
+        {
+          (object) parent.Info.Number,
+          (object) parent.CustomKey,
+          (object) ((CustomTreeNode) node).CustomAddres,
+          (object) ((CustomTreeNode) node).CustomKey
+        });
+        return;
+      }
+      this.name = string.Format(v.A(1571078384), new object[5]
+      {
+        (object) parent.Info.Number,
+        (object) parent.CustomKey,
+        (object) ((CustomTreeNode) node).CustomAddres,
+        (object) ((CustomTreeNode) node).CustomKey,
+        (object) ((CustomTreeNode) node).CustomName
+      });
+    }
+  }
+}

@@ -1,0 +1,32 @@
+using Core.Common.Descriptions;
+
+namespace Engine.Utils.TextGenerators
+{
+  public class StaticFirstKeyDecorator : CustomTextDecorator
+  {
+    public StaticFirstKeyDecorator(string Number, string TypeTitle, string Description)
+    {
+      this.number = Number;
+      this.typeTitle = TypeTitle;
+      this.description = Description;
+    }
+
+    public override string Text()
+    {
+      if (string.IsNullOrEmpty(this.Description))
+        return string.Format(v.A(1571078706), (object) this.TypeTitle, (object) this.Number);
+      return string.Format(v.A(1571078694), (object) this.TypeTitle, (object) this.Number, (object) this.Description);
+    }
+
+    public override string TypeTitle
+    {
+      get
+      {
+        return base.TypeTitle;
+      }
+      set
+      {
+      }
+    }
+  }
+}

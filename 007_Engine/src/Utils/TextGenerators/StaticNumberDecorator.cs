@@ -1,0 +1,32 @@
+using Core.Common.Descriptions;
+
+namespace Engine.Utils.TextGenerators
+{
+  public class StaticNumberDecorator : CustomTextDecorator
+  {
+    public StaticNumberDecorator(string Number, string TypeTitle, string Description)
+    {
+      this.number = Number;
+      this.typeTitle = TypeTitle;
+      this.description = Description;
+    }
+
+    public override string Text()
+    {
+      if (string.IsNullOrEmpty(this.Description))
+        return string.Format(v.A(1571078706), (object) this.Number, (object) this.TypeTitle);
+      return string.Format(v.A(1571078694), (object) this.Number, (object) this.TypeTitle, (object) this.Description);
+    }
+
+    public override string Number
+    {
+      get
+      {
+        return base.Number;
+      }
+      set
+      {
+      }
+    }
+  }
+}

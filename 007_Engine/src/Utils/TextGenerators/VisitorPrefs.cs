@@ -1,0 +1,8 @@
+namespace Engine.Utils.TextGenerators
+{
+    enum VisitorPrefs
+    {
+        AddressFirst,
+        CustomKeyFirst
+    };
+}

@@ -1,0 +1,10 @@
+using System.Drawing;
+
+namespace Core.Attributes
+{
+    public interface IManagmentItemIndication
+    {
+        Color GetColorByValue(string value);
+        Color GetBackColorByValue(string value);
+    }
+}

@@ -1,0 +1,24 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.Serialization;
+
+namespace Core.Commands.Params
+{
+	[DataContract]
+	public class BoolParams : BaseParams
+	{
+		/// <summary>
+		/// Значение
+		/// </summary>
+		private bool boolValue;
+
+		/// <summary>
+		/// Значение
+		/// </summary>
+		[DataMember]
+		public bool Value
+		{
+			get { return boolValue; }
+			set { boolValue = value; }
+		}
+	}
+}

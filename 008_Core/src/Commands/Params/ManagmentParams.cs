@@ -1,0 +1,25 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.Serialization;
+
+namespace Core.Commands.Params
+{
+	[DataContract]
+	public class ManagmentParams : BaseParams
+	{
+		/// <summary>
+		/// Guid пользователя
+		/// </summary>
+		private Guid userGuid;
+
+		/// <summary>
+		/// Guid пользователя
+		/// </summary>
+		[DataMember]
+		public Guid UserGuid
+		{
+			get { return userGuid; }
+			set { userGuid = value; }
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace Core.Commands
+{
+    public enum RunType { ClientSide, ServerSide }
+}

@@ -1,0 +1,4 @@
+namespace Core.Common
+{
+    public enum ApplicationType { Unknown, Configurator, Control, HardwareServer, IntegralServer, Master, Test }
+}

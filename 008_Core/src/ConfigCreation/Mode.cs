@@ -1,0 +1,4 @@
+namespace Core.ConfigCreation
+{
+    public enum Mode { Loading, NormalWork }
+}

@@ -1,0 +1,11 @@
+namespace Core.Controls
+{
+    public enum EventType
+    {
+        ShowRelayConfigurator,
+        ShowAttenstionGroupConfigurator,
+        ShowExtinguishersConfigurator,
+        ShowBrasletConfigurator,
+        ShowUserGroupConfigurator,
+    }
+}

@@ -1,0 +1,4 @@
+namespace Core.Converters.EthernetCommon
+{
+    public delegate void OnEthernetAdressChanged();
+}

@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using Core.Attributes;
+using Localization.Attributes;
+
+namespace Core
+{
+	[Serializable]
+	public class CustomPartition : BaseLinkedInfo
+	{
+		[PropertyOrder(120)]
+		[ReadOnly(true)]
+		[DisplayNameLoc("@+DeviceCustomInfoID721")]
+		[CategoryLoc("@+BaseRelayID87")]
+		public override int Number
+		{
+			get { return base.Number; }
+			set { base.Number = value; }
+		}
+
+		[ReadOnly(true)]
+		[DisplayNameLoc("@+DeviceCustomInfoID734")]
+		[CategoryLoc("@+Отладка")]
+		[DescriptionLoc("@+CustomPartitionID735")]
+		public int DeviceNumber
+		{
+			get { return GetDeviceNumber(); }
+			set
+			{
+				deviceNumber = value;
+			}
+		}
+
+		protected virtual int GetDeviceNumber()
+		{
+			return deviceNumber;
+		}
+
+		[CategoryLoc("@+Отладка")]
+		[ReadOnly(true)]
+		[DisplayNameLoc("@+CustomPartitionID1128")]
+		[DescriptionLoc("@+CustomPartitionID8")]
+		public PartitionTypes PartitionType
+		{
+			get { return partitionType; }
+			set
+			{
+				partitionType = value;
+			}
+		}
+
+		protected override void LastChildRemoved()
+		{
+			partitionType = PartitionTypes.EmptyPartition;
+		}
+
+		[DisplayNameLoc("@+StrelecBaseAlertRelayID386")]
+		[ReadOnly(true)]
+		[CategoryLoc("@+Отладка")]
+		public IEnumerable<Guid> PartitionGroups
+		{
+			get { return new List<Guid>(GetRelatedElementsUp()); }
+		}
+
+		[CategoryLoc("@+Отладка")]
+		[ReadOnly(true)]
+		[DisplayNameLoc("@+CustomPartitionID411")]
+		public virtual int LonPartition
+		{
+			get { return lonPartition; }
+			set { lonPartition = value; }
+		}
+
+		public override int TypeWeight()
+		{
+			return 1000;
+		}
+	}
+}

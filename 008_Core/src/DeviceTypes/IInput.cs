@@ -1,0 +1,37 @@
+using Core.States;
+using Core.DeviceTypes;
+
+namespace Core.DeviceTypes
+{
+    /// <summary>
+    /// Вид сработки устройства или входа.
+    /// </summary>
+    public enum ControlType
+    {
+        NotDefine = 0,
+        /// <summary>
+        /// Пожарное
+        /// </summary>
+        Fire = 1,
+        /// <summary>
+        /// Охранное
+        /// </summary>
+        Guard = 2,
+        /// <summary>
+        /// Технологическое
+        /// </summary>
+        Technology = 4,
+        /// <summary>
+        /// Неиспользуемое
+        /// </summary>
+        NotUsed = 8,
+        /// <summary>
+        /// Управление
+        /// </summary>
+        Management = 16
+    }
+    public interface IInput
+    {
+        ControlType GetControlType();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Core.Events
+{
+    public sealed class Consts
+    {
+        public const int InternalEventTypeCode = 1000;
+    };
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Core.Events
+{
+    public interface IHWEventParser
+    {
+        SegmentEvent GetEvent(Guid segmentGuid, int number, byte[] data);
+    }
+}

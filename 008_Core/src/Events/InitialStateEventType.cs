@@ -1,0 +1,7 @@
+namespace Core.Events
+{
+    public enum InitialStateEventType
+    {
+        Partition, PartitionGroup, RelayGroup
+    }
+}

@@ -1,0 +1,9 @@
+using Core.Common.CommandLineTools;
+
+namespace Core
+{
+	public interface IContainModelCounter
+	{
+		IModelCounter GetCounter();
+	}
+}

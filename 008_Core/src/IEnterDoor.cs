@@ -1,0 +1,8 @@
+namespace Core
+{
+	public interface IEnterDoor
+	{
+        bool IsEnterDoor();
+        int GetPartitionNumber();
+	}
+}

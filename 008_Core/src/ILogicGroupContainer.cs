@@ -1,0 +1,10 @@
+namespace Core
+{
+	public interface ILogicGroupContainer
+	{
+		bool IsInGroupLogic();
+		int GetGroupContainerNumber();
+
+        bool occupiesAddress();
+	}
+}

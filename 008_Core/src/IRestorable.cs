@@ -1,0 +1,7 @@
+namespace Core
+{
+    internal interface IRestorable
+    {
+        void RestoreData();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Core
+{
+    public interface ITunnelInfo
+    {
+        Guid GetLinkedNode();
+    }
+}

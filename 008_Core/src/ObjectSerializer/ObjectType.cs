@@ -1,0 +1,7 @@
+using System;
+using System.Collections.Generic;
+
+namespace Core.ObjectSerializer
+{
+    public enum ObjectType { Simple, Array, Class, List, Dictionary }
+}

@@ -1,0 +1,4 @@
+namespace Core.Programmers
+{
+    public enum DataMapType { Template, IntRAM, IntROM, ExtRAM, ExtROM, MemSet, NoSet, RfIntRAM, RfIntROM, MainMcu}
+}

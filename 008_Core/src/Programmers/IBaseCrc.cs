@@ -1,0 +1,7 @@
+namespace Core.Programmers
+{
+    public interface IBaseCrc
+    {
+        uint ProcessAndGetCRC(byte[] array);
+    }
+}

@@ -1,0 +1,4 @@
+namespace Core
+{
+    public enum StateReaderState { Started, Paused, Stoped }
+}

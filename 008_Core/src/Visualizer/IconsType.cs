@@ -1,0 +1,4 @@
+namespace Core.Visualizer
+{
+    public enum IconsType { Default, GOST }
+}

@@ -1,0 +1,21 @@
+using Core.Devices.DeviceStates;
+using Core.Devices;
+
+namespace Core.tree
+{
+    public enum IndicatedType
+    {
+        LonPartition,
+        LonPartitionGroup,
+        NoIndication = 3,
+        LonRelayGroup,
+        ExtinguisherGroup
+    }
+    /// <summary>
+    /// нарисованный в дереве узел
+    /// </summary>
+    public abstract class IndicatedTreeNode : PositionatingTreeNode
+    {
+        public abstract IndicatedType GetIndicatedType();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Core.tree
+{
+    public enum LoadingTypes
+    {
+        Loading,
+        CreateNewNode,
+        FixNode
+    }
+}

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using Core.DevicesLoaders;
+using Core.DeviceTreeBuilder;
+using Core.FrameProtocols;
+using Core.HardProcess;
+using Core.MPCalcModule;
+using Core.ConfigCreation;
+using Localization;
+using Core.tree.Utils;
+using Core.SerialPort;
+using Core.TreeScripting;
+using Core.Exceptions;
+
+namespace Core.tree
+{
+	public abstract class LocalPartitionTreeNode : PositionatingTreeNode	
+	{
+		public abstract System.Collections.Generic.List<CustomTreeNode> GetChildEntities();
+		public CustomPartition PartitionInfo
+		{
+			get 
+			{ 
+				return (CustomPartition)Info; 
+			}
+		}
+
+        public override bool DropProgrammed()
+        { 
+            State &= ~TreeNodeState.ChosenToAction;
+            State &= ~TreeNodeState.Programmed;
+
+            DeviceTreeNode node = ParentNode as DeviceTreeNode;
+
+            if (node != null)
+                return node.DropProgrammed();
+
+           return false;
+        }
+	}
+}

@@ -1,0 +1,8 @@
+namespace Core.tree.Utils
+{
+    public interface ISorting
+    {
+        int GetTypeWeight();
+        int GetItemWeight();
+    }
+}

@@ -1,0 +1,72 @@
+using System;
+
+using Telvanor.Configuration;
+
+using BaseAdapter.Exceptions;
+
+using Core;
+using Core.Commands;
+using Core.Common;
+using Core.DeviceTypes;
+using Core.tree;
+
+using Engine;
+using Engine.Commands.AddressManagment;
+
+using Localization;
+
+namespace GarmeNex.Commands.DeviceManagement
+{
+    public class BypassOff : CustomManageBypassCommand
+    {
+        public BypassOff(string key): base(key)
+        {
+        }
+
+        public override string GetIconKey()
+        {
+            return "BypassOff";
+        }
+
+        protected override Guid GetTargetNodeGuid(PairGuids pair)
+        {
+            return GetStreletcTargetNodeGuid(pair);
+        }
+
+        protected override CommandCheckResult PreCommandCheck(Guid guid, bool openAdapter, bool foundKsg)
+        {
+            try
+            {
+                currNode = dc.GetNode(this, GetTargetNodeGuid(new PairGuids(guid))) as DeviceTreeNode;
+                segmentNode = currNode.Parent as DeviceTreeNode;
+                currInfo = currNode.Info as LonDevice;
+                Adapter = ApplicationManager.Instance.GetAdapter(segmentNode.Guid);
+            }
+            catch (Exception)
+            {
+                return new CommandCheckResult { IsOk = false };
+            }
+            return new CommandCheckResult();
+        }
+
+        protected override bool NeedReinitialize(DeviceTreeNode node)
+        {
+            return false;
+        }
+
+        protected override bool CheckResult(BaseMessage resp)
+        {
+            if (resp == null || resp.Data == null)
+            {
+                MessageBox.Show(LocString.Localization.CustomManageCommandID73.LocKey(), LocString.Localization.ManagmentThreadID154.LocKey(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                return false;
+            }
+            return true;
+        }
+
+        protected override byte GetPar()
+        {
+            return 0x01;
+        }
+    }
+}

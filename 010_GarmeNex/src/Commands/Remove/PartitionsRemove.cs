@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using Core;
+using Core.Commands;
+using Core.Common;
+using Core.tree;
+using Engine;
+using Engine.Commands;
+using Localization;
+using GarmeNex.Commands.Remove.RemoveVisitors;
+
+namespace GarmeNex.Commands.Remove
+{
+    #region Classes
+    internal class PartitionsRemove : RemoveNode
+    {
+        #region Constructors
+        public PartitionsRemove(string key)
+            : base(key)
+        {
+        }
+        #endregion
+
+        #region Methods
+        protected override RemoveVisitor GetVisitor()
+        {
+            return new PartitionsFormRemoveVisitor(GetDataController(), SilentMode);
+        }
+        protected override int GetViewMode()
+        {
+            return 2;
+        }
+        public override bool IsVisible(ICollection<PairNodes> nodes)
+        {
+            return true;
+        }
+        #endregion
+    }
+    #endregion
+}

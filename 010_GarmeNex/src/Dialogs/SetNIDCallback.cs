@@ -1,0 +1,4 @@
+namespace GarmeNex.Dialogs
+{
+	internal delegate void SetTextCallback(string text);
+}

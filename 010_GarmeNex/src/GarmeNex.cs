@@ -1,0 +1,204 @@
+namespace GarmeNex
+{
+    using System;
+    using System.Collections.Generic;
+    using Core;
+    using Core.Commands;
+    using Core.tree;
+    using Core.tree.TreeBuilders;
+    using Core.Visualizer;
+    using global::GarmeNex.Commands;
+    using global::GarmeNex.Commands.DeviceManagement;
+    using global::GarmeNex.Commands.Relay;
+    using global::GarmeNex.Events;
+    using global::GarmeNex.Plugins.Monitoring.Events;
+    using global::GarmeNex.Programmers;
+
+    class GarmeNex
+    {
+        public GarmeNex()
+        {
+        }
+
+        public class Plugin : IPlugin, IDisposable
+        {
+            #region Регитсрации
+            public void RegInfos(IDevFactory devFactory)
+            {
+                devFactory.RegisterCustomInfo<root.CustomInfo>("root", 253, 0);
+
+                devFactory.RegisterCustomInfo<system.CustomInfo>("Система МШС", 253, 1);
+                devFactory.RegisterCustomInfo<segment.CustomInfo>("Сегмент", 253, 2);
+                devFactory.RegisterCustomInfo<Info>("МШС4", 22, 4);
+                devFactory.RegisterCustomInfo<global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Info>("Объектовая станция", 32, 6);
+
+
+                devFactory.RegisterCustomInfo<global::GarmeNex.Relays.Info>("StandartMheS_4Relay");
+                devFactory.RegisterCustomInfo<global::GarmeNex.Partition.Info>("Telvenia4Partition");
+                devFactory.RegisterCustomInfo<global::GarmeNex.Trail.Info>("Telvenia4Trail");
+                devFactory.RegisterCustomInfo<global::GarmeNex.HWUsers.UserGroup.Info>("Группа пользователей БШС-8");
+                devFactory.RegisterCustomInfo<global::GarmeNex.HWUsers.User.Info>("Пользователь БШС-8");
+            }
+
+            public void RegVisualisers(IDevFactory devFactory)
+            {
+                devFactory.RegisterVisualiser<root.CustomInfo, root.Visualiser>(VisualiserTypeEnum.Main);
+                devFactory.RegisterVisualiser<system.CustomInfo, system.Visualiser>(VisualiserTypeEnum.Main);
+                devFactory.RegisterVisualiser<global::GarmeNex.segment.CustomInfo, global::GarmeNex.segment.Visualiser>(VisualiserTypeEnum.Main);
+                devFactory.RegisterVisualiser<Info, Visualiser>(VisualiserTypeEnum.Main);
+                devFactory.RegisterVisualiser<global::GarmeNex.Plugins.Monitoring.Tandem.Info, global::GarmeNex.Plugins.Monitoring.Tandem.Visualiser>(VisualiserTypeEnum.Main);
+                devFactory.RegisterVisualiser<global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Info, global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Visualiser>(VisualiserTypeEnum.Main);
+                devFactory.RegisterVisualiser<global::GarmeNex.Relays.Info, global::GarmeNex.Relays.Visualiser>(VisualiserTypeEnum.Main);
+                devFactory.RegisterVisualiser<global::GarmeNex.Partition.Info, global::GarmeNex.Partition.Visualiser>(VisualiserTypeEnum.Main);
+                devFactory.RegisterVisualiser<global::GarmeNex.Trail.Info, global::GarmeNex.Trail.Visualiser>(VisualiserTypeEnum.Main);
+                devFactory.RegisterVisualiser<global::GarmeNex.HWUsers.UserGroup.Info, global::GarmeNex.HWUsers.UserGroup.Visualiser>(VisualiserTypeEnum.Main);
+                devFactory.RegisterVisualiser<global::GarmeNex.HWUsers.User.Info, global::GarmeNex.HWUsers.User.Visualiser>(VisualiserTypeEnum.Main);
+
+            }
+
+            public void RegCommands(IDevFactory devFactory, Core.Common.ApplicationType appType)
+            {
+                string ServerWriteFileDescription = "@+CorePluginsID1061";
+                string ServerGetSerialInformation = "@+CorePluginsID897";
+                string removeKey = "@+BSL240ID1150";
+                string clearDescription = "@+CorePluginsID802";
+                devFactory.RegisterCustomCommand<global::GarmeNex.system.CustomInfo, BuildSegment>(Guid.NewGuid(), "@+CorePluginsID1071", CommandType.OneClick, 1, 10);//@+CorePluginsID1071 = Конфигурировать сегмент
+                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.Programm>(Guid.NewGuid(), "@+RROP-LONID451", CommandType.OneClick, 1, 10);//@+RROP-LONID451 = Программа
+                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.Clear>(Guid.NewGuid(), clearDescription, CommandType.OneClick, 1, 20);//@+CorePluginsID802 = Очистить
+                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.SyncTime>(Guid.NewGuid(), "@+BSL240ID1048", CommandType.OneClickWriting, 1, 10);
+                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.LoadProgramm>(Guid.NewGuid(), ServerWriteFileDescription, CommandType.ServerWithWrite, 1, 10);
+                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.GetProgrammVersion>(Guid.NewGuid(), ServerGetSerialInformation, CommandType.ServerWithWrite, 1, 20);
+
+
+
+
+
+
+                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.AddHWUserGroup>(new System.Guid("{23DE129C-9885-4f4e-AA97-371D2D763573}"), "@+Группа пользователей", CommandType.TreeNodeAdding, 5);
+                devFactory.RegisterCustomCommand<global::GarmeNex.HWUsers.UserGroup.Info, global::GarmeNex.Commands.AddHWUser>(new System.Guid("{CC3CFE37-C070-4080-B3F5-3FA831B123AC}"), "@+Пользователь", CommandType.TreeNodeAdding, 5);
+                devFactory.RegisterCustomCommand<global::GarmeNex.HWUsers.UserGroup.Info, global::GarmeNex.Commands.Remove.HWUserRemove>(Guid.NewGuid(), removeKey, CommandType.TreeNodeManagement, 5);
+                devFactory.RegisterCustomCommand<global::GarmeNex.HWUsers.User.Info, global::GarmeNex.Commands.Remove.HWUserRemove>(Guid.NewGuid(), removeKey, CommandType.TreeNodeManagement, 5, 10, "DeleteCommandEnabler");
+
+
+                devFactory.RegisterCustomCommand<global::GarmeNex.Partition.Info, global::GarmeNex.Commands.Partition.ManagmentSetOnGuardCommand>(new System.Guid("{70397BEB-68D3-4263-8FEF-766C6A9B3657}"), "@+RROP-LONID917", CommandType.GuardManagement, new List<int>() { 6, 8 }, 10, "GuardCommandEnabler");
+                devFactory.RegisterCustomCommand<global::GarmeNex.Partition.Info, global::GarmeNex.Commands.Partition.ManagmentGuardOffCommand>(Guid.NewGuid(), "@+RROP-LONID219", CommandType.GuardManagement, new List<int>() { 6, 8 }, 20, "GuardCommandEnabler");
+                devFactory.RegisterCustomCommand<global::GarmeNex.Partition.Info, global::GarmeNex.Commands.Partition.ManagmentResetFireAndBreakCommand>(Guid.NewGuid(), "@+RROP-LONID216", CommandType.GuardManagement, new List<int>() { 6, 8 }, 30, "");
+                devFactory.RegisterCustomCommand<global::GarmeNex.Partition.Info, global::GarmeNex.Commands.Partition.ManagmentReGuardCommand>(Guid.NewGuid(), "@+RROP-LONID846", CommandType.GuardManagement, new List<int>() { 6, 8 }, 40, "GuardCommandEnabler");
+
+
+                devFactory.RegisterCustomCommand<global::GarmeNex.Relays.Info, global::GarmeNex.Commands.Relay.BSheSRelayOnCommand>(Guid.NewGuid(), "@+Включить срабатывание", CommandType.GuardManagement, new List<int>() { 6, 8 });
+                devFactory.RegisterCustomCommand<global::GarmeNex.Relays.Info, global::GarmeNex.Commands.Relay.BSheSRelayOffCommand>(Guid.NewGuid(), "@+Отключить срабатывание", CommandType.GuardManagement, new List<int>() { 6, 8 });
+                devFactory.RegisterCustomCommand<global::GarmeNex.Relays.Info, BSheSRelaysOnCommand>(Guid.NewGuid(), "@+BSheS-8ID222", CommandType.GuardManagement, new List<int>() { 6, 8 });
+                devFactory.RegisterCustomCommand<global::GarmeNex.Relays.Info, BSheSRelaysOffCommand>(Guid.NewGuid(), "@+BSheS-8ID224", CommandType.GuardManagement, new List<int>() { 6, 8 });
+
+                devFactory.RegisterCustomCommand<global::GarmeNex.Trail.Info, BypassOn>(Guid.NewGuid(), "@+StreletcID474", CommandType.BypassManagement, new List<int>() { 0x65, 8 }, 10, "AddressCommandEnabler");
+                devFactory.RegisterCustomCommand<global::GarmeNex.Trail.Info, BypassOff>(Guid.NewGuid(), "@+StreletcID325", CommandType.BypassManagement, new List<int>() { 0x65, 8 }, 20, "AddressCommandEnabler");
+                devFactory.RegisterCustomCommand<global::GarmeNex.Trail.Info, Testing>(Guid.NewGuid(), "@+BSL240ID1114", CommandType.DeviceManagement, new List<int>() { 0x65, 8 }, 30, "AddressCommandEnabler");
+
+
+                devFactory.RegisterCustomCommand<global::GarmeNex.Trail.Info, AlarmReset>(Guid.NewGuid(), "@+StreletcID1020", CommandType.DeviceManagement, new List<int>() { 0x65, 8 }, 40, "AddressCommandEnabler");
+
+                devFactory.RegisterCustomCommand<global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Info, global::GarmeNex.Commands.Programm>(Guid.NewGuid(), "@+RROP-LONID451", CommandType.OneClick, 1, 10);
+                devFactory.RegisterCustomCommand<global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Info, global::GarmeNex.Commands.GetProgrammVersion>(Guid.NewGuid(), ServerGetSerialInformation, CommandType.OneClick, 1, 10);
+
+            }
+
+            public void RegProgrammers(IDevFactory devFactory)
+            {
+                devFactory.RegisterProgrammer<segment.CustomInfo, segment.BaseSegmentProg>("default");
+                devFactory.RegisterProgrammer<segment.CustomInfo, segment.Prog_ver1>(segment.Prog_ver1.Version);
+                devFactory.RegisterProgrammer<Info, BaseProg>("default");
+                devFactory.RegisterProgrammer<Info, global::GarmeNex.Programmers.Prog_ver1>(global::GarmeNex.Programmers.Prog_ver1.Version);
+                devFactory.RegisterProgrammer<global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Info, global::GarmeNex.Plugins.Monitoring.BaseProgMonitoring>("default");
+                devFactory.RegisterProgrammer<global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Info, global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Prog__ver1>(global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Prog__ver1.Version);
+                devFactory.RegisterProgrammer<global::GarmeNex.Plugins.Monitoring.Tandem.Info, global::GarmeNex.Plugins.Monitoring.BaseProgMonitoring>("default");
+                devFactory.RegisterProgrammer<global::GarmeNex.Plugins.Monitoring.Tandem.Info, global::GarmeNex.Plugins.Monitoring.Tandem.Prog__ver1>(global::GarmeNex.Plugins.Monitoring.Tandem.Prog__ver1.Version);
+
+            }
+
+            public void RegTreeNodesForInfo(IDevFactory devFactory)
+            {
+                devFactory.RegisterTreeNodeForInfo<root.CustomInfo, RootTreeNode>();
+                devFactory.RegisterTreeNodeForInfo<Core.DeviceTypes.System, Core.tree.SystemTreeNode>();
+                devFactory.RegisterTreeNodeForInfo<Core.DeviceTypes.Segment, Core.tree.SegmentTreeNode>();
+                devFactory.RegisterTreeNodeForInfo<Core.DeviceTypes.SegmentController, SegmentControlTreeNode>();
+                devFactory.RegisterTreeNodeForInfo<Core.DeviceTypes.LonDevice, Core.tree.SegmentDevTreeNode>();
+
+                devFactory.RegisterTreeNodeForInfo<global::GarmeNex.Relays.Info, RelayOutputNode>();
+                devFactory.RegisterTreeNodeForInfo<global::GarmeNex.Partition.Info, Bshes8PartitionTreeNode>();
+                devFactory.RegisterTreeNodeForInfo<global::GarmeNex.Trail.Info, Bshes8TrailTreeNode>();
+                devFactory.RegisterTreeNodeForInfo<global::GarmeNex.HWUsers.User.Info, Bshes8HWUserTreeNode>();
+                devFactory.RegisterTreeNodeForInfo<global::GarmeNex.HWUsers.UserGroup.Info, Bshes8HWUserGroupTreeNode>();
+
+
+            }
+
+
+            public void RegEventParser(Core.Events.IEventParserFactory parserFactory)
+            {
+                #region ShleifEvents
+                parserFactory.Register(0, 4, BuilderTypeEnum.GUARD, new Scheme2EventParser());
+                parserFactory.Register(5, BuilderTypeEnum.GUARD, new AlarmEventParser());
+                parserFactory.Register(6, 7, BuilderTypeEnum.GUARD, new BaseBshesEventParser());
+                parserFactory.Register(8, 15, BuilderTypeEnum.GUARD, new AlarmEventParser());
+                parserFactory.Register(16, 23, BuilderTypeEnum.GUARD, new BaseBshesEventParser());
+                #endregion
+
+                #region HwUsers
+                parserFactory.Register(31, BuilderTypeEnum.GUARD, new BshesEvent31Parser());
+                parserFactory.Register(32, 41, BuilderTypeEnum.GUARD, new BaseBshesEventParser());
+                parserFactory.Register(42, 47, BuilderTypeEnum.GUARD, new NoPathDescriptionEventParser());
+                parserFactory.Register(48, 55, BuilderTypeEnum.GUARD, new BaseBshesEventParser());
+                parserFactory.Register(56, BuilderTypeEnum.GUARD, new NoPathDescriptionEventParser());
+                #endregion
+
+                #region Партиции
+                parserFactory.Register(24, 26, BuilderTypeEnum.GUARD, new NoPathDescriptionEventParser());
+                parserFactory.Register(27, 30, BuilderTypeEnum.GUARD, new BaseBshesEventParser());
+                parserFactory.Register(57, BuilderTypeEnum.GUARD, new ProgramEventParser());
+                parserFactory.Register(58, 63, BuilderTypeEnum.GUARD, new BaseBshesEventParser());
+                parserFactory.Register(64, BuilderTypeEnum.GUARD, new NoPathDescriptionEventParser());
+                parserFactory.Register(65, 71, BuilderTypeEnum.GUARD, new BaseBshesEventParser());
+                #endregion
+
+                #region Реле
+                parserFactory.Register(72, BuilderTypeEnum.GUARD, new BshesRelayEvent72Parser());
+                parserFactory.Register(73, BuilderTypeEnum.GUARD, new BshesRelayEventParser());
+                parserFactory.Register(74, BuilderTypeEnum.GUARD, new Event74Parser());
+                parserFactory.Register(75, 77, BuilderTypeEnum.GUARD, new BaseBshesEventParser());
+                parserFactory.Register(78, BuilderTypeEnum.GUARD, new Event74Parser());
+                #endregion
+
+                #region Техн-сообщения
+                parserFactory.Register(88, BuilderTypeEnum.GUARD, new NoPathDescriptionEventParser());
+                parserFactory.Register(89, 116, BuilderTypeEnum.GUARD, new BaseBshesEventParser());
+                #endregion
+
+                parserFactory.Register(45, 46, BuilderTypeEnum.DEVICE_LIST, new EventBshsCNParser(), typeof(global::GarmeNex.Plugins.Monitoring.Tandem.Info));
+                #region "Мониторинг"
+
+                parserFactory.Register(45, BuilderTypeEnum.CLIENT, new Event45Parser(), typeof(global::GarmeNex.Plugins.Monitoring.Tandem.Info));
+                parserFactory.Register(46, BuilderTypeEnum.CLIENT, new Event46Parser(), typeof(global::GarmeNex.Plugins.Monitoring.Tandem.Info));
+
+                #endregion
+            }
+
+            #region IDisposable
+            public void Dispose()
+            {
+            }
+            #endregion
+            #endregion
+
+
+            #region IPlugin
+
+            public void Initialize()
+            {
+
+            }
+            #endregion
+        }
+    }
+
+}

@@ -1,0 +1,4 @@
+namespace GarmeNex.HexLoader
+{
+	internal delegate void SetNIDCallback(string text, byte[] nid, byte[] pid);
+}

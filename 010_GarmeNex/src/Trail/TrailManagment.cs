@@ -1,0 +1,19 @@
+using Core.Managment;
+using Core;
+
+namespace GarmeNex.Trail
+{
+    class TrailManagment : EmptyManagment
+    {
+        public TrailManagment(Core.BaseCustomInfo info)
+            : base(info)
+        {
+           
+        }
+
+        public override System.Type StateVectorType()
+        {
+            return typeof(GarmeNex.Managment.TelveniaStateVector);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+using Core.Visualizer;
+
+namespace GarmeNex.root
+{
+    [XmlRoot(Namespace = "GarmeNex.root")]
+    internal class Visualiser : BaseVisualiser
+    {
+        public Visualiser() { Key = "root"; }
+    }
+}
