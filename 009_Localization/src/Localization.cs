@@ -36,7 +36,7 @@ namespace Localization
         public Dictionary<string, string> GetLocaleList()
         {
             var dict = new Dictionary<string, string>();
-            string locDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Content\Locale");
+            string locDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content", "Locale");
             if (!Directory.Exists(locDir))
             {
                 throw new LocDirAbsent();
