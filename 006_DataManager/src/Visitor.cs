@@ -6,7 +6,6 @@ using Core;
 using Core.Common;
 using Core.ConfigCreation;
 using Core.DeviceTypes;
-using Core.DOUTypes;
 using Core.Exceptions;
 using Core.Logger;
 using Core.tree;

@@ -2,7 +2,6 @@
 
 using System.Collections.Generic;
 using Core;
-using Core.Attribute;
 using Core.tree;
 using Localization;
 using Crad.Windows.Forms.Actions;

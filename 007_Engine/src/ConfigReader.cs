@@ -1,7 +1,6 @@
 using System;
 
 using Localization;
-using Telvanor.Shared;
 using Core;
 using Core.tree;
 using Core.Programmers;

@@ -14,12 +14,8 @@ using Localization;
 using DeviceTypes = Core.DeviceTypes;
 using Engine.Utils;
 using Engine.Utils.TextGenerators;
-using Core.Misc;
 using DataManager;
 using System.Threading;
-using Core.View;
-using Core.Handling;
-using Core.GuiEvents;
 using Engine.Exceptions;
 
 namespace Engine

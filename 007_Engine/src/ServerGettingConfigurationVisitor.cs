@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Core;
 using Core.tree;
 using Core.tree.Utils;
-using Core.tree.NodeBracket;
 using System.Xml;
 using Localization;
 using Core.DeviceTypes;

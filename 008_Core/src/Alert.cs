@@ -8,7 +8,6 @@ using Core.DeviceTypes;
 using Core.Managment;
 using Localization.Attributes;
 using Localization;
-using Core.WinFormsOOP.Common;
 
 namespace Core
 {

@@ -1,5 +1,3 @@
-using Core.Common.catalogs;
-using Core.Common.Filter;
 using Core.Managment;
 using Core.tree;
 using System;

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 
-using Localization.Core.Attributes;
 
 namespace Core
 {

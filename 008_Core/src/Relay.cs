@@ -4,8 +4,6 @@ using System.Drawing.Design;
 using System.Linq;
 using Core.Attributes;
 using Core.Common;
-using Core.Common.catalogs;
-using Core.Common.Filter;
 using Core.Converters;
 using Core.Managment;
 using Localization.Attributes;

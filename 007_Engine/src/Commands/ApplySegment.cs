@@ -7,13 +7,11 @@ using Core.Common;
 using Core.DeviceTypes;
 using Core.Exceptions;
 using Core.Managment;
-using Core.Managment.TreeManagment;
 using Core.tree;
 using Core.Commands.Params;
 using Crad.Windows.Forms.Actions;
 using Crad.Windows.Forms.CommandManagment.Commands;
 using Engine.Dialogs;
-using Core.Drivers;
 using DataManager;
 using Engine.Managment;
 

@@ -6,17 +6,13 @@ using Core;
 using Core.Common;
 using Core.DeviceTypes;
 using Core.Exceptions;
-using Core.ProgrammingAdapter;
 using Core.Managment;
-using Core.Managment.TreeManagment;
 using Core.tree;
 using Core.Commands.Params;
 using Crad.Windows.Forms.Actions;
 using Crad.Windows.Forms.CommandManagment.Commands;
-using Core.Drivers;
 using Engine.Dialogs;
 using Engine.Managment;
-using Core.Managment.ApplicationManagment.Managers;
 using System.Collections;
 
 namespace Engine.Commands

@@ -4,7 +4,6 @@ using Core;
 using Core.tree;
 using Core.Logger;
 using BaseAdapter.Exceptions;
-using Core.DeviceTypes.Messages;
 using Core.Programmers;
 using Core.Exceptions;
 using BaseAdapter.Types;
@@ -14,7 +13,6 @@ using Core.Commands.Params;
 using Engine.Controls;
 using Engine.Dialogs;
 using Engine.Exceptions;
-using Core.DeviceTypes.LD;
 using Localization;
 
 namespace Engine.Commands

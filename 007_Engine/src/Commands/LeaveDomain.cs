@@ -5,9 +5,6 @@ using Core;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Common;
-using Core.DataObjects;
-using Core.Dialogs;
-using Core.MessageProvider;
 using Core.tree;
 using Localization;
 

@@ -5,22 +5,13 @@ using Core.Common;
 using Core.Commands.Params;
 using Core.tree;
 using Core;
-using Core.OPCUtils;
 using Localization;
-using Core.Programmers.Commands.XAddresData;
 using System.Windows.Forms;
 using System.ServiceModel;
-using Core.Auxiliary;
 using System.Xml.Serialization;
 using Core.Logger;
-using Core.tree.Services;
-using Core.tree.Filter;
-using Core.tree.Verify;
-using Localization.ExceptionHandler;
 using Engine;
 using Core.Programmers;
-using Core.Programmers.Commands.D7FF;
-using Core.Programmers.Commands.FMC;
 
 namespace Engine.Commands
 {

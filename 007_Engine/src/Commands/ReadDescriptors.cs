@@ -9,13 +9,8 @@ using Core.Common.Descriptions;
 using Core.tree.Utils;
 using Core;
 using Core.Logger;
-using Core.tree.Filter;
-using Core.tree.Services;
-using Core.Programmers.Commands;
 using Core.Programmers;
 using System.Collections;
-using Core.Kern;
-using Core.Common.Constants;
 
 namespace Engine.Commands
 {

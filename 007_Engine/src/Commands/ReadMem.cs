@@ -4,8 +4,6 @@ using Core.tree;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Programmers;
-using Core.Programmers.Commands.D800.Types;
-using Core.Programmers.Commands.D800;
 
 namespace Engine.Commands
 {

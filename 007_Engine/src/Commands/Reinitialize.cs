@@ -2,7 +2,6 @@ using System;
 using Core.Common;
 using Core.Programmers;
 using C = Core.Programmers.Commands;
-using Core.Programmers.Commands.Factory;
 using Core.tree;
 using Core.Commands.Params;
 using Core.tree.Utils;

@@ -1,13 +1,9 @@
 using Core;
-using Core.Analyzer;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Common;
-using Core.Data;
 using Core.tree;
 using Engine;
-using GlobalResources;
-using Localization.Eng;
 using Microsoft.Reporting.WinForms;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using Core;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Common;
-using Core.interaction;
 using Core.tree;
 using Engine.Utils;
 using Localization;

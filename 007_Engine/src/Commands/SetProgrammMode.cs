@@ -4,7 +4,6 @@ using Core;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Common;
-using Core.Common.Key;
 using Core.tree;
 using Localization;
 

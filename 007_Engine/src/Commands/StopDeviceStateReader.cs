@@ -4,7 +4,6 @@ using Core;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Common;
-using Core.MonitoringUserControls;
 using Core.tree;
 using DataManager;
 

@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Core;
-using Core.Analyzer;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Common;
-using Core.Data;
 using Core.tree;
 using Engine;
-using GlobalResources;
-using Localization.Eng;
 using Microsoft.Reporting.WinForms;
 using Crad.Windows.Forms;
 using Crad.Windows.Forms.Actions;

@@ -5,7 +5,6 @@ using Telvanor.Configuration;
 using Core;
 using Core.Common;
 using Core.Controls;
-using Core.System.Application;
 using Core.tree;
 using Core.tree.Utils;
 using DataManager;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
-using Telvanor.Extensions;
 using Core;
 using Core.Common;
 using Core.Logger;

@@ -1,5 +1,4 @@
 using Core.Managment;
-using Core.StationDeployment;
 
 namespace Engine.Managment {
 	public abstract class BaseDeviceInputManagment : BaseDeviceManagment {

@@ -1,6 +1,4 @@
 using Core.Managment;
-using Core.ObjectStates;
-using Core.StationDeployment;
 
 namespace Engine.Managment {
 	public abstract class BaseDeviceOutputManagment : BaseDeviceManagment {

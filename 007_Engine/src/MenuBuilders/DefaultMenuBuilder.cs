@@ -8,7 +8,6 @@ using Core;
 using Core.Commands;
 using Core.Common;
 using Core.Controls;
-using Core.IDataController;
 using Core.Logger;
 using Core.tree;
 using Core.tree.TreeBuilders;

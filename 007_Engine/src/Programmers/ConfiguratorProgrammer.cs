@@ -7,7 +7,6 @@ using Core;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Common;
-using Core.monitoring;
 using Core.tree;
 using Crad;
 using Localization;

@@ -6,7 +6,6 @@ using Core;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Common;
-using Core.monitoring;
 using Core.tree;
 
 namespace Engine.Programmers

@@ -3,7 +3,6 @@ using System.Linq;
 using Core.tree;
 using Core.Events;
 using Core.Managment;
-using Core.Collections;
 using Core.Logger;
 using Engine.Utils.TextGenerators;
 

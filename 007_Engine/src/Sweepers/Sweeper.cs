@@ -10,7 +10,6 @@ using Core.Common;
 using Core.DeviceTypes;
 using Core.Logger;
 using Localization;
-using DataManager.Json.Types;
 
 namespace Engine.Sweepers
 {

@@ -1,4 +1,3 @@
-using Localization.Core.Attributes;
 
 namespace Core.Commands
 {

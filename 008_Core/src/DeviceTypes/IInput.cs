@@ -1,4 +1,3 @@
-using Core.States;
 using Core.DeviceTypes;
 
 namespace Core.DeviceTypes

@@ -2,7 +2,6 @@ namespace Core.Events
 {
     using System;
     using System.Runtime.Serialization;
-    using NLogic;
 
     [DataContract]
     public partial class SchemaInternalEvent : CustomEventDescriptor

@@ -1,12 +1,8 @@
 using System;
 using System.Drawing;
 
-using Localization.Core.Attributes;
-using Core.Devices;
 using Core.Attributes;
 using Core.tree;
-using Core.Devices.DeviceStates;
-using Core.Devices.Commands;
 
 namespace Core.Managment
 {

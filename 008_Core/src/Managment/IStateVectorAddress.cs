@@ -1,6 +1,5 @@
 using Core.Common;
 using Core.Programmers;
-using Core.Devices.DeviceStates;
 
 namespace Core.Managment
 {

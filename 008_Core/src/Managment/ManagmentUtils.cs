@@ -1,6 +1,5 @@
 using System.Drawing;
 using Core.Controls;
-using Core.Properties;
 
 namespace Core.Managment
 {

@@ -1,5 +1,3 @@
-using Core.Devices;
-using Core.Devices.Commands.Programmer;
 
 namespace Core.Programmers
 {

@@ -6,7 +6,6 @@ using Core.Visualizer;
 using Core.tree.Utils;
 using Core.Common;
 using Core.tree.TreeBuilders;
-using Core.Configuration;
 using Core.ConfigCreation;
 using Localization;
 

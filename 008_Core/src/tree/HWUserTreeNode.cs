@@ -3,7 +3,6 @@ using Core.tree.Utils;
 using Core.ConfigCreation;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Core.Processing;
 using System.Linq;
 
 namespace Core.tree

@@ -1,5 +1,3 @@
-using Core.Devices.DeviceStates;
-using Core.Devices;
 
 namespace Core.tree
 {

@@ -1,14 +1,7 @@
 using System.Collections.Generic;
-using Core.DevicesLoaders;
-using Core.DeviceTreeBuilder;
-using Core.FrameProtocols;
-using Core.HardProcess;
-using Core.MPCalcModule;
 using Core.ConfigCreation;
 using Localization;
 using Core.tree.Utils;
-using Core.SerialPort;
-using Core.TreeScripting;
 using Core.Exceptions;
 
 namespace Core.tree

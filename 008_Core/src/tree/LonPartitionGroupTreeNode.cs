@@ -1,8 +1,4 @@
-using Core.Definitions;
 using Core.tree.Utils;
-using DataServer;
-using Lon.Datalink;
-using Lon.XifFileReader.Object;
 using Localization;
 using System.Collections.Generic;
 

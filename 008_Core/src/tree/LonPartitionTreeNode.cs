@@ -1,13 +1,6 @@
 using System;
-using Core.Configuration;
-using Core.Definitions;
 using Core.tree.Utils;
-using DataServer;
-using Lon.Datalink;
-using Lon.XifFileReader.Object;
 using Localization;
-using Lon.DevicesManagement;
-using Lon;
 
 namespace Core.tree
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Core.tree.Utils;
 using Core;
-using Core.HardInterface;
 namespace Core.tree
 {
 	public class ManagmentMenuItem : MenuItem

@@ -1,4 +1,3 @@
-using Core.HardInterface;
 
 namespace Core.tree
 {

@@ -3,18 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Collections.ObjectModel;
-using BLServices;
-using BLServices.StartLocalService;
-using ContractDataBaseLib;
-using ContractDiagnosticModule;
-using ContractLogicalNetwork;
-using ContractProgrammingModule;
 using Core;
-using Core.CommandClass;
 using Core.DeviceTypes;
 using Core.tree;
 using Core.tree.Utils;
-using DiagnosticModule;
 
 namespace Core.tree
 {

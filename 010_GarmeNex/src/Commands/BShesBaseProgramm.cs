@@ -6,8 +6,6 @@ using Core;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Common;
-using Core.DeviceTypes.Sfn;
-using Core.DeviceTypes.Mshs;
 using Core.tree;
 
 using Engine;

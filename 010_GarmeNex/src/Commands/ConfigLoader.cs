@@ -10,10 +10,6 @@ using BaseAdapter.Exceptions;
 using Core;
 using Core.Common;
 using Core.DeviceTypes;
-using Core.FirmwareParsers;
-using Core.Helpers;
-using Core.Protocol;
-using Core.Properties;
 using Core.Programmers;
 using Core.tree;
 

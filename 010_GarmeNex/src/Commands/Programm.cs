@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Core;
-using Core.Actions;
-using Core.Adapters;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Common;

@@ -1,12 +1,9 @@
 using System;
 using System.Windows.Forms;
 using Core;
-using Core.BshesDevice;
 using Core.DeviceTypes;
 using Core.Events;
-using Core.Utils.Utils;
 using Core.tree;
-using Core.Logic;
 using Core.Managment;
 using Engine;
 using Localization;

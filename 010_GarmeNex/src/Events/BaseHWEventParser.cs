@@ -2,7 +2,6 @@ using System;
 using Core;
 using Core.DeviceTypes;
 using Core.Events;
-using Core.Logic;
 using Core.Managment;
 using Core.tree;
 using Core.tree.TreeBuilders;

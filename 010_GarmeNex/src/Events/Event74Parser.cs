@@ -3,7 +3,6 @@ using System.Linq;
 using Core.tree;
 using Engine;
 using Localization;
-using Core.Utils.Utils;
 using Core.Events;
 using Engine.EventParser;
 using Engine.Utils.TextGenerators;

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using Core;
 using Core.Commands;
-using Core.Device;
 using Core.Managment;
 using Core.tree;
 using Engine;

@@ -9,7 +9,6 @@ using Core.Common;
 using Core.Controls;
 using Core.ConfigCreation;
 using Core.Converters;
-using Core.Devices.Yotta;
 using Core.tree;
 using Core.tree.TreeBuilders;
 using Engine.DataModel;
@@ -18,14 +17,12 @@ using Engine.Devices;
 using Engine.Utils.TextGenerators;
 using Localization;
 using Localization.Attributes;
-using Localization.LocManagement;
 using GarmeNex.SettingsPlugin;
 using GarmeNex.SettingsPlugin.Importer;
 using GarmeNex.Trail;
 using Engine.Utils;
 using System.Collections.Generic;
 using System.Drawing.Design;
-using Core.Devices.Yotta.PPT;
 
 namespace GarmeNex.Relays
 {

@@ -3,8 +3,6 @@ namespace GarmeNex.StateReaders
 	using BaseAdapter;
 	using BaseAdapter.Exceptions;
 	using Core;
-	using Core.Adapters;
-	using Core.Device.Commands;
 	using Core.DeviceTypes;
 	using Core.Events;
 	using Core.tree;

@@ -12,11 +12,9 @@ using Engine.Utils.TextGenerators;
 using Core.Controls;
 using Core.Programmers;
 using Core.Attributes;
-using Core.ConfigurationModeUpLoader;
 using Core.ConfigCreation;
 using Localization.Attributes;
 using Core.Converters;
-using Core.ErrorManager;
 
 namespace GarmeNex.Trail
 {

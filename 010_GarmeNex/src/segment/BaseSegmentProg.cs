@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Core;
-using Core.Program;
 using Core.Programmers;
 using Core.tree;
 using Engine;

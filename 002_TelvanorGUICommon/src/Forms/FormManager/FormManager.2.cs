@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 using Core;
-using Core.Management;
 
 namespace Telvanor.GUI.Common.Forms.FormManager
 {

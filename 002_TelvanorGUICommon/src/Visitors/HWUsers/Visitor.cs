@@ -4,7 +4,6 @@ using Engine.Controls.Common.Menu.Context;
 using Telvanor.GUI.Common.TreeEnvironment;
 using Core.tree;
 using Localization;
-using Core.Menu.Common.Mode;
 
 namespace Telvanor.GUI.Common.Visitors.HWUsers
 {

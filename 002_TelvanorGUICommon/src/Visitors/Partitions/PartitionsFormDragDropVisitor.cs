@@ -6,8 +6,6 @@ using Telvanor.GUI.Common.TreeEnvironment;
 using Telvanor.GUI.Common.TreeEnvironment.DragDrop;
 using Telvanor.GUI.Common.Utility;
 using Core;
-using Core.AlertZones;
-using Core.DeviceInfo;
 using Core.DeviceTypes;
 using Core.Exceptions;
 using Core.tree;

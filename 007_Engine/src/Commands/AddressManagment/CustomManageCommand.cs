@@ -9,7 +9,6 @@ using Core;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Managment;
-using Core.Managment.TreeManagment;
 using Core.Exceptions;
 using Core.DeviceTypes;
 using Crad.Windows.Forms.CommandManagment.Commands;

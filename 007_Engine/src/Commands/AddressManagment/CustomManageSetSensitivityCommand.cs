@@ -3,7 +3,6 @@ using Core.tree;
 using Core.Common;
 using Core;
 using Core.Managment;
-using Core.Managment.TreeManagment;
 using Core.Exceptions;
 using Core.DeviceTypes;
 using Crad.Windows.Forms.CommandManagment.Commands;

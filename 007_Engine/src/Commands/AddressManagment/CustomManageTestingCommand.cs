@@ -3,7 +3,6 @@ using Core.Common;
 using Core;
 using Core.Commands;
 using Core.Managment;
-using Core.Managment.TreeManagment;
 using Core.Exceptions;
 using Core.DeviceTypes;
 using Crad.Windows.Forms.CommandManagment.Commands;

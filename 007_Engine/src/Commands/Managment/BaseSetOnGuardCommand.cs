@@ -1,8 +1,6 @@
-using Core.BaseObjectModel;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Common;
-using Core.DataObjects;
 using Core.tree;
 using Localization;
 

@@ -1,10 +1,8 @@
 using System;
 using Telvanor.Configuration;
 using Core;
-using Core.BaseObjectModel;
 using Core.Commands;
 using Core.Commands.Params;
-using Core.MessageProvider;
 using Core.tree;
 using Core.tree.TreeBuilders;
 using Localization;

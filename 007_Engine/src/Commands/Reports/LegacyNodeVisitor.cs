@@ -1,6 +1,5 @@
 using Core.tree;
 using Core.tree.Utils;
-using Core.Data;
 
 namespace Commands.Reports
 {

@@ -1,7 +1,6 @@
 using System;
 using Aga.Controls.Tree;
 using Core.tree;
-using Core.tree.SupportingEntities;
 
 namespace Engine.Controls.Common
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Telvanor.Configuration;
 using Core.Commands;
-using Core.Interfaces;
 using Engine.Controls.Actions;
 using Engine.Controls.Menu;
 using Engine.MenuBuilders;

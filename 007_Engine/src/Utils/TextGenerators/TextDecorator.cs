@@ -2,7 +2,6 @@ using System;
 using System.Security.Cryptography;
 using Core.tree;
 using Core.tree.Utils;
-using Core.SignalData;
 using Core;
 using System.ComponentModel;
 using Localization;

@@ -8,7 +8,6 @@ using BaseAdapter.Exceptions;
 using Core;
 using Core.Commands;
 using Core.Common;
-using Core.Helpers;
 using Core.DeviceTypes;
 using Core.tree;
 

@@ -3,7 +3,6 @@ namespace GarmeNex.HWUsers.User
     using Core;
     using Core.Attributes;
     using Core.ConfigCreation;
-    using Core.DevicesProperties;
     using Core.Programmers;
     using Core.tree;
     using Core.Visualizer;

@@ -5,8 +5,6 @@ namespace GarmeNex.HWUsers.UserGroup
     using Core.Common;
     using Core.ConfigCreation;
     using Core.Converters;
-    using Core.DevicesProperties;
-    using Core.NotifyPropertyChanged;
     using Core.Programmers;
     using Core.tree;
     using Core.Visualizer;

@@ -1,6 +1,5 @@
 using Core.Attributes;
 using Core.DeviceTypes;
-using Core.Startup;
 using Core.tree;
 using Engine;
 using Localization;

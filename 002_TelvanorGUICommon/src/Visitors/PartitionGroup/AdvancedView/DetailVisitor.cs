@@ -2,7 +2,6 @@ using System.Linq;
 using Telvanor.Configuration;
 using Core;
 using Core.DeviceTypes;
-using Core.DeviceTypes.Common;
 using Core.tree;
 using Engine;
 using Engine.Controls.Common;

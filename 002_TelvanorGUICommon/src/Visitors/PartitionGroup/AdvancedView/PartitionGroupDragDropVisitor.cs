@@ -2,7 +2,6 @@ using Core.tree;
 using Telvanor.GUI.Common.TreeEnvironment.DragDrop;
 using Telvanor.GUI.Common.TreeEnvironment;
 using System.Collections.Generic;
-using Core.DeviceTypes.Common;
 using System.Linq;
 
 namespace Telvanor.GUI.Common.Visitors.PartitionGroup.AdvancedView

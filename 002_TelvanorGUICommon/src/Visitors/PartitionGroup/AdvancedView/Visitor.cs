@@ -1,5 +1,4 @@
 using Core.DeviceTypes;
-using Core.DeviceTypes.Common;
 using Core.tree;
 using Engine;
 using Engine.Controls.Common;

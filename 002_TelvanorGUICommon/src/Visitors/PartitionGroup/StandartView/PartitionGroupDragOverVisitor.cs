@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Telvanor.GUI.Common.TreeEnvironment;
 using GUI.Tree;
-using Core.State;
 using Core.tree;
 using Engine;
 using tree = Core.tree;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Telvanor.GUI.Common.TreeEnvironment;
-using Core.Devices;
 using Core.tree;
 using Engine;
 using Engine.Controls.Common;

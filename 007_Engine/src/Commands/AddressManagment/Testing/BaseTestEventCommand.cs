@@ -6,7 +6,6 @@ using Core.Common;
 using Core.DeviceTypes;
 using Core.Exceptions;
 using Core.Managment;
-using Core.Managment.TreeManagment;
 using Core.tree;
 using Core.Commands.Params;
 using Crad.Windows.Forms.CommandManagment.Commands;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Common;
-using Core.MessageProvider;
 using Core.tree;
 using Localization;
 using Engine.Dialogs;

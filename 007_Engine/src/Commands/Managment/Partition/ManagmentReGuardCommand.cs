@@ -5,7 +5,6 @@ using Localization;
 using Engine.Dialogs;
 using System.Windows.Forms;
 using Core;
-using Core.MessageProvider;
 using System.Collections.Generic;
 using Core.Common;
 

@@ -1,4 +1,3 @@
-using Telvanor.Extensions;
 using Core.Events;
 using Localization;
 

@@ -3,7 +3,6 @@ namespace Telvanor.GUI.Management.Controls
     using System.Windows.Forms;
 
     using Localization;
-    using Localization.Components;
 
     /// <summary>
     /// Represents Legend User Control

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Telvanor.GUI.Common.Forms.FormManager;
-using Core.IO;
 using Core.Managment;
 using DataManager;
 using Engine;

@@ -5,7 +5,6 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
     using System.Windows.Forms;
 
     using Localization;
-    using Localization.Components;
 
     public class Output : Core.Form
     {
