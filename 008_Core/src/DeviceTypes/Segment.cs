@@ -85,6 +85,8 @@ namespace Core.DeviceTypes
         [XmlIgnore]
         public bool IsNeedSynchronize { get { return isNeedSynchronize; } set { isNeedSynchronize = value; } }
 
+        public abstract IModelCounter GetCounter();
+
         public static string TypeDescription()
         {
             return LocString.KeyToString("SegmentID110");

@@ -9,15 +9,15 @@ namespace Core.Managment
 
 	public abstract partial class BaseManagment : BaseManagmentState
 	{
-		public abstract bool IsOnline { get; set; }
+		public virtual bool IsOnline { get; set; }
 
 		public abstract object GetStatusObject();
 		public abstract void InitialState(object o);
 		public abstract void InitialBreakState(object o);
 		public abstract System.Collections.Generic.List<Core.Controls.ToolTip> ProcessToolTip();
-		public abstract Color DisableColor();
-		public abstract bool IsAutomaticCheck();
-		public abstract bool IsGuardDelayEnabled();
+		public virtual Color DisableColor() { return Color.Gray; }
+		public virtual bool IsAutomaticCheck() { return false; }
+		public virtual bool IsGuardDelayEnabled() { return false; }
 		public abstract bool IsShowAutoUpdate();
 		public abstract Type StateVectorType();
 		public abstract EventFlagsType GetEventFlagsType();

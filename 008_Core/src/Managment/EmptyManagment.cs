@@ -9,6 +9,24 @@ namespace Core.Managment
             return null;
         }
 
+        public override void InitialState(object o)
+        {
+        }
+
+        public override void InitialBreakState(object o)
+        {
+        }
+
+        public override System.Collections.Generic.List<Core.Controls.ToolTip> ProcessToolTip()
+        {
+            return new System.Collections.Generic.List<Core.Controls.ToolTip>();
+        }
+
+        public override bool IsShowAutoUpdate()
+        {
+            return false;
+        }
+
         public override Type StateVectorType()
         {
             return null;

@@ -34,7 +34,7 @@ namespace Core.tree
 			base.Load(node);
 		}
 
-		public override System.Xml.XmlNode Save(System.Xml.XmlDocument document, Guid id)
+		public override global::System.Xml.XmlNode Save(global::System.Xml.XmlDocument document, Guid id)
 		{
 			XmlNode node = base.Save(document, id);
 

@@ -1,0 +1,119 @@
+using System;
+using System.ComponentModel;
+using System.Xml.Serialization;
+using Core.Programmers;
+
+namespace Core
+{
+    /// <summary>
+    ///     Информация об устройстве: адрес, адаптер, версия прошивки, программатор.
+    /// </summary>
+    [Serializable]
+    public class DeviceCustomInfo : BaseCustomInfo
+    {
+        [NonSerialized]
+        protected IAddres addres;
+        [NonSerialized]
+        protected IAddres oldAddres;
+        protected string addresType;
+        protected string adapterType;
+        protected int firmwareVersion;
+        protected int localPartition;
+        protected byte lineType;
+        protected bool isNeedSetAddress;
+        protected bool isNeedReset;
+        protected bool wasImported;
+        protected Guid adapterNode = Guid.Empty;
+        [NonSerialized]
+        private BaseProgrammer programmer;
+        [NonSerialized]
+        private BaseCheckerCRC checkerCRC;
+
+        [XmlIgnore]
+        [Browsable(false)]
+        public virtual IAddres Addres
+        {
+            get { return addres; }
+            set { addres = value; }
+        }
+
+        /// <summary>Тип адреса (его строковый идентификатор).</summary>
+        [Browsable(false)]
+        public string AddresType
+        {
+            get { return addresType; }
+            set { addresType = value; }
+        }
+
+        /// <summary>Адрес в строковом виде: сохраняется вместе с информацией.</summary>
+        [Browsable(false)]
+        public string SerialazableAddres
+        {
+            get { return addres != null ? addres.Save() : string.Empty; }
+            set { if (!string.IsNullOrEmpty(value) && addres != null) addres.Load(value); }
+        }
+
+        [Browsable(false)]
+        public virtual int FirmwareVersion
+        {
+            get { return firmwareVersion; }
+            set { firmwareVersion = value; }
+        }
+
+        /// <summary>Номер локального раздела устройства.</summary>
+        [Browsable(false)]
+        public virtual int LocalPartition
+        {
+            get { return localPartition; }
+            set { localPartition = value; }
+        }
+
+        /// <summary>Программатор устройства (по типу и версии прошивки).</summary>
+        [XmlIgnore]
+        [Browsable(false)]
+        public BaseProgrammer Programmer
+        {
+            get { return programmer ?? (programmer = DevFactory.Instance.GetProgrammer(this)); }
+            set { programmer = value; }
+        }
+
+        [XmlIgnore]
+        [Browsable(false)]
+        public BaseCheckerCRC CheckerCRC
+        {
+            get { return checkerCRC; }
+            set { checkerCRC = value; }
+        }
+
+        /// <summary>Узел адаптера, через который опрашивается сегмент.</summary>
+        public Guid GetAdapterNode()
+        {
+            return adapterNode;
+        }
+
+        public void SetAdapterNode(Guid node)
+        {
+            adapterNode = node;
+        }
+
+        /// <summary>Версия прошивки контроллера сегмента, которую требует устройство.</summary>
+        public virtual int GetRequiredKsgFirmwareVersion()
+        {
+            return 0;
+        }
+
+        /// <summary>Системе нужно несколько сегментов.</summary>
+        protected virtual bool GetSegmentsSystemType()
+        {
+            return true;
+        }
+
+        public override object Clone()
+        {
+            DeviceCustomInfo clone = (DeviceCustomInfo)base.Clone();
+            clone.programmer = null;
+            clone.checkerCRC = null;
+            return clone;
+        }
+    }
+}

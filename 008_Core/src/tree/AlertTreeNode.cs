@@ -1,0 +1,9 @@
+namespace Core.tree
+{
+    /// <summary>
+    /// Базовый класс узлов оповещателей.
+    /// </summary>
+    public class AlertTreeNode : DeviceTreeNode
+    {
+    }
+}
