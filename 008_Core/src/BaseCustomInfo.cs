@@ -16,7 +16,7 @@ namespace Core
     ///     Описывает базовый обьект системы
     /// </summary>
     [Serializable]
-    public class BaseCustomInfo : ICloneable, IManagmentItemEvent
+    public partial class BaseCustomInfo : ICloneable, IManagmentItemEvent
     {
         public BaseCustomInfo()
         {

@@ -9,7 +9,7 @@ namespace Core
     ///     Информация об устройстве: адрес, адаптер, версия прошивки, программатор.
     /// </summary>
     [Serializable]
-    public class DeviceCustomInfo : BaseCustomInfo
+    public partial class DeviceCustomInfo : BaseCustomInfo
     {
         [NonSerialized]
         protected IAddres addres;
