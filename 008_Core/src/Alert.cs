@@ -13,6 +13,8 @@ namespace Core
 {
     public class AlertRelay : Alert, IManagmentItemEvent
     {
+        private ManagmentItemEvent managmentItemEvent;
+
         public ManagmentItemEvent GetManagmentItemEvent()
         {
             return managmentItemEvent;
@@ -73,6 +75,51 @@ namespace Core
     [Serializable]
     public class Alert : BaseOutputInfo, IAlert, IContainRelayNormalMode
     {
+        /// <summary>
+        /// Тип оповещателя
+        /// </summary>
+        protected byte alertType;
+
+        /// <summary>
+        /// Группы реле, включаемые оповещателем (узел реле - задержка включения)
+        /// </summary>
+        protected Controls.SerializableDictionary<Guid, int> group1;
+        protected Controls.SerializableDictionary<Guid, int> group2;
+        protected Controls.SerializableDictionary<Guid, int> group3;
+
+        /// <summary>
+        /// Режим работы: группа реле или зона оповещения
+        /// </summary>
+        protected AlertMode mode;
+
+        /// <summary>
+        /// Текстовое описание оповещения
+        /// </summary>
+        protected string alerts;
+
+        /// <summary>
+        /// Варианты задержки включения (номер - текст)
+        /// </summary>
+        protected Dictionary<int, string> delays;
+
+        protected bool filterAlarm;
+        protected bool filterFire;
+        protected bool filterBrake;
+        protected bool filterOn;
+        protected bool filterOff;
+        protected byte normalMode;
+        protected byte limitDuration;
+
+        /// <summary>
+        /// Номер расширителя (радиосистема)
+        /// </summary>
+        protected int expanderNumber;
+
+        /// <summary>
+        /// Номер датчика (радиосистема)
+        /// </summary>
+        protected int sensorNumber;
+
         protected Alert()
         {
             alertType = 32;
@@ -123,7 +170,7 @@ namespace Core
         {
             DropProgrammed();
 
-            if (ConfigModeSingle.GetMode() != Mode.NormalWork)
+            if (ConfigModeSingle.GetMode() != ConfigCreation.Mode.NormalWork)
                 return;
 
             if (mode == AlertMode.AlertZone) return;

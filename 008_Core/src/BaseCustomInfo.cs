@@ -260,10 +260,13 @@ namespace Core
         }
 
         /// <summary>Сбросить признак "запрограммировано", если значение свойства меняется.</summary>
-        protected void DropProgrammed(object oldValue, object newValue)
+        /// <returns>Значение меняется.</returns>
+        protected bool DropProgrammed(object oldValue, object newValue)
         {
-            if (!Equals(oldValue, newValue))
-                DropProgrammed();
+            if (Equals(oldValue, newValue))
+                return false;
+            DropProgrammed();
+            return true;
         }
 
         /// <summary>Сбросить признак "запрограммировано" у контроллера сегмента объекта.</summary>

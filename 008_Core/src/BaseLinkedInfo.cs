@@ -17,6 +17,16 @@ namespace Core
     [Serializable]
     public class BaseLinkedInfo : BaseCustomInfo, ILinkedInfo
     {
+        /// <summary>
+        /// Объекты, работу которых задает текущий (связи "вниз"); сохраняются вместе с информацией
+        /// </summary>
+        public List<Guid> childLinkedEntities;
+
+        /// <summary>
+        /// Объекты, задающие работу текущему (связи "вверх"); сохраняются вместе с информацией
+        /// </summary>
+        public List<Guid> ownerLinkedEntities;
+
         protected BaseLinkedInfo()
         {
             childLinkedEntities = new List<Guid>();

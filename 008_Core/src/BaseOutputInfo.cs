@@ -15,6 +15,27 @@ namespace Core
     [Serializable]
     public class BaseOutputInfo : BaseLinkedInfo
     {
+        /// <summary>
+        /// Номер группы реле (-1 - не входит в группу)
+        /// </summary>
+        protected int relayGroup;
+
+        /// <summary>
+        /// Сырые данные для прошивки
+        /// </summary>
+        protected byte[] rawData;
+
+        /// <summary>
+        /// Сырые дополнительные данные для прошивки
+        /// </summary>
+        protected byte[] rawAdditionParam;
+
+        /// <summary>
+        /// Тип и подтип устройства, которому принадлежит объект
+        /// </summary>
+        protected byte parentType;
+        protected byte parentSubType;
+
         protected BaseOutputInfo()
         {
             relayGroup = -1;

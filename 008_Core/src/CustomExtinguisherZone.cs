@@ -6,6 +6,11 @@ namespace Core
 {
 	public abstract class CustomExtinguisherZone : CustomRelayGroup
 	{
+		/// <summary>
+		/// Номер группы разделов пожаротушения зоны (-1 - нет)
+		/// </summary>
+		protected int extinguisherPartitionGroup;
+
 		protected CustomExtinguisherZone()
 		{
 			extinguisherPartitionGroup = -1;

@@ -9,6 +9,16 @@ namespace Core
 	[Serializable]
 	public class CustomPartition : BaseLinkedInfo
 	{
+		/// <summary>
+		/// Вид раздела: пока в разделе ничего нет, он пустой
+		/// </summary>
+		protected PartitionTypes partitionType = PartitionTypes.EmptyPartition;
+
+		/// <summary>
+		/// Номер раздела устройства, с которым связан раздел (-1 - не связан)
+		/// </summary>
+		protected int lonPartition = -1;
+
 		[PropertyOrder(120)]
 		[ReadOnly(true)]
 		[DisplayNameLoc("@+DeviceCustomInfoID721")]

@@ -6,6 +6,16 @@ namespace Core
 {
 	public class CustomPartitionGroup : BaseLinkedInfo
 	{
+		/// <summary>
+		/// Номер группы разделов в системе
+		/// </summary>
+		protected int globalNumber;
+
+		/// <summary>
+		/// Номер связанной группы выходов (-1 - нет)
+		/// </summary>
+		protected int linkedOutputGroupNumber;
+
 		public CustomPartitionGroup() : base()
 		{
 			linkedOutputGroupNumber = -1;

@@ -538,6 +538,28 @@ namespace Core
         {
             public int Type { get; set; }
             public int Subtype { get; set; }
+
+            public UnknownDeviceTypeException(int type, int subtype)
+                : base(string.Format("Неизвестный тип устройства {0}:{1}", type, subtype))
+            {
+                Type = type;
+                Subtype = subtype;
+            }
+        }
+
+        /// <summary>Для типа информации не зарегистрирован тип узла дерева.</summary>
+        public class TreeNodeForInfoDontExisitsException : Exception
+        {
+            public TreeNodeForInfoDontExisitsException(Type infoType)
+                : base("Не зарегистрирован узел дерева для " + infoType)
+            {
+            }
+        }
+
+        /// <summary>Префикс пространства имён XML для информаций старых версий.</summary>
+        public string Namespace
+        {
+            get { return "core"; }
         }
 
     }

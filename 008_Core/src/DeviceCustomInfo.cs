@@ -24,6 +24,19 @@ namespace Core
         protected bool isNeedReset;
         protected bool wasImported;
         protected Guid adapterNode = Guid.Empty;
+        protected string macAddres;
+        protected bool control_OP;
+        protected bool control_RP;
+        protected bool control_FLT;
+        protected bool ban_FLT;
+        protected byte control_freq;
+        protected byte segment_control_freq;
+        protected string descrControlFreq;
+        protected string descrSegmentControlFreq;
+        protected int hwServer;
+        protected bool isNeedSynchronize;
+        protected bool synchroTime;
+        protected byte[] cryptoKey;
         [NonSerialized]
         private BaseProgrammer programmer;
         [NonSerialized]
@@ -66,6 +79,17 @@ namespace Core
         {
             get { return localPartition; }
             set { localPartition = value; }
+        }
+
+        /// <summary>Задать тип и подтип устройства (при создании по описанию).</summary>
+        public void SetType(byte value)
+        {
+            type = value;
+        }
+
+        public void SetSubType(byte value)
+        {
+            subType = value;
         }
 
         /// <summary>Программатор устройства (по типу и версии прошивки).</summary>

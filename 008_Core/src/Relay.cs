@@ -26,7 +26,7 @@ namespace Core
     public class Relay : BaseOutputInfo, IContainRelayNormalMode, IManagmentItemEvent
     {
         private bool isDenyEnable;
-        private byte relayType;
+        protected byte relayType;
         private bool guardAndPanicAlarm;
         private bool compulsionAlarm;
         private bool fireAlarm;
@@ -40,6 +40,30 @@ namespace Core
         private byte delayDuration;
         private byte limitDuration;
         private ManagmentItemEvent managmentItemEvent;
+
+        /// <summary>
+        /// Группы разделов, по которым реле разрешено включаться
+        /// </summary>
+        [Browsable(false)]
+        public NotifyList<IndicatedItem> AllowPartitionGroups { get; set; }
+
+        /// <summary>
+        /// Группы разделов, по которым реле запрещено включаться
+        /// </summary>
+        [Browsable(false)]
+        public NotifyList<IndicatedItem> DenyPartitionGroups { get; set; }
+
+        /// <summary>
+        /// Разделы, по которым реле разрешено включаться
+        /// </summary>
+        [Browsable(false)]
+        public NotifyList<IndicatedItem> AllowPartitions { get; set; }
+
+        /// <summary>
+        /// Разделы, по которым реле запрещено включаться
+        /// </summary>
+        [Browsable(false)]
+        public NotifyList<IndicatedItem> DenyPartitions { get; set; }
 
         protected Relay()
         {

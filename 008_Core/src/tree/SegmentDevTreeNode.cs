@@ -89,7 +89,7 @@ namespace Core.tree
 		#region public Node Methods
 		public override CustomTreeNode AddNode(string name, string key)
 		{
-			System.Type t = DevFactory.Instance.GetCustomInfoTypeByKey(key);
+			global::System.Type t = DevFactory.Instance.GetCustomInfoTypeByKey(key);
 			if (!t.IsSubclassOf(typeof(SignalLinePlugClass)))
 				return null;
 
