@@ -260,7 +260,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					break;
 				case DataManagerCommand.Delete:
@@ -273,7 +273,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					node.SetTreeHelper(dataModel);
 					node.Info.Clear();
 					InsertNode(node);
@@ -288,7 +288,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					RegisterNewSegment(node);
 					InsertNode(node);
 					break;
@@ -303,7 +303,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					RegisterLonDeviceAddress(node);
 					InsertNode(node);
 					break;
@@ -319,7 +319,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					RegisterLonDeviceAddress(node);
 					InsertNode(node);
 					DeleteProgrammedForSegmentController(node);
@@ -372,10 +372,10 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					if (ConfigModeSingle.GetMode() == Mode.SYSTEM && node.Nodes.OfType<StrelecRROPAlertRelay>().Any() == false)
 					{
-						NodePreparingVisitor.Run(node.ParentNode, node, LoadingTypes.REQUEST_DATA, new SystemTreeBuilder());
+						NodePreparingVisitor.Run(node.ParentNode, node, LoadingTypes.FixNode, new SystemTreeBuilder());
 					}
 
 					InsertNode(node);
@@ -420,7 +420,7 @@ namespace DataManager
 		{
 			switch (context)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					break;
 				case DataManagerCommand.Delete:
@@ -433,7 +433,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					if (ConfigModeSingle.GetMode() == Mode.LON)
 					{
@@ -470,11 +470,11 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					int relaysCount;
 					if (ConfigModeSingle.GetMode() == Mode.SYSTEM)
 					{
-						if (node.Info.HasOwnRelays(out relaysCount) && node.Nodes.Count < relaysCount) NodePreparingVisitor.Run(node.ParentNode, node, LoadingTypes.REQUEST_RELAYS, new SystemTreeBuilder());
+						if (node.Info.HasOwnRelays(out relaysCount) && node.Nodes.Count < relaysCount) NodePreparingVisitor.Run(node.ParentNode, node, LoadingTypes.FixNode, new SystemTreeBuilder());
 					}
 
 					if (ConfigModeSingle.GetMode() == Mode.LON)
@@ -506,7 +506,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					break;
 				case DataManagerCommand.Delete:
@@ -519,7 +519,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					break;
 				case DataManagerCommand.Delete:
@@ -533,7 +533,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					DeleteProgrammedForSegmentController(node);
 					if (ConfigModeSingle.GetMode() == Mode.LON)
@@ -601,7 +601,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					var parent = GetOwnerSegmentDevice(node);
 					node.GetRelayInfo().DeviceNumber = (parent != null) ? parent.Info.Number : -1;
@@ -624,7 +624,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					DeleteProgrammedForSegmentController(node);
 					if (ConfigModeSingle.GetMode() == Mode.LON)
@@ -669,7 +669,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					nodeCollector.GetGlobalGroups().Add(node.Guid, node);
 					InsertNode(node);
 					break;
@@ -685,7 +685,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					DeleteProgrammedForSegmentController(node);
 					break;
@@ -719,7 +719,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					DeleteProgrammedForSegmentController(node);
 					break;
@@ -745,7 +745,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					DeleteProgrammedForSegmentController(node);
 					break;
@@ -760,7 +760,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					DeleteProgrammedForSegmentController(node);
 					if (ConfigModeSingle.GetMode() == Mode.LON || !node.UserInfo.GetOwnerEntities().ListAny())
@@ -787,7 +787,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					break;
 				case DataManagerCommand.Delete:
@@ -801,7 +801,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					if (node.GetDeviceInfo().LocalPartition <= 0) return;
 					Bshes8PartitionTreeNode localPartition = null;
@@ -826,7 +826,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					var dev = (SegmentDevTreeNode)node.ParentNode;
 					foreach (CustomTreeNode child in dev.Nodes)
 					{
@@ -839,7 +839,7 @@ namespace DataManager
 					int temp;
 					if (ConfigModeSingle.GetMode() == Mode.SYSTEM && node.Info.HasOwnRelays(out temp) && node.Nodes.Count < temp)
 					{
-						NodePreparingVisitor.Run(node.ParentNode, node, LoadingTypes.REQUEST_RELAYS, new SystemTreeBuilder());
+						NodePreparingVisitor.Run(node.ParentNode, node, LoadingTypes.FixNode, new SystemTreeBuilder());
 					}
 					InsertNode(node);
 					if (ConfigModeSingle.GetMode() == Mode.LON)
@@ -861,7 +861,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					break;
 				case DataManagerCommand.Delete:
@@ -875,7 +875,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					break;
 				case DataManagerCommand.Delete:
@@ -889,7 +889,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					if (node.GetDeviceInfo().LocalPartition <= 0) return;
 					BR3PartitionTreeNode localPartition = null;
@@ -914,7 +914,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					var parent = GetOwnerSegmentDevice(node);
 					node.GetRelayInfo().DeviceNumber = (parent != null) ? parent.Info.Number : -1;
@@ -937,7 +937,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					if (ConfigModeSingle.GetMode() != Mode.LON) return;
 					if (node.Info.Number > 7) return;
@@ -984,7 +984,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					if (node.GetDeviceInfo().LocalPartition <= 0) return;
 					StartPartitionTreeNode localPartition = null;
@@ -1009,7 +1009,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					if (ConfigModeSingle.GetMode() == Mode.LON)
 					{
@@ -1032,7 +1032,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					var parent = GetOwnerSegmentDevice(node);
 					node.GetRelayInfo().DeviceNumber = (parent != null) ? parent.Info.Number : -1;
@@ -1083,7 +1083,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					DeleteProgrammedForSegmentController(node);
 					if (ConfigModeSingle.GetMode() == Mode.LON)
@@ -1132,7 +1132,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					node.DropProgrammed();
 					break;
@@ -1146,7 +1146,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					var parent = GetOwnerSegmentDevice(node);
 					node.GetRelayInfo().DeviceNumber = (parent != null) ? parent.Info.Number : -1;
@@ -1169,7 +1169,7 @@ namespace DataManager
 		{
 			switch (command)
 			{
-				case DataManagerCommand.Insert:
+				case DataManagerCommand.Add:
 					InsertNode(node);
 					break;
 				case DataManagerCommand.Delete:
@@ -1228,7 +1228,7 @@ namespace DataManager
 			{
 				try
 				{
-					treeNode.AcceptVisitor(DataManagerCommand.Insert, this);
+					treeNode.AcceptVisitor(DataManagerCommand.Add, this);
 				}
 				catch (UndefNodeException)
 				{

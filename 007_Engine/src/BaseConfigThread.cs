@@ -916,8 +916,8 @@ namespace Engine
 			byte[] array = new byte[32];
 			int num = 0;
 			int num2 = 0;
-			DataMapType dataMapType = DataMapType.None;
-			DataMapType b = DataMapType.None;
+			DataMapType dataMapType = DataMapType.NoSet;
+			DataMapType b = DataMapType.NoSet;
 			int num3 = 0;
 			List<DataMap> list = new List<DataMap>();
 			int num4 = 0;
@@ -980,7 +980,7 @@ namespace Engine
 							num10 += num;
 							this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
 							num = 0;
-							dataMapType = DataMapType.None;
+							dataMapType = DataMapType.NoSet;
 							num11 = 32;
 						}
 					}
@@ -1044,8 +1044,8 @@ namespace Engine
 			byte[] array = new byte[32];
 			int num = 0;
 			int num2 = 0;
-			DataMapType dataMapType = DataMapType.None;
-			DataMapType b = DataMapType.None;
+			DataMapType dataMapType = DataMapType.NoSet;
+			DataMapType b = DataMapType.NoSet;
 			int num3 = 0;
 			List<DataMap> list = new List<DataMap>();
 			int num4 = 0;
@@ -1108,7 +1108,7 @@ namespace Engine
 							num10 += num;
 							this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
 							num = 0;
-							dataMapType = DataMapType.None;
+							dataMapType = DataMapType.NoSet;
 							num11 = 32;
 						}
 					}
@@ -1123,7 +1123,7 @@ namespace Engine
 						num10 += num;
 						this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
 						num = 0;
-						dataMapType = DataMapType.None;
+						dataMapType = DataMapType.NoSet;
 						num11 = 32;
 					}
 					if (num12 > num11)
@@ -1279,11 +1279,11 @@ namespace Engine
 			this.writed_readed++;
 			switch (mapType)
 			{
-			case DataMapType.ROM:
+			case DataMapType.IntROM:
 				return this.adapter.ReadROM(addres, size, offset);
 			case DataMapType.ExtROM:
 				return this.adapter.ReadExtROM(addres, size, offset);
-			case DataMapType.RAM:
+			case DataMapType.IntRAM:
 				return this.adapter.ReadRAM(addres, size, offset);
 			case DataMapType.ExtRAM:
 				return this.adapter.ReadExtRAM(addres, size, offset);
@@ -1313,7 +1313,7 @@ namespace Engine
 					Array.Copy(data, 0, array, 0, num3);
 					switch (mapType)
 					{
-					case DataMapType.ROM:
+					case DataMapType.IntROM:
 						flag = this.adapter.WriteROM(addres, array, num3, offset);
 						this.writed_readed++;
 						break;
@@ -1332,7 +1332,7 @@ namespace Engine
 					Array.Copy(data, num3, array, 0, num4);
 					switch (mapType)
 					{
-					case DataMapType.ROM:
+					case DataMapType.IntROM:
 						flag = this.adapter.WriteROM(addres, array, num4, offset + num3);
 						this.writed_readed++;
 						break;
@@ -1347,7 +1347,7 @@ namespace Engine
 				{
 					switch (mapType)
 					{
-					case DataMapType.ROM:
+					case DataMapType.IntROM:
 						flag = this.adapter.WriteROM(addres, data, size, offset);
 						this.writed_readed++;
 						break;

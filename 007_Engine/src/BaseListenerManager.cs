@@ -521,7 +521,7 @@ namespace Engine
         {
             switch (typeMapType)
             {
-                case DataMapType.Ram:
+                case DataMapType.IntRAM:
                     return ApplicationManager.Instance.GetAdapter(segmentGuid).ReadRAM(addres, sizeBytes, offset);
                 case DataMapType.Flash:
                     return ApplicationManager.Instance.GetAdapter(segmentGuid).ReadExtRAM(addres, sizeBytes, offset);
@@ -687,8 +687,8 @@ namespace Engine
             lock (lockObj)
             {
                 if (!GetSystemServerConnection() &&
-                    internalEvent.EventType != InternalEventType.SystemServerConnect &&
-                    internalEvent.EventType != InternalEventType.HardwareServerConnect &&
+                    internalEvent.EventType != InternalEventType.SystemServerCommunicationRestore &&
+                    internalEvent.EventType != InternalEventType.Connect &&
                     internalEvent.EventType != InternalEventType.GuardantKeyFound &&
                     internalEvent.EventType != InternalEventType.GuardantKeyNotFound &&
                     internalEvent.EventType != InternalEventType.SystemServerGuardantOutOfLicense)
@@ -700,7 +700,7 @@ namespace Engine
                 {
                     switch (internalEvent.EventType)
                     {
-                        case InternalEventType.SystemServerConnect:
+                        case InternalEventType.SystemServerCommunicationRestore:
                             systemServerConnection = true;
                             foreach (var readingSegment in readingSegments.Values)
                             {
@@ -708,7 +708,7 @@ namespace Engine
                             }
                             RaiseChangeSystemState(internalEvent);
                             break;
-                        case InternalEventType.SystemServerDisconnect:
+                        case InternalEventType.SystemServerCommunicationError:
                             systemServerConnection = false;
                             foreach (var readingSegment in readingSegments.Values)
                             {
@@ -738,21 +738,21 @@ namespace Engine
 
                 if (readingSegments[internalEvent.GetSegment()].HardwareServerError &&
                     internalEvent.EventType != InternalEventType.ConnectCheckSuccess &&
-                    internalEvent.EventType != InternalEventType.HardwareServerConnect)
+                    internalEvent.EventType != InternalEventType.Connect)
                 {
                     return;
                 }
 
                 if (readingSegments[internalEvent.GetSegment()].GuardantKeyNotFound &&
                     internalEvent.EventType != InternalEventType.GuardantKeyFound &&
-                    internalEvent.EventType != InternalEventType.HardwareServerConnect)
+                    internalEvent.EventType != InternalEventType.Connect)
                 {
                     return;
                 }
 
                 switch (internalEvent.EventType)
                 {
-                    case InternalEventType.HardwareServerConnect:
+                    case InternalEventType.Connect:
                         systemServerConnection = true;
                         SetNewState(internalEvent, true, false, string.Empty, false, false, null, false, null, false);
                         break;
@@ -768,8 +768,8 @@ namespace Engine
                     case InternalEventType.ConnectCheckSuccess:
                         SetNewState(internalEvent, null, null, string.Empty, false, false, null, null, false, false);
                         break;
-                    case InternalEventType.HardwareServerDisconnect:
-                    case InternalEventType.HardwareServerGuardantOutOfLicense:
+                    case InternalEventType.Disconnect:
+                    case InternalEventType.OutOfLicense:
                         SetNewState(internalEvent, true, true, internalEvent.Message, null, null, null, null, null, false);
                         break;
                     case InternalEventType.SendDataError:
@@ -778,10 +778,10 @@ namespace Engine
                     case InternalEventType.Data:
                         SetNewState(internalEvent, null, null, null, null, null, null, true, null, false);
                         break;
-                    case InternalEventType.SystemCrcSuccess:
+                    case InternalEventType.CorrectCRC:
                         SetNewState(internalEvent, null, null, null, null, null, null, null, false, false);
                         break;
-                    case InternalEventType.SystemCrcError:
+                    case InternalEventType.IncorrectCRC:
                         SetNewState(internalEvent, null, null, null, null, null, null, null, true, false);
                         break;
                     case InternalEventType.TlmStop:

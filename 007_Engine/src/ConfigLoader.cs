@@ -334,7 +334,7 @@ namespace Engine {
             bool programmed = false;
             System.Collections.Generic.List<Core.tree.CustomTreeNode> lonPartitions = dc.GetLonPartitions(segmentNode);
             foreach (Core.tree.LonPartitionTreeNode lonPartition in lonPartitions) {
-                if (lonPartition.PartitionInfo.PartitionType != Core.PartitionTypes.Virtual)
+                if (lonPartition.PartitionInfo.PartitionType != Core.PartitionTypes.PartitionContainer)
                     continue;
                 foreach (Guid childEntityGuid in lonPartition.GetChildEntities()) {
                     Core.tree.StreletcPartitionTreeNode node =

@@ -508,7 +508,7 @@ namespace Engine
             var partitions = dc.GetLonPartitions(segment);
             foreach (LonPartitionTreeNode partition in partitions)
             {
-                if (partition.PartitionInfo.PartitionType != PartitionTypes.Streletc)
+                if (partition.PartitionInfo.PartitionType != PartitionTypes.PartitionContainer)
                     continue;
                 foreach (Guid childGuid in partition.GetChildEntities())
                 {

@@ -398,7 +398,7 @@ namespace Engine
             CustomTreeNode node = dataModel.GetNode(enumerator.Current.NodeGuid);
             if (node != null)
             {
-                List<Guid> guids = DevFactory.Instance.GetCommandsFromCustomInfo(node.Info.GetType(), CommandType.DeleteNode, ViewMode);
+                List<Guid> guids = DevFactory.Instance.GetCommandsFromCustomInfo(node.Info.GetType(), CommandType.Remove, ViewMode);
                 if (guids.Count == 0)
                     return;
                 RemoveNode command = DevFactory.Instance.GetCommand(guids[0]) as RemoveNode;
@@ -739,7 +739,7 @@ namespace Engine
             {
                 node = groupNode;
                 
-                if (node.GetIndicatedType() == IndicatedType.Unindicated)
+                if (node.GetIndicatedType() == IndicatedType.NoIndication)
                     continue;
 
                 list.Add(node);
@@ -1256,7 +1256,7 @@ namespace Engine
             foreach (DeviceTreeNode tmpNode in GetDevices(this, segmentGuid))
             {
                 node = tmpNode;
-                if ((node.State & TreeNodeState.Programmed) == TreeNodeState.Programmed)
+                if ((node.State & TreeNodeState.WasProgrammed) == TreeNodeState.WasProgrammed)
                     continue;
                 return false;
             }
@@ -1282,7 +1282,7 @@ namespace Engine
                 var nodeGuids = node.Info.GetRelatedElementsDown();
                 foreach (Guid zoneGuid in nodeGuids)
                 {
-                    if ((GetNode(this, zoneGuid).State & TreeNodeState.Programmed) != TreeNodeState.Programmed)
+                    if ((GetNode(this, zoneGuid).State & TreeNodeState.WasProgrammed) != TreeNodeState.WasProgrammed)
                     {
                         success = false;
                         break;
@@ -1295,7 +1295,7 @@ namespace Engine
             foreach (CustomTreeNode segment in GetSegments(this, Guid.Empty))
             {
                 var ksg = GetSegmentControllerNode(this, segment.Guid);
-                if (ksg.Guid != ksgGuid && (ksg.State & TreeNodeState.Programmed) != TreeNodeState.Programmed)
+                if (ksg.Guid != ksgGuid && (ksg.State & TreeNodeState.WasProgrammed) != TreeNodeState.WasProgrammed)
                 {
                     success = false;
                     break;
@@ -1320,7 +1320,7 @@ namespace Engine
                 var nodeGuids = node.Info.GetRelatedElementsDown();
                 foreach (Guid zoneGuid in nodeGuids)
                 {
-                    if ((GetNode(this, zoneGuid).State & TreeNodeState.Programmed) != TreeNodeState.Programmed)
+                    if ((GetNode(this, zoneGuid).State & TreeNodeState.WasProgrammed) != TreeNodeState.WasProgrammed)
                     {
                         success = false;
                         break;
@@ -1333,7 +1333,7 @@ namespace Engine
             foreach (CustomTreeNode segment in GetSegments(this, Guid.Empty))
             {
                 var ksg = GetSegmentControllerNode(this, segment.Guid);
-                if (ksg.Guid != ksgGuid && (ksg.State & TreeNodeState.Programmed) != TreeNodeState.Programmed)
+                if (ksg.Guid != ksgGuid && (ksg.State & TreeNodeState.WasProgrammed) != TreeNodeState.WasProgrammed)
                 {
                     success = false;
                     break;
@@ -1609,7 +1609,7 @@ namespace Engine
                     var systemInfo = node.Info as Core.DeviceTypes.System;
                     var currMngInfo = new Core.Managment.BaseManagmentInfo();
                     var appMngInfo = ApplicationManager.Instance.ManagmentInfo;
-                    tmp_res = GetTreeBuilder().LoadStructure(text, LoadingTypes.Import, currMngInfo );
+                    tmp_res = GetTreeBuilder().LoadStructure(text, LoadingTypes.Loading, currMngInfo );
                     if (((CustomTreeNode)tmp_res.Nodes[0]).Info.Number != ((CustomTreeNode)((TreeNode)GetRootNode(this)).Nodes[0]).Info.Number)
                     {
                        
@@ -1773,14 +1773,14 @@ namespace Engine
                                         
                                         if (indicatedTreeNode != null)
                                         {
-                                            if (indicatedTreeNode.GetIndicatedType() == IndicatedType.Partition)
+                                            if (indicatedTreeNode.GetIndicatedType() == IndicatedType.LonPartition)
                                             {
                                                     if (currMngInfo.ZoomPartitions != appMngInfo.ZoomPartitions || currMngInfo.ViewPartitions != appMngInfo.ViewPartitions )
                                                         Reposition(indicatedTreeNode, currMngInfo.ZoomPartitions, currMngInfo.ViewPartitions,
                                                                    appMngInfo.ZoomPartitions, appMngInfo.ViewPartitions);
                                             }
                                             
-                                            if (indicatedTreeNode.GetIndicatedType() == IndicatedType.Particular)
+                                            if (indicatedTreeNode.GetIndicatedType() == IndicatedType.LonPartitionGroup)
                                             {
                                             
                                                     if (currMngInfo.ZoomGroupPartitions != appMngInfo.ZoomGroupPartitions || currMngInfo.ViewGroupPartitions != appMngInfo.ViewGroupPartitions)
@@ -1789,14 +1789,14 @@ namespace Engine
                                             
                                             }
 
-                                            if (indicatedTreeNode.GetIndicatedType() == IndicatedType.Rele)
+                                            if (indicatedTreeNode.GetIndicatedType() == IndicatedType.LonRelayGroup)
                                             {
                                                     if (currMngInfo.ZoomGroupRelay != appMngInfo.ZoomGroupRelay || currMngInfo.ViewGroupRelay != appMngInfo.ViewGroupRelay)
                                                         Reposition(indicatedTreeNode, currMngInfo.ZoomGroupRelay, currMngInfo.ViewGroupRelay,
                                                                    appMngInfo.ZoomGroupRelay, appMngInfo.ViewGroupRelay);
                                             }
                                             
-                                            if (indicatedTreeNode.GetIndicatedType() == IndicatedType.Extinguisher)
+                                            if (indicatedTreeNode.GetIndicatedType() == IndicatedType.ExtinguisherGroup)
                                             {
                                                 
                                                     if (currMngInfo.ZoomExtinguishers != appMngInfo.ZoomExtinguishers || currMngInfo.ViewExtinguishers != appMngInfo.ViewExtinguishers)
@@ -2258,7 +2258,7 @@ namespace Engine
                         user.UserInfo.PasswordType = 0;
                         user.UserInfo.Password = new byte[] {0x01, 0x01, 0x01, 0x01, 0xFF, 0xFF};
                         user.RenameNode(string.Empty, false);
-                        GetSegmentControllerNode(this, segment.Guid).State &= ~TreeNodeState.Programmed; // для того, чтобы не происходило поитного программирования 
+                        GetSegmentControllerNode(this, segment.Guid).State &= ~TreeNodeState.WasProgrammed; // для того, чтобы не происходило поитного программирования 
                         var retVal= SetCurrentUser(user, appType);
                         return retVal;
                     }
@@ -2322,7 +2322,7 @@ namespace Engine
                     user.UserInfo.Login = LocString.KeyToString("UserLoqinFIO");
                     foreach (var segment in dataModel.GetSegments())
                     {
-                        GetSegmentControllerNode(this, segment.Guid).State &= ~TreeNodeState.Programmed; // для того, чтобы не происходило поитного программирования 
+                        GetSegmentControllerNode(this, segment.Guid).State &= ~TreeNodeState.WasProgrammed; // для того, чтобы не происходило поитного программирования 
                     }
                     return SetCurrentUser(user, appType);
                 }
@@ -2373,8 +2373,8 @@ namespace Engine
             HWUserGroup group = ((CustomTreeNode)node).ParentNode.Info as HWUserGroup;
             UserRights rights = UserRights.Filter;
             if (group.ConfigEnable)
-                rights |= UserRights.Config;
-            if (appType == ApplicationType.User && (rights & UserRights.Config) != UserRights.Config)
+                rights |= UserRights.Configuration;
+            if (appType == ApplicationType.Configurator && (rights & UserRights.Configuration) != UserRights.Configuration)
                 return false;
             Telvanor.Configuration.Configuration.Instance.CurrentUser =
                 new ApplicationUser(user.Number, user.Login, user.Password, rights) { Guid = ((CustomTreeNode)node).Guid };

@@ -79,7 +79,7 @@ namespace Engine
             if (controlTreeNode != null)
             {
                 var adapterType = ((Segment) controlTreeNode.Segment.Info).AdapterType;
-                if (adapterType == BaseConstants.UiDirect && ApplicationManager.Instance.ApplicationType != ApplicationType.Server)
+                if (adapterType == BaseConstants.UiDirect && ApplicationManager.Instance.ApplicationType != ApplicationType.HardwareServer)
                 {
                     CloseCommandAdapter(command);
                 }
@@ -111,7 +111,7 @@ namespace Engine
                 try
                 {
                     baseCommand.ProcessCommand(pairGuids, parameters);
-                    if (baseCommand.GetResult().GetState() == CommandResultState.Success)
+                    if (baseCommand.GetResult().GetState() == CommandResultState.Ok)
                     {
                         var nextCommand = baseCommand.GetNextCommand();
                         if (nextCommand != null)
@@ -177,7 +177,7 @@ namespace Engine
 
         protected virtual Boolean Run(BaseCommand baseCommand, IEnumerable<PairGuids> pairGuids, Boolean freeAdapter, BaseParams parameters)
         {
-            if (CommandExecutor != null && baseCommand.GetRunType() == RunType.Client)
+            if (CommandExecutor != null && baseCommand.GetRunType() == RunType.ClientSide)
                 return CommandExecutor.ExecuteCommand(baseCommand.Guid, pairGuids, parameters);
 
             var returnValue = true;

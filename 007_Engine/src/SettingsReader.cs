@@ -240,7 +240,7 @@ namespace Engine
                     crcMaps = info.CheckerCRC.GetLoadDataMaps();
                     this.ReadDataMaps(info, crcMaps);
 
-                    controller.State &= ~TreeNodeState.Programmmed;
+                    controller.State &= ~TreeNodeState.WasProgrammed;
                 }
                 else
                 {

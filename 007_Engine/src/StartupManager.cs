@@ -90,7 +90,7 @@ namespace Engine
                 return false;
             }
 
-            return this.readers[segmentGuid].GetState() != StateReaderState.NotCreated;
+            return this.readers[segmentGuid].GetState() != StateReaderState.Stoped;
         }
 
         public bool IsPaused(Guid segmentGuid)

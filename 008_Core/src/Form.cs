@@ -28,7 +28,8 @@ namespace Core
 		}
 		public static bool IsService(uint pID)
 		{
-			return !Environment.UserInteractive;
+			// Mono always reports UserInteractive == false: only Windows can tell a service apart
+			return !Environment.UserInteractive && Environment.OSVersion.Platform == PlatformID.Win32NT;
 		}
 		public new void Show()
 		{
@@ -45,7 +46,7 @@ namespace Core
 			{
 				return;
 			}
-			throw new ApplicationException(Core.Logger.LoggerSingleton.Instance.Logger.Error(758192395u, new object[0]));
+			throw new ApplicationException(Core.Logger.LoggerSingleton.Instance.Logger.Error("Form cannot be shown: the process runs as a service", new object[0]));
 		}
 		public new DialogResult ShowDialog()
 		{
@@ -63,7 +64,7 @@ namespace Core
 				{
 					return DialogResult.Ignore;
 				}
-				throw new ApplicationException(Core.Logger.LoggerSingleton.Instance.Logger.Error(758192395u, new object[0]));
+				throw new ApplicationException(Core.Logger.LoggerSingleton.Instance.Logger.Error("Form cannot be shown: the process runs as a service", new object[0]));
 			}
 			return base.ShowDialog();
 		}
@@ -80,7 +81,7 @@ namespace Core
 			}
 			if (!this.IsAllowed_)
 			{
-				throw new ApplicationException(Core.Logger.LoggerSingleton.Instance.Logger.Error(758192528u, new object[0]));
+				throw new ApplicationException(Core.Logger.LoggerSingleton.Instance.Logger.Error("Form cannot be hidden: the process runs as a service", new object[0]));
 			}
 		}
 		public override void Refresh()
@@ -96,7 +97,7 @@ namespace Core
 			}
 			if (!this.IsAllowed_)
 			{
-				throw new ApplicationException(Core.Logger.LoggerSingleton.Instance.Logger.Error(758192489u, new object[0]));
+				throw new ApplicationException(Core.Logger.LoggerSingleton.Instance.Logger.Error("Form cannot be drawn: the process runs as a service", new object[0]));
 			}
 		}
 		public new DialogResult ShowDialog(System.Windows.Forms.Form dialog)
@@ -111,7 +112,7 @@ namespace Core
 				{
 					return DialogResult.Ignore;
 				}
-				throw new ApplicationException(Core.Logger.LoggerSingleton.Instance.Logger.Error(758192574u, new object[0]));
+				throw new ApplicationException(Core.Logger.LoggerSingleton.Instance.Logger.Error("Dialog cannot be shown: the process runs as a service", new object[0]));
 			}
 			else
 			{
@@ -131,7 +132,7 @@ namespace Core
 			}
 			if (!this.IsAllowed_)
 			{
-				throw new ApplicationException(Core.Logger.LoggerSingleton.Instance.Logger.Error(758192489u, new object[0]));
+				throw new ApplicationException(Core.Logger.LoggerSingleton.Instance.Logger.Error("Form cannot be drawn: the process runs as a service", new object[0]));
 			}
 		}
         protected virtual bool IsAlive() {

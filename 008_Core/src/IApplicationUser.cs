@@ -22,6 +22,13 @@ namespace Core
         /// Доступ в настройки
         /// </summary>
         Service = 0x04,
+        ReadOnly = 0x08,
+        WriteOnly = 0x10,
+        System = 0x20,
+        Developer = 0x40,
+        Filter = 0x80,
+        Repplicator = 0x100,
+        CONTROL_DOCUMENTS = 0x200,
     }
 
     public interface IApplicationUser

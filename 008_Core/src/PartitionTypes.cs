@@ -25,6 +25,16 @@ namespace Core
         /// Резервный (пустой раздел)
         /// </summary>
         [LocalizedDescriptionAttribute("PartitionTyphes_EmptyPartition", typeof(Strings))]
-        EmptyPartition
+        EmptyPartition,
+        /// <summary>
+        /// Административный раздел
+        /// </summary>
+        [LocalizedDescriptionAttribute("PartitionTyphes_AdminPartition", typeof(Strings))]
+        AdminPartition,
+        /// <summary>
+        /// Раздел опроса
+        /// </summary>
+        [LocalizedDescriptionAttribute("PartitionTyphes_Polling", typeof(Strings))]
+        Polling
     }
 }

@@ -282,6 +282,14 @@ namespace Localization
             }
         }
 
+        /// <summary>
+        /// Получить локализованную строку по числовому идентификатору (ключ "id" + номер)
+        /// </summary>
+        public static string KeyToString(int id)
+        {
+            return KeyToString("id" + id);
+        }
+
         public static int KeyToID(string key)
         {
             return LocalizeStringFactory.Instance.GetElementID(key);

@@ -42,17 +42,17 @@ namespace GarmeNex
 
             public void RegVisualisers(IDevFactory devFactory)
             {
-                devFactory.RegisterVisualiser<root.CustomInfo, root.Visualiser>(VisualiserTypeEnum.Main);
-                devFactory.RegisterVisualiser<system.CustomInfo, system.Visualiser>(VisualiserTypeEnum.Main);
-                devFactory.RegisterVisualiser<global::GarmeNex.segment.CustomInfo, global::GarmeNex.segment.Visualiser>(VisualiserTypeEnum.Main);
-                devFactory.RegisterVisualiser<Info, Visualiser>(VisualiserTypeEnum.Main);
-                devFactory.RegisterVisualiser<global::GarmeNex.Plugins.Monitoring.Tandem.Info, global::GarmeNex.Plugins.Monitoring.Tandem.Visualiser>(VisualiserTypeEnum.Main);
-                devFactory.RegisterVisualiser<global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Info, global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Visualiser>(VisualiserTypeEnum.Main);
-                devFactory.RegisterVisualiser<global::GarmeNex.Relays.Info, global::GarmeNex.Relays.Visualiser>(VisualiserTypeEnum.Main);
-                devFactory.RegisterVisualiser<global::GarmeNex.Partition.Info, global::GarmeNex.Partition.Visualiser>(VisualiserTypeEnum.Main);
-                devFactory.RegisterVisualiser<global::GarmeNex.Trail.Info, global::GarmeNex.Trail.Visualiser>(VisualiserTypeEnum.Main);
-                devFactory.RegisterVisualiser<global::GarmeNex.HWUsers.UserGroup.Info, global::GarmeNex.HWUsers.UserGroup.Visualiser>(VisualiserTypeEnum.Main);
-                devFactory.RegisterVisualiser<global::GarmeNex.HWUsers.User.Info, global::GarmeNex.HWUsers.User.Visualiser>(VisualiserTypeEnum.Main);
+                devFactory.RegisterVisualiser<root.CustomInfo, root.Visualiser>(VisualiserTypeEnum.Form);
+                devFactory.RegisterVisualiser<system.CustomInfo, system.Visualiser>(VisualiserTypeEnum.Form);
+                devFactory.RegisterVisualiser<global::GarmeNex.segment.CustomInfo, global::GarmeNex.segment.Visualiser>(VisualiserTypeEnum.Form);
+                devFactory.RegisterVisualiser<Info, Visualiser>(VisualiserTypeEnum.Form);
+                devFactory.RegisterVisualiser<global::GarmeNex.Plugins.Monitoring.Tandem.Info, global::GarmeNex.Plugins.Monitoring.Tandem.Visualiser>(VisualiserTypeEnum.Form);
+                devFactory.RegisterVisualiser<global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Info, global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Visualiser>(VisualiserTypeEnum.Form);
+                devFactory.RegisterVisualiser<global::GarmeNex.Relays.Info, global::GarmeNex.Relays.Visualiser>(VisualiserTypeEnum.Form);
+                devFactory.RegisterVisualiser<global::GarmeNex.Partition.Info, global::GarmeNex.Partition.Visualiser>(VisualiserTypeEnum.Form);
+                devFactory.RegisterVisualiser<global::GarmeNex.Trail.Info, global::GarmeNex.Trail.Visualiser>(VisualiserTypeEnum.Form);
+                devFactory.RegisterVisualiser<global::GarmeNex.HWUsers.UserGroup.Info, global::GarmeNex.HWUsers.UserGroup.Visualiser>(VisualiserTypeEnum.Form);
+                devFactory.RegisterVisualiser<global::GarmeNex.HWUsers.User.Info, global::GarmeNex.HWUsers.User.Visualiser>(VisualiserTypeEnum.Form);
 
             }
 
@@ -62,44 +62,44 @@ namespace GarmeNex
                 string ServerGetSerialInformation = "@+CorePluginsID897";
                 string removeKey = "@+BSL240ID1150";
                 string clearDescription = "@+CorePluginsID802";
-                devFactory.RegisterCustomCommand<global::GarmeNex.system.CustomInfo, BuildSegment>(Guid.NewGuid(), "@+CorePluginsID1071", CommandType.OneClick, 1, 10);//@+CorePluginsID1071 = Конфигурировать сегмент
-                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.Programm>(Guid.NewGuid(), "@+RROP-LONID451", CommandType.OneClick, 1, 10);//@+RROP-LONID451 = Программа
-                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.Clear>(Guid.NewGuid(), clearDescription, CommandType.OneClick, 1, 20);//@+CorePluginsID802 = Очистить
-                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.SyncTime>(Guid.NewGuid(), "@+BSL240ID1048", CommandType.OneClickWriting, 1, 10);
-                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.LoadProgramm>(Guid.NewGuid(), ServerWriteFileDescription, CommandType.ServerWithWrite, 1, 10);
-                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.GetProgrammVersion>(Guid.NewGuid(), ServerGetSerialInformation, CommandType.ServerWithWrite, 1, 20);
+                devFactory.RegisterCustomCommand<global::GarmeNex.system.CustomInfo, BuildSegment>(Guid.NewGuid(), "@+CorePluginsID1071", CommandType.Programm, 1, 10);//@+CorePluginsID1071 = Конфигурировать сегмент
+                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.Programm>(Guid.NewGuid(), "@+RROP-LONID451", CommandType.Programm, 1, 10);//@+RROP-LONID451 = Программа
+                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.Clear>(Guid.NewGuid(), clearDescription, CommandType.Programm, 1, 20);//@+CorePluginsID802 = Очистить
+                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.SyncTime>(Guid.NewGuid(), "@+BSL240ID1048", CommandType.Programm, 1, 10);
+                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.LoadProgramm>(Guid.NewGuid(), ServerWriteFileDescription, CommandType.FirmWareLoad, 1, 10);
+                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.GetProgrammVersion>(Guid.NewGuid(), ServerGetSerialInformation, CommandType.FirmWareLoad, 1, 20);
 
 
 
 
 
 
-                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.AddHWUserGroup>(new System.Guid("{23DE129C-9885-4f4e-AA97-371D2D763573}"), "@+Группа пользователей", CommandType.TreeNodeAdding, 5);
-                devFactory.RegisterCustomCommand<global::GarmeNex.HWUsers.UserGroup.Info, global::GarmeNex.Commands.AddHWUser>(new System.Guid("{CC3CFE37-C070-4080-B3F5-3FA831B123AC}"), "@+Пользователь", CommandType.TreeNodeAdding, 5);
-                devFactory.RegisterCustomCommand<global::GarmeNex.HWUsers.UserGroup.Info, global::GarmeNex.Commands.Remove.HWUserRemove>(Guid.NewGuid(), removeKey, CommandType.TreeNodeManagement, 5);
-                devFactory.RegisterCustomCommand<global::GarmeNex.HWUsers.User.Info, global::GarmeNex.Commands.Remove.HWUserRemove>(Guid.NewGuid(), removeKey, CommandType.TreeNodeManagement, 5, 10, "DeleteCommandEnabler");
+                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.AddHWUserGroup>(new System.Guid("{23DE129C-9885-4f4e-AA97-371D2D763573}"), "@+Группа пользователей", CommandType.Add, 5);
+                devFactory.RegisterCustomCommand<global::GarmeNex.HWUsers.UserGroup.Info, global::GarmeNex.Commands.AddHWUser>(new System.Guid("{CC3CFE37-C070-4080-B3F5-3FA831B123AC}"), "@+Пользователь", CommandType.Add, 5);
+                devFactory.RegisterCustomCommand<global::GarmeNex.HWUsers.UserGroup.Info, global::GarmeNex.Commands.Remove.HWUserRemove>(Guid.NewGuid(), removeKey, CommandType.Remove, 5);
+                devFactory.RegisterCustomCommand<global::GarmeNex.HWUsers.User.Info, global::GarmeNex.Commands.Remove.HWUserRemove>(Guid.NewGuid(), removeKey, CommandType.Remove, 5, 10, "DeleteCommandEnabler");
 
 
-                devFactory.RegisterCustomCommand<global::GarmeNex.Partition.Info, global::GarmeNex.Commands.Partition.ManagmentSetOnGuardCommand>(new System.Guid("{70397BEB-68D3-4263-8FEF-766C6A9B3657}"), "@+RROP-LONID917", CommandType.GuardManagement, new List<int>() { 6, 8 }, 10, "GuardCommandEnabler");
-                devFactory.RegisterCustomCommand<global::GarmeNex.Partition.Info, global::GarmeNex.Commands.Partition.ManagmentGuardOffCommand>(Guid.NewGuid(), "@+RROP-LONID219", CommandType.GuardManagement, new List<int>() { 6, 8 }, 20, "GuardCommandEnabler");
-                devFactory.RegisterCustomCommand<global::GarmeNex.Partition.Info, global::GarmeNex.Commands.Partition.ManagmentResetFireAndBreakCommand>(Guid.NewGuid(), "@+RROP-LONID216", CommandType.GuardManagement, new List<int>() { 6, 8 }, 30, "");
-                devFactory.RegisterCustomCommand<global::GarmeNex.Partition.Info, global::GarmeNex.Commands.Partition.ManagmentReGuardCommand>(Guid.NewGuid(), "@+RROP-LONID846", CommandType.GuardManagement, new List<int>() { 6, 8 }, 40, "GuardCommandEnabler");
+                devFactory.RegisterCustomCommand<global::GarmeNex.Partition.Info, global::GarmeNex.Commands.Partition.ManagmentSetOnGuardCommand>(new System.Guid("{70397BEB-68D3-4263-8FEF-766C6A9B3657}"), "@+RROP-LONID917", CommandType.Management, new List<int>() { 6, 8 }, 10, "GuardCommandEnabler");
+                devFactory.RegisterCustomCommand<global::GarmeNex.Partition.Info, global::GarmeNex.Commands.Partition.ManagmentGuardOffCommand>(Guid.NewGuid(), "@+RROP-LONID219", CommandType.Management, new List<int>() { 6, 8 }, 20, "GuardCommandEnabler");
+                devFactory.RegisterCustomCommand<global::GarmeNex.Partition.Info, global::GarmeNex.Commands.Partition.ManagmentResetFireAndBreakCommand>(Guid.NewGuid(), "@+RROP-LONID216", CommandType.Management, new List<int>() { 6, 8 }, 30, "");
+                devFactory.RegisterCustomCommand<global::GarmeNex.Partition.Info, global::GarmeNex.Commands.Partition.ManagmentReGuardCommand>(Guid.NewGuid(), "@+RROP-LONID846", CommandType.Management, new List<int>() { 6, 8 }, 40, "GuardCommandEnabler");
 
 
-                devFactory.RegisterCustomCommand<global::GarmeNex.Relays.Info, global::GarmeNex.Commands.Relay.BSheSRelayOnCommand>(Guid.NewGuid(), "@+Включить срабатывание", CommandType.GuardManagement, new List<int>() { 6, 8 });
-                devFactory.RegisterCustomCommand<global::GarmeNex.Relays.Info, global::GarmeNex.Commands.Relay.BSheSRelayOffCommand>(Guid.NewGuid(), "@+Отключить срабатывание", CommandType.GuardManagement, new List<int>() { 6, 8 });
-                devFactory.RegisterCustomCommand<global::GarmeNex.Relays.Info, BSheSRelaysOnCommand>(Guid.NewGuid(), "@+BSheS-8ID222", CommandType.GuardManagement, new List<int>() { 6, 8 });
-                devFactory.RegisterCustomCommand<global::GarmeNex.Relays.Info, BSheSRelaysOffCommand>(Guid.NewGuid(), "@+BSheS-8ID224", CommandType.GuardManagement, new List<int>() { 6, 8 });
+                devFactory.RegisterCustomCommand<global::GarmeNex.Relays.Info, global::GarmeNex.Commands.Relay.BSheSRelayOnCommand>(Guid.NewGuid(), "@+Включить срабатывание", CommandType.Management, new List<int>() { 6, 8 });
+                devFactory.RegisterCustomCommand<global::GarmeNex.Relays.Info, global::GarmeNex.Commands.Relay.BSheSRelayOffCommand>(Guid.NewGuid(), "@+Отключить срабатывание", CommandType.Management, new List<int>() { 6, 8 });
+                devFactory.RegisterCustomCommand<global::GarmeNex.Relays.Info, BSheSRelaysOnCommand>(Guid.NewGuid(), "@+BSheS-8ID222", CommandType.Management, new List<int>() { 6, 8 });
+                devFactory.RegisterCustomCommand<global::GarmeNex.Relays.Info, BSheSRelaysOffCommand>(Guid.NewGuid(), "@+BSheS-8ID224", CommandType.Management, new List<int>() { 6, 8 });
 
-                devFactory.RegisterCustomCommand<global::GarmeNex.Trail.Info, BypassOn>(Guid.NewGuid(), "@+StreletcID474", CommandType.BypassManagement, new List<int>() { 0x65, 8 }, 10, "AddressCommandEnabler");
-                devFactory.RegisterCustomCommand<global::GarmeNex.Trail.Info, BypassOff>(Guid.NewGuid(), "@+StreletcID325", CommandType.BypassManagement, new List<int>() { 0x65, 8 }, 20, "AddressCommandEnabler");
-                devFactory.RegisterCustomCommand<global::GarmeNex.Trail.Info, Testing>(Guid.NewGuid(), "@+BSL240ID1114", CommandType.DeviceManagement, new List<int>() { 0x65, 8 }, 30, "AddressCommandEnabler");
+                devFactory.RegisterCustomCommand<global::GarmeNex.Trail.Info, BypassOn>(Guid.NewGuid(), "@+StreletcID474", CommandType.Bypass, new List<int>() { 0x65, 8 }, 10, "AddressCommandEnabler");
+                devFactory.RegisterCustomCommand<global::GarmeNex.Trail.Info, BypassOff>(Guid.NewGuid(), "@+StreletcID325", CommandType.Bypass, new List<int>() { 0x65, 8 }, 20, "AddressCommandEnabler");
+                devFactory.RegisterCustomCommand<global::GarmeNex.Trail.Info, Testing>(Guid.NewGuid(), "@+BSL240ID1114", CommandType.Management, new List<int>() { 0x65, 8 }, 30, "AddressCommandEnabler");
 
 
-                devFactory.RegisterCustomCommand<global::GarmeNex.Trail.Info, AlarmReset>(Guid.NewGuid(), "@+StreletcID1020", CommandType.DeviceManagement, new List<int>() { 0x65, 8 }, 40, "AddressCommandEnabler");
+                devFactory.RegisterCustomCommand<global::GarmeNex.Trail.Info, AlarmReset>(Guid.NewGuid(), "@+StreletcID1020", CommandType.Management, new List<int>() { 0x65, 8 }, 40, "AddressCommandEnabler");
 
-                devFactory.RegisterCustomCommand<global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Info, global::GarmeNex.Commands.Programm>(Guid.NewGuid(), "@+RROP-LONID451", CommandType.OneClick, 1, 10);
-                devFactory.RegisterCustomCommand<global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Info, global::GarmeNex.Commands.GetProgrammVersion>(Guid.NewGuid(), ServerGetSerialInformation, CommandType.OneClick, 1, 10);
+                devFactory.RegisterCustomCommand<global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Info, global::GarmeNex.Commands.Programm>(Guid.NewGuid(), "@+RROP-LONID451", CommandType.Programm, 1, 10);
+                devFactory.RegisterCustomCommand<global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Info, global::GarmeNex.Commands.GetProgrammVersion>(Guid.NewGuid(), ServerGetSerialInformation, CommandType.Programm, 1, 10);
 
             }
 

@@ -90,7 +90,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment {
 		public string WasProgrammedText {
 			get {
 				if (!(customTreeNode is IProgrammable)) return string.Empty;
-				return customTreeNode.State == TreeNodeState.Normal ? 
+				return customTreeNode.State == TreeNodeState.WasProgrammed ? 
 					"LocKeys.wasProgrammed" : 
 					"LocKeys.wasNotProgrammed";
 			}
@@ -138,7 +138,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment {
 		public Image NodeIcon {
 			get {
 				if (customTreeNode is IProgrammable &&
-					customTreeNode.State == TreeNodeState.NotNormal
+					customTreeNode.State == TreeNodeState.New
 				) {
 					return GrayScaleImage(125);
 				}
@@ -149,7 +149,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment {
 		public Image BSLNodeIconPlug {
 			get {
 				if (customTreeNode is BSLChildTreeNode &&
-					customTreeNode.State == TreeNodeState.NotNormal
+					customTreeNode.State == TreeNodeState.New
 				) {
 					return GrayScaleImage(125);
 				}

@@ -106,7 +106,7 @@ namespace Engine.Commands
 
         public override RunType GetRunType()
         {
-            return RunType.Operation;
+            return RunType.ServerSide;
         }
         /// <summary>
         /// Перепрописать информацию о коммукационном контроллере

@@ -54,10 +54,10 @@ namespace Engine.Commands
         {
             switch (mapType)
             {
-                case DataMapType.ROM: return this.Adapter.ReadROM(addres, size, offset);
-                case DataMapType.EXTROM:  return this.Adapter.ReadExtROM(addres, size, offset);
-                case DataMapType.RAM: return this.Adapter.ReadRAM(addres, size, offset);
-                case DataMapType.EXTRAM: return this.Adapter.ReadExtRAM(addres, size, offset);
+                case DataMapType.IntROM: return this.Adapter.ReadROM(addres, size, offset);
+                case DataMapType.ExtROM:  return this.Adapter.ReadExtROM(addres, size, offset);
+                case DataMapType.IntRAM: return this.Adapter.ReadRAM(addres, size, offset);
+                case DataMapType.ExtRAM: return this.Adapter.ReadExtRAM(addres, size, offset);
             }
             return null;
         }

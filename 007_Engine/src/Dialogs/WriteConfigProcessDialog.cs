@@ -72,13 +72,13 @@ namespace Engine.Dialogs
 
       switch (currOperation)
       {
-        case DataMapType.ROM:
+        case DataMapType.IntROM:
           adapter.WriteROM(info.Addres, writeData, writeData.Length, mem);
           break;
         case DataMapType.ExtRAM:
           adapter.WriteExtRAM(info.Addres, writeData, writeData.Length, mem);
           break;
-        case DataMapType.RAM:
+        case DataMapType.IntRAM:
           adapter.WriteRAM(info.Addres, writeData, writeData.Length, mem);
           break;
         case DataMapType.ExtROM:
@@ -109,11 +109,11 @@ namespace Engine.Dialogs
       switch (this.combMemAddr.SelectedIndex)
       {
         case 0:
-          this.currOperation = DataMapType.ROM;
+          this.currOperation = DataMapType.IntROM;
           this.AllowWriting();
           break;
         case 1:
-          this.currOperation = DataMapType.RAM;
+          this.currOperation = DataMapType.IntRAM;
           this.AllowWriting();
           break;
         case 2:

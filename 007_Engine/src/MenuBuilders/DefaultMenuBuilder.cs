@@ -248,14 +248,14 @@ namespace Engine.MenuBuilders
             IModelCounter counter = null;
 
             List<Guid> cGuids = DevFactory.Instance.GetCommandsFromCustomInfo(node.Info.GetType(),
-                                                                              CommandType.AddToTree,
+                                                                              CommandType.Add,
                                                                               ViewMode);
             if (cGuids.Count <= 0)
             {
                 if (node.ParentNode != null)
                 {
                     cGuids = DevFactory.Instance.GetCommandsFromCustomInfo(node.ParentNode.Info.GetType(),
-                                                                           CommandType.AddToTree, ViewMode);
+                                                                           CommandType.Add, ViewMode);
                 }
             }
             if (cGuids.Count > 0)
@@ -335,7 +335,7 @@ namespace Engine.MenuBuilders
             {
                 if (segmentController != null || (node is SystemTreeNode && !iNomenu))
                 {
-                    List<Guid> commandGuids = DevFactory.Instance.GetCommandsFromCustomInfo(counter.GetInfoType(), CommandType.Create, ViewMode);
+                    List<Guid> commandGuids = DevFactory.Instance.GetCommandsFromCustomInfo(counter.GetInfoType(), CommandType.AddByType, ViewMode);
                     if (commandGuids.Count > 0)
                     {
                         //если к нам можно добавить несколько элементов различного типа, то мы делаем рассортировку
@@ -402,7 +402,7 @@ namespace Engine.MenuBuilders
             }
 
             //добавляем основные пункты меню (удаление, копирование и т.д.)
-            IEnumerable<ToolStripItem> toolStripItems = CreateToolStripItems(nodes, new MenuGroup(null, CommandType.InvisibleCopyCut_CopyTo));
+            IEnumerable<ToolStripItem> toolStripItems = CreateToolStripItems(nodes, new MenuGroup(null, CommandType.Remove));
 
             if (toolStripItems.Count() > 0)
             {

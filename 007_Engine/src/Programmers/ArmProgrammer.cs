@@ -37,7 +37,7 @@ namespace Engine.Programmers
             try
             {
                 baseCommand.ProcessCommand(pairGuids, parameters);
-                if (baseCommand.GetResult().GetState() == CommandResultState.Success)
+                if (baseCommand.GetResult().GetState() == CommandResultState.Ok)
                     if (baseCommand.GetNextCommand() != null)
                         Run(baseCommand.GetNextCommand(), pairGuids, parameters);
             }

@@ -42,7 +42,7 @@ namespace Engine.Programmers
                     ApplicationManager.Instance.MonitoringManagerFactory.GetMonitoringManager().StopMonitoring(ksgSegmentGuid);
                 }
                 baseCommand.ProcessCommand(pairGuids, parameters);
-                if (baseCommand.GetResult().GetState() == CommandResultState.Success)
+                if (baseCommand.GetResult().GetState() == CommandResultState.Ok)
                     if (baseCommand.GetNextCommand() != null)
                         Run(baseCommand.GetNextCommand(), pairGuids, parameters);
             }

@@ -476,7 +476,7 @@ namespace Engine.Sweepers
         /// <returns>Агрегированное состояние</returns>
         public ManagmentItemCondition GetAggregateCondition()
         {
-            ManagmentItemCondition condition = ManagmentItemCondition.Norma;
+            ManagmentItemCondition condition = ManagmentItemCondition.Disable;
             int maxConditionValue = 
                 Enumerable.Max(Enum.GetValues(typeof(ManagmentItemCondition))
                 .Cast<int>());

@@ -63,7 +63,7 @@ namespace Engine.Sweepers
             if (model.GetState() == DataManager.DataModelStatus.Restoring || model.GetState() == DataManager.DataModelStatus.UnLink)
                 return;
 
-            if (type != InitialStateEventType.WithLinkedDevices)
+            if (type != InitialStateEventType.PartitionGroup)
                 return;
 
             foreach (var mItem in dictionary.GetSegmentItems(segmentGuid))
@@ -84,7 +84,7 @@ namespace Engine.Sweepers
             if (model.GetState() == DataManager.DataModelStatus.Restoring || model.GetState() == DataManager.DataModelStatus.UnLink)
                 return;
 
-            if (type != InitialStateEventType.WithOutLinkedDevices)
+            if (type != InitialStateEventType.Partition)
                 return;
 
             if (IsEqualsVectors(stateVectors))

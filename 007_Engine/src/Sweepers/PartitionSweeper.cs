@@ -18,7 +18,7 @@ namespace Engine.Sweepers
             if (model.GetState() == DataManager.DataModelStatus.Restoring || model.GetState() == DataManager.DataModelStatus.UnLink)
                 return;
 
-            if (type != InitialStateEventType.WithOutLinkedDevices)
+            if (type != InitialStateEventType.Partition)
                 return;
 
             foreach (var mItem in dictionary.GetSegmentItems(segmentGuid))
@@ -34,7 +34,7 @@ namespace Engine.Sweepers
             if (model.GetState() == DataManager.DataModelStatus.Restoring || model.GetState() == DataManager.DataModelStatus.UnLink)
                 return;
 
-            if (type != InitialStateEventType.WithOutLinkedDevices)
+            if (type != InitialStateEventType.Partition)
                 return;
 
             if (IsEqualsVectors(stateVectors))

@@ -42,7 +42,7 @@ namespace Engine.Sweepers
             if (model.GetState() == DataManager.DataModelStatus.Restoring || model.GetState() == DataManager.DataModelStatus.UnLink)
                 return;
 
-            if (type != InitialStateEventType.WithExternalRelayGroups)
+            if (type != InitialStateEventType.RelayGroup)
                 return;
 
             foreach (var mItem in dictionary.GetSegmentItems(segmentGuid))

@@ -168,7 +168,7 @@ namespace Engine.Sweepers
 			{
 				switch (((InternalEvent)hwEvent).EventType)
 				{
-					case InternalEventType.RestoreCommunication:
+					case InternalEventType.CommunicationRestore:
 						HandleRestoreCommunication();
 						break;
 				}
@@ -216,7 +216,7 @@ namespace Engine.Sweepers
 				}
 			}
 
-			if (hwEvent is SegmentEvent && ((SegmentEvent)hwEvent).EventMode != EventMode.History && ((SegmentEvent)hwEvent).IsCorrect)
+			if (hwEvent is SegmentEvent && ((SegmentEvent)hwEvent).EventMode != EventMode.Journal && ((SegmentEvent)hwEvent).IsCorrect)
 			{
 				if (RelayEvent != null && IsRelay(hwEvent.GetEventType()))
 				{

@@ -152,7 +152,7 @@ namespace Engine.Utils
 
                 changedNodes.Add((RelayOutputNode)inspector.Current);
 
-                alert.SetMode(AlertMode.External);
+                alert.SetMode(AlertMode.RelayGroup);
                 relay.GetRelayInfo().DropProgrammedForLonDevice(relay);
                 relay.GetRelayInfo().RelayGroup = relayGroup.Info.Number;
                 ((AlertZoneTreeNode)relayGroup).AddEntity(relay);

@@ -81,6 +81,18 @@ namespace Core.Commands
         AddressManagement = 13,
 
         [LocalizedDescription("Command_Bypass", typeof(Strings))]
-        Bypass = 14
+        Bypass = 14,
+
+        [LocalizedDescription("Command_StateID", typeof(Strings))]
+        StateID = 15,
+
+        [LocalizedDescription("Command_Reorder", typeof(Strings))]
+        Reorder = 16,
+
+        [LocalizedDescription("Command_ReloadStateIDs", typeof(Strings))]
+        ReloadStateIDs = 17,
+
+        [LocalizedDescription("Command_RelayState", typeof(Strings))]
+        RelayState = 18
     }
 }

@@ -13,6 +13,11 @@ namespace Core.Common
         /// <summary>Гуид родительской ноды</summary>
         private Guid parentGuid;
 
+        /// <summary>Конструктор пустой пары (оба гуида пустые)</summary>
+        public PairGuids()
+        {
+        }
+
         /// <summary>Конструктор</summary>
         public PairGuids(Guid nodeGuid)
         {

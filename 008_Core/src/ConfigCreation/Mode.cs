@@ -1,4 +1,4 @@
 namespace Core.ConfigCreation
 {
-    public enum Mode { Loading, NormalWork }
+    public enum Mode { Loading, NormalWork, LON, SYSTEM, Config, Local, SERVER, DRAW }
 }

@@ -7,5 +7,8 @@ namespace Core.Controls
         ShowExtinguishersConfigurator,
         ShowBrasletConfigurator,
         ShowUserGroupConfigurator,
+        DEVICE_INFO_SELECTED,
+        LinkProperty,
+        SelectedNodeInProject,
     }
 }

@@ -27,7 +27,12 @@ namespace Core.DeviceTypes
         /// <summary>
         /// Управление
         /// </summary>
-        Management = 16
+        Management = 16,
+        Drimm = 32,
+        MK = 64,
+        AK = 128,
+        CoAKD = 256,
+        AD = 512
     }
     public interface IInput
     {

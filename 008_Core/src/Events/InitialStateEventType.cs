@@ -2,6 +2,6 @@ namespace Core.Events
 {
     public enum InitialStateEventType
     {
-        Partition, PartitionGroup, RelayGroup
+        Partition, PartitionGroup, RelayGroup, InitialStateReceived
     }
 }

@@ -25,6 +25,12 @@ namespace Core.Events
             this.EventManagerCounter = 0;
         }
 
+        public InternalEvent(Guid segmentGuid, InternalEventType eventType, DateTime eventDateTime, string message)
+            : this(segmentGuid, eventType, eventDateTime)
+        {
+            this.Message = message ?? string.Empty;
+        }
+
         [DataMember]
         public string EventDescriptionKey { get; set; }
 

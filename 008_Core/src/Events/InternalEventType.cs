@@ -28,6 +28,39 @@ namespace Core.Events
         ConnectionAdapterError = 19,
 
         // код события для HWState
-        OutOfLicense = 21
+        OutOfLicense = 21,
+
+        Initialize = 26,
+        Pause = 27,
+        Stoped = 28,
+        LastExchangeTimeExpired = 29,
+        LastCriticalEvent = 30,
+        Error = 31,
+        ExtendedError = 32,
+        SetSegmentStatus = 33,
+        ProgrammerMessage = 34,
+        StateChange = 35,
+        ResetTraffic = 36,
+        NotFailSum = 37,
+        SEGMENT_ON = 38,
+        SEGMENT_ERROR = 39,
+        CONNECT_DEVICE = 40,
+        DISCONNECT_DEVICE = 41,
+        ConnectionTimeout = 42,
+        ConnectionLost = 43,
+        PortError = 44,
+        BreakAllConnection = 45,
+        SynchronizeRequest = 46,
+        ConnectCheckError = 47,
+        ConnectCheckSuccess = 48,
+        SystemServerGuardantOutOfLicense = 49,
+        SendDataError = 50,
+        Data = 51,
+        TlmStop = 52,
+        ASU = 53,
+        ASUReconnect = 54,
+        NewNodeDataAdded = 55,
+        NodeDataChanged = 56,
+        LicenseStateChanged = 57
     };
 }

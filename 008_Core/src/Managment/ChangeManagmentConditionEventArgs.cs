@@ -4,6 +4,13 @@ namespace Core.Managment
 {
 	public class ChangeManagmentConditionEventArgs : EventArgs
 	{
+		public ChangeManagmentConditionEventArgs(Guid guid, ManagmentItemCondition previousCondition, ManagmentItemCondition newCondition)
+		{
+			this.Guid = guid;
+			this.PreviousCondition = previousCondition;
+			this.NewCondition = newCondition;
+		}
+
 		public Guid Guid
 		{
 			get { return this.guid; }

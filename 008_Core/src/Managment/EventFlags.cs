@@ -2,6 +2,15 @@ namespace Core.Managment
 {
     public class EventFlags
     {
+        public EventFlags(ManagmentItemEvent newAddEvents, ManagmentItemEvent newRemoveEvents,
+            ManagmentItemEvent restoreAddEvents, ManagmentItemEvent restoreRemoveEvents)
+        {
+            this.possibleNewAddEvents = newAddEvents;
+            this.possibleNewRemoveEvents = newRemoveEvents;
+            this.possibleRestoreAddEvents = restoreAddEvents;
+            this.possibleRestoreRemoveEvents = restoreRemoveEvents;
+        }
+
         private ManagmentItemEvent possibleNewAddEvents;
         public ManagmentItemEvent NewAddEvents
         {

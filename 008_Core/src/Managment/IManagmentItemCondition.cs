@@ -30,7 +30,9 @@ namespace Core.Managment
         [LocalizedDescription("MIC_FireAttenstion", typeof(Strings))]
         FireAttenstion,
         [LocalizedDescription("MIC_Warning", typeof(Strings))]
-        Warning
+        Warning,
+        [LocalizedDescription("MIC_Alarm", typeof(Strings))]
+        Alarm
     }
     /// <summary>
     /// Событие УО для индикации на псевдоГПС и в мониторе узлов дерева
@@ -70,7 +72,17 @@ namespace Core.Managment
         [LocalizedDescription("MI_Block", typeof(Strings))]
         Block = 16384,
         [LocalizedDescription("MI_ExtiguisherZoneFire", typeof(Strings))]
-        ExtiguisherZoneFire = 32768
+        ExtiguisherZoneFire = 32768,
+        [LocalizedDescription("MI_Changed", typeof(Strings))]
+        Changed = 65536,
+        [LocalizedDescription("MI_Lock", typeof(Strings))]
+        Lock = 131072,
+        [LocalizedDescription("MI_UnLock", typeof(Strings))]
+        UnLock = 262144,
+        [LocalizedDescription("MI_ResetEvent", typeof(Strings))]
+        ResetEvent = 524288,
+        [LocalizedDescription("MI_TM_LON_EXIOUT_COLLATE_LOOP_INIT", typeof(Strings))]
+        TM_LON_EXIOUT_COLLATE_LOOP_INIT = 1048576
     };
 
     /// <summary>
@@ -81,7 +93,13 @@ namespace Core.Managment
         [LocalizedDescription("ManagmentViewNumber", typeof(Strings))]
         Numbers = 1,
         [LocalizedDescription("ManagmentViewDescription", typeof(Strings))]
-        Descriptions = 2
+        Descriptions = 2,
+        [LocalizedDescription("ManagmentViewFull", typeof(Strings))]
+        Full = 3,
+        [LocalizedDescription("ManagmentViewStandart2", typeof(Strings))]
+        Standart2 = 4,
+        [LocalizedDescription("ManagmentViewTimetable", typeof(Strings))]
+        VIEW_TIMETABLE = 5
     }
 
     public interface IManagmentItemCondition

@@ -83,6 +83,9 @@ namespace Core.Managment
                     break;
                 case ManagmentItemCondition.Delay:
                     break;
+                case ManagmentItemCondition.Alarm:
+                    result = Color.Red;
+                    break;
             }
             return result;
         }
@@ -117,6 +120,9 @@ namespace Core.Managment
                 case ManagmentItemCondition.Block:
                     break;
                 case ManagmentItemCondition.Activation:
+                    break;
+                case ManagmentItemCondition.Alarm:
+                    result = Color.FromArgb(185, 8, 14);
                     break;
             }
             return result;

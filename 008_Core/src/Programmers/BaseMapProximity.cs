@@ -6,6 +6,11 @@ namespace Core.Programmers
         protected byte count;
         protected int tableId;
 
+        protected BaseMapProximity(DataMap parent)
+            : base(parent)
+        {
+        }
+
         public byte[] Key
         {
             get { return key; }

@@ -1,4 +1,4 @@
 namespace Core.Visualizer
 {
-    public enum VisualiserTypeEnum { Form = 1, SmallForm, Custom }
+    public enum VisualiserTypeEnum { Form = 1, SmallForm, Custom, List }
 }

@@ -20,7 +20,7 @@ namespace Core.tree
         public override bool DropProgrammed()
         { 
             State &= ~TreeNodeState.ChosenToAction;
-            State &= ~TreeNodeState.Programmed;
+            State &= ~TreeNodeState.WasProgrammed;
 
             DeviceTreeNode node = ParentNode as DeviceTreeNode;
 

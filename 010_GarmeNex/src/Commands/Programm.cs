@@ -260,11 +260,11 @@ public class ReadMem : Engine.Commands.BaseProgrammCommand
     {
         switch (memType)
         {
-                case Core.Programmers.DataMapType.ROM:
+                case Core.Programmers.DataMapType.IntROM:
                     return Adapter.ReadROM(addres, size, offset);
                 case Core.Programmers.DataMapType.ExtROM:
                     return Adapter.ReadExtROM(addres, size, offset);
-                case Core.Programmers.DataMapType.RAM:
+                case Core.Programmers.DataMapType.IntRAM:
                     return Adapter.ReadRAM(addres, size, offset);
                 case Core.Programmers.DataMapType.ExtRAM:
                     return Adapter.ReadExtRAM(addres, size, offset);

@@ -180,7 +180,7 @@ namespace GarmeNex.Events
 
 				Array.Copy(desc.GetRawData(), 10, dateTimeBytes, 0, 4);
 
-				var date = new DateTimeConverter(dateTimeBytes, DTConverterType.TypeDHMS);
+				var date = new DateTimeConverter(dateTimeBytes, DTConverterType.FromEvent);
 
 				var dateStr = string.Format(string.Format("{0} {1}", date.DateTime.ToShortDateString(), date.DateTime.ToLongTimeString()));
 

@@ -43,7 +43,7 @@ namespace GarmeNex.Events
 
 			result.EventType = eType;
 
-			var converter = new DateTimeConverter(data, DTConverterType.TypeDHMS);
+			var converter = new DateTimeConverter(data, DTConverterType.FromEvent);
 
 			if (converter.BadTime)
 			{

@@ -65,13 +65,13 @@ namespace GarmeNex.Managment {
             return ret;
         }
         public override Color ToColor() {
-            if (Brake) { return ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Fire); }
-            if (Bug) { return ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Bug); }
-            if (DoorOpen) { return ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Bug); }
-            if (Replacement) { return ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Bug); }
-            if (MainPowerError) { return ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Bug); }
-            if (Offline) { return ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Bug); }
-            if (ReservPowerError) { return ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Bug); }
+            if (Brake) { return ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Warning); }
+            if (Bug) { return ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Disrepairs); }
+            if (DoorOpen) { return ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Disrepairs); }
+            if (Replacement) { return ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Disrepairs); }
+            if (MainPowerError) { return ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Disrepairs); }
+            if (Offline) { return ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Disrepairs); }
+            if (ReservPowerError) { return ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Disrepairs); }
             return Color.Black; // НО, срабатывание
         }
     }
@@ -126,7 +126,7 @@ namespace GarmeNex.Managment {
                     BaseManagment bv = partTn.Info.GetManagmentInterface();
                     if (bv != null) {
                         rezhim = bv.GetStatusObject() as Core.Managment.proxy;
-                        if (rezhim != null && rezhim.DelaysGuardOn == GuardEnum.On) {
+                        if (rezhim != null && rezhim.DelaysGuardOn == GuardEnum.GuardOn) {
                             if (Alarm) ret += LocString.KeyToString("@+BslChildStateVectorID1139") + ", ";
                         }
                     }
@@ -134,7 +134,7 @@ namespace GarmeNex.Managment {
             }
             if (Attention) { ret += LocString.KeyToString("@+User_InfoID329") + ", "; }
             if (Bug) { ret += LocString.KeyToString("@+Relays_InfoID652") + ", "; }
-            if (rezhim == null || rezhim.DelaysGuardOn == GuardEnum.Off) {
+            if (rezhim == null || rezhim.DelaysGuardOn == GuardEnum.GuardOff) {
                 if (Alarm) { ret += LocString.KeyToString("@+IntegralStateVectorID602") + ", "; }
             }
             if (ret != "") { ret = ret.Remove(ret.Length - 2); }
@@ -142,7 +142,7 @@ namespace GarmeNex.Managment {
         }
         public override Color ToColor() {
             Color ret = Color.Black;
-            if (Fire) { ret = ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Fire); } 
+            if (Fire) { ret = ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Warning); } 
             else if (Alarm) {
                 CustomTreeNode node = dataController.GetNode(this, nodeGuid);
                 var dtn = node as DeviceTreeNode;
@@ -154,18 +154,18 @@ namespace GarmeNex.Managment {
                         BaseManagment bv = partTn.Info.GetManagmentInterface();
                         if (bv != null) {
                             rezhim = bv.GetStatusObject() as Core.Managment.proxy;
-                            if (rezhim != null && rezhim.DelaysGuardOn == GuardEnum.On) {
-                                if (Alarm) ret = ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Fire);
+                            if (rezhim != null && rezhim.DelaysGuardOn == GuardEnum.GuardOn) {
+                                if (Alarm) ret = ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Warning);
                             }
                         }
                     }
                 }
-                if (rezhim == null || rezhim.DelaysGuardOn == GuardEnum.Off) {
+                if (rezhim == null || rezhim.DelaysGuardOn == GuardEnum.GuardOff) {
                     ret = ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Alarm);
                 }
             }
-            else if (Attention) { ret = ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Attention); }
-            else if (Bug) { ret = ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Bug); }
+            else if (Attention) { ret = ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.FireAttenstion); }
+            else if (Bug) { ret = ManagmentUtils.GetBrushByConditions(ManagmentItemCondition.Disrepairs); }
             return ret;
         }
     }

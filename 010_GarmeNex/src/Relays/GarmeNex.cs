@@ -344,7 +344,7 @@ namespace GarmeNex.Relays
 			set
 			{
 				localLmpSnd = value;
-				if (value && ConfigModeSingle.GetMode() == Mode.defaultMode)
+				if (value && ConfigModeSingle.GetMode() == Mode.NormalWork)
 					LocalPartition = Number + 4;
 				if (!value)
 					LocalPartition = 0;
@@ -367,7 +367,7 @@ namespace GarmeNex.Relays
 			set
 			{
 				localPartition = value;
-				if (Owner != null && ConfigModeSingle.GetMode() == Mode.defaultMode)
+				if (Owner != null && ConfigModeSingle.GetMode() == Mode.NormalWork)
 				{
 					ApplicationManager.Instance.GetDataController().NodeLinksChange(this, Owner.ParentGuid, null);
 					DropProgrammedForKSG();

@@ -95,8 +95,8 @@ namespace GarmeNex.StateReaders
         /// <summary>
         /// Режим работы прибора
         /// </summary>
-        private EventMode eventMode = EventMode.Background;
-        private EventMode lastEventMode = EventMode.Background;
+        private EventMode eventMode = EventMode.Monitoring;
+        private EventMode lastEventMode = EventMode.Monitoring;
         /// <summary>
         /// признак того, что прибор на паузе
         /// </summary>
@@ -177,7 +177,7 @@ namespace GarmeNex.StateReaders
                     {
                         if (newEventsCount == 0 || newEventsCount > 100)
                         {
-                            if (eventMode != EventMode.Check)
+                            if (eventMode != EventMode.CheckIndex)
                             {
                                 NewEvent(new InternalEvent(segmentGuid, InternalEventType.Initialize, 
                                     DateTime.Now));
@@ -190,13 +190,13 @@ namespace GarmeNex.StateReaders
 
                     switch (eventMode)
                     {
-                        case EventMode.Background:
+                        case EventMode.Monitoring:
                             ReadMonitoring();
                             break;
-                        case EventMode.Check:
+                        case EventMode.CheckIndex:
                             CheckIndex();
                             break;
-                        case EventMode.All:
+                        case EventMode.Journal:
                             ReadJournal();
                             break;
                     }
@@ -208,7 +208,7 @@ namespace GarmeNex.StateReaders
                 }
                 catch (Exception)
                 {
-                    eventMode = EventMode.Check;
+                    eventMode = EventMode.CheckIndex;
                     badReadCount++;
                     if (badReadCount > 5)
                     {
@@ -240,7 +240,7 @@ namespace GarmeNex.StateReaders
                 }
                 catch (Exception)
                 {
-                    eventMode = EventMode.Check;
+                    eventMode = EventMode.CheckIndex;
                     badReadCount++;
                     if (badReadCount > 5)
                     {
@@ -262,7 +262,7 @@ namespace GarmeNex.StateReaders
         {
             lock (lockObj)
             {
-                if (isPaused || eventMode != EventMode.Background)
+                if (isPaused || eventMode != EventMode.Monitoring)
                     return;
 
                 readPartitionStateTimer.Stop();
@@ -299,7 +299,7 @@ namespace GarmeNex.StateReaders
                 }
                 catch (Exception)
                 {
-                    eventMode = EventMode.Check;
+                    eventMode = EventMode.CheckIndex;
                     badReadCount++;
                     if (badReadCount > 5)
                     {
@@ -431,7 +431,7 @@ namespace GarmeNex.StateReaders
                 timer.Stop();
                 eventsCount = 0;
                 timer.Interval = fastInterval;
-                EventMode = EventMode.All;
+                EventMode = EventMode.Journal;
                 timer.Start();
             }
         }
@@ -444,7 +444,7 @@ namespace GarmeNex.StateReaders
             lock (lockObj)
             {
                 timer.Interval = defaultInterval;
-                EventMode = EventMode.Background;
+                EventMode = EventMode.Monitoring;
             }
         }
         /// <summary>
@@ -454,12 +454,12 @@ namespace GarmeNex.StateReaders
         public override StateReaderState GetState()
         {
             if (isPaused)
-                return StateReaderState.Pause;
+                return StateReaderState.Paused;
 
             if (isStarted)
-                return StateReaderState.Active;
+                return StateReaderState.Started;
 
-            return StateReaderState.Inactive;
+            return StateReaderState.Stoped;
         }
 
         /// <summary>
@@ -531,7 +531,7 @@ namespace GarmeNex.StateReaders
         /// <returns></returns>
         private bool SynchroGetInitialStateFunction()
         {
-            EventMode = EventMode.Background;
+            EventMode = EventMode.Monitoring;
             // читање индекса последнего критического события
             if (!isPaused)
             {
@@ -701,12 +701,12 @@ namespace GarmeNex.StateReaders
             if (index % 256 == 255)
             {
                 // Если читается регистронакопитель
-                if (mode == EventMode.All)
+                if (mode == EventMode.Journal)
                     list.AddRange(ReadEvent((ushort)(index + 1), 1, mode));
 
                 list.AddRange(ReadEvent(index, 1, mode));
 
-                if (mode == EventMode.Background)
+                if (mode == EventMode.Monitoring)
                     list.AddRange(ReadEvent((ushort)(index + 1), 1, mode));
 
                 return list;
@@ -724,7 +724,7 @@ namespace GarmeNex.StateReaders
             }
 
             // В регистронакопителе считывается первое из двух событий
-            if (mode == EventMode.All)
+            if (mode == EventMode.Journal)
             {
                 byte[] data = new byte[16];
                 Array.Copy(message.Data, 16, data, 0, 16);
@@ -745,7 +745,7 @@ namespace GarmeNex.StateReaders
             segEvent.EventMode = mode;
             list.Add(segEvent);
 
-            if (mode == EventMode.Background)
+            if (mode == EventMode.Monitoring)
             {
                 byte[] data = new byte[16];
                 Array.Copy(message.Data, 16, data, 0, 16);
@@ -805,7 +805,7 @@ namespace GarmeNex.StateReaders
             else
             {
                 // Установка на фоновое чтение
-                EventMode = EventMode.Background;
+                EventMode = EventMode.Monitoring;
                 timer.Interval = defaultInterval;
             }
         }

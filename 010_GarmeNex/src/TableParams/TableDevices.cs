@@ -7,7 +7,7 @@ namespace GarmeNex.TableParams
 		/// <summary>
 		/// Конструктор
 		/// </summary>
-		public TableDevices() : base(DataMapType.EEPROM, 24, 0x530, 16)
+		public TableDevices() : base(DataMapType.IntROM, 24, 0x530, 16)
 		{
 			defaultValue = 0x00;
 			SetColumn(0, 2, 0, 0, 0);

@@ -11,7 +11,7 @@ using Core.Programmers;
 		/// <summary>
 		/// Конструктор
 		/// </summary>
-		public TableDevices_ver1() : base(DataMapType.EEPROM, rowLenght, memOffset, rowsCount)
+		public TableDevices_ver1() : base(DataMapType.IntROM, rowLenght, memOffset, rowsCount)
 		{
 			SetColumn(0, 0, 5, 0, 0);
 			SetColumn(1, 0, 3, 0, 5);

@@ -10,7 +10,7 @@ namespace GarmeNex.TableParams
 		/// <summary>
 		/// Конструктор
 		/// </summary>
-		public TableIDS() : base(DataMapType.EEPROM, 128, 0x4B0, 1)
+		public TableIDS() : base(DataMapType.IntROM, 128, 0x4B0, 1)
 		{
 			defaultValue = 0x00;
 			for (int i = 0; i < 16; ++i)

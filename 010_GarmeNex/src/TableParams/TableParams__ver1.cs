@@ -28,7 +28,7 @@ namespace GarmeNex.TableParams
         protected bool allowGuardWithFaults;
         protected bool enableMshsIndication;
 
-        public TableParams__ver1() : base(DataMapType.Eeprom, rowLenght, 0, rowsCount)
+        public TableParams__ver1() : base(DataMapType.IntROM, rowLenght, 0, rowsCount)
         {
             {//Common |0-111|
                 SetColumn(0, 0, 4, 0, 0);

@@ -8,7 +8,7 @@ namespace GarmeNex.TableParams
         private const int rowsCount = 8;
         private const int tableOffset = 512;
 
-        public TablePartitionDescription_ver1():base(DataMapType.Eeprom, rowSize, tableOffset, rowsCount)
+        public TablePartitionDescription_ver1():base(DataMapType.IntROM, rowSize, tableOffset, rowsCount)
         {
             SetColumn(0, rowSize, 0, 0, 0);
         }

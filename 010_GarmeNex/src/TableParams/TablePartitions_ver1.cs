@@ -7,7 +7,7 @@ namespace GarmeNex.TableParams
         private const int rowSize = 4;
         private const int rowsCount = 8;
         private const int tableOffset = 32;
-        public TablePartitions_ver1() : base(DataMapType.Eeprom, 4, tableOffset, rowsCount)
+        public TablePartitions_ver1() : base(DataMapType.IntROM, 4, tableOffset, rowsCount)
         {
             SetColumn(0, 0, 4, 0, 0); //BypassMs
             SetColumn(1, 0, 4, 0, 4); //Время задержки постановки

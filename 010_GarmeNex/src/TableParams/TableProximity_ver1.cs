@@ -8,7 +8,7 @@ namespace GarmeNex.TableParams
         private const int rowsCount = 2;
         private const int mapOffset = 441;
 
-        public TableProximity_ver1() : base(DataMapType.Ram, rowLenght, mapOffset, rowsCount)
+        public TableProximity_ver1() : base(DataMapType.IntRAM, rowLenght, mapOffset, rowsCount)
         {
             SetColumn(0, 6, 0, 0, 0);	//радиокод 
             SetColumn(1, 1, 0, 6, 0);	//тип датчика

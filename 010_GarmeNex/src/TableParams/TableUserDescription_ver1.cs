@@ -8,7 +8,7 @@ namespace GarmeNex.TableParams
         private const int rowsCount = 32;
         private const int tableOffset = 640;
         public TableUserDescription_ver1():
-            base(DataMapType.Eeprom,rowSize,tableOffset, rowsCount)
+            base(DataMapType.IntROM,rowSize,tableOffset, rowsCount)
         {
             SetColumn(0, rowSize, 0, 0, 0);
         }

@@ -8,7 +8,7 @@ namespace GarmeNex.TableParams
         private const int rowsCount = 8;
         private const int tableOffset = 192;
         public TableUserGroup_ver1():
-            base(DataMapType.Eeprom,rowSize, tableOffset, rowsCount)
+            base(DataMapType.IntROM,rowSize, tableOffset, rowsCount)
         {
             SetColumn(0, 0, 1, 0, 0);	//Разрешено взятие на охрану
             SetColumn(1, 0, 1, 0, 1);	//Базовый тип пользователя

@@ -8,7 +8,7 @@ namespace GarmeNex.TableParams
         private const int rowsCount = 32;
         private const int tableOffset = 256;
         public TableUser_ver1()
-            : base(DataMapType.Eeprom, rowSize, tableOffset, rowsCount)
+            : base(DataMapType.IntROM, rowSize, tableOffset, rowsCount)
         {
             SetColumn(0, 6, 0, 0, 0);   //0 сотовый телефон
             SetColumn(1, 0, 5, 6, 0);   //1 сотовый телефон

@@ -24,7 +24,7 @@ namespace GarmeNex.Trail
         {
             if ((context != null) && (provider != null) && (context.Instance is IAllowDenyInfo))
             {
-                LowEventManager.Instance.ReiseConfigurator(EventType.UserGroup, context.Instance);
+                LowEventManager.Instance.ReiseConfigurator(EventType.ShowUserGroupConfigurator, context.Instance);
             }
             return base.EditValue(context, provider, value);
         }

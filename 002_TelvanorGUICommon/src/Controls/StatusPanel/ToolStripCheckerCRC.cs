@@ -73,12 +73,12 @@ namespace Telvanor.GUI.Common.Controls.StatusPanel
                     {
                         return string.Empty;
                     }
-                case InternalEventType.FailSum:
+                case InternalEventType.IncorrectCRC:
                     {
                         resvalue = LocString.KeyToString("CRC.Fail_sum");
                         break;
                     }
-                case InternalEventType.CorrectSum:
+                case InternalEventType.CorrectCRC:
                     {
                         resvalue = LocString.KeyToString("CRC.Ok_sum");
                         break;
@@ -145,7 +145,7 @@ namespace Telvanor.GUI.Common.Controls.StatusPanel
             if (ApplicationManager.Instance.GetListenerManager().GetSegmentStates().Any(m=>m.IsStarted && m.IncorrectCRC))
             {
                 this.Image = ResolveStateImage(CurrnetState.Fail_sum);
-                this.Text = ResolveStatusMessage(InternalEventType.FailSum);
+                this.Text = ResolveStatusMessage(InternalEventType.IncorrectCRC);
                 this.CurrentStateOfNotCorrect();
                 return;
             }

@@ -22,7 +22,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions
       // Получаем детей перегонов
       switch (node.PartitionInfo.PartitionType)
       {
-        case Core.PartitionTypes.WithBlockPost:
+        case Core.PartitionTypes.PartitionContainer:
           var childs = ((Core.BaseLinkedInfo)node.PartitionInfo).childLinkedEntities;
 
           var child = controller.GetNode(this, childs[0]);

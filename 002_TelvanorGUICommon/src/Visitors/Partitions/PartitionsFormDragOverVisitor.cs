@@ -36,7 +36,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions
 
             var control = ApplicationManager.Instance.GetDataController();
 
-            if ( node.PartitionInfo.PartitionType == PartitionTypes.BSH )
+            if ( node.PartitionInfo.PartitionType == PartitionTypes.DeviceContainer )
             {
                 var node1 = control.GetNode( this, node.Info.GetRelatedElementsDown().FirstOrDefault() );
 

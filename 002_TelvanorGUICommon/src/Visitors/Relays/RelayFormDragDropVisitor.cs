@@ -231,7 +231,7 @@ namespace Telvanor.GUI.Common.Visitors.Relays
                             parent.LinkedInfo.RemoveChildLink(parent, node);
                         }
                         var alert = node.Info as IAlert;
-                        alert.SetMode(AlertMode.INTERNAL);
+                        alert.SetMode(AlertMode.AlertZone);
                         relaysList.Add(node);
                         numberCanAdd--;
                     }
@@ -254,7 +254,7 @@ namespace Telvanor.GUI.Common.Visitors.Relays
                                     parent.LinkedInfo.RemoveChildLink(parent, node);
                                 }
                                 var alert = node.Info as IAlert;
-                                alert.SetMode(AlertMode.INTERNAL);
+                                alert.SetMode(AlertMode.AlertZone);
                                 relaysList.Add(node);
                                 numberCanAdd--;
                             }
@@ -318,7 +318,7 @@ namespace Telvanor.GUI.Common.Visitors.Relays
                             parent.LinkedInfo.RemoveChildLink(parent, node);
                         }
                         var alert = node.Info as IAlert;
-                        if (alert!= null) alert.SetMode(AlertMode.EXTERNAL);
+                        if (alert!= null) alert.SetMode(AlertMode.RelayGroup);
                         relaysList.Add(node);
                         numberCanAdd--;
                     }
@@ -339,7 +339,7 @@ namespace Telvanor.GUI.Common.Visitors.Relays
                                 parent.LinkedInfo.RemoveChildLink(parent, node);
                             }
                             var alert = node.Info as IAlert;
-                            if (alert != null) alert.SetMode(AlertMode.EXTERNAL);
+                            if (alert != null) alert.SetMode(AlertMode.RelayGroup);
                             relaysList.Add(node);
                             numberCanAdd--;
                         }
@@ -463,7 +463,7 @@ namespace Telvanor.GUI.Common.Visitors.Relays
                     group.AddEntity(node);
                     var alert = node.Info as IAlert;
                     if (alert != null)
-                        alert.SetMode(group is AlertZoneTreeNode ? AlertMode.INTERNAL : AlertMode.EXTERNAL);
+                        alert.SetMode(group is AlertZoneTreeNode ? AlertMode.AlertZone : AlertMode.RelayGroup);
                     node.GetRelayInfo().RelayGroup = group.Info.Number;
 
                     var visited = new Dictionary<Guid, TreeEntity>();

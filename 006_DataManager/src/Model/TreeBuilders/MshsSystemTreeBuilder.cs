@@ -162,7 +162,7 @@ namespace DataManager.Model.TreeBuilders
         /// <returns>построитель</returns>
         public override BuilderTypeEnum GetBuilderType()
         {
-            return BuilderTypeEnum.Mshs;
+            return BuilderTypeEnum.MshsSystemTreeBuilder;
         }
 
         /// <summary>

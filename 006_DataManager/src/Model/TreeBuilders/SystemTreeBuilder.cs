@@ -203,7 +203,7 @@ namespace DataManager.Model.TreeBuilders
         /// <returns>построитель</returns>
         public override BuilderTypeEnum GetBuilderType()
         {
-            return BuilderTypeEnum.Custom;
+            return BuilderTypeEnum.SystemTreeBuilder;
         }
 
 

@@ -10,6 +10,13 @@ namespace Core.Common.Descriptions
         /// <summary>текст, который отображается в TreeListTreeView</summary>
         private CustomTextDecorator nodeText;
 
+        /// <summary>Создаёт контекст для ноды с указанным родителем</summary>
+        /// <param name="parentNode">Родительский узел для декорируемой ноды (может быть null)</param>
+        public DescriptionContext(CustomTreeNode parentNode)
+        {
+            this.parentNode = parentNode;
+        }
+
         /// <summary>Свойство получения родительской ноды</summary>
         public CustomTreeNode ParentNode
         {

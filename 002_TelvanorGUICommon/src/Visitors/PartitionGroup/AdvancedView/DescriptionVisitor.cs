@@ -56,7 +56,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.AdvancedView
             if (!(e.ParentNode is LonPartitionGroupTreeNode))
                 return;
 
-            if(node.PartitionInfo.PartitionType == PartitionTypes.Streletc)
+            if(node.PartitionInfo.PartitionType == PartitionTypes.PartitionContainer)
             {
                 var childGuid = node.PartitionInfo.childLinkedEntities[0];
                 var child = controller.GetNode(this, childGuid);

@@ -18,7 +18,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions.BshsSystem
 
         public override void Visit(DescriptionContext context, LonPartitionTreeNode node)
         {
-            if (node.PartitionInfo.PartitionType == PartitionTypes.PN)
+            if (node.PartitionInfo.PartitionType == PartitionTypes.PartitionContainer)
             {
                 Guid one = node.PartitionInfo.childLinkedEntities[0];
                 var someDevice = this.controller.GetNode(this, one);

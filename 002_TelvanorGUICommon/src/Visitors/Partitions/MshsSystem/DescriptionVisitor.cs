@@ -18,7 +18,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions.MshsSystem
 
         public override void Visit(DescriptionContext e, LonPartitionTreeNode node)
         {
-            if (node.PartitionInfo.PartitionType == PartitionTypes.Streletc)
+            if (node.PartitionInfo.PartitionType == PartitionTypes.PartitionContainer)
             {
                 Guid id = node.PartitionInfo.childLinkedEntities[0];
                 CustomTreeNode owner = controller.GetNode(this, id);

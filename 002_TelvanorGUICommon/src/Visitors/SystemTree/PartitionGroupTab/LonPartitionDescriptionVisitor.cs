@@ -57,7 +57,7 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.PartitionGroupTab
         }
         public override void Visit(DescriptionContext e, LonPartitionTreeNode @as)
         {
-            if (@as.PartitionInfo.PartitionType == PartitionTypes.MASTER)
+            if (@as.PartitionInfo.PartitionType == PartitionTypes.PartitionContainer)
             {
                 var childLinkageTreeId = @as.PartitionInfo.childLinkedEntities[0];
                 var neighborPartitionNode = (CustomTreeNode)controller.GetNode(this, childLinkageTreeId);

@@ -36,7 +36,7 @@ namespace GarmeNex.Commands.Remove.RemoveVisitors
                 if (current is Core.tree.LocalPartitionTreeNode && ((Core.tree.LocalPartitionTreeNode)current).PartitionInfo.LonPartition > 0)
                 {
                     var lPartitionNode = (Core.tree.LonPartitionTreeNode)dataController.GetPartitionByPartitionNumber(current.SegmentGuid, ((Core.tree.LocalPartitionTreeNode)current).PartitionInfo.LonPartition);
-                    if (lPartitionNode != null && lPartitionNode.PartitionInfo.PartitionType == Core.PartitionTypes.BSH4)
+                    if (lPartitionNode != null && lPartitionNode.PartitionInfo.PartitionType == Core.PartitionTypes.PartitionContainer)
                         dataController.DeleteNode(this, new[]
                         {
                             new Core.Common.PairGuids(lPartitionNode.Guid, lPartitionNode.SegmentGuid)

@@ -17,7 +17,7 @@ namespace Telvanor.GUI.Management.MenuBuilders
 
         protected override void AddMenuGroups()
         {
-            menuGroups.Add(10, new MenuGroup(null, CommandType.Select));
+            menuGroups.Add(10, new MenuGroup(null, CommandType.Management));
         }
 
         protected override bool VisiblePropertiesItem
@@ -54,7 +54,7 @@ namespace Telvanor.GUI.Management.MenuBuilders
 
         protected override void AddMenuGroups()
         {
-            menuGroups.Add(10, new MenuGroup(null, CommandType.Select));
+            menuGroups.Add(10, new MenuGroup(null, CommandType.Management));
             menuGroups.Add(0x14, new MenuGroup(LocString.KeyToString("MENU_GROUP_CHECKE_BOXES"), CommandType.StateID));
             menuGroups.Add(30,
                            new MenuGroup(LocString.KeyToString("MAIN_MNU_ACTIONS"), CommandType.Reorder));

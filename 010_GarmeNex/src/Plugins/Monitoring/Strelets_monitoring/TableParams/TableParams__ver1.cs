@@ -72,7 +72,7 @@ namespace GarmeNex.Plugins.Monitoring.Strelets_monitoring.TableParams
             }
         }
 
-        public TableParams__ver1() : base(DataMapType.Table, rowLenght, 0, rowsCount)
+        public TableParams__ver1() : base(DataMapType.IntROM, rowLenght, 0, rowsCount)
         {
             SetColumn(0, 0, 4, 0, 0);
             SetColumn(1, 0, 1, 0, 4);

@@ -191,9 +191,9 @@ namespace Telvanor.GUI.Config.Forms.PreferenceForms
             Telvanor.Configuration.Configuration.Instance.SetUserParameter("ShowMacAddress", cShowPictureCheckBox.Checked);
 
             if (cIconLightCheckBox.Checked)
-                Telvanor.Configuration.Configuration.Instance.SetUserParameter("IconsType", (byte) IconsType.White);
+                Telvanor.Configuration.Configuration.Instance.SetUserParameter("IconsType", (byte) IconsType.GOST);
             else
-                Telvanor.Configuration.Configuration.Instance.SetUserParameter("IconsType", (byte) IconsType.Normal);
+                Telvanor.Configuration.Configuration.Instance.SetUserParameter("IconsType", (byte) IconsType.Default);
 
             Telvanor.Configuration.Configuration.Instance.SetUserParameter("ShowDescriptionToolStrip", cShowDescInMenuCheckBox.Checked);
 
@@ -236,10 +236,10 @@ namespace Telvanor.GUI.Config.Forms.PreferenceForms
 
             byte iconTypeID;
             if (!byte.TryParse(iconType, out iconTypeID))
-                iconTypeID = (byte) IconsType.Normal;
+                iconTypeID = (byte) IconsType.Default;
 
             IconsType itype = (IconsType) iconTypeID;
-            cIconLightCheckBox.Checked = itype == IconsType.White;
+            cIconLightCheckBox.Checked = itype == IconsType.GOST;
             cShowDescInMenuCheckBox.Checked = Telvanor.Configuration.Configuration.Instance.GetBoolParameter("ShowDescriptionToolStrip", false);
 
             cForFourIconButtonCheckBox.Checked = Telvanor.Configuration.Configuration.Instance.GetBoolParameter("ForFourIconButton", false);

@@ -96,7 +96,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
         {
             if (!(newEvent.IsCorrect && newEvent.GetEventType() != 255))
             {
-                if (newEvent.EventMode == EventMode.READALL)
+                if (newEvent.EventMode == EventMode.Journal)
                 {
                     _readedEventCount++;
                     if (_readedEventCount >= _eventCount - 1)
@@ -173,7 +173,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
                 }
 
                 var eDesc = desc as SegmentEvent;
-                if (eDesc != null && eDesc.EventMode == EventMode.READALL)
+                if (eDesc != null && eDesc.EventMode == EventMode.Journal)
                 {
                     var dataRowView = eventDataTable.NewRow();
                     if (row[row.Length - 2] == null)
@@ -220,7 +220,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
 
                 dataGridViewEvents.Rows[newPosition].Selected = true;
 
-                if (eDesc != null && eDesc.EventMode == EventMode.READALL)
+                if (eDesc != null && eDesc.EventMode == EventMode.Journal)
                 {
                     _readedEventCount++;
                     if (_readedEventCount >= _eventCount - 1)
@@ -237,7 +237,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
                 }
 
                 var playSound = Telvanor.Configuration.Configuration.Instance.GetBoolParameter(propPlaySoundWhenEvent, false);
-                if (playSound && eDesc != null && eDesc.EventMode == EventMode.NORMAL)
+                if (playSound && eDesc != null && eDesc.EventMode == EventMode.Monitoring)
                 {
                     string sound = EventPresentation.GetSoundByEvent(desc.GetEventType(), desc.IsEventRestored());
                     if (!String.IsNullOrEmpty(sound))
@@ -294,7 +294,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
         protected override void DataNew(object sender, DataEvent e)
         {
             base.DataNew(this, e);
-            if (ApplicationManager.Instance.ApplicationType != ApplicationType.Managment)
+            if (ApplicationManager.Instance.ApplicationType != ApplicationType.Control)
                 return;
             ClearEvents();
         }
