@@ -371,12 +371,12 @@ namespace Core
 
             if (description != null)
             {
-                string version = string.Format("{0} V{1}", description.Key, info.FirmwareVersion);
+                string version = string.Format("{0}_version{1}", description.Key, info.FirmwareVersion);
                 Programmer = programmers.GetProgrammer(info.GetType(), version);
             }
 
             if (Programmer == null)
-                Programmer = programmers.GetProgrammer(info.GetType(), "Unknown");
+                Programmer = programmers.GetProgrammer(info.GetType(), "default");
 
             return Programmer;
         }

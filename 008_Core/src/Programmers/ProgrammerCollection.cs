@@ -60,8 +60,8 @@ namespace Core.Programmers
                 return !pr.ContainsKey(version) ? null : pr[version];
             }
 
-            var verPref = version.Substring(0, servIndex + 7);
-            var versuf = version.Substring(servIndex + 7);
+            var verPref = version.Substring(0, servIndex + 8);
+            var versuf = version.Substring(servIndex + 8);
 
             var s = Convert.ToInt32(versuf);
             var pr2 = programmers[type];

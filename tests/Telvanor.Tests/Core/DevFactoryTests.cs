@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Core;
+using Core.Commands;
+using Core.Commands.Params;
+using Core.Common;
+using Core.Programmers;
+using Core.tree;
+using Xunit;
+
+namespace Telvanor.Tests.Core
+{
+    [Serializable]
+    public class TestDeviceInfo : DeviceCustomInfo
+    {
+        protected TestDeviceInfo()
+        {
+        }
+
+        public bool CanRun { get; set; }
+    }
+
+    [Serializable]
+    public class DerivedDeviceInfo : TestDeviceInfo
+    {
+        protected DerivedDeviceInfo()
+        {
+        }
+    }
+
+    public class TestCommand : BaseCommand
+    {
+        public TestCommand(string key) : base(key) { }
+        public override void ProcessCommand(IEnumerable<PairGuids> nodesGuid, BaseParams parameters) { }
+        public override string GetIconKey() { return string.Empty; }
+        public override BaseParams GetParametrs() { return new BaseParams(); }
+    }
+
+    public class TestProgrammer : BaseProgrammer
+    {
+        public override byte GetVersion() { return 3; }
+        public override List<DataMap> GetReadDataMaps(DeviceTreeNode ownerNode, bool main) { return null; }
+        public override List<DataMap> GetClearDataMaps() { return null; }
+        public override List<DataMap> GetDataMaps() { return null; }
+        public override bool Programm(DeviceTreeNode node) { return true; }
+        public override bool ReadConfig(DeviceTreeNode node) { return true; }
+        public override bool ReadConfig(DeviceTreeNode ksNode, DeviceTreeNode node) { return true; }
+        public override bool Clear(DeviceTreeNode node) { return true; }
+    }
+
+    public class DevFactoryTests : IDisposable
+    {
+        private readonly IDevFactory registry;
+
+        public DevFactoryTests()
+        {
+            DevFactory.Instance.Dispose();
+            registry = DevFactory.Instance;
+        }
+
+        public void Dispose()
+        {
+            DevFactory.Instance.Dispose();
+        }
+
+        [Fact]
+        public void PluginRegistrationsAreFoundAgain()
+        {
+            Guid command = Guid.NewGuid();
+            registry.RegisterCustomInfo<TestDeviceInfo>("Test device", 22, 4);
+            registry.RegisterCustomInfo<DerivedDeviceInfo>("Derived device");
+            registry.RegisterTreeNodeForInfo<TestDeviceInfo, SegmentDevTreeNode>();
+            registry.RegisterCustomCommand<TestDeviceInfo, TestCommand>(command, "Run", CommandType.Programm, 1, 10, "CanRun");
+            registry.RegisterProgrammer<TestDeviceInfo, TestProgrammer>("МШС4_version3");
+
+            BaseCustomInfo info = DevFactory.Instance.GetCustomInfoByKey("Test device");
+            Assert.IsType<TestDeviceInfo>(info);
+            Assert.Equal("Test device", info.Key);
+            Assert.IsType<TestDeviceInfo>(DevFactory.Instance.GetCustomInfoByTypeSubType(22, 4));
+            Assert.Equal("Derived device", DevFactory.Instance.GetKeyByCustomInfoType(typeof(DerivedDeviceInfo)));
+
+            // a node type registered for a base info serves its subclasses
+            Assert.IsType<SegmentDevTreeNode>(DevFactory.Instance.GetNodeInstanceForInfo(typeof(DerivedDeviceInfo)));
+            Assert.Throws<DevFactory.TreeNodeForInfoDontExisitsException>(() => DevFactory.Instance.GetNodeInstanceForInfo(typeof(Relay)));
+
+            // commands: registered for the info and its subclasses, in their view mode only
+            Assert.Equal(new[] { command }, DevFactory.Instance.GetCommandsFromCustomInfo(typeof(DerivedDeviceInfo), CommandType.Programm, 1));
+            Assert.Empty(DevFactory.Instance.GetCommandsFromCustomInfo(typeof(TestDeviceInfo), CommandType.Programm, 2));
+            BaseCommand built = DevFactory.Instance.GetCommand(command);
+            Assert.IsType<TestCommand>(built);
+            Assert.Equal(command, built.Guid);
+            var device = (TestDeviceInfo)info;
+            Assert.False(DevFactory.Instance.GetCommandEnabled(command, device, 1));
+            device.CanRun = true;
+            Assert.True(DevFactory.Instance.GetCommandEnabled(command, device, 1));
+
+            // programmers: by the device-types table key and firmware version, else the default one
+            device.Type = 22;
+            device.SubType = 4;
+            device.FirmwareVersion = 3;
+            Assert.IsType<TestProgrammer>(DevFactory.Instance.GetProgrammer(device));
+            device.FirmwareVersion = 9;
+            Assert.Null(DevFactory.Instance.GetProgrammer(device));
+            registry.RegisterProgrammer<TestDeviceInfo, TestProgrammer>("default");
+            Assert.IsType<TestProgrammer>(DevFactory.Instance.GetProgrammer(device));
+        }
+
+        [Fact]
+        public void SavedInfoIsCreatedAgainFromItsXml()
+        {
+            registry.RegisterCustomInfo<TestDeviceInfo>("Test device");
+            var info = (TestDeviceInfo)DevFactory.Instance.GetCustomInfoByKey("Test device");
+            info.Number = 7;
+            info.Name = "Вход 7";
+            info.CanRun = true;
+
+            var copy = (TestDeviceInfo)InfoCreator.CreateByData(info.Save());
+
+            Assert.Equal("Test device", copy.Key);
+            Assert.Equal(7, copy.Number);
+            Assert.Equal("Вход 7", copy.Name);
+            Assert.True(copy.CanRun);
+        }
+    }
+}
