@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 
 namespace Core.Attributes
 {
@@ -33,20 +32,6 @@ namespace Core.Attributes
         public string ShowOn
         {
             get { return this.showOn; }
-        }
-
-        /// <summary>
-        /// Показывается ли свойство в данном режиме просмотра
-        /// </summary>
-        public bool IsShownOn(object viewMode)
-        {
-            string text = Convert.ToString(viewMode, CultureInfo.InvariantCulture);
-            foreach (string item in (this.showOn ?? string.Empty).Split(','))
-            {
-                if (string.Equals(item.Trim(), text, StringComparison.OrdinalIgnoreCase))
-                    return true;
-            }
-            return false;
         }
     }
 }

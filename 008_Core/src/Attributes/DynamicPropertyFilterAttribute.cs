@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 
 namespace Core.Attributes
 {
@@ -33,20 +32,6 @@ namespace Core.Attributes
         public string ShowOn
         {
             get { return this.showOn; }
-        }
-
-        /// <summary>
-        /// Показывается ли свойство при данном значении свойства PropertyName
-        /// </summary>
-        public bool IsShownOn(object value)
-        {
-            string text = Convert.ToString(value, CultureInfo.InvariantCulture);
-            foreach (string item in (this.showOn ?? string.Empty).Split(','))
-            {
-                if (string.Equals(item.Trim(), text, StringComparison.OrdinalIgnoreCase))
-                    return true;
-            }
-            return false;
         }
     }
 }

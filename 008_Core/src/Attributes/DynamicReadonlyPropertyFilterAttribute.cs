@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 
 namespace Core.Attributes
 {
@@ -33,20 +32,6 @@ namespace Core.Attributes
         public string ReadOnlyOn
         {
             get { return this.readOnlyOn; }
-        }
-
-        /// <summary>
-        /// Только ли для чтения свойство при данном значении свойства PropertyName
-        /// </summary>
-        public bool IsReadOnlyOn(object value)
-        {
-            string text = Convert.ToString(value, CultureInfo.InvariantCulture);
-            foreach (string item in (this.readOnlyOn ?? string.Empty).Split(','))
-            {
-                if (string.Equals(item.Trim(), text, StringComparison.OrdinalIgnoreCase))
-                    return true;
-            }
-            return false;
         }
     }
 }
