@@ -235,6 +235,7 @@ namespace Telvanor.Configuration
 				}
 
 				XmlWriterSettings settings = new XmlWriterSettings {Indent = true, NewLineOnAttributes = true};
+				Directory.CreateDirectory(Path.GetDirectoryName(fileName));
 				XmlWriter writer = XmlWriter.Create(fileName, settings);
 				currentDocument.WriteTo(writer);
 				writer.Close();

@@ -403,7 +403,7 @@ namespace Telvanor.Configuration
 		public override string GetDefaultFileName()
 		{
 			string pathFormat = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-			return pathFormat + "\\MELREMEX\\" + GetProgramGroup() + GetDefaultConfigFileName();
+			return Path.Combine(pathFormat, "MELREMEX", GetProgramGroup() + GetDefaultConfigFileName());
 		}
 
 		/// <summary>
@@ -467,7 +467,7 @@ namespace Telvanor.Configuration
 
 			if (!result)
 			{
-				string fileName = langDirectory.FullName + "\\default.xml";
+				string fileName = Path.Combine(langDirectory.FullName, "default.xml");
 				if (File.Exists(fileName))
 				{
 					SetUserParameter("LastLanguage", fileName);

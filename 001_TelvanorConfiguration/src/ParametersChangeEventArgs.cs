@@ -11,6 +11,12 @@ namespace Telvanor.Configuration
         private ICollection<string> _parameters;
         private int _userID;
 
+        public ParametersChangeEventArgs(ICollection<string> parameters, int userID)
+        {
+            Parameters = new List<string>(parameters);
+            UserID = userID;
+        }
+
         public ICollection<string> Parameters
         {
             get { return _parameters; }

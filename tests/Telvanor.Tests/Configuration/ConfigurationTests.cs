@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Xml;
+using Xunit;
+using Settings = Telvanor.Configuration.Configuration;
+
+namespace Telvanor.Tests.Configuration
+{
+    public class ConfigurationTests
+    {
+        [Fact]
+        public void SettingsSavedToTheFileAreReadByAFreshInstance()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "telvanor-settings-" + Guid.NewGuid());
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "languages"));
+            try
+            {
+                Settings settings = Settings.Instance;
+                Guid module = Guid.NewGuid();
+                var layout = new XmlDocument();
+                layout.LoadXml("<Layout><Panel Name=\"Tree\" Dock=\"Left\" /></Layout>");
+
+                settings.SetParameter("BroadcastPort", 7);
+                settings.SetUserParameter("TreeFilterEnabled", false);
+                settings.Save(module, layout);
+                settings.SaveToFile();
+                Assert.StartsWith(home, settings.GetDefaultFileName());
+                Assert.True(File.Exists(settings.GetDefaultFileName()));
+
+                var fresh = (Settings)Activator.CreateInstance(typeof(Settings), true);
+                Assert.Equal("7", fresh.GetParameter("BroadcastPort"));
+                Assert.False(fresh.GetBoolParameter("TreeFilterEnabled", true));
+                Assert.Equal(layout.OuterXml, fresh.Load(module).OuterXml);
+                Assert.Null(fresh.Load(Guid.NewGuid()));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+                if (Directory.Exists(home)) Directory.Delete(home, true);
+            }
+        }
+    }
+}
