@@ -337,7 +337,21 @@ namespace DataManager
         Search,
         Import,
         Delete,
-        New
+        New,
+        None,
+        Busy,
+        Idle,
+        Editing,
+        Opening,
+        Inactived,
+        Managment,
+        Null,
+        Offline,
+        Ready,
+        RestoreComplete,
+        Restoring,
+        UnLink,
+        Updated
     }
     public delegate void ModelTypeChanging(BuilderTypeEnum modelType);
 }

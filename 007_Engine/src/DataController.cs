@@ -207,7 +207,7 @@ namespace Engine
 
             bool commit = false;
             if (currTransactionType != TransactionType.Add && currTransactionType != TransactionType.Import)
-                if (dataModel.GetState() != DataModelStatus.NewProject)
+                if (dataModel.GetState() != DataModelStatus.New)
                 {
                     commit = true;
                     StartTransaction(sender, TransactionType.Add);
@@ -261,7 +261,7 @@ namespace Engine
 
             bool commit = false;
             if (currTransactionType != TransactionType.Add && currTransactionType != TransactionType.Import)
-                if (dataModel.GetState() != DataModelStatus.NewProject)
+                if (dataModel.GetState() != DataModelStatus.New)
                 {
                     commit = true;
                     StartTransaction(sender, TransactionType.Add);
@@ -295,7 +295,7 @@ namespace Engine
 
             bool commit = false;
             if (currTransactionType != TransactionType.Add && currTransactionType != TransactionType.Import)
-                if (dataModel.GetState() != DataModelStatus.NewProject)
+                if (dataModel.GetState() != DataModelStatus.New)
                 {
                     commit = true;
                     StartTransaction(sender, TransactionType.Add);
@@ -1998,7 +1998,7 @@ namespace Engine
             lastOpenedfileName = String.Empty;
             try
             {
-                dataModel.SetState(this, DataModelStatus.NewProject);
+                dataModel.SetState(this, DataModelStatus.New);
                 dataModel.NewProject(systemType);
                 
                 if (GetDataModelType() == BuilderTypeEnum.Repplicator)

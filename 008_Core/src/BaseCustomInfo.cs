@@ -74,6 +74,8 @@ namespace Core
         protected string adapterName;
         protected int additionalParamsTableNumber = -1;
         protected int additionalParamsBlockNumber = -1;
+        protected int databaseID = -1;
+        protected bool initialized;
         [NonSerialized]
         protected CustomTreeNode owner;
         [NonSerialized]
@@ -155,6 +157,26 @@ namespace Core
         {
             get { return additionalParamsBlockNumber; }
             set { additionalParamsBlockNumber = value; }
+        }
+
+        /// <summary>Номер записи объекта в базе конфигурации (-1 - нет).</summary>
+        [XmlIgnore]
+        [Browsable(false)]
+        public int DatabaseID
+        {
+            get { return databaseID; }
+            set { databaseID = value; }
+        }
+
+        /// <summary>Объект уже настроен после создания.</summary>
+        public bool IsInitialized()
+        {
+            return initialized;
+        }
+
+        public virtual void Initialize()
+        {
+            initialized = true;
         }
 
         /// <summary>Вложенные информации, которые создаются вместе с объектом.</summary>

@@ -356,7 +356,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment
         protected virtual void DataModel_SynchroNodeAdd(object sender, DataNodesAddEvent e)
         {
             DataModel_NodeAdd(sender, e);
-            if (dataModel.GetState() != DataManager.DataModelStatus.Open)
+            if (dataModel.GetState() != DataManager.DataModelStatus.Browse)
             {
                 return;
             }
@@ -507,7 +507,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment
 
         protected virtual void DataModel_NodeAdd(object sender, DataNodesAddEvent e)
         {
-            if (dataController.GetDataModelState() != DataManager.DataModelStatus.Open)
+            if (dataController.GetDataModelState() != DataManager.DataModelStatus.Browse)
             {
                 return;
             }
@@ -752,7 +752,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment
                 return;
             }
 
-            if (dataController.GetDataModelState() != DataManager.DataModelStatus.Open)
+            if (dataController.GetDataModelState() != DataManager.DataModelStatus.Browse)
             {
                 return;
             }
@@ -813,7 +813,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment
 
         private void DataModel_AfterNodeDelete(object sender, DataNodesDeleteEvent e)
         {
-            if (dataModel.GetState() != DataManager.DataModelStatus.Open)
+            if (dataModel.GetState() != DataManager.DataModelStatus.Browse)
             {
                 return;
             }

@@ -1,9 +1,9 @@
 namespace Core.tree
 {
     /// <summary>
-    /// Базовый класс узлов оповещателей.
+    /// Базовый класс узлов оповещателей (выходов).
     /// </summary>
-    public class AlertTreeNode : DeviceTreeNode
+    public class AlertTreeNode : RelayOutputNode
     {
     }
 }

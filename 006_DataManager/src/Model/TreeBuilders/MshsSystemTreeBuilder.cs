@@ -17,7 +17,7 @@ namespace DataManager.Model.TreeBuilders
     /// <summary>
     /// Строит дерево объектов для для проекта МШС
     /// </summary>
-    public class MshsSystemTreeBuilder : TreeBuilder
+    public class MshsSystemTreeBuilder : SystemTreeBuilder
     {
 
 

@@ -24,6 +24,7 @@ namespace Core.tree.TreeBuilders
         public abstract CustomTreeNode AddNode(string name);
         public abstract TreeNodeCollection AddNodes(string name, int count);
         public abstract CustomTreeNode AddNode(CustomTreeNode node, string name, string key);
+        public abstract CustomTreeNode AddNode(CustomTreeNode node, string name, BaseCustomInfo info);
         public abstract TreeNodeCollection AddNodes(CustomTreeNode node, string name, string key, int count);
         public abstract void RenameNode(CustomTreeNode node, string name);
         public abstract CustomTreeNode LoadStructure(string data, LoadingTypes loadType, BaseManagmentInfo mInfo);

@@ -37,7 +37,7 @@ namespace DataManager.Model.TreeBuilders.Loaders
 
         private string DoThings(FileVersion v)
         {
-            var sb = new StringBuilder("<file>");
+            var sb = new StringBuilder("<?xml version=\"1.0\" encoding=\"utf-8\"?><file>");
 
             sb.Append("<version>");
             var versionString = "<bfversion>{0}</bfversion><prog>{1}</prog><progversion>{2}</progversion><stype>{3}</stype><spversion>{4}</spversion>";
@@ -192,7 +192,7 @@ namespace DataManager.Model.TreeBuilders.Loaders
                     }
                 }
                 
-                var defTag = xml.GetElementsByTagName("definition");
+                var defTag = xml.GetElementsByTagName("structure");
                 if (defTag.Count == 1)
                 {
                     if(curentNode != null)
@@ -328,17 +328,17 @@ namespace DataManager.Model.TreeBuilders.Loaders
             doc.XmlResolver = null;
             foreach (XmlNode node in baseNode.ChildNodes)
             {
-                if (node.Name != "loadedinfo")
+                if (node.Name != "device")
                 {
                     continue;
                 }
 
-                if (node.Attributes["id"] == null)
+                if (node.Attributes["guid"] == null)
                 {
                     continue;
                 }
 
-                var rootGuid = new Guid(node.Attributes["id"].Value);
+                var rootGuid = new Guid(node.Attributes["guid"].Value);
 
                 if (!headers.ContainsKey(rootGuid))
                 {
@@ -346,7 +346,7 @@ namespace DataManager.Model.TreeBuilders.Loaders
                 }
 
                 doc.LoadXml(headers[rootGuid]);
-                var nodes1 = doc.GetElementsByTagName("typeinfofull");
+                var nodes1 = doc.GetElementsByTagName("CustomType");
 
                 if (nodes1.Count <= 0)
                     continue;

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 [StructLayout(LayoutKind.Auto, CharSet= CharSet.Auto)]
-internal static class CollectionHelper
+public static class CollectionHelper
 {
-	internal static bool ArrayAny<T>(T[] source)
+	public static bool ArrayAny<T>(this T[] source)
 	{
 		if (source == null)
 		{
@@ -14,7 +14,7 @@ internal static class CollectionHelper
 		return source.Length != 0;
 	}
 
-	internal static bool ListAny<T>(List<T> source)
+	public static bool ListAny<T>(this List<T> source)
 	{
 		if (source == null)
 		{
@@ -23,7 +23,7 @@ internal static class CollectionHelper
 		return source.Count != 0;
 	}
 
-	internal static T ListFirstOrDefault<T>(List<T> source)
+	public static T ListFirstOrDefault<T>(this List<T> source)
 	{
 		if (source == null)
 		{
