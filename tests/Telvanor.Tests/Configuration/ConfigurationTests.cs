@@ -33,6 +33,12 @@ namespace Telvanor.Tests.Configuration
                 Assert.False(fresh.GetBoolParameter("TreeFilterEnabled", true));
                 Assert.Equal(layout.OuterXml, fresh.Load(module).OuterXml);
                 Assert.Null(fresh.Load(Guid.NewGuid()));
+
+                // a damaged settings file is not read: the parameters keep their values
+                string damaged = Path.Combine(home, "damaged.xml");
+                File.WriteAllText(damaged, "<Root><Global>");
+                Assert.False(fresh.LoadFromFile(damaged));
+                Assert.Equal("7", fresh.GetParameter("BroadcastPort"));
             }
             finally
             {

@@ -73,6 +73,21 @@ namespace Telvanor.Tests.DataManager
         }
 
         [Fact]
+        public void ConfigurationWithoutADevicesHeaderIsRefused()
+        {
+            var model = new DataModel();
+            model.NewProject(BuilderTypeEnum.SystemTreeBuilder);
+            model.SaveProject(file, new BaseManagmentInfo());
+            string text = File.ReadAllText(file);
+            int header = text.IndexOf("<header id=\"" + model.GetSegments().Single().Guid + "\">", StringComparison.Ordinal);
+            int end = text.IndexOf("</header>", header, StringComparison.Ordinal) + "</header>".Length;
+            File.WriteAllText(file, text.Remove(header, end - header));
+
+            Assert.Throws<global::DataManager.Model.TreeBuilders.Loaders.StructureTreeSaver.AbsentResourceException>(
+                () => new DataModel().LoadProject(file, new BaseManagmentInfo()));
+        }
+
+        [Fact]
         public void DeletingANodeTakesItsChildren()
         {
             var model = new DataModel();
