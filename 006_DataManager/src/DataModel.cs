@@ -261,11 +261,6 @@ namespace DataManager
             {
                 loaded = treeBuilder.LoadStructure(text, LoadingTypes.Loading, mInfo);
             }
-            if (loaded == null)
-            {
-                SetState(this, DataModelStatus.Empty);
-                return false;
-            }
             if (loaded.Parent != null)
                 loaded.Remove();
             root = loaded;
