@@ -17,7 +17,6 @@ using Core.tree;
 using DataManager;
 using Engine.Controls;
 using Engine.EventParser;
-using Engine.Integration;
 using Engine.Managment;
 using Engine.Reports;
 using Engine.Sweepers;

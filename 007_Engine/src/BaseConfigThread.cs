@@ -37,6 +37,24 @@ namespace Engine
 		protected Core.tree.DeviceTreeNode currNode;
 		protected Core.tree.DeviceTreeNode ksNode;
 		protected int writed_readed;
+		protected BaseConfigThread(Core.tree.DeviceTreeNode ksNode, Core.tree.CustomTreeNode node, IAdapter adapter, ChangeProgress changeProgress, ShowSpeed showSpeed)
+			: this(adapter, changeProgress, (CloseForm)null)
+		{
+			this.ksNode = ksNode;
+			this.currNode = node as Core.tree.DeviceTreeNode;
+			this.showSpeed = showSpeed;
+		}
+		protected BaseConfigThread(IAdapter adapter, ChangeProgress changeProgress, CloseForm closeForm)
+		{
+			this.log = ApplicationManager.Instance.GetLogger();
+			this.dc = ApplicationManager.Instance.GetDataController();
+			this.nf = ApplicationManager.Instance.GetNetworkAdapter();
+			this.adapter = adapter;
+			this.changeProgress = changeProgress;
+			this.closeForm = closeForm;
+			this.rnd = new Random();
+			this.thread = new Thread(this.ThreadEntry) { IsBackground = true };
+		}
 		public abstract void ThreadProc();
 		public bool Result
 		{

@@ -25,7 +25,6 @@ using DataManager;
 using DataManager.Events;
 using DataManager.Utils;
 using Core.Exceptions;
-using DataManager.Interfaces;
 using Engine.Commands;
 using Engine.Dialogs;
 using Engine.Exceptions;
@@ -57,6 +56,8 @@ namespace Engine
                
         TransactionType currTransactionType;
         int transactionCount;
+        string transactionSnapshot;
+        DataModelStatus stateBeforeTransaction;
         
         int lastSelectedView = (int)ManagmentView.Standart2;
         
@@ -93,6 +94,12 @@ namespace Engine
         #endregion
 
         #region Properties
+
+        /// <summary>Файл, из которого открыт (в который сохранен) проект.</summary>
+        public string LastOpenedFileName
+        {
+            get { return lastOpenedfileName; }
+        }
 
         public bool NeedAutorization
         {
@@ -1155,6 +1162,8 @@ namespace Engine
             currTransactionType = transactionType;
             transactionCount++;
             if (transactionCount == 1)
+                TakeTransactionSnapshot();
+            if (transactionCount == 1)
                 switch (transactionType)
                 {
                     case TransactionType.Add:
@@ -1173,6 +1182,54 @@ namespace Engine
                         throw new ArgumentOutOfRangeException("initiator");
                 }
 
+        }
+
+        /// <summary>
+        /// Закрывает транзакцию: сделанные в ней изменения остаются.
+        /// </summary>
+        public void CommitTransaction(object initiator)
+        {
+            if (transactionCount == 0)
+                return;
+            transactionCount--;
+            if (transactionCount == 0)
+                EndTransaction(initiator);
+        }
+
+        /// <summary>
+        /// Отменяет транзакцию: дерево возвращается к состоянию на ее начало.
+        /// </summary>
+        public void RollbackTransaction(object initiator)
+        {
+            if (transactionCount == 0)
+                return;
+            transactionCount = 0;
+            if (transactionSnapshot != null)
+            {
+                dataModel.LoadProject(transactionSnapshot, ApplicationManager.Instance.ManagmentInfo);
+                dataModel.ApplyProject();
+            }
+            EndTransaction(initiator);
+        }
+
+        /// <summary>Запоминает дерево на начало транзакции (во временном файле проекта).</summary>
+        void TakeTransactionSnapshot()
+        {
+            stateBeforeTransaction = dataModel.GetState();
+            transactionSnapshot = null;
+            if (dataModel.GetRootNode() == null)
+                return;
+            transactionSnapshot = Path.GetTempFileName();
+            dataModel.SaveProjectInRawFormat(transactionSnapshot, ApplicationManager.Instance.ManagmentInfo);
+        }
+
+        void EndTransaction(object initiator)
+        {
+            currTransactionType = TransactionType.None;
+            if (transactionSnapshot != null)
+                File.Delete(transactionSnapshot);
+            transactionSnapshot = null;
+            dataModel.SetState(initiator, stateBeforeTransaction);
         }
 
 		/// <summary>

@@ -21,10 +21,10 @@ namespace Engine
     public class Programmer
     {
         protected readonly Logger log = ApplicationManager.Instance.GetLogger();
-        private ICommandExecutor commandExecutor;
+        private Core.Commands.ICommandExecutor commandExecutor;
         private readonly Dictionary<Guid, Int32> segmentCommandCounts = new Dictionary<Guid, Int32>();
 
-        public ICommandExecutor CommandExecutor
+        public Core.Commands.ICommandExecutor CommandExecutor
         {
             get { return commandExecutor; }
             set { commandExecutor = value; }

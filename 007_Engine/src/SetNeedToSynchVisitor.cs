@@ -7,6 +7,21 @@ namespace Engine
 {
     public partial class SetNeedToSynchVisitor : IVisitor<bool>
     {
+        public void Visit(bool context, RootTreeNode node)
+        {
+            node.NeedToSync = false;
+        }
+
+        public void Visit(bool context, SystemTreeNode node)
+        {
+            node.NeedToSync = false;
+        }
+
+        public void Visit(bool context, SegmentTreeNode node)
+        {
+            node.NeedToSync = false;
+        }
+
         public void Visit(bool context, SegmentControlTreeNode node)
         {
             node.NeedToSync = context;

@@ -290,6 +290,15 @@ namespace Localization
             return KeyToString("id" + id);
         }
 
+        /// <summary>Постоянные подписи диалогов.</summary>
+        public static class ALVIVO
+        {
+            public static class Dialogs
+            {
+                public const string LBL_PATH = "Путь: ";
+            }
+        }
+
         public static int KeyToID(string key)
         {
             return LocalizeStringFactory.Instance.GetElementID(key);

@@ -1,4 +1,3 @@
-using Engine.Commands.Query;
 using Core.tree;
 using Core.Commands;
 using Core;

@@ -6,7 +6,6 @@ using Core.Logger;
 using BaseAdapter.Exceptions;
 using Core.Programmers;
 using Core.Exceptions;
-using BaseAdapter.Types;
 using System.Windows.Forms;
 using Core.Commands;
 using Core.Commands.Params;

@@ -1,7 +1,6 @@
 using System;
 using Core.Common;
 using Core.Programmers;
-using C = Core.Programmers.Commands;
 using Core.tree;
 using Core.Commands.Params;
 using Core.tree.Utils;

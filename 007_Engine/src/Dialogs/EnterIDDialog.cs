@@ -33,8 +33,8 @@ namespace Engine.Dialogs
     private readonly DeviceCustomInfo _deviceInfo;
     private readonly IAddres _adapterAddress;
     private readonly DeviceTreeNode _deviceNode;
-    private readonly DeviceTypes.Segment _segment;
-    private readonly DeviceTypes.System _system;
+    private readonly Core.DeviceTypes.Segment _segment;
+    private readonly Core.DeviceTypes.System _system;
     private readonly Timer _timer = new Timer();
     private readonly bool _initialized;
     private readonly Core.Logger.Logger _logger;

@@ -10,7 +10,6 @@ using Core.Logger;
 using Core.Commands.Params;
 using Core.tree;
 using Crad.Windows.Forms.Actions;
-using DataManager.Addres;
 using Engine.Commands;
 using Localization;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Core;
 using Core.tree;
 using DataManager;
-using DataManager.Helpers;
 using Engine.Commands;
 using Localization;
 

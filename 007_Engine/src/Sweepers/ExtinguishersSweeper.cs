@@ -5,7 +5,6 @@ using Core.tree;
 using DataManager;
 using Core.Managment;
 using Core.Events;
-using Engine.Mediators;
 
 namespace Engine.Sweepers
 {

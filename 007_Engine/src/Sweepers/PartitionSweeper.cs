@@ -1,6 +1,5 @@
 using System;
 using DataManager;
-using DataManager.Cache;
 using Core;
 using Core.Events;
 using Core.Managment;

@@ -3,8 +3,6 @@ using System;
 
 namespace Engine.Update
 {
-    public delegate void DownloadChangeProgress(int currentPosition, string currentDescription);
-
     public class HexFileInfo
     {
         public String path;

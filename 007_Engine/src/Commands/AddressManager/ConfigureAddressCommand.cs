@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Core;
 using Core.Common;
 using Core.Commands.Params;
+using Core.tree;
 
 namespace Engine.Commands.AddressManager
 {

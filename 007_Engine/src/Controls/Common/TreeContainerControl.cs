@@ -12,7 +12,6 @@ using Localization;
 using Aga.Controls.Tree;
 using Aga.Controls.Tree.NodeControls;
 using Telvanor.Configuration;
-using Engine.Routines;
 
 
 namespace Engine.Controls.Common

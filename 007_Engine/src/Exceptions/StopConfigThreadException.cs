@@ -1,0 +1,9 @@
+using System;
+
+namespace Engine.Exceptions {
+    /// <summary>Поток конфигурирования остановлен пользователем.</summary>
+    public class StopConfigThreadException : Exception {
+        public StopConfigThreadException() : base("Config thread stopped") {
+        }
+    }
+}
