@@ -218,7 +218,7 @@ namespace Engine
 
 		public IIconManager GetIconManager()
 		{
-			return iconManager ?? (iconManager = new StubIconManager());
+			return iconManager ?? (iconManager = new IconManager());
 		}
 
 		public IDataModel GetDataModel()
@@ -444,7 +444,7 @@ namespace Engine
 
 		public void Programmed(CustomTreeNode node)
 		{
-			if ((node.State & ConfigNodeState.PositionChanged) == ConfigNodeState.PositionChanged)
+			if ((node.State & TreeNodeState.PositionChanged) == TreeNodeState.PositionChanged)
 				GetConfigurationCheker().Touch();
 			node.Programmed();
 		}
@@ -537,6 +537,19 @@ namespace Engine
 					DisposeManagedResources();
 				}
 			}
+		}
+
+		/// <summary>Останавливает чтение событий и освобождает зарегистрированные менеджеры.</summary>
+		private void DisposeManagedResources()
+		{
+			if (manager != null)
+				manager.Stop();
+			if (listener != null)
+				listener.Dispose();
+			if (hwEventManager != null)
+				hwEventManager.Dispose();
+			if (eventManager != null)
+				eventManager.Dispose();
 		}
 
 		#endregion

@@ -38,7 +38,7 @@ namespace Engine
             var dataModel = ApplicationManager.Instance.GetDataModel();
             if (dataModel == null)
             {
-                throw new NullReferenceException(Localizer.GetString("TextDataModelIsNotInitialized", LocalizationCategory.Engine));
+                throw new NullReferenceException(LocString.KeyToString("TextDataModelIsNotInitialized"));
             }
             dataModel.DataNew += dataModel_DataNew;
             dataModel.NodeAdd += dataModel_NodeAdd;

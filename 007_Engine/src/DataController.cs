@@ -29,6 +29,7 @@ using Engine.Commands;
 using Engine.Dialogs;
 using Engine.Exceptions;
 using Engine.Utils;
+using Engine.Utils.Compression;
 using Localization;
 using Engine.Utils.TextGenerators;
 using MessageBox = Core.MessageBox;
@@ -1119,9 +1120,9 @@ namespace Engine
                     result.Add(segment.Guid);
                 else if (user.ParentNode is HWUserGroupTreeNode && group.Number == 1 && user.SegmentGuid == segment.Guid)
                     result.Add(segment.Guid);
-                else if (group.AllowPartitions.Any(i => GetNode(this, i.ParentGuid) !=null && GetNode(this, i.ParentGuid).SegmentGuid == segment.Guid)) 
+                else if (group.AllowPartitions.Any(i => GetNode(this, i.Guid) !=null && GetNode(this, i.Guid).SegmentGuid == segment.Guid)) 
                         result.Add(segment.Guid);
-                else if (group.AllowRelayGroups.Any(i => GetNode(this, i.ParentGuid).SegmentGuid == segment.Guid))
+                else if (group.AllowRelayGroups.Any(i => GetNode(this, i.Guid).SegmentGuid == segment.Guid))
                         result.Add(segment.Guid);
             }
             return result;

@@ -34,7 +34,7 @@ namespace Engine
                 {
                     this.Stop();
                     this.states.Clear();
-                    foreach (CustomTreeNode segment in ApplicationManager.Instance.GetDataController().GetSegments(this))
+                    foreach (CustomTreeNode segment in ApplicationManager.Instance.GetDataController().GetSegments(this, Guid.Empty))
                     {
                         this.states.Add(segment.Guid, new StateReaderStartResult(false, string.Empty));
                     }
@@ -167,7 +167,7 @@ namespace Engine
 
         public virtual StateReaderStartResult Start(Guid guid)
         {
-            StateReaderStartResult result = this.GetReaderRuner().Start(guid, this.readers);
+            StateReaderStartResult result = this.GetReaderRuner().Start(guid, this.readers, false, null);
             if (result.IsStarted)
             {
                 this.isStarted = true;
@@ -179,7 +179,7 @@ namespace Engine
         public virtual IDictionary<Guid, StateReaderStartResult> Start(ICollection<Guid> guids)
         {
             this.NeedStop = false;
-            IDictionary<Guid, StateReaderStartResult> resultDic = this.GetReaderRuner().Start(guids, this.readers);
+            IDictionary<Guid, StateReaderStartResult> resultDic = this.GetReaderRuner().Start(guids, this.readers, false, null);
             foreach (Guid guid in guids)
             {
                 this.states[guid] = resultDic[guid];

@@ -9,6 +9,12 @@ namespace Core
         private string message;
         private bool incorrectCRC;
 
+        public StateReaderStartResult(bool isStarted, string message)
+        {
+            this.isStarted = isStarted;
+            this.message = message;
+        }
+
         /// <summary>
         /// Получает признак того, что процедура <see cref="StateReader.Start"/> смогла стартовать процедуру чтения состояний.
         /// </summary>

@@ -105,7 +105,7 @@ namespace Engine.PluginLoader
                       RegisterCommands(plugin, devFactory);
                       plugin.RegTreeNodesForInfo(devFactory);
                       plugin.RegEventParser(parserFactory);
-                      var newdict = ToolstripIcons.Load(assembly);
+                      var newdict = IconsLoader.Load(assembly);
                       foreach (var kvp in newdict)
                       {
                           if (icons.ContainsKey(kvp.Key))

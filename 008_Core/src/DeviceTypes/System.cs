@@ -78,5 +78,13 @@ namespace Core.DeviceTypes
         {
             return null;
         }
+
+        /// <summary>
+        /// Тип состояния приборов системы, если управление прибора не задаёт свой (null - не задан)
+        /// </summary>
+        public virtual Type GetDefaultStateVectorType()
+        {
+            return null;
+        }
     }
 }

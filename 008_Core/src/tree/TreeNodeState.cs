@@ -12,5 +12,6 @@ namespace Core.tree
         Dummy = 8,
         NeedReadCrc = 16,
         NeedToSynch = 32,
+        PositionChanged = 64,
     }
 }
