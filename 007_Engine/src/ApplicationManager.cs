@@ -338,9 +338,9 @@ namespace Engine
 													 name));
 			string nid = Arrays.ArrayToString(id.GetNID());
 			//для серий east
-			if (item.Type == (int)NodeTypeEnum.LswEastController)
+			if (item.Type == (int)LonDeviceType.dtLonDeviceTypeDevice)
 			{
-				if (item.SubType == (int)EastSubType.v3)
+				if (item.SubType == 3)
 				{
 					var message = adapter.ReadRAM(null, 6, 7);
 					if (message != null && message.Data != null)

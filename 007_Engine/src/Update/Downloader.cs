@@ -4,6 +4,7 @@ namespace Engine.Update
 
 
 using System;using System.Collections.Generic;using System.Windows.Forms;using Core;using Localization;using System.Threading;using System.Xml;using System.Net;using System.IO;using System.Security.Cryptography;using System.Text;
+using MessageBox = global::Core.MessageBox;
 
 	public delegate void DownloadChangeProgress(int currentPosition, string currentDescription);
 

@@ -1,9 +1,22 @@
 using Core.Common.Descriptions;
+using Core.tree;
 
 namespace Engine.Utils.TextGenerators
 {
   public partial class FirstKeyDecorator : CustomTextDecorator
   {
+    public FirstKeyDecorator(CustomTreeNode node)
+      : base(node)
+    {
+    }
+
+    public FirstKeyDecorator(string Number, string TypeTitle, string Description)
+    {
+      this.number = Number;
+      this.typeTitle = TypeTitle;
+      this.description = Description;
+    }
+
     public override string Text()
     {
       if (string.IsNullOrEmpty(this.Description))

@@ -1,9 +1,15 @@
 using Core.Common.Descriptions;
+using Core.tree;
 
 namespace Engine.Utils.TextGenerators
 {
   public partial class OnlyKeyDecorator : CustomTextDecorator
   {
+    public OnlyKeyDecorator(CustomTreeNode node)
+      : base(node)
+    {
+    }
+
     public OnlyKeyDecorator(string Key)
     {
       this.typeTitle = Key;

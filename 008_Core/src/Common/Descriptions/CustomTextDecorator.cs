@@ -70,5 +70,17 @@ namespace Core.Common.Descriptions
         {
             return this.Text();
         }
+
+        protected CustomTextDecorator()
+        {
+        }
+
+        /// <summary>Номер, тип и описание берутся из адреса, ключа и имени узла.</summary>
+        protected CustomTextDecorator(Core.tree.CustomTreeNode node)
+        {
+            number = node.CustomAddres;
+            typeTitle = node.CustomKey;
+            description = node.CustomName;
+        }
     }
 }
