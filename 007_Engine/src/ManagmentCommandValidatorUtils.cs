@@ -6,6 +6,7 @@ using Localization;
 using System.Windows.Forms;
 using System.Text;
 using Engine.Commands.Managment;
+using MessageBox = Core.MessageBox;
 
 namespace Engine
 {
@@ -40,7 +41,7 @@ namespace Engine
                     if ( checkProgramingSection )
                     {
                         var resultOfBreakCheck = part.CheckForBreak();
-                        if ( resultOfBreakCheck == CheckForBreakResult.NoBreaks )
+                        if ( resultOfBreakCheck == CheckForBreakResult.Break )
                         {
                             nodesWithBreaks.Add( part );
                             add = false;

@@ -343,5 +343,22 @@ namespace Core
             clone.owner = null;
             return clone;
         }
+
+        /// <summary>Управление объектом (состояние, команды); null - объект не управляется.</summary>
+        [NonSerialized]
+        protected BaseManagment managment;
+
+        public virtual BaseManagment GetManagmentInterface()
+        {
+            return managment;
+        }
+
+        /// <summary>Уникальный идентификатор узла - владельца информации (Guid.Empty без владельца).</summary>
+        [XmlIgnore]
+        [Browsable(false)]
+        public Guid OwnerGUID
+        {
+            get { return owner == null ? Guid.Empty : owner.Guid; }
+        }
     }
 }

@@ -44,13 +44,13 @@ namespace Engine.Commands
 			    bool single = nodesGuid.Count() > 1;
                 foreach (PairGuids pair in nodesGuid)
                 {
-                    CustomTreeNode ksNode = DataController.GetSegmentControllerNode(this, pair.NodeGuid);                    
+                    CustomTreeNode ksNode = dc.GetSegmentControllerNode(this, pair.NodeGuid);                    
 
                     // Нет команды если КС в режиме ПУСК
                     if (!PreCommandCheck(ksNode.Guid, true).IsOk)
                         continue;
 
-                    List<CustomTreeNode> deviceNodes = DataController.GetDevices(this, pair.NodeGuid);
+                    List<CustomTreeNode> deviceNodes = dc.GetDevices(this, pair.NodeGuid);
                     List<DeviceTreeNode> badAddreses = new List<DeviceTreeNode>();
 
                     // Предоставление нового адреса для неинициализированных устройств
@@ -90,7 +90,7 @@ namespace Engine.Commands
 		
 		private void ApplyDevices(List<CustomTreeNode> deviceNodes, Dictionary<Guid, IAddres> addreses, bool single)
 		{
-		    List<DeviceTreeNode> devices = deviceNodes.Cast<DeviceTreeNode>().Where(b => !((b.State & TreeNodeStates.Configurated) == TreeNodeStates.Configurated)).ToList();
+		    List<DeviceTreeNode> devices = deviceNodes.Cast<DeviceTreeNode>().Where(b => !((b.State & TreeNodeState.WasProgrammed) == TreeNodeState.WasProgrammed)).ToList();
 
             if (addreses.ContainsKey(ksNode.Guid))
                 newKsAddres = addreses[ksNode.Guid];
@@ -110,7 +110,7 @@ namespace Engine.Commands
 		                while (ti.GetNext())                        
 		                    ApplicationManager.Instance.Programmed(ti.Current);
 
-                        DataController.InvalidateNode(this, ksNode.Guid);
+                        dc.InvalidateNode(this, new[] { ksNode.Guid });
 		            }
                 }
 

@@ -43,7 +43,7 @@ namespace Engine.Commands
 			{
 			    CustomTreeNode segment;
 
-			    foreach (CustomTreeNode segmentControlNode in DataController.GetSegments(this, Guid.Empty))
+			    foreach (CustomTreeNode segmentControlNode in dc.GetSegments(this, Guid.Empty))
 			    {
 			        segment = segmentControlNode;
 			        TreeInspector ti = new TreeInspector(segment);
@@ -59,16 +59,16 @@ namespace Engine.Commands
 			    List<CustomTreeNode> deviceNodes = new List<CustomTreeNode>();
                 List<DeviceTreeNode> badAddreses = new List<DeviceTreeNode>();
 
-				foreach (CustomTreeNode segmentControlNode in DataController.GetSegments(this, Guid.Empty))
+				foreach (CustomTreeNode segmentControlNode in dc.GetSegments(this, Guid.Empty))
 				{
-				    CustomTreeNode ksNode = DataController.GetSegmentControllerNode(this, segmentControlNode.Guid);
+				    CustomTreeNode ksNode = dc.GetSegmentControllerNode(this, segmentControlNode.Guid);
 
 					// Если КС в режиме ПУСК, прерываем команду
 					if (!PreCommandCheck(ksNode.Guid, true).IsOk)
 						return;
 
-					deviceNodes.AddRange(DataController.GetDevices(this, segmentControlNode.Guid)); 
-                    foreach (DeviceTreeNode devNode in DataController.GetDevices(this, segmentControlNode.Guid))
+					deviceNodes.AddRange(dc.GetDevices(this, segmentControlNode.Guid)); 
+                    foreach (DeviceTreeNode devNode in dc.GetDevices(this, segmentControlNode.Guid))
                     {
                         if (adapterNodeGuid != devNode.Guid)
                         {
@@ -105,7 +105,7 @@ namespace Engine.Commands
 
         private void ApplyDevices(List<CustomTreeNode> deviceNodes, Dictionary<Guid, IAddres> addreses, bool single)	
 		{
-		    var devices = deviceNodes.Cast<DeviceTreeNode>().Where(b => !((b.State & TreeNodeStates.Configurated) == TreeNodeStates.Configurated)).ToList();
+		    var devices = deviceNodes.Cast<DeviceTreeNode>().Where(b => !((b.State & TreeNodeState.WasProgrammed) == TreeNodeState.WasProgrammed)).ToList();
 
 		    int num = 1;
 			List<Guid> stopedSegments = new List<Guid>();
@@ -125,7 +125,7 @@ namespace Engine.Commands
                     {
                     }
 
-                    ksNode = DataController.GetSegmentControllerNode(this, devNode.SegmentGuid);
+                    ksNode = dc.GetSegmentControllerNode(this, devNode.SegmentGuid);
 
                     if (addreses.ContainsKey(ksNode.Guid))
                         newKsAddres = addreses[ksNode.Guid];
@@ -143,7 +143,7 @@ namespace Engine.Commands
 						    while (ti.GetNext())
 						        ApplicationManager.Instance.Programmed(ti.Current);
 
-						    DataController.InvalidateNode(this, ksNode.Guid);
+						    dc.InvalidateNode(this, new[] { ksNode.Guid });
 						}
 					}
 
@@ -183,7 +183,7 @@ namespace Engine.Commands
                     SegmentControlTreeNode segNode = ApplicationManager.Instance.GetDataController().GetSegmentControllerNode(this, g);
                     if (segNode != null)
                     {
-                        string adapterType = ((Core.DeviceTypes.Segment)((SegmentDevTreeNode)segNode.Segment).Info).AdapterType;
+                        string adapterType = ((Core.DeviceTypes.Segment)((CustomTreeNode)segNode.Segment).Info).AdapterType;
 
                         if (adapterType == "bss")
                             nf.CloseAdapter(Adapter);

@@ -68,20 +68,20 @@ namespace Engine.Commands
                         startupManager.Stop(selectedNode);
                     }
 
-                    this.ksNode = this.controller.GetSegmentControllerNode(this, selectedNode);
+                    this.ksNode = this.dc.GetSegmentControllerNode(this, selectedNode);
                     if (this.ksNode == null
                         || this.ksNode.GetDeviceInfo().Addres == null
                         || this.ksNode.GetDeviceInfo().Addres.GetNID() == null)
                     {
-                        if (this.controller.GetSegments(this, Guid.Empty).Count < 2)
+                        if (this.dc.GetSegments(this, Guid.Empty).Count < 2)
                         {
-                            this.controller.NeedAutorization = true;
+                            this.dc.NeedAutorization = true;
                         }
 
-                        this.currNode = this.controller.GetNode(this, selectedNode) as DeviceTreeNode;
+                        this.currNode = this.dc.GetNode(this, selectedNode) as DeviceTreeNode;
                         if (this.currNode == null)
                         {
-                            this.Logger.Error(LocString.KeyToString("Engine.Commands.RootMiss.Internal.Error"), ShowMessageWindows);
+                            this.log.Error(LocString.KeyToString("Engine.Commands.RootMiss.Internal.Error"), ShowMessageWindows);
                             return;
                         }
 
@@ -111,7 +111,7 @@ namespace Engine.Commands
                                 return;
                             }
 
-                            if (!this.controller.IsNewSystem(this, this.currNode.SystemGuid))
+                            if (!this.dc.IsNewSystem(this, this.currNode.SystemGuid))
                             {
                                 if (this.currNode.ParentNode.Info.Number != addres.ShortDomenAddres)
                                 {
@@ -152,8 +152,8 @@ namespace Engine.Commands
                             {
                                 this.currNode.ParentNode.Info.Number = addres.ShortDomenAddres;
                                 this.currNode.Info.Number = addres.SegmentAddres;
-                                this.controller.NodeEdited(this, this.currNode.SegmentGuid);
-                                this.controller.NodeEdited(this, this.currNode.SystemGuid);
+                                this.dc.NodeEdited(this, this.currNode.SegmentGuid);
+                                this.dc.NodeEdited(this, this.currNode.SystemGuid);
                             }
                         }
                         finally
@@ -174,14 +174,14 @@ namespace Engine.Commands
                         return;
                     }
 
-                    this.controller.StartTransaction(this, TransactionType.Add);
+                    this.dc.StartTransaction(this, TransactionType.Add);
                     var form1 = new BuildSegmentProgressDialog(this.currNode, this.Adapter, this.adapterNode, needSetAdress);
                     try
                     {
                         form1.ShowDialog();
                         if (!form1.Result)
                         {
-                            this.controller.RollbackTransaction(this);
+                            this.dc.RollbackTransaction(this);
                             return;
                         }
 
@@ -207,7 +207,7 @@ namespace Engine.Commands
                                     device.WasImported = true;
                                     device.OldAddres = device.Addres;
                                     device.IsNeedSetAddress = true;
-                                    this.controller.NodeEdited(this, treeInspector.Current.Guid);
+                                    this.dc.NodeEdited(this, treeInspector.Current.Guid);
                                 }
                             }
                         }
@@ -217,13 +217,13 @@ namespace Engine.Commands
                         form1.Dispose();
                     }
 
-                    this.controller.CommitTransaction(this);
+                    this.dc.CommitTransaction(this);
 
                     if (!(parameters is BoolParams) || !((BoolParams)parameters).Value)
                     {
                         using (ConfigModeSingle.GetHolder())
                         {
-                            this.controller.FixModel(this.currNode.System);
+                            this.dc.FixModel(this.currNode.System);
                         }
                     }
                 }

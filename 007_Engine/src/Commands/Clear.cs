@@ -29,6 +29,15 @@ namespace Engine.Commands
         /// </summary>
         private IAddres newDevAddres;
 
+        public Clear()
+        {
+        }
+
+        public Clear(string key)
+            : base(key)
+        {
+        }
+
         /// <summary>
         /// Returns icon key.
         /// </summary>
@@ -121,7 +130,7 @@ namespace Engine.Commands
 
                 if (this.ksNode.Guid == this.currNode.Guid)
                 {
-                    var devices = this.controller.GetDevices(this, this.ksNode.SegmentGuid);
+                    var devices = this.dc.GetDevices(this, this.ksNode.SegmentGuid);
                     foreach (DeviceTreeNode device in devices)
                     {
                         device.DropProgrammed();

@@ -72,10 +72,10 @@ namespace Engine.Commands
                 this.newDeviceAddres = this.nf.CreateAddres((DeviceCustomInfo)this.currInfo, this.CurrentAddres.GetNID());
             }
 
-            this.Logger.Debug("Send Leave Domain message.");
+            this.log.Debug("Send Leave Domain message.");
             this.Adapter.LeaveDomain(this.newDeviceAddres);
 
-            this.Logger.Debug("Send Reset message.");
+            this.log.Debug("Send Reset message.");
             if (!this.Adapter.Reset(this.newDeviceAddres))
             {
                 MessageBox.Show("Engine.ResetUnseccessful.Caption" + this.currNode.Text, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -84,7 +84,7 @@ namespace Engine.Commands
 
             if (((DeviceCustomInfo)this.currInfo).Addres.GetNID() != null)
             {
-                this.controller.DeleteNid(this, Arrays.ArrayToString(((DeviceCustomInfo)this.currInfo).Addres.GetNID()));
+                this.dc.DeleteNid(this, Arrays.ArrayToString(((DeviceCustomInfo)this.currInfo).Addres.GetNID()));
             }
 
             ((DeviceCustomInfo)this.currInfo).Addres.SetNID(null);

@@ -12,6 +12,8 @@ using System.Xml.Serialization;
 using Core.Logger;
 using Engine;
 using Core.Programmers;
+using Core.Commands;
+using Engine.Dialogs;
 
 namespace Engine.Commands
 {
@@ -208,9 +210,9 @@ namespace Engine.Commands
                     return;
 
                 ApplicationManager.Instance.Programmed(currNode);
-                dc.InvalidateNode(this, currNode.Guid);
+                dc.InvalidateNode(this, new[] { currNode.Guid });
 
-                result = new OkResult();
+                this.result = new OkResult();
             }
         }
     }

@@ -69,7 +69,7 @@ namespace Engine.Commands
                     return;
 
                 ApplicationManager.Instance.Programmed(currNode);
-                dc.InvalidateNode(this, currNode.Guid);
+                dc.InvalidateNode(this, new[] { currNode.Guid });
             }
 
             if (!Adapter.Reset(currInfo.Addres))

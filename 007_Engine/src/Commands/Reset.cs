@@ -28,7 +28,7 @@ namespace Engine.Commands
 
     public void SingleProcessCommand(Guid nodeGuid, BaseParams parameters)
     {
-      PreCommandResult pcResult = PreCommandCheckWithInitialize(nodeGuid, false);
+      CommandCheckResult pcResult = PreCommandCheckWithInitialize(nodeGuid, false);
       if (!pcResult.IsOk)
         return;
       if (Adapter.Reset(CurrentAddres))

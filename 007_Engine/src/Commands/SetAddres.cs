@@ -29,7 +29,7 @@ namespace Engine.Commands
 
     public void SingleProcessCommand(Guid nodeGuid, BaseParams parameters)
     {
-      PreCommandResult pcResult = PreCommandCheck(nodeGuid);
+      CommandCheckResult pcResult = PreCommandCheck(nodeGuid);
       if (!pcResult.IsOk)
         return;
       newDeviceAddres = ShortReinitialize(CurrNode);
@@ -49,7 +49,7 @@ namespace Engine.Commands
       if (newAddres == null)
         return true;
       if (currInfo.Addres.GetNID() != null)
-        dc.DeleteNid(this, currInfo.Addres.GetNID().ArrayToString());
+        dc.DeleteNid(this, Arrays.ArrayToString(currInfo.Addres.GetNID()));
       if (!Adapter.UpdateDomain(newAddres, currAddres))
       {
         log.Error("Устройство не поменяло домен " + node.Text);
@@ -61,7 +61,7 @@ namespace Engine.Commands
         return false;
       }
       currAddres.SetNID(newAddres.GetNID());
-      dc.SetNid(this, newAddres.GetNID().ArrayToString(), CurrNode);
+      dc.SetNid(this, Arrays.ArrayToString(newAddres.GetNID()), CurrNode);
       return true;
     }
   }

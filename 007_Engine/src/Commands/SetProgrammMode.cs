@@ -26,7 +26,7 @@ namespace Engine.Commands
 
     public void SingleProcessCommand(Guid nodeGuid, BaseParams parameters)
     {
-      PreCommandResult pcResult = PreCommandCheckWithInitialize(nodeGuid, false);
+      CommandCheckResult pcResult = PreCommandCheckWithInitialize(nodeGuid, false);
       if (!pcResult.IsOk)
         return;
       Adapter.SetCommand(CurrentAddres, 11, new byte[] { }, 0);

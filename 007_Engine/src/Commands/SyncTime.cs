@@ -29,8 +29,8 @@ namespace Engine.Commands
         /// <param name="parameters">Параметры команды.</param>
         public override void ProcessCommand(IEnumerable<PairGuids> nodesGuid, BaseParams parameters)
         {
-            if (Core.ApplicationManager.Instance.ApplicationType == ApplicationType.RemoteUser ||
-                Core.ApplicationManager.Instance.ApplicationType == ApplicationType.Local)
+            if (ApplicationManager.Instance.ApplicationType == ApplicationType.RemoteUser ||
+                ApplicationManager.Instance.ApplicationType == ApplicationType.Local)
             {
                 foreach (PairGuids pair in nodesGuid)
                 {
@@ -39,7 +39,7 @@ namespace Engine.Commands
             }
             else
             {
-                var processor = Core.ApplicationManager.Instance.GetProgrammer();
+                var processor = ApplicationManager.Instance.GetProgrammer();
                 processor.CommandExecutor.ExecuteCommand(new Guid("{09E7C970-BFA0-4385-999D-2A9EBF3F58D9}"), nodesGuid, parameters);
             }
         }

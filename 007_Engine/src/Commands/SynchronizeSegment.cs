@@ -10,6 +10,7 @@ using Core.Logger;
 using Core.tree;
 using Engine.Controls;
 using Engine.Dialogs;
+using Core.Commands;
 using Localization;
 
 namespace Engine.Commands

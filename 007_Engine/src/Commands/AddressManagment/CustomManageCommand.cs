@@ -45,11 +45,11 @@ namespace Engine.Commands.AddressManagment
 
                 if (devNode.Info is IInput || devNode.Info is IManagment)
                     tableId = devNode.Info.TableID;
-                else if (devNode.Info is IOutput && devNode.Info.HasOwnRelays(ref relaysCount))
+                else if (devNode.Info is IOutput && devNode.Info.HasOwnRelays(out relaysCount))
                     tableId = devNode.Nodes.OfType<RelayOutputNode>().First().Info.TableID;
                 else if (devNode.Info is IInputOutput)
                 {
-                    CustomTreeNode currentNode = DataController.GetNode(this, ((IInputOutput)devNode.Info).GetCurrentNode());
+                    CustomTreeNode currentNode = dc.GetNode(this, ((IInputOutput)devNode.Info).GetCurrentNode());
                     if (currentNode != null)
                         tableId = currentNode.Info.TableID;
                 }

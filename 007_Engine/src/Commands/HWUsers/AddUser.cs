@@ -82,7 +82,7 @@ namespace Engine.Commands.HWUsers
                         return;
                     }
 
-                    this.controller.AddNodes(this, parentNode.Guid, string.Empty, addParams.InfoKey, count);
+                    this.dc.AddNodes(this, parentNode.Guid, string.Empty, addParams.InfoKey, count);
                     ((HWUserGroup)parentNode.Info).DropStartIfHas();
                 }
             }
@@ -94,7 +94,7 @@ namespace Engine.Commands.HWUsers
 
         private CustomTreeNode GetParentGroup(Guid nodeGuid)
         {
-            var result = this.controller.GetNode(this, nodeGuid);
+            var result = this.dc.GetNode(this, nodeGuid);
             if (result.Info as Core.HWUserGroup != null)
             {
                 return result;
@@ -102,7 +102,7 @@ namespace Engine.Commands.HWUsers
 
             if (result.Info.GetRelatedElementsUp().Any())
             {
-                var parent = this.controller.GetNode(this, result.Info.GetRelatedElementsUp().First());
+                var parent = this.dc.GetNode(this, result.Info.GetRelatedElementsUp().First());
                 if (parent.Info as Core.HWUserGroup != null)
                 {
                     return parent;

@@ -13,7 +13,7 @@ namespace Engine.Commands.Managment
         /// <summary>
         /// Проверка на тревогу
         /// </summary>
-        public static CheckForBreakResult CheckForBreak(CustomTreeNode node)
+        public static CheckForBreakResult CheckForBreak(this CustomTreeNode node)
         {
             var ob = (proxy)node.Info.GetManagmentInterface().GetStatusObject();
             if (ob.Break)
@@ -43,10 +43,10 @@ namespace Engine.Commands.Managment
         /// Проверка на запрограммированность
         /// </summary>
         /// <returns>true - не выполнять команду</returns>
-        public static bool CheckForProgrammed(CustomTreeNode node)
+        public static bool CheckForProgrammed(this CustomTreeNode node)
         {
             if (node.Info.Owner == null) return false;
-            if ((node.State & CommReqStateMachine.CommState.Programmed) > 0) return false;
+            if ((node.State & TreeNodeState.WasProgrammed) > 0) return false;
             return true;
         }
     }

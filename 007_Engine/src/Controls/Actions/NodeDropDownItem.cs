@@ -19,6 +19,11 @@ namespace Engine.Controls.Actions
             _command = command;
         }
 
+        protected NodeDropDownItem(string text, BaseCommand command, EventHandler onClick, bool numerator, Image icon) : this(text, command, onClick, icon)
+        {
+            _numerator = numerator;
+        }
+
         #endregion Constructors 
 
 

@@ -1,4 +1,7 @@
+using System;
+using System.Drawing;
 using System.Windows.Forms;
+using Core.Commands;
 
 namespace Engine.Controls.Actions
 {
@@ -9,6 +12,11 @@ namespace Engine.Controls.Actions
         private string _name;
 
         #endregion Fields 
+
+        public NodeToolStripDropDownItem(string text, BaseCommand command, EventHandler onClick, Image icon)
+            : base(text, command, onClick, icon)
+        {
+        }
 
         #region Properties (1) 
 

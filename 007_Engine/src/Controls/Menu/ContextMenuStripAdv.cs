@@ -64,6 +64,11 @@ namespace Engine.Controls.Menu
 	[ToolStripItemDesignerAvailability(ToolStripItemDesignerAvailability.ToolStrip)]
 	public class ToolStripDropDownButtonAdv : ToolStripDropDownButton
 	{
+		public ToolStripDropDownButtonAdv(string text, Image image, EventHandler onClick)
+			: base(text, image, onClick)
+		{
+		}
+
 		protected override ToolStripDropDown CreateDefaultDropDown()
 		{
 			return new ContextMenuStripAdv();
@@ -77,6 +82,11 @@ namespace Engine.Controls.Menu
 	[ToolStripItemDesignerAvailability(ToolStripItemDesignerAvailability.ContextMenuStrip)]
 	public class ToolStripMenuItemAdv : ToolStripMenuItem
 	{
+		public ToolStripMenuItemAdv(string text, Image image, EventHandler onClick)
+			: base(text, image, onClick)
+		{
+		}
+
 		protected override ToolStripDropDown CreateDefaultDropDown()
 		{
 			return new ContextMenuStripAdv();

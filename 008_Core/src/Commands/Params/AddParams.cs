@@ -17,6 +17,15 @@ namespace Core.Commands.Params
 		private int count;
 
 		/// <summary>
+		/// Параметры добавления count узлов с информацией по ключу infoKey
+		/// </summary>
+		public AddParams(string infoKey, int count)
+		{
+			this.infoKey = infoKey;
+			this.count = count;
+		}
+
+		/// <summary>
 		/// Ключ для добавления информации
 		/// </summary>
 		[DataMember]

@@ -12,6 +12,14 @@ namespace Core.Commands.Params
 		private IAddres address;
 
 		/// <summary>
+		/// Параметры с адресом устройства address
+		/// </summary>
+		public AddressParams(IAddres address)
+		{
+			this.address = address;
+		}
+
+		/// <summary>
 		/// Адрес
 		/// </summary>
 		[DataMember]

@@ -12,6 +12,14 @@ namespace Core.Commands.Params
 		private bool boolValue;
 
 		/// <summary>
+		/// Параметры со значением value
+		/// </summary>
+		public BoolParams(bool value)
+		{
+			this.boolValue = value;
+		}
+
+		/// <summary>
 		/// Значение
 		/// </summary>
 		[DataMember]

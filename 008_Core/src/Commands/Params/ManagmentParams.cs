@@ -13,6 +13,14 @@ namespace Core.Commands.Params
 		private Guid userGuid;
 
 		/// <summary>
+		/// Параметры команды управления от имени пользователя userGuid
+		/// </summary>
+		public ManagmentParams(Guid userGuid)
+		{
+			this.userGuid = userGuid;
+		}
+
+		/// <summary>
 		/// Guid пользователя
 		/// </summary>
 		[DataMember]

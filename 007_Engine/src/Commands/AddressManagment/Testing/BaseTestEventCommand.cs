@@ -19,8 +19,8 @@ namespace Engine.Commands.AddressManagment.Testing
 
         protected override Guid GetTargetNodeGuid(PairGuids pair)
         {
-            CustomTreeNode devNode = DataController.GetNode(this, pair.NodeGuid);
-            return DataController.GetSegmentControllerNode(this, devNode.SegmentGuid).Guid;
+            CustomTreeNode devNode = dc.GetNode(this, pair.NodeGuid);
+            return dc.GetSegmentControllerNode(this, devNode.SegmentGuid).Guid;
         }
 
         protected override byte GetCommandType()

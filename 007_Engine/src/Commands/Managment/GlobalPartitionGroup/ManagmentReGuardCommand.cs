@@ -24,7 +24,7 @@ namespace Engine.Commands.Managment.GlobalPartitionGroup
         {
             managmentCommandType = ManagmentCommandType.ReGuard;
             partitionType = true;
-            base.ProcessCommand(ManagmentGroupUtils.PreCommandCheck(nodesGuid, false), parameters);
+            base.ProcessCommand(ManagmentCommandValidatorUtils.PreCommandCheck(nodesGuid, false), parameters);
             result = new OkResult();
         }
     }

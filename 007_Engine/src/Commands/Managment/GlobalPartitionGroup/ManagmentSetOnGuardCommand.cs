@@ -24,7 +24,7 @@ namespace Engine.Commands.Managment.GlobalPartitionGroup
         {
             managmentCommandType = ManagmentCommandType.SetOnGuard;
             partitionType = true;
-            base.ProcessCommand(ManagmentGroupUtils.PreCommandCheck(nodesGuid, true), parameters);
+            base.ProcessCommand(ManagmentCommandValidatorUtils.PreCommandCheck(nodesGuid, true), parameters);
             result = new OkResult();
         }
     }

@@ -19,7 +19,7 @@ namespace Engine.Commands.Managment.PartitionGroup
         {
             managmentCommandType = ManagmentCommandType.GuardOff;
             partitionType = true;
-            base.ProcessCommand(ManagmentGroupUtils.PreCommandCheck(nodesGuid, false), parameters);
+            base.ProcessCommand(ManagmentCommandValidatorUtils.PreCommandCheck(nodesGuid, false), parameters);
             result = new OkResult();
         }
     }

@@ -18,7 +18,7 @@ namespace Engine.Commands.Managment.PartitionGroup
         {
             managmentCommandType = ManagmentCommandType.SetOnGuard;
             partitionType = true;
-            base.ProcessCommand(ManagmentGroupUtils.PreCommandCheck(nodesGuid, true), parameters);
+            base.ProcessCommand(ManagmentCommandValidatorUtils.PreCommandCheck(nodesGuid, true), parameters);
             result = new OkResult();
         }
     }

@@ -1,0 +1,9 @@
+namespace Engine.Managment
+{
+public sealed class NoRegisteredMonitoringManagerException : System.Exception
+{
+public NoRegisteredMonitoringManagerException() : base("No monitoring manager is registered")
+{
+}
+}
+}
