@@ -10,7 +10,6 @@ using Core.Managment;
 using Core.tree;
 using Core.Commands.Params;
 using Crad.Windows.Forms.Actions;
-using Crad.Windows.Forms.CommandManagment.Commands;
 using Engine.Dialogs;
 using DataManager;
 using Engine.Managment;

@@ -11,7 +11,6 @@ using Core.Commands.Params;
 using Core.Managment;
 using Core.Exceptions;
 using Core.DeviceTypes;
-using Crad.Windows.Forms.CommandManagment.Commands;
 using Localization;
 
 namespace Engine.Commands.AddressManagment

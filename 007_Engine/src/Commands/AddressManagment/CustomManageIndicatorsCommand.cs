@@ -5,7 +5,6 @@ using Core;
 using Core.Managment;
 using Core.Exceptions;
 using Core.DeviceTypes;
-using Crad.Windows.Forms.CommandManagment.Commands;
 using Localization;
 
 namespace Engine.Commands.AddressManagment

@@ -5,7 +5,6 @@ using Core.Commands;
 using Core.Managment;
 using Core.Exceptions;
 using Core.DeviceTypes;
-using Crad.Windows.Forms.CommandManagment.Commands;
 using Localization;
 
 

@@ -8,7 +8,6 @@ using Core.Exceptions;
 using Core.Managment;
 using Core.tree;
 using Core.Commands.Params;
-using Crad.Windows.Forms.CommandManagment.Commands;
 using Localization;
 
 namespace Engine.Commands.AddressManagment.Testing

@@ -7,7 +7,6 @@ using Core.Exceptions;
 using Core.Managment;
 using Core.tree;
 using Core.Commands.Params;
-using Crad.Windows.Forms.CommandManagment.Commands;
 using Engine.Commands.Managment;
 using Engine.Commands.Managment.Partition;
 

@@ -6,7 +6,6 @@ using Core.Exceptions;
 using Core.Managment;
 using Core.tree;
 using Core.Commands.Params;
-using Crad.Windows.Forms.CommandManagment.Commands;
 
 namespace Engine.Commands.AddressManagment.Testing
 {
