@@ -8,7 +8,6 @@ using Core.Exceptions;
 using Core.Managment;
 using Core.tree;
 using Core.Commands.Params;
-using Crad.Windows.Forms.CommandManagment.Commands;
 using Localization;
 
 namespace Engine.Commands.AddressManagment.Testing
@@ -19,8 +18,8 @@ namespace Engine.Commands.AddressManagment.Testing
 
         protected override Guid GetTargetNodeGuid(PairGuids pair)
         {
-            CustomTreeNode devNode = DataController.GetNode(this, pair.NodeGuid);
-            return DataController.GetSegmentControllerNode(this, devNode.SegmentGuid).Guid;
+            CustomTreeNode devNode = dc.GetNode(this, pair.NodeGuid);
+            return dc.GetSegmentControllerNode(this, devNode.SegmentGuid).Guid;
         }
 
         protected override byte GetCommandType()
