@@ -10,7 +10,6 @@ using Core.Common;
 using Core.DeviceTypes;
 using Core.Logger;
 using Core.tree;
-using Crad;
 using Engine.Commands;
 using Localization;
 using MessageBox = Core.MessageBox;

@@ -1,2 +1,0 @@
-namespace Aga.Controls.Tree.NodeControls {} namespace Aga.Controls.Tree {} namespace Crad.Utils {} namespace Crad.Windows.Forms.Actions.Params {} namespace Crad.Windows.Forms.Actions {} namespace Crad.Windows.Forms.CommandManagment.Commands {} namespace Crad.Windows.Forms.Lists {} namespace DevExpress.XtraEditors {} namespace Microsoft.Reporting.WinForms {}
-namespace Microsoft.Reporting.WinForms { public class ReportDataSource {} }

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Threading;
 
+using Ports;
 
 namespace S1Adapter
 {    

@@ -9,10 +9,8 @@ using Core;
 using Core.Events;
 using DataManager;
 using Crad.Utils;
-using Crad.Windows.Forms;
 using Core.tree.TreeBuilders;
 using Engine.EventParser;
-using Crad.Windows.Forms.Lists;
 
 namespace Engine.Events {
     public class HWEventManager4 : IBaseHWEventManager, IDisposable {

@@ -7,7 +7,6 @@ using Core.Commands;
 using Core.Commands.Params;
 using Core.Common;
 using Core.tree;
-using Crad;
 using Localization;
 using MessageBox=System.Windows.Forms.MessageBox;
 

@@ -6,7 +6,7 @@ using Core.tree;
 
 namespace Engine.Controls.Common
 {
-    public class CommonTreeModel : TreeModel, ICustomNodeTreeModel
+    public class CommonTreeModel : Aga.Controls.Tree.TreeModel, ICustomNodeTreeModel
     {
         public void Clear()
         {

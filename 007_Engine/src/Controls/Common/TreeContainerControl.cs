@@ -159,6 +159,18 @@ namespace Engine.Controls.Common
         }
 
         /// <summary>
+        /// Поиск по дереву выключен в настройках: прячет его поле и кнопки.
+        /// </summary>
+        private void InitializeFiltering()
+        {
+            this.toolStripSeparator2.Visible = false;
+            this.toolStripLabel1.Visible = false;
+            this.tstFind.Visible = false;
+            this.tsFindNext.Visible = false;
+            this.tsFindPrew.Visible = false;
+        }
+
+        /// <summary>
         /// Window loading handler.
         /// </summary>
         protected override void OnCreateControl()
