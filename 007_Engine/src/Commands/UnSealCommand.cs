@@ -7,7 +7,9 @@ using Core.Common;
 using Core.tree;
 using Engine;
 using Microsoft.Reporting.WinForms;
+using Crad.Windows.Forms;
 using Crad.Windows.Forms.Actions;
+using Crad.Windows.Forms.Actions.Params;
 using DataManager;
 
 namespace Commands
