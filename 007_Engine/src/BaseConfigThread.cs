@@ -28,6 +28,7 @@ namespace Engine
 		private readonly ChangeProgress changeProgress;
 		private readonly ShowSpeed showSpeed;
 		private readonly CloseForm closeForm;
+		private System.Timers.Timer speedTimer;
 		protected bool result;
 		protected bool MaySetProgressBySelf;
 		protected readonly Random rnd;
@@ -43,6 +44,11 @@ namespace Engine
 			this.ksNode = ksNode;
 			this.currNode = node as Core.tree.DeviceTreeNode;
 			this.showSpeed = showSpeed;
+			if (showSpeed != null)
+			{
+				this.speedTimer = new System.Timers.Timer(1000);
+				this.speedTimer.Elapsed += this.OnSpeedTimerElapsed;
+			}
 		}
 		protected BaseConfigThread(IAdapter adapter, ChangeProgress changeProgress, CloseForm closeForm)
 		{
@@ -77,7 +83,21 @@ namespace Engine
 		}
 		private void ThreadEntry()
 		{
-			this.ThreadProc();
+			if (this.speedTimer != null)
+			{
+				this.speedTimer.Start();
+			}
+			try
+			{
+				this.ThreadProc();
+			}
+			finally
+			{
+				if (this.speedTimer != null)
+				{
+					this.speedTimer.Stop();
+				}
+			}
 		}
 		public virtual void Start()
 		{

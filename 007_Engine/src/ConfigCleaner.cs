@@ -161,9 +161,10 @@ using System.Windows.Forms;
                     return;
                 }
 
+                this.result = true;
                 this.EndProcess(string.Format(LocString.KeyToString("configProcessState_ClearingDevice"), this.currNode.Text));
             }
-            catch (System.Threading.ThreadAbortException)
+            catch (global::System.Threading.ThreadAbortException)
             {
                 log.Error("Application was aborted by user");
             }
@@ -171,7 +172,7 @@ using System.Windows.Forms;
             {
                 log.Error("Application was aborted by user");
             }
-            catch (System.Exception)
+            catch (global::System.Exception)
             {
                 log.Error("Unknown exception");
                 this.EndProcessWithError(LocString.KeyToString("configProcessState_Abort"));

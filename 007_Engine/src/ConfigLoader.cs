@@ -37,7 +37,7 @@ namespace Engine {
             try {
                 log.Info(v.A(1571060609));
                 StartProcess(Localization.LocString.KeyToString(v.A(1571060564)));
-                if (adapterNode != null && ((ksInfo.Addres.GetNID() == null || (adapterNode.State & Core.ProgrammStates.IN_FACTORY_MODE) != Core.ProgrammStates.IN_FACTORY_MODE || IsNeedSwitchEncript(ksInfo)) || newKsAddres != null)) {
+                if (adapterNode != null && ((ksInfo.Addres.GetNID() == null || (adapterNode.State & Core.tree.TreeNodeState.WasProgrammed) != Core.tree.TreeNodeState.WasProgrammed || IsNeedSwitchEncript(ksInfo)) || newKsAddres != null)) {
                     netInterfaceChanged = true;
                     SetNetInterfaceAddres(adapterInfo.Addres, 255);
                 }
@@ -265,6 +265,7 @@ namespace Engine {
                     return;
                 }
                 currNode.RenameNode(currNode.Info.Name, false);
+                result = true;
                 EndProcess(String.Format(Localization.LocString.KeyToString(v.A(1571061529)), currNode.Text));
             } catch (BaseAdapter.Exceptions.ChangeEncryptionException ex) {
                 log.Error(ex.Message);
@@ -340,7 +341,7 @@ namespace Engine {
                     Core.tree.StreletcPartitionTreeNode node =
                         dc.GetNode(this, childEntityGuid) as Core.tree.StreletcPartitionTreeNode;
                     if (node != null && device.Number == node.PartitionInfo.DeviceNumber &&
-                        (node.State & Core.ProgrammStates.IN_FACTORY_MODE) != Core.ProgrammStates.IN_FACTORY_MODE) {
+                        (node.State & Core.tree.TreeNodeState.WasProgrammed) != Core.tree.TreeNodeState.WasProgrammed) {
                         ApplicationManager.Instance.Programmed(node);
                         programmed = true;
                     }

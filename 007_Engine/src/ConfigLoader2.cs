@@ -67,7 +67,7 @@ namespace Engine
                 StartProcess("Инициализация");
                 CollectDevices();
                 if (adapterNode != null && (control.Addres.GetNID() == null ||
-                                      (adapterNode.State & BaseTreeState.Programmed) != BaseTreeState.Programmed ||
+                                      (adapterNode.State & TreeNodeState.WasProgrammed) != TreeNodeState.WasProgrammed ||
                                       IsNeedSwitchEncript(control)))
                     SetNetInterfaceAddres(adapterInfo.Addres, 255);
                 ProcessDevices();
@@ -514,7 +514,7 @@ namespace Engine
                 {
                     var child = dc.GetNode(this, childGuid) as StreletcPartitionTreeNode;
                     if (child != null && device.Number == child.PartitionInfo.DeviceNumber &&
-                        (child.State & BaseTreeState.Programmed) != BaseTreeState.Programmed)
+                        (child.State & TreeNodeState.WasProgrammed) != TreeNodeState.WasProgrammed)
                     {
                         ApplicationManager.Instance.Programmed(child);
                         programmed = true;

@@ -55,7 +55,7 @@ namespace Engine
             try
             {
                 _lastDataTable = new DataMapTable(_type, _rowSize, _offset, _rowCount);
-                _lastDataTable.SetColumn(0, _rowSize);
+                _lastDataTable.SetColumn(0, _rowSize, 0, 0, 0);
 
                 for (int i = 0; i < _rowCount && !stop; i++)
                 {

@@ -42,7 +42,7 @@ namespace Engine
 			{
 			processedGuids = new List<Guid>();
 
-			log.Info( Localization.Localization.A( "T2pqb3lqb198dFFhYGtnaVRjbHljYGlqUXluYGtqb22UZmxtjA==" ), node.Text );
+			log.Info( "Reading the configuration of segment {0}", node.Text );
 			segmentNode = node as SegmentTreeNode;
 			segmentInfo = node.Info as Core.DeviceTypes.Segment;
 			systemInfo = node.System.Info as Core.DeviceTypes.System;
@@ -116,7 +116,7 @@ namespace Engine
 				ChangeGlobalProcess( 20, LocString.KeyToString( Data.A( 1865694416 ) ) );
 				do
 					{
-					List<DataMap> maps = controllerInfo.Programmer.GetReadDataMaps( controllerNode );
+					List<DataMap> maps = controllerInfo.Programmer.GetReadDataMaps( controllerNode, true );
 					if( !ReadDataMaps( controllerInfo, maps ) )
 						throw new Exception();
 					} while( controllerInfo.Programmer.ReadConfig( controllerNode ) );
@@ -260,7 +260,7 @@ namespace Engine
 						List<Core.Programmers.DataMap> readMaps;
 						do
 							{
-							readMaps = info.Programmer.GetReadDataMaps( dn );
+							readMaps = info.Programmer.GetReadDataMaps( dn, false );
 							if( readMaps.Count != 0 )
 								{
 								ChangeGlobalProcess( 80, string.Format( LocString.KeyToString( Data.A( 1865631703 ) ), dn.Text ) );
@@ -285,7 +285,7 @@ namespace Engine
 					{
 					if( cn.Info == null )
 						continue;
-					Core.Common.TreeInspector ti = new Core.Common.TreeInspector( cn );
+					TreeInspector ti = new TreeInspector( cn );
 					while( ti.GetNext() )
 						{
 						Core.DeviceTypes.LonDevice deviceInfo = ti.Current.Info as Core.DeviceTypes.LonDevice;

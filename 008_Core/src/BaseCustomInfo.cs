@@ -343,5 +343,13 @@ namespace Core
             clone.owner = null;
             return clone;
         }
+
+        /// <summary>Guid узла дерева, которому принадлежит информация (Guid.Empty - узла нет).</summary>
+        [XmlIgnore]
+        [Browsable(false)]
+        public Guid OwnerGUID
+        {
+            get { return owner != null ? owner.Guid : Guid.Empty; }
+        }
     }
 }

@@ -139,5 +139,22 @@ namespace Core
             clone.checkerCRC = null;
             return clone;
         }
+
+        /// <summary>
+        ///     Оценка времени конфигурирования устройства, с: его память конфигурации пишется блоками
+        ///     по 32 байта (около десяти блоков в секунду), и ещё несколько секунд уходит на проверку
+        ///     версии, сброс и ожидание ответа.
+        /// </summary>
+        public virtual int GetTimeForProgramming()
+        {
+            int bytes = 0;
+            tree.DeviceTreeNode node = Owner as tree.DeviceTreeNode;
+            if (node != null && Programmer != null)
+            {
+                foreach (DataMap map in Programmer.GetReadDataMaps(node, true))
+                    bytes += map.Size;
+            }
+            return 5 + (bytes + 319) / 320;
+        }
     }
 }

@@ -29,6 +29,8 @@ namespace Engine.Commands
         /// </summary>
         private IAddres newDevAddres;
 
+        public Clear(string key) : base(key) { }
+
         /// <summary>
         /// Returns icon key.
         /// </summary>

@@ -24,6 +24,7 @@ namespace Engine.Dialogs
         protected ProgressBar progressCurrent;
         protected Label labelAll;
         protected Label labelCurrent;
+        private readonly Label labelSpeed;
         private bool finished;
 
         public BaseProgressDialog()
@@ -41,6 +42,7 @@ namespace Engine.Dialogs
             progressCurrent = new ProgressBar();
             btOK = new Button();
             btCancel = new Button();
+            labelSpeed = new Label();
             SuspendLayout();
             labelAll.Location = new Point(12, 9);
             labelAll.Size = new Size(401, 30);
@@ -51,6 +53,9 @@ namespace Engine.Dialogs
             labelCurrent.Size = new Size(401, 18);
             progressCurrent.Location = new Point(12, 87);
             progressCurrent.Size = new Size(401, 18);
+            labelSpeed.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            labelSpeed.Location = new Point(12, 119);
+            labelSpeed.Size = new Size(230, 18);
             btOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             btOK.Location = new Point(257, 115);
             btOK.Size = new Size(75, 23);
@@ -63,7 +68,7 @@ namespace Engine.Dialogs
             btCancel.Name = "btCancel";
             btCancel.Click += (sender, e) => btCancel_Click(sender, e);
             ClientSize = new Size(425, 150);
-            Controls.AddRange(new Control[] { labelAll, progressAll, labelCurrent, progressCurrent, btOK, btCancel });
+            Controls.AddRange(new Control[] { labelAll, progressAll, labelCurrent, progressCurrent, labelSpeed, btOK, btCancel });
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             MinimizeBox = false;
@@ -114,6 +119,19 @@ namespace Engine.Dialogs
                 else
                     btOK_Click(this, EventArgs.Empty);
             }
+        }
+
+        /// <summary>Скорость обмена с устройством (вызывается из потока).</summary>
+        protected void OnShowSpeed(string value)
+        {
+            if (IsDisposed)
+                return;
+            if (InvokeRequired)
+            {
+                BeginInvoke(new ShowSpeed(OnShowSpeed), value);
+                return;
+            }
+            labelSpeed.Text = value;
         }
 
         protected virtual void btOK_Click(object sender, EventArgs e)

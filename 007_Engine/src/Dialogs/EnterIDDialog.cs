@@ -7,6 +7,7 @@ using Core.Logger;
 using Core.tree;
 using Localization;
 using BaseAdapter.Controls;
+using DeviceTypes = Core.DeviceTypes;
 
 namespace Engine.Dialogs
 {

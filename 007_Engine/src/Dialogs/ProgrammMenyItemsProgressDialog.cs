@@ -202,7 +202,7 @@ namespace Engine.Dialogs
                 programmingTime -= result.Node.GetDeviceInfo().GetTimeForProgramming();
             }
 
-            labelTime.Text = programmingTime + "ProgrammMenuItemsDialog.Seconds";
+            labelTime.Text = programmingTime + LocString.KeyToString("ProgrammMenuItemsDialog.Seconds");
             gridView.DataSource = dataTable;
         }
 
@@ -404,7 +404,7 @@ namespace Engine.Dialogs
                 }
             }
 
-            labelTime.Text = programmingTime + "ProgrammMenuItemsDialog.Seconds";
+            labelTime.Text = programmingTime + LocString.KeyToString("ProgrammMenuItemsDialog.Seconds");
             data = programming;
             configLoader.PairGuidses = nodes;
         }

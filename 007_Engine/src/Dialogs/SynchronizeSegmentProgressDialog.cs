@@ -77,7 +77,7 @@ namespace Engine.Dialogs
           this.segmentNode,
           this.adapter,
           this.adapterNode,
-          new Core.Procedures.ChangeProgress(this.ChangeProgress),
+          new ChangeProgress(this.ChangeProgress),
           this.wasImported);
 
         this.thread.Start();
@@ -102,7 +102,7 @@ namespace Engine.Dialogs
           this.segmentNode,
           this.adapter,
           this.adapterNode,
-          new Core.Procedures.ChangeProgress(this.ChangeProgress),
+          new ChangeProgress(this.ChangeProgress),
           this.wasImported);
         this.thread.ThreadProc();
 

@@ -87,6 +87,12 @@ namespace Core.DeviceTypes
 
         public abstract IModelCounter GetCounter();
 
+        /// <summary>Запомнить имя интерфейса (адаптера), через который опрашивается сегмент.</summary>
+        public virtual void SetLonInterfaceName(string newName)
+        {
+            AdapterName = newName;
+        }
+
         public static string TypeDescription()
         {
             return LocString.KeyToString("SegmentID110");

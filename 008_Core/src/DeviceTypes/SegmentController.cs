@@ -43,6 +43,12 @@ namespace Core.DeviceTypes
             }
         }
 
+        /// <summary>CRC конфигурации, записанной в контроллер (-1 - неизвестна).</summary>
+        public virtual int GetCRC()
+        {
+            return CheckerCRC != null ? CheckerCRC.GetMainCrc() : -1;
+        }
+
         public static string TypeDescription()
         {
             return LocString.KeyToString("SegmentControllerID110");

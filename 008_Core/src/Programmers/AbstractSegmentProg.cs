@@ -108,6 +108,16 @@ namespace Core.Programmers
             return true;
         }
 
+        public override List<DataMap> GetDataMapsFor(DeviceCustomInfo info)
+        {
+            return new List<DataMap>();
+        }
+
+        public override void MapToObj(BaseCustomInfo ci, DataMap map)
+        {
+            throw new System.NotSupportedException("Segment programmer has no memory maps to unpack");
+        }
+
         #endregion
     }
 }

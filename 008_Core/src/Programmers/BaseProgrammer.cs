@@ -17,5 +17,11 @@ namespace Core.Programmers
         public abstract bool ReadConfig(DeviceTreeNode node);
         public abstract bool ReadConfig(DeviceTreeNode ksNode, DeviceTreeNode node);
         public abstract bool Clear(DeviceTreeNode node);
+
+        /// <summary>Контейнеры данных, которые это устройство хранит об устройстве info своего сегмента.</summary>
+        public abstract List<DataMap> GetDataMapsFor(DeviceCustomInfo info);
+
+        /// <summary>Распаковка объекта ci из контейнера map (null - из последних подготовленных контейнеров).</summary>
+        public abstract void MapToObj(BaseCustomInfo ci, DataMap map);
     }
 }

@@ -11,6 +11,11 @@ namespace Core.Commands.Params
 		/// </summary>
 		private IAddres address;
 
+		public AddressParams(IAddres address)
+		{
+			this.address = address;
+		}
+
 		/// <summary>
 		/// Адрес
 		/// </summary>
