@@ -17,14 +17,6 @@ namespace Core.Commands.Params
 		}
 
 		/// <summary>
-		/// Параметры с адресом устройства address
-		/// </summary>
-		public AddressParams(IAddres address)
-		{
-			this.address = address;
-		}
-
-		/// <summary>
 		/// Адрес
 		/// </summary>
 		[DataMember]
