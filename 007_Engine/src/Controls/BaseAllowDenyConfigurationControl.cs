@@ -12,6 +12,7 @@ using DataManager.Events;
 using DevExpress.XtraEditors;
 using Engine.Controls.Common;
 using Engine.Properties;
+using Resources = Engine.Properties.Resources;
 using Engine.Utils.TextGenerators;
 using Localization;
 using System.Windows.Forms;

@@ -48,6 +48,8 @@ namespace Telvanor.Tests.Core
         public override bool ReadConfig(DeviceTreeNode node) { return true; }
         public override bool ReadConfig(DeviceTreeNode ksNode, DeviceTreeNode node) { return true; }
         public override bool Clear(DeviceTreeNode node) { return true; }
+        public override List<DataMap> GetDataMapsFor(DeviceCustomInfo info) { return null; }
+        public override void MapToObj(BaseCustomInfo ci, DataMap map) { }
     }
 
     public class DevFactoryTests : IDisposable

@@ -99,6 +99,11 @@ namespace Engine.Controls.Common
         /// <param name="image"></param>
         /// <param name="parentGuid"></param>
         /// <returns></returns>
+        public IGuid Add(string text, int typeWeight, int itemWeight, Image image)
+        {
+            return Add(text, typeWeight, itemWeight, image, null);
+        }
+
         public IGuid Add(string text, int typeWeight, int itemWeight, Image image, IGuid parentGuid)
         {
             var node = new SortingNode(Guid.NewGuid(), typeWeight, itemWeight) { Text = text, Image = image };

@@ -17,6 +17,9 @@ namespace Engine.Controls.Common
         //Добавление в определённый подузел
         IGuid Add(string text, int typeWeight, int itemWeight, IGuid parentGuid);
 
+        //Добавление в корень с картинкой
+        IGuid Add(string text, int typeWeight, int itemWeight, Image image);
+
         //Добавление в определённый подузел с картинкой
         IGuid Add(string text, int typeWeight, int itemWeight, Image image, IGuid parentGuid);
 
