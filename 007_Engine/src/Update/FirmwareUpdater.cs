@@ -19,7 +19,8 @@ namespace Engine.Update
         private readonly Dictionary<int, Dictionary<int, int>> COFFCharacteristics = new Dictionary<int, Dictionary<int, int>>();
 
         private string firmsFileName = "FIRMS.015";
-        private string firmsPath = @"X:\IDEAS Files\Telvanor IDEAS\firmware";
+        private static readonly string defaultFirmsPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "IDEAS Files", "Telvanor IDEAS", "firmware");
+        private string firmsPath = defaultFirmsPath;
         #endregion
 
         #region C-tor
@@ -89,7 +90,7 @@ namespace Engine.Update
             }
             else
             {
-                this.firmsPath = @"X:\IDEAS Files\Telvanor IDEAS\firmware";
+                this.firmsPath = defaultFirmsPath;
                 this.firmsFileName = "FIRMS.015";
             }
 

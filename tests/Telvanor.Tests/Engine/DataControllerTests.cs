@@ -42,14 +42,17 @@ namespace Telvanor.Tests.Engine
 
             controller.StartTransaction(this, TransactionType.Add);
             Assert.Equal(DataModelStatus.Add, controller.GetDataModelState());
-            controller.AddNodes(this, segment, string.Empty, "МШС4", 2);
+            model.AddNode(this, segment, string.Empty, "МШС4", null);
+            model.AddNode(this, segment, string.Empty, "МШС4", null);
             controller.CommitTransaction(this);
             Assert.Equal(2, Devices());
             Assert.Equal(DataModelStatus.Browse, controller.GetDataModelState());
 
             controller.StartTransaction(this, TransactionType.Import);
-            controller.AddNodes(this, segment, string.Empty, "МШС4", 1);
-            controller.NodeEdited(this, segment);
+            model.AddNode(this, segment, string.Empty, "МШС4", null);
+            var first = model.GetSegments().Single().Nodes.OfType<SegmentDevTreeNode>().First();
+            first.Info.Name = "Склад";
+            model.NodeEdited(this, first.Guid, "Склад");
             Assert.Equal(3, Devices());
             controller.RollbackTransaction(this);
             // a commit after the rollback (as the readers' finally blocks do) changes nothing
@@ -58,6 +61,7 @@ namespace Telvanor.Tests.Engine
             Assert.Equal(2, Devices());
             Assert.Equal(segment, model.GetSegments().Single().Guid);
             Assert.Equal(new[] { 1, 2 }, model.GetSegments().Single().Nodes.OfType<SegmentDevTreeNode>().Select(n => n.Info.Number));
+            Assert.NotEqual("Склад", model.GetNode(first.Guid).Info.Name);
             Assert.Equal(DataModelStatus.Browse, controller.GetDataModelState());
         }
     }
