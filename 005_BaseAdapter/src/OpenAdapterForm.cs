@@ -9,6 +9,12 @@ namespace BaseAdapter
     {
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Label label1;
+        public OpenAdapterForm(bool isTest)
+        {
+            IsTest = isTest;
+            InitializeComponent();
+        }
+
 #region custom Method
 
         //перевод элементов формы

@@ -373,6 +373,11 @@ namespace Engine
 			return adapter;
 		}
 
+		public IAdapter GetAdapter(string name)
+		{
+			return GetAdapter(name, null);
+		}
+
 		public IAdapter GetAdapter(string name, CustomTreeNode node)
 		{
 			return GetAdapter("", name, node);

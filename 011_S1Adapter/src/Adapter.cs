@@ -9,6 +9,11 @@ namespace S1Adapter {
         private string _portName;
         private int modCount;
 
+        public Adapter(string url)
+        {
+            random = new Random();
+        }
+
         public void Dispose()
         {
             _serialCom.Close();
@@ -107,7 +112,9 @@ namespace S1Adapter {
 
         public IAddres QueryDomain(IAddres addres, int index)
         {
-            throw new NotImplementedException();
+            // S1 has no domain table: the device answers (type, firmware) at the node address it holds
+            BaseMessage reply = ReadRAM(addres, 2, 0);
+            return reply != null ? addres.ToIAddres() : null;
         }
 
         public bool UpdateDomain(IAddres destinationAddres, IAddres newAddres)

@@ -19,6 +19,9 @@ namespace S1Adapter {
             adaptersForm.Add("LON адаптер ADSC", typeof(Core.DomenAddres));
             adaptersForm.Add("LON адаптер UPI", typeof(Core.SegmentAddres));
             adaptersForm.Add("LON адаптер LTI", typeof(Core.NodeAddres));
+            adaptersForm.Add("system", typeof(Core.DomenAddres));
+            adaptersForm.Add("segment", typeof(Core.SegmentAddres));
+            adaptersForm.Add("node", typeof(Core.NodeAddres));
         }
         /// <summary>
         /// Завершении работы фабрики
@@ -96,7 +99,7 @@ namespace S1Adapter {
             }
 
             addres = deviceCustomInfo_DRR.Addres;
-            if ((((Core.tree.CustomTreeNode)node).State & Core.tree.CustomTreeNode.NodeStates.Ksg) != Core.tree.CustomTreeNode.NodeStates.Ksg)
+            if (!(((Core.tree.CustomTreeNode)node).Info is Core.DeviceTypes.SegmentController))
             {
                 addres = new Core.LonAddress(addres.ShortDomenAddres, 255, addres.NodeAddres, addres.GetCryptoKey()).ToIAddres();
             }
@@ -164,7 +167,7 @@ namespace S1Adapter {
             {
                 adapter = str;
 
-                AddFabric<Adapter>("LON адаптер SED01", adapter);
+                AddFabric<Adapter>(url, adapter);
             }
         }
         /// <summary>
