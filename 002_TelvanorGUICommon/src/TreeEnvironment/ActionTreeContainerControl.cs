@@ -6,7 +6,6 @@ using Telvanor.GUI.Common.Visitors;
 using Aga.Controls.Tree;
 using Core.Commands;
 using DataManager;
-using DataManager.Common;
 using DataManager.Events;
 using Engine;
 using Engine.Controls.Common;

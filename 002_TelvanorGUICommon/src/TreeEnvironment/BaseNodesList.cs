@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Core.Common;
 
 namespace Telvanor.GUI.Common.TreeEnvironment
 {
@@ -84,7 +85,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment
             {
                 foreach (var var in dict.Value)
                 {
-                    list.Add(new NodePair(new NodeAddress(var.Key, dict.Key), var.Value));
+                    list.Add(new NodePair(new PairGuids(var.Key, dict.Key), var.Value));
                 }
             }
 
@@ -119,10 +120,10 @@ namespace Telvanor.GUI.Common.TreeEnvironment
 
         public struct NodePair
         {
-            public readonly NodeAddress Adress;
+            public readonly PairGuids Adress;
             public readonly T Entity;
 
-            public NodePair(NodeAddress Adress, T Entity)
+            public NodePair(PairGuids Adress, T Entity)
             {
                 this.Adress = Adress;
                 this.Entity = Entity;

@@ -20,15 +20,11 @@ using Core.Exceptions;
 using Core.Logger;
 using Core.tree;
 using Core.tree.Utils;
-using Crad.Windows.Forms.Actions.Actions;
-using Crad.Windows.Forms.Actions.Controls;
 using DataManager.Events;
 using Engine;
 using Engine.Controls;
 using Engine.Controls.Actions;
 using Engine.Controls.Common;
-using Engine.Controls.Common.Configuration;
-using Engine.Controls.Localization;
 using Localization;
 
 #endregion
@@ -53,7 +49,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment
         private readonly NodesAddHandler _synchroNodeAdd;
         private readonly List<TreeEntity> _sourceNodes = new List<TreeEntity>();
         private readonly List<TreeEntity> _targetNodes = new List<TreeEntity>();
-        private Dictionary<NodeAddress, TreeEntity> _validNodes;
+        private Dictionary<PairGuids, TreeEntity> _validNodes;
         private IContainer components;
 
         protected CommonPropertyForm()
@@ -468,7 +464,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment
 
             if (_validNodes != null)
             {
-                if (_validNodes.ContainsKey(new NodeAddress(treeEntry.Guid, treeEntry.ParentGuid)))
+                if (_validNodes.ContainsKey(new PairGuids(treeEntry.Guid, treeEntry.ParentGuid)))
                 {
                     e.Font = new Font(Tree.Font.FontFamily, e.Font.Size, FontStyle.Bold);
                 }
@@ -958,7 +954,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment
             if (_sourceNodes.Any())
             {
                 bool allow = _sourceNodes.Aggregate(false, (current, n) => current | ((_validNodes != null)
-                                                                            && _validNodes.ContainsKey(new NodeAddress(n.Guid, n.ParentGuid))));
+                                                                            && _validNodes.ContainsKey(new PairGuids(n.Guid, n.ParentGuid))));
                 e.Effect = allow ? DragDropEffects.Copy : DragDropEffects.None;
             }
         }
@@ -1008,7 +1004,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment
                 return;
             }
 
-            _validNodes = new Dictionary<NodeAddress, TreeEntity>();
+            _validNodes = new Dictionary<PairGuids, TreeEntity>();
 
             string[] m_Formats = e.Data.GetFormats(false);
 
@@ -1107,6 +1103,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment
         ModuleTreeForm,
         TestNodeForm,
         SlotTreeForm,
-        DirectionTreeForm
+        DirectionTreeForm,
+        Relays
     };
 }

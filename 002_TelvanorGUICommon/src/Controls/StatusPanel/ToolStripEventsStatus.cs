@@ -72,6 +72,33 @@ namespace Telvanor.GUI.Common.Controls.StatusPanel
             }
         }
 
+        public void NewEvent(CustomEventDescriptor @event)
+        {
+            NewEventsAsync(new[] { @event });
+        }
+
+        public void NewEvents(IEnumerable<CustomEventDescriptor> events)
+        {
+            NewEventsAsync(events);
+        }
+
+        // начальные состояния устройств не несут сообщений программатора: метке показывать нечего
+        public void InitialState(Guid segmentGuid, byte[][] states, InitialStateEventType type)
+        {
+        }
+
+        public void InitialBreakState(Guid segmentGuid, byte[][] states, InitialStateEventType type)
+        {
+        }
+
+        public void InitialStateAsync(Guid segmentGuid, byte[][] states, InitialStateEventType type)
+        {
+        }
+
+        public void InitialBreakStateAsync(Guid segmentGuid, byte[][] states, InitialStateEventType type)
+        {
+        }
+
         public void BeforeProcess()
         {
         }

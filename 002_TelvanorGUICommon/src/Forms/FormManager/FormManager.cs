@@ -643,6 +643,17 @@ namespace Telvanor.GUI.Common.Forms.FormManager
             Dispose(true);
             GC.SuppressFinalize(this);
         }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (!disposing)
+                return;
+
+            foreach (var description in _descriptions.Values)
+                description.GetForm().Dispose();
+            _descriptions.Clear();
+            m_mainPanel = null;
+        }
         #endregion
     }
 }

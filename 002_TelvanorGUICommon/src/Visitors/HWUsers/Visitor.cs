@@ -1,6 +1,5 @@
 using Aga.Controls.Tree;
 using Engine.Controls.Common;
-using Engine.Controls.Common.Menu.Context;
 using Telvanor.GUI.Common.TreeEnvironment;
 using Core.tree;
 using Localization;

@@ -10,11 +10,9 @@ using Core.DeviceTypes;
 using Core.Exceptions;
 using Core.tree;
 using Engine;
-using Engine.Helpers;
 using Engine.Utils;
 using Localization;
 using WeifenLuo.WinFormsUI.Docking;
-using TreeNode = Aga.Controls.Tree.TreeNode;
 
 namespace Telvanor.GUI.Common.Visitors.Partitions
 {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Telvanor.GUI.Common.Dialogs;
 using Telvanor.GUI.Common.TreeEnvironment;
 using Telvanor.GUI.Common.TreeEnvironment.DragDrop;
-using Telvanor.GUI.Common.TreeEnvironment.ActionTreeContainerControl;
+using static Telvanor.GUI.Common.TreeEnvironment.ActionTreeContainerControl;
 using Core;
 using Core.Common;
 using Core.DeviceTypes;

@@ -5,9 +5,6 @@ using Telvanor.GUI.Common.TreeEnvironment;
 using Core.tree;
 using Engine;
 using Engine.Controls.Common;
-using Engine.Controls.Common.Dialogs;
-using Engine.Delegates;
-using Engine.tree;
 
 namespace Telvanor.GUI.Common.Visitors.HWUsers.BshsSystem {
 

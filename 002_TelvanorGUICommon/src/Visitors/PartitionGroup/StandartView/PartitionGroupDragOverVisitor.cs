@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Telvanor.GUI.Common.TreeEnvironment;
-using GUI.Tree;
 using Core.tree;
 using Engine;
 using tree = Core.tree;

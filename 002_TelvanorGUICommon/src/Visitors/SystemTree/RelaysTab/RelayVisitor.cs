@@ -2,8 +2,6 @@ using Telvanor.GUI.Common.TreeEnvironment;
 using Core.tree;
 using System.Windows.Forms;
 using Engine.Controls.Common;
-using Engine.Controls.Partition;
-using Engine.Controls.Device;
 using Core;
 using Localization;
 

@@ -1,0 +1,75 @@
+using System;
+using System.Windows.Forms;
+using Core.Controls;
+using Telvanor.GUI.Common.Forms.FormManager;
+
+namespace Telvanor.GUI.Common.Forms
+{
+    /// <summary>
+    /// Пристыкованная форма настройки: показывает редактор (IConfiguratorControl), который
+    /// модуль устройства вызывает через LowEventManager.ReiseConfigurator.
+    /// </summary>
+    public class BaseConfigurationForm : RegisteredForm, IConfiguratorForm
+    {
+        public static readonly Guid ID = new Guid("6C0B9E0D-4B1F-4F5A-9A43-2D1E7B3C8F10");
+
+        private IConfiguratorControl _configuratorControl;
+
+        public BaseConfigurationForm()
+        {
+            ShowInMenu = false;
+        }
+
+        public override Guid GetFormID()
+        {
+            return ID;
+        }
+
+        /// <summary>Ставит в форму редактор для объекта instance (прежний редактор сохраняется и убирается)</summary>
+        public void InsertControl(IConfiguratorControl value, object instance)
+        {
+            RemoveConfiguratorControl();
+
+            _configuratorControl = value;
+            value.SetInstance(instance);
+
+            var control = value as Control;
+            if (control != null)
+            {
+                control.Dock = DockStyle.Fill;
+                Controls.Add(control);
+            }
+
+            Text = value.GetFormCaption();
+            TabText = Text;
+        }
+
+        public void ShowForm()
+        {
+            FormManager.FormManager.Instance.ShowForm(ID);
+        }
+
+        /// <summary>Сохраняет данные редактора, убирает его и скрывает форму</summary>
+        public void CloseForm()
+        {
+            RemoveConfiguratorControl();
+            FormManager.FormManager.Instance.HideForm(ID);
+        }
+
+        private void RemoveConfiguratorControl()
+        {
+            if (_configuratorControl == null)
+                return;
+
+            _configuratorControl.SaveData();
+
+            var control = _configuratorControl as Control;
+            if (control != null)
+            {
+                Controls.Remove(control);
+                control.Dispose();
+            }
+            _configuratorControl = null;
+        }
+    }
+}
