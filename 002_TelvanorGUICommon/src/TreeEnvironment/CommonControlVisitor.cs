@@ -79,7 +79,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment
         /// <summary>
         /// Добавление узла с родителем
         /// </summary>
-        protected TreeEntity AddNewNode(TreeEntity parent, CustomTreeNode newNode, Type[] allowParents)
+        protected TreeEntity AddNewNode(TreeEntity parent, CustomTreeNode newNode, params Type[] allowParents)
         {
             foreach (var type in allowParents)
             {

@@ -98,7 +98,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment {
 		public string WasInitedText {
 			get {
 				if (!(customTreeNode.Info is SignalLinePlugClass)) return string.Empty;
-				return (((SignalLinePlugClass)customTreeNode.Info).WasInitialized()
+				return (((SignalLinePlugClass)customTreeNode.Info).IsInitialized()
 				? "LocKeys.wasProgrammed"
 				: "LocKeys.wasNotProgrammed");
 			}
@@ -206,7 +206,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment {
 		public string TypeDesc {
 			get {
 				if (!(CustomNode is SegmentDevTreeNode)) return string.Empty;
-				return CustomNode.Info.Description;
+				return CustomNode.Info.TypeName;
 			}
 		}
 
@@ -216,7 +216,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment {
 					(!(CustomNode.Info is DeviceCustomInfo) &&
 					!(CustomNode.Info is BaseOutputInfo))
 				) return string.Empty;
-				return customTreeNode.Info.Description;
+				return customTreeNode.Info.TypeName;
 			}
 		}
 
@@ -263,11 +263,11 @@ namespace Telvanor.GUI.Common.TreeEnvironment {
 
 		private string GetGuardantStateDesc(GuardantKeyState keyState) {
 			switch (keyState) {
-				case GuardantKeyState.NotAvailable:
+				case GuardantKeyState.KeyFound:
 					return string.Empty;
-				case GuardantKeyState.NoConnection:
+				case GuardantKeyState.KeyNotFound:
 					return LocString.KeyToString("LocKeys.serverProotectKeyNotFound");
-				case GuardantKeyState.NoLicense:
+				case GuardantKeyState.OutOfLicense:
 					return LocString.KeyToString("LocKeys.serverProotectKeyCantRead");
 			}
 			return string.Empty;

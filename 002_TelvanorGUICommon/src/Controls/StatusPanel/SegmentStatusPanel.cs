@@ -86,10 +86,10 @@ namespace Telvanor.GUI.Common.Controls.StatusPanel
             switch (index)
             {
                 case ImageType.Disconnect:
-                    ic_syncro.Image = Resources.GrayRange;
+                    ic_syncro.Image = Properties.Resources.GrayRange;
                     break;
                 case ImageType.ConnectionError:
-                    ic_syncro.Image = Resources.RedRange;
+                    ic_syncro.Image = Properties.Resources.RedRange;
                     break;
             }
         }

@@ -26,8 +26,8 @@ namespace Telvanor.GUI.Common.Controls.StatusPanel
 		readonly Color _oldColor = Color.White;
 		readonly Color _errorColor = Color.IndianRed;
 
-		readonly Image _disconnectImage = Resources.RedRange;
-		readonly Image _errorImage = Resources.RedRange;
+		readonly Image _disconnectImage = Properties.Resources.RedRange;
+		readonly Image _errorImage = Properties.Resources.RedRange;
 		InternalEventType _segmentState = InternalEventType.DISCONNECT_DEVICE;
 		private IBaseHWEventManager _hwEventManager;
 		private bool _toCheckEvents;

@@ -314,7 +314,7 @@ namespace Telvanor.GUI.Common.Forms.FormManager
             }
             catch
             {
-                MessageBox.Show(
+                Core.MessageBox.Show(
                     LocString.KeyToString("DefaultLayoutsDlg.Error.AfterRestoringDefaultLayouts"),
                     LocString.KeyToString("DefaultLayoutsDlg.Error.TitleError"), MessageBoxButtons.OK,
                     MessageBoxIcon.Warning);

@@ -97,8 +97,8 @@ namespace Telvanor.GUI.Common.TreeEnvironment.DragDrop
             {
                 var context = new DescriptionContext(node.ParentNode);
                 node.AcceptVisitor(context, visitor);
-                if (!string.IsNullOrEmpty(context.NodeText))
-                    return context.NodeText;
+                if (context.NodeText != null)
+                    return context.NodeText.ToString();
             }
             return TextDecorator.Run(node);
         }

@@ -8,6 +8,9 @@ using Localization;
 
 namespace Telvanor.GUI.Common.Visitors.HWUsers {
     public sealed class DescriptionVisitor : CommonDescriptionVisitor {
+        public DescriptionVisitor(int viewMode, Engine.DataController controller) : base(viewMode, controller) {
+        }
+
         public override void Visit(DescriptionContext context, HWUserTreeNode node) {
             if (context.ParentNode is SYSUserGroupTreeNode) {
                 context.NodeText = new CustomStaticDecorator(node.CustomAddres, LocString.KeyToString(0), node.CustomName,

@@ -171,7 +171,7 @@ namespace Telvanor.GUI.Common.Visitors.HWUsers
 
         if (!this.CheckUsersCount(users, group.Info))
         {
-          MessageBox.Show(string.Format(LocString.KeyToString("SINHRO_IMPOSSIBLE_ADD_OBJECTS"), LocString.KeyToString("SYSUserGroup_BASE_TEXT"), (group.Info).Number), LocString.KeyToString("MARK_TIMER_WARNING"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+          Core.MessageBox.Show(string.Format(LocString.KeyToString("SINHRO_IMPOSSIBLE_ADD_OBJECTS"), LocString.KeyToString("SYSUserGroup_BASE_TEXT"), (group.Info).Number), LocString.KeyToString("MARK_TIMER_WARNING"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
           return;
         }
 
@@ -262,7 +262,7 @@ namespace Telvanor.GUI.Common.Visitors.HWUsers
 
           if (!this.CheckUsersCount(users, group.Info))
           {
-            MessageBox.Show(string.Format(LocString.KeyToString("SINHRO_IMPOSSIBLE_ADD_OBJECTS"), string.Empty, (group.Info).Number), LocString.KeyToString("MARK_TIMER_WARNING"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            Core.MessageBox.Show(string.Format(LocString.KeyToString("SINHRO_IMPOSSIBLE_ADD_OBJECTS"), string.Empty, (group.Info).Number), LocString.KeyToString("MARK_TIMER_WARNING"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
             return;
           }
 

@@ -12,7 +12,7 @@ namespace Telvanor.GUI.Common.Visitors.HWUsers
             Engine.DataController control, TreeHolder holder) 
             : base(treeModel, nodes, control, holder)
         {
-            this.viewMode = NodeMode.HWUsers;
+            this.viewMode = (int)Consts.ViewModes.HWUsersConfig;
         }
 
         public override void Visit(TreeEntity context, RootTreeNode node)

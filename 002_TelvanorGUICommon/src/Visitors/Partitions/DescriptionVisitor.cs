@@ -6,6 +6,11 @@ namespace Telvanor.GUI.Common.Visitors.Partitions
   //// Наследуемся от CommonDescriptionVisitor, только для того чтобы быть уверенным что все методы тоже реализованы в нём.
   public sealed class DescriptionVisitor : Engine.Controls.Common.CommonDescriptionVisitor
   {
+    public DescriptionVisitor(int viewMode, Engine.DataController controller)
+        : base(viewMode, controller)
+    {
+    }
+
     /// <summary>
     /// Описание для <see cref="SegmentDevTreeNode"/>
     /// </summary>

@@ -14,7 +14,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions
         public DetailVisitor(CommonTreeModel treeModel, NodesList nodes, DataController control, TreeHolder holder)
             : base(treeModel, nodes, control, holder)
         {
-            viewMode = Telvanor.GUI.Common.TreeEnvironment.ViewModes.ForFastSearch;
+            viewMode = (int)Consts.ViewModes.PartitionsConfig;
         }
 
         public override void Visit(TreeEntity context, RootTreeNode node)

@@ -5,7 +5,7 @@ namespace Telvanor.GUI.Common.Visitors.PropertiesForm
         public Visitor(Engine.Controls.Common.CommonTreeModel treeModel, TreeEnvironment.NodesList nodes, Engine.DataController control, TreeEnvironment.TreeHolder holder)
             : base(treeModel, nodes, control, holder)
         {
-            viewMode = TreeEnvironment.ViewMode.PropertiesForm;
+            viewMode = (int)Consts.ViewModes.SystemConfig;
         }
 
         public override void Visit(TreeEnvironment.TreeEntity context, Core.tree.RootTreeNode node)

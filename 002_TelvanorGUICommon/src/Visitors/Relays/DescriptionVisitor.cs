@@ -8,6 +8,11 @@ namespace Telvanor.GUI.Common.Visitors.Relays
 {
     public sealed class DescriptionVisitor : CommonDescriptionVisitor
     {
+        public DescriptionVisitor(int viewMode, Engine.DataController controller)
+            : base(viewMode, controller)
+        {
+        }
+
         public override void Visit(DescriptionContext context, SegmentControlTreeNode node)
         {
             context.NodeText = NodeTextGenerator.FirstAddress(node);

@@ -19,7 +19,7 @@ namespace Telvanor.GUI.Common.Visitors.Relays
     /// <summary>
     /// Визитор обработки drag-drop реле списка реле
     /// </summary>
-    internal partial class RelayFormDragDropVisitor : DragDropVisitor
+    public partial class RelayFormDragDropVisitor : DragDropVisitor
     {
         private readonly string MaxElementCountStr = Localization.LocString.KeyToString("CommonGUIlibrary.Resources1.MaxElementCount");
 

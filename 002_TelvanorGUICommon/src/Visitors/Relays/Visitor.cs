@@ -13,7 +13,7 @@ namespace Telvanor.GUI.Common.Visitors.Relays
         public Visitor(CommonTreeModel treeModel, NodesList nodes, DataController control, TreeHolder holder)
             : base(treeModel, nodes, control, holder)
         {
-            viewMode = TreeViewType.Relay;
+            viewMode = (int)Consts.ViewModes.OutputsConfig;
         }
 
         public override void Visit(TreeEntity context, RootTreeNode node)

@@ -8,6 +8,9 @@ using Localization;
 
 namespace Telvanor.GUI.Common.Visitors.HWUsers.BshsSystem {
     public sealed class DescriptionVisitor : CommonDescriptionVisitor {
+        public DescriptionVisitor(int viewMode, Engine.DataController controller) : base(viewMode, controller) {
+        }
+
         public override void Visit(DescriptionContext context, SegmentControlTreeNode node) {
             context.NodeText = new FirstAddressDecorator(
                 node.CustomAddres, LocString.KeyToString(0), node.CustomName);

@@ -12,7 +12,7 @@ namespace Telvanor.GUI.Common.Visitors.HWUsers.BshsSystem {
 
         public Visitor(CommonTreeModel treeModel, NodesList nodes, DataController control, TreeHolder holder)
             : base(treeModel, nodes, control, holder) {
-            viewMode = TreeViewMode.ADD_ONLY_LOWEST_NODE;
+            viewMode = (int)Consts.ViewModes.HWUsersConfig;
         }
 
         public override void Visit(TreeEntity context, RootTreeNode node) {

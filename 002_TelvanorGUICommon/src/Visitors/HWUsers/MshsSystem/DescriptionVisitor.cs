@@ -16,6 +16,11 @@ namespace Telvanor.GUI.Common.Visitors.HWUsers.MshsSystem
   /// </summary>
   public sealed class DescriptionVisitor : CommonDescriptionVisitor
   {
+    public DescriptionVisitor(int viewMode, Engine.DataController controller)
+        : base(viewMode, controller)
+    {
+    }
+
 
     /// <summary>
     /// Обработка юстирующей группы.

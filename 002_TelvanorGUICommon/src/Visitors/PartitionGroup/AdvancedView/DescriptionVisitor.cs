@@ -10,6 +10,11 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.AdvancedView
 {
     internal sealed class DescriptionVisitor : CommonDescriptionVisitor
     {
+        public DescriptionVisitor(int viewMode, Engine.DataController controller)
+            : base(viewMode, controller)
+        {
+        }
+
         public override void Visit(DescriptionContext e, SegmentControlTreeNode node)
         {
             e.NodeText = NodeTextGenerator.FirstAddress(node);

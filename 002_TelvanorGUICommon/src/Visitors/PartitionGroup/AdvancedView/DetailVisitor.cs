@@ -14,7 +14,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.AdvancedView
 		public DetailVisitor(CommonTreeModel treeModel, NodesList nodes, DataController control, TreeHolder holder)
 			: base(treeModel, nodes, control, holder)
 		{
-			viewMode = ViewModes.All;
+			viewMode = (int)Consts.ViewModes.PartitionGroupsConfig;
 		}
 
 		public override void Visit(TreeEntity context, RootTreeNode node)

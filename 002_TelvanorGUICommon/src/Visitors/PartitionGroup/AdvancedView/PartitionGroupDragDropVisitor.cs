@@ -12,9 +12,9 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.AdvancedView
 		{
 			var partitionGroupNumber = dataController.GetNextFreeGlobalPartGroupNumber();
 			
-			dataController.AddNode(this, segment.Guid, string.Empty, NodeTypeTable.LonPartitionGroup, c =>
+			dataController.AddNode(this, segment.Guid, string.Empty, SegmentForm.LonPartitionGroupKey, c =>
 			{
-				(c as LonPartitionGroupTreeNode).DeviceNumber = partitionGroupNumber;
+				(c as LonPartitionGroupTreeNode).Info.Number = partitionGroupNumber;
 				return true;
 			});
 		}

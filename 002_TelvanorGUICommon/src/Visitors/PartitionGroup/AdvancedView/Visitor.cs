@@ -13,7 +13,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.AdvancedView
 		public Visitor(CommonTreeModel treeModel, NodesList nodes, DataController control, TreeHolder holder)
 			: base(treeModel, nodes, control, holder)
 		{
-			viewMode = ViewModes.All;
+			viewMode = (int)Consts.ViewModes.PartitionGroupsConfig;
 		}
 
 		public override void Visit(TreeEntity context, RootTreeNode node)

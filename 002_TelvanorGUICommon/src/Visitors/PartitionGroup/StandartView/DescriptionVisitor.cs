@@ -13,6 +13,11 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
     /// </summary>
     public class DescriptionVisitor : CommonDescriptionVisitor
     {
+        public DescriptionVisitor(int viewMode, Engine.DataController controller)
+            : base(viewMode, controller)
+        {
+        }
+
         /// <summary>
         /// Метод предоставляет создает объект, 
         /// который устанавливает описание 

@@ -29,7 +29,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
             : base(treeModel, nodes, control, holder)
         {
             // Режим вычисления дочерних узлов для раздела подключений 
-            this.viewMode = ViewMode.Detail;
+            this.viewMode = (int)Consts.ViewModes.PartitionGroupsConfig;
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
 				foreach (var segmentPartition in listPartition.GroupBy(r => r.SegmentGuid)
 					.Select(r=>r))
 				{
-					dataController.AddNode(this, segmentPartition.Key, string.Empty, TreeNodesStringTable.structOfPartitionGroup, (z) => false);
+					dataController.AddNode(this, segmentPartition.Key, string.Empty, SegmentForm.LonPartitionGroupKey, (z) => false);
 				}
 		}
 
@@ -46,7 +46,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
 						segmentPartition.Nodes.OfType<LonPartitionGroupTreeNode>().FirstOrDefault(r => r.SegmentGuid == segmentPartition.Guid);
 					
 					if (partitionGroup == null)
-						dataController.AddNode(this, segmentPartition_.Key, string.Empty, TreeNodesStringTable.structOfPartitionGroup,
+						dataController.AddNode(this, segmentPartition_.Key, string.Empty, SegmentForm.LonPartitionGroupKey,
 							(r => r.SegmentGuid == segmentPartition.Guid));
 					else
 					{

@@ -12,7 +12,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
         public Visitor(CommonTreeModel treeModel, NodesList nodes, DataController control, TreeHolder holder)
             : base(treeModel, nodes, control, holder)
         {
-            viewMode = TreeViewMode.PartitionGroup;
+            viewMode = (int)Consts.ViewModes.PartitionGroupsConfig;
         }
 
         /// <summary>

@@ -11,6 +11,11 @@ namespace Telvanor.GUI.Common.Visitors.Partitions.BshsSystem
     // ReSharper disable once InconsistentNaming
     internal sealed class DescriptionVisitor : Engine.Controls.Common.CommonDescriptionVisitor
     {
+        public DescriptionVisitor(int viewMode, Engine.DataController controller)
+            : base(viewMode, controller)
+        {
+        }
+
         public override void Visit(DescriptionContext e, SegmentDevTreeNode node)
         {
             e.NodeText = TextGenerators.NodeTextGenerator.FirstAddress(node);

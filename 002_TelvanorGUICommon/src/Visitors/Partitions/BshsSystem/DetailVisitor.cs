@@ -12,7 +12,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions.BshsSystem
         public DetailVisitor(CommonTreeModel treeModel, NodesList nodes, DataController control, TreeHolder holder)
             : base(treeModel, nodes, control, holder)
         {
-            viewMode = ViewModes.Bshs8;
+            viewMode = (int)Consts.ViewModes.PartitionsConfig;
         }
         
         public override void Visit(TreeEntity context, RootTreeNode node)

@@ -9,6 +9,11 @@ namespace Telvanor.GUI.Common.Visitors.Partitions.MshsSystem
 {
     internal sealed class DescriptionVisitor: CommonDescriptionVisitor
     {
+        public DescriptionVisitor(int viewMode, Engine.DataController controller)
+            : base(viewMode, controller)
+        {
+        }
+
         
         public override void Visit(DescriptionContext e, SegmentDevTreeNode node)
         {

@@ -8,6 +8,11 @@ namespace Telvanor.GUI.Common.Visitors.PropertiesForm.MshsSystem
 {
     internal sealed class DescriptionVisitor : CommonDescriptionVisitor
     {
+        public DescriptionVisitor(int viewMode, Engine.DataController controller)
+            : base(viewMode, controller)
+        {
+        }
+
         public override void Visit(DescriptionContext e, SystemTreeNode node)
         {
             e.NodeText = new OnlyKeyDecorator(LocString.KeyToString("System"), node.CustomName);

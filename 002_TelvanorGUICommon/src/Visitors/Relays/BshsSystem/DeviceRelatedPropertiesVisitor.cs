@@ -9,8 +9,13 @@ using NodesList = Telvanor.GUI.Common.TreeEnvironment.NodesList;
 
 namespace Telvanor.GUI.Common.Visitors.Relays.BshsSystem
 {
-    internal sealed class DescriptionVisitor : CommonDescriptionVisitor
+    public sealed class DescriptionVisitor : CommonDescriptionVisitor
     {
+        public DescriptionVisitor(int viewMode, Engine.DataController controller)
+            : base(viewMode, controller)
+        {
+        }
+
         public override void Visit(DescriptionContext e, SegmentControlTreeNode n)
         {
             e.NodeText = new FirstAddressDecorator(n.CustomAddres, LocString.KeyToString("МКД-8"), n.CustomName);
@@ -38,7 +43,7 @@ namespace Telvanor.GUI.Common.Visitors.Relays.BshsSystem
         public Visitor(CommonTreeModel treeModel, NodesList nodes, Engine.DataController control, TreeHolder holder)
             : base(treeModel, nodes, control, holder)
         {
-            viewMode = TreeEnvironment.ViewMode.BshsModeEdit;
+            viewMode = (int)Consts.ViewModes.OutputsConfig;
         }
 
         public override void Visit(TreeEnvironment.TreeEntity context, RootTreeNode node)

@@ -6,8 +6,13 @@ using Engine.Controls.Common;
 
 namespace Telvanor.GUI.Common.Visitors.Relays.MshsSystem
 {
-    internal sealed class DescriptionVisitor : CommonDescriptionVisitor
+    public sealed class DescriptionVisitor : CommonDescriptionVisitor
     {
+        public DescriptionVisitor(int viewMode, Engine.DataController controller)
+            : base(viewMode, controller)
+        {
+        }
+
         public override void Visit(DescriptionContext e, SegmentControlTreeNode n)
         {
             e.NodeText = new OnlyKeyDecorator(LocString.KeyToString("Device_Type_MSHSModulVC"), n.CustomName);

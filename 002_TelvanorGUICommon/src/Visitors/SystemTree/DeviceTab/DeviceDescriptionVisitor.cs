@@ -8,6 +8,11 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.DeviceTab
 {
     internal sealed class DeviceDescriptionVisitor : CommonDescriptionVisitor
     {
+        public DeviceDescriptionVisitor(int viewMode, Engine.DataController controller)
+            : base(viewMode, controller)
+        {
+        }
+
         public override void Visit(DescriptionContext e, SegmentControlTreeNode node)
         {
             e.NodeText = NodeTextGenerator.OnlyKey(Localization.LocString.KeyToString(Args.Common.LocalizationKeys.A_ALL_1_0));

@@ -13,7 +13,7 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.DeviceTab {
 			NodesList nodes, 
 			DataController control, TreeHolder holder) : 
 			base(treeModel, nodes, control, holder) { 
-			viewMode = (int)ViewMode.DeviceTab;
+			viewMode = (int)Consts.ViewModes.SystemDetail;
 		}
 
 		public override void Visit(TreeEntity context, SegmentControlTreeNode node) {

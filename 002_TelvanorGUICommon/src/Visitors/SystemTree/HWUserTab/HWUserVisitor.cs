@@ -12,7 +12,7 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.HWUserTab {
             NodesList nodes,
             DataController control, TreeHolder holder) :
             base(treeModel, nodes, control, holder) {
-            viewMode = (int)ViewMode.HWUserTab;
+            viewMode = (int)Consts.ViewModes.HWUsersDetail;
         }
 
         public override void Visit(TreeEntity context, RelayGroupTreeNode node) {

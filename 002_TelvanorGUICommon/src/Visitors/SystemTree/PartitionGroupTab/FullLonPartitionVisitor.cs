@@ -13,7 +13,7 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.PartitionGroupTab {
 			NodesList nodes, 
 			DataController control, TreeHolder holder) : 
 			base(treeModel, nodes, control, holder) { 
-			viewMode = (int)ViewMode.FullLonPartitionTab;
+			viewMode = (int)Consts.ViewModes.PartitionGroupsDetail;
 		}
 
 		public override void Visit(TreeEntity context, Bshes8PartitionTreeNode node) {

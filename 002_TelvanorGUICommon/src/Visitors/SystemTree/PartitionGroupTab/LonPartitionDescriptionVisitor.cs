@@ -14,6 +14,11 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.PartitionGroupTab
     /// </summary>
     internal sealed class LonPartitionDescriptionVisitor : CommonDescriptionVisitor
     {
+        public LonPartitionDescriptionVisitor(int viewMode, Engine.DataController controller)
+            : base(viewMode, controller)
+        {
+        }
+
         public override void Visit(DescriptionContext e, Bshes8TrailTreeNode @as)
         {
             e.NodeText = NodeTextGenerator.FirstAddress(@as);

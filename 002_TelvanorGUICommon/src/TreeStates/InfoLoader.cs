@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Threading;
+using Core.Managment;
+using Engine;
+
+namespace Telvanor.GUI.Common.TreeStates
+{
+    /// <summary>
+    /// Читает с приборов векторы состояния узлов, запрошенных деревом состояний, в фоновом
+    /// потоке (BaseListenerManager.ReadObjectStatus) и держит прочитанное для показа в дереве.
+    /// </summary>
+    public sealed class InfoLoader
+    {
+        private static readonly InfoLoader _instance = new InfoLoader();
+
+        private readonly object _sync = new object();
+        private readonly List<Guid> _requested = new List<Guid>();
+        private readonly Dictionary<Guid, BaseStateVector> _loaded = new Dictionary<Guid, BaseStateVector>();
+        private Thread _thread;
+        private volatile bool _running;
+
+        /// <summary>Вектор узла прочитан (гуид сегмента, гуид узла)</summary>
+        public OnLoad OnLoad;
+
+        /// <summary>Чтение началось (сколько узлов читать)</summary>
+        public StartStateVectorLoader OnSart;
+
+        /// <summary>Чтение закончилось или прервано</summary>
+        public StopStateVectorLoader OnStop;
+
+        private InfoLoader()
+        {
+        }
+
+        public static InfoLoader Instance
+        {
+            get { return _instance; }
+        }
+
+        /// <summary>Добавляет узел в список узлов, состояние которых читать</summary>
+        public void AddItemToRequest(Guid nodeGuid)
+        {
+            lock (_sync)
+            {
+                if (!_requested.Contains(nodeGuid))
+                    _requested.Add(nodeGuid);
+            }
+        }
+
+        /// <summary>
+        /// Прочитанное устарело: забыть его. Если читать с приборов нельзя, чтение останавливается.
+        /// </summary>
+        public void Touch(bool needReadFromDevice)
+        {
+            lock (_sync)
+                _loaded.Clear();
+            if (!needReadFromDevice)
+                Pause();
+        }
+
+        /// <summary>Начинает (продолжает) чтение непрочитанных узлов</summary>
+        public void Start()
+        {
+            lock (_sync)
+            {
+                if (_running)
+                    return;
+                _running = true;
+                _thread = new Thread(Run) { IsBackground = true, Name = "InfoLoader" };
+                _thread.Start();
+            }
+        }
+
+        /// <summary>Прерывает чтение; запрошенное и прочитанное остаются</summary>
+        public void Pause()
+        {
+            _running = false;
+        }
+
+        /// <summary>Прерывает чтение и забывает запрошенные узлы</summary>
+        public void Stop()
+        {
+            _running = false;
+            lock (_sync)
+                _requested.Clear();
+        }
+
+        /// <summary>Текст прочитанного состояния узла (пусто, пока не прочитано)</summary>
+        public string GetData(Guid nodeGuid)
+        {
+            lock (_sync)
+            {
+                BaseStateVector vector;
+                return _loaded.TryGetValue(nodeGuid, out vector) ? vector.ToString() : string.Empty;
+            }
+        }
+
+        /// <summary>Картинка узла с меткой цвета его состояния (без состояния - как есть)</summary>
+        public Image GetImage(Guid nodeGuid, Image image)
+        {
+            BaseStateVector vector;
+            lock (_sync)
+            {
+                if (!_loaded.TryGetValue(nodeGuid, out vector))
+                    return image;
+            }
+            if (image == null)
+                return null;
+
+            var marked = new Bitmap(image);
+            using (Graphics graphics = Graphics.FromImage(marked))
+            using (var brush = new SolidBrush(vector.ToColor()))
+            {
+                int size = Math.Max(4, marked.Width / 3);
+                graphics.FillEllipse(brush, marked.Width - size, marked.Height - size, size - 1, size - 1);
+            }
+            return marked;
+        }
+
+        private void Run()
+        {
+            List<Guid> toRead;
+            lock (_sync)
+                toRead = _requested.Where(g => !_loaded.ContainsKey(g)).ToList();
+
+            var onStart = OnSart;
+            if (onStart != null)
+                onStart(toRead.Count);
+
+            try
+            {
+                foreach (Guid nodeGuid in toRead)
+                {
+                    if (!_running)
+                        break;
+
+                    var vector = ApplicationManager.Instance.GetListenerManager().ReadObjectStatus(nodeGuid) as BaseStateVector;
+                    if (vector == null)
+                        continue;
+
+                    lock (_sync)
+                        _loaded[nodeGuid] = vector;
+
+                    var node = ApplicationManager.Instance.GetDataController().GetNode(this, nodeGuid);
+                    var onLoad = OnLoad;
+                    if (onLoad != null)
+                        onLoad(node != null ? node.SegmentGuid : Guid.Empty, nodeGuid);
+                }
+            }
+            catch (Exception ex)
+            {
+                ApplicationManager.Instance.GetLogger().Error("InfoLoader: ошибка чтения состояний", ex);
+            }
+            finally
+            {
+                _running = false;
+                var onStop = OnStop;
+                if (onStop != null)
+                    onStop();
+            }
+        }
+    }
+}
