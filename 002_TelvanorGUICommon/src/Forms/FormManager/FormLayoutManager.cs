@@ -86,7 +86,7 @@ namespace Telvanor.GUI.Common.Forms.FormManager
             if (!m_layouts.ContainsKey(layout))
                 m_layouts.Add(layout, new byte[0]);
             m_layouts[layout] = null;
-            m_layouts[layout] = ms.GetBuffer();
+            m_layouts[layout] = ms.ToArray();
         }
 
 

@@ -33,6 +33,12 @@ namespace Telvanor.GUI.Common.TreeEnvironment.DragOver
             return _draggedObjects.OfType<CustomTreeNode>().ToList();
         }
 
+        /// <summary>Перетаскиваемые объекты типа T</summary>
+        public IEnumerable<T> GetSpecificTypeEnumeration<T>()
+        {
+            return _draggedObjects.OfType<T>().ToList();
+        }
+
         /// <summary>Хотя бы один перетаскиваемый объект типа TElement удовлетворяет условию</summary>
         public bool Satisfies<TContext, TElement>(TContext context, SatisFunctor<TContext, TElement> functor)
         {
