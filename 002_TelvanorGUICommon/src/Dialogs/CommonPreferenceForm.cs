@@ -15,6 +15,11 @@ namespace Telvanor.GUI.Common.Dialogs
     /// </summary>
     public class CommonPreferenceForm : Core.Form
     {
+        public CommonPreferenceForm()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Освобождает все ресурсы, занятые <see cref="CommonPreferenceForm"/>.
         /// </summary>

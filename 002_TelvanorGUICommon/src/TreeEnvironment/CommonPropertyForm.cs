@@ -915,6 +915,11 @@ namespace Telvanor.GUI.Common.TreeEnvironment
                         Core.MessageBox.Show(ex.Message, LocString.KeyToString(CommonStrings.AddElementLocKey),
                                              MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
+                    catch (TreeEntityCycleException ex)
+                    {
+                        Core.MessageBox.Show(ex.Message, LocString.KeyToString(CommonStrings.AddElementLocKey),
+                                             MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    }
                     finally
                     {
                         Tree.EndUpdate();
