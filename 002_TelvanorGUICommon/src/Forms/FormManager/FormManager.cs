@@ -314,7 +314,7 @@ namespace Telvanor.GUI.Common.Forms.FormManager
             }
             catch
             {
-                MessageBox.Show(
+                Core.MessageBox.Show(
                     LocString.KeyToString("DefaultLayoutsDlg.Error.AfterRestoringDefaultLayouts"),
                     LocString.KeyToString("DefaultLayoutsDlg.Error.TitleError"), MessageBoxButtons.OK,
                     MessageBoxIcon.Warning);
@@ -642,6 +642,17 @@ namespace Telvanor.GUI.Common.Forms.FormManager
         {
             Dispose(true);
             GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (!disposing)
+                return;
+
+            foreach (var description in _descriptions.Values)
+                description.GetForm().Dispose();
+            _descriptions.Clear();
+            m_mainPanel = null;
         }
         #endregion
     }

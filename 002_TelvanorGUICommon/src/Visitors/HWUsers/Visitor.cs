@@ -1,6 +1,5 @@
 using Aga.Controls.Tree;
 using Engine.Controls.Common;
-using Engine.Controls.Common.Menu.Context;
 using Telvanor.GUI.Common.TreeEnvironment;
 using Core.tree;
 using Localization;
@@ -13,7 +12,7 @@ namespace Telvanor.GUI.Common.Visitors.HWUsers
             Engine.DataController control, TreeHolder holder) 
             : base(treeModel, nodes, control, holder)
         {
-            this.viewMode = NodeMode.HWUsers;
+            this.viewMode = (int)Consts.ViewModes.HWUsersConfig;
         }
 
         public override void Visit(TreeEntity context, RootTreeNode node)

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Telvanor.GUI.Common.Dialogs;
 using Telvanor.GUI.Common.TreeEnvironment;
 using Telvanor.GUI.Common.TreeEnvironment.DragDrop;
-using Telvanor.GUI.Common.TreeEnvironment.ActionTreeContainerControl;
+using static Telvanor.GUI.Common.TreeEnvironment.ActionTreeContainerControl;
 using Core;
 using Core.Common;
 using Core.DeviceTypes;
@@ -19,7 +19,7 @@ namespace Telvanor.GUI.Common.Visitors.Relays
     /// <summary>
     /// Визитор обработки drag-drop реле списка реле
     /// </summary>
-    internal partial class RelayFormDragDropVisitor : DragDropVisitor
+    public partial class RelayFormDragDropVisitor : DragDropVisitor
     {
         private readonly string MaxElementCountStr = Localization.LocString.KeyToString("CommonGUIlibrary.Resources1.MaxElementCount");
 

@@ -5,9 +5,6 @@ using Telvanor.GUI.Common.TreeEnvironment;
 using Core.tree;
 using Engine;
 using Engine.Controls.Common;
-using Engine.Controls.Common.Dialogs;
-using Engine.Delegates;
-using Engine.tree;
 
 namespace Telvanor.GUI.Common.Visitors.HWUsers.BshsSystem {
 
@@ -15,7 +12,7 @@ namespace Telvanor.GUI.Common.Visitors.HWUsers.BshsSystem {
 
         public Visitor(CommonTreeModel treeModel, NodesList nodes, DataController control, TreeHolder holder)
             : base(treeModel, nodes, control, holder) {
-            viewMode = TreeViewMode.ADD_ONLY_LOWEST_NODE;
+            viewMode = (int)Consts.ViewModes.HWUsersConfig;
         }
 
         public override void Visit(TreeEntity context, RootTreeNode node) {
