@@ -137,7 +137,7 @@ namespace Core
         }
 
         [Browsable(false)]
-        public string AdapterName
+        public virtual string AdapterName
         {
             get { return adapterName; }
             set { adapterName = value; }

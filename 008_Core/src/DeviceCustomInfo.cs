@@ -25,6 +25,7 @@ namespace Core
         protected bool wasImported;
         protected Guid adapterNode = Guid.Empty;
         protected string macAddres;
+        protected bool control_DV;
         protected bool control_OP;
         protected bool control_RP;
         protected bool control_FLT;
@@ -110,12 +111,12 @@ namespace Core
         }
 
         /// <summary>Узел адаптера, через который опрашивается сегмент.</summary>
-        public Guid GetAdapterNode()
+        public virtual Guid GetAdapterNode()
         {
             return adapterNode;
         }
 
-        public void SetAdapterNode(Guid node)
+        public virtual void SetAdapterNode(Guid node)
         {
             adapterNode = node;
         }

@@ -4,16 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Localization;
-using Telvanor.ProgrammingUtils;
 using System.ComponentModel;
-using Engine.Common;
-using Engine.Attributes;
-using Engine.Common.Converter;
 using Localization.Attributes;
 using GarmeNex.TableParams;
 using Core.Common;
 using Core.Converters;
-using Engine.Utils.Programmers;
 using System.Xml.Serialization;
 using GarmeNex.Relays;
 using GarmeNex.Trail;
@@ -25,8 +20,7 @@ using Core;
 using Engine.Utils.TextGenerators;
 using Core.tree;
 using GarmeNex.Partition;
-using GarmeNex.Monitoring;
-using GarmeNex.MonitoringMshs;
+using GarmeNex.Plugins.Monitoring;
 
 
 namespace GarmeNex
@@ -262,7 +256,7 @@ namespace GarmeNex
         }
 
         [DisplayNameLoc("@+KS_InfoID970", 1)]
-        [Editor(typeof(editor1), typeof(System.Drawing.Design.UITypeEditor))]
+        [Editor(typeof(Plugins.Monitoring.editor), typeof(System.Drawing.Design.UITypeEditor))]
         [CategoryLoc("@+KS_InfoID150")]
         [DescriptionLoc("@+KS_InfoID1163")]
         [XmlIgnore]
@@ -282,7 +276,7 @@ namespace GarmeNex
             }
         }
 
-        [Editor(typeof(editor1), typeof(System.Drawing.Design.UITypeEditor))]
+        [Editor(typeof(Plugins.Monitoring.editor), typeof(System.Drawing.Design.UITypeEditor))]
         [CategoryLoc("@+KS_InfoID150")]
         [DisplayNameLoc("@+Шлейфы для индикации")]
         [DescriptionLoc("@+Устанавливает шлейфы")]
@@ -622,7 +616,7 @@ namespace GarmeNex
 
         [DisplayNameLoc("@+KS_InfoID1081")]
         [CategoryLoc("@+KS_InfoID194")]
-        [Editor(typeof(editor), typeof(System.Drawing.Design.UITypeEditor))]
+        [Editor(typeof(Plugins.Monitoring.editor), typeof(System.Drawing.Design.UITypeEditor))]
         [DynamicPropertyFilter("EnableFilter", "True")]
         [DescriptionLoc("@+IntegralCommunicatorID1164")]
         [DynamicPropertyByViewmodeAttribute("ViewMode", "1")]
@@ -795,7 +789,7 @@ namespace GarmeNex
             bool isFind = false;
             foreach (var node in Owner.Nodes)
             {
-                GarmeNex.Relays.Info relay = (node as CustomTreeNode).Info as GarmeNex.Relays.Info;
+                global::GarmeNex.Relays.Info relay = (node as CustomTreeNode).Info as global::GarmeNex.Relays.Info;
 
                 if (relay != null)
                 {

@@ -13,6 +13,11 @@ namespace Engine.Commands
     /// </summary>
     public class SyncTime : BaseProgrammCommand
     {
+        public SyncTime(string key)
+            : base(key)
+        {
+        }
+
         /// <summary>
         /// Получить ключ меню иконки на кнопке.
         /// </summary>

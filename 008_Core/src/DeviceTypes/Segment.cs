@@ -93,6 +93,12 @@ namespace Core.DeviceTypes
             AdapterName = newName;
         }
 
+        /// <summary>Имя интерфейса (адаптера), через который опрашивается сегмент.</summary>
+        public virtual string GetLonInterfaceName()
+        {
+            return AdapterName;
+        }
+
         public static string TypeDescription()
         {
             return LocString.KeyToString("SegmentID110");

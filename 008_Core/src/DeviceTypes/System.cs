@@ -79,6 +79,12 @@ namespace Core.DeviceTypes
             return null;
         }
 
+        /// <summary>Читатель состояния приборов сегмента segmentGuid; система без своего читателя его не дает</summary>
+        public virtual BaseDeviceStateReader GetDeviceStateReader(IBaseHWEventManager manager, IAdapter adapter, Guid segmentGuid)
+        {
+            throw new NotSupportedException(TypeDescription());
+        }
+
         /// <summary>
         /// Тип состояния приборов системы, если управление прибора не задаёт свой (null - не задан)
         /// </summary>

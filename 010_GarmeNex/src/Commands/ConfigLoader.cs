@@ -15,7 +15,6 @@ using Core.tree;
 
 using Engine;
 using Engine.Exceptions;
-using Engine.UserInterfaceManagement.Controls;
 
 using Localization;
 using Engine.Utils.TextGenerators;

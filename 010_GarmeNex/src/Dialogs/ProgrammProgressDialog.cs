@@ -2,10 +2,10 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using GarmeNex.Commands;
-using GarmeNex.Core.tree;
-using GarmeNex.Core;
-using GarmeNex.Engine;
-using GarmeNex.Engine.Dialogs;
+using Core;
+using Core.tree;
+using Engine;
+using Engine.Dialogs;
 using Localization;
 
 namespace GarmeNex.Dialogs

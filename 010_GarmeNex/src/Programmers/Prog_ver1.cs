@@ -10,7 +10,6 @@ using Core.DeviceTypes;
 using Core.Programmers;
 using Core.tree;
 using DeviceCustomInfo = Core.DeviceCustomInfo;
-using GarmeNex.Common;
 using GarmeNex.HWUsers.User;
 using GarmeNex.HWUsers.UserGroup;
 using GarmeNex.Partition;
@@ -174,28 +173,28 @@ namespace GarmeNex.Programmers
 
             byte flaglocalPartition = 0;
 
-            var partitions = new Dictionary<int, GarmeNex.Partition.Info>();
-            var trails = new Dictionary<int, GarmeNex.Trail.Info>();
-            var relays = new Dictionary<int, GarmeNex.Relays.Info>();
-            var users = new Dictionary<int, GarmeNex.HWUsers.User.Info>();
-            var ugs = new Dictionary<int, GarmeNex.HWUsers.UserGroup.Info>();
+            var partitions = new Dictionary<int, global::GarmeNex.Partition.Info>();
+            var trails = new Dictionary<int, global::GarmeNex.Trail.Info>();
+            var relays = new Dictionary<int, global::GarmeNex.Relays.Info>();
+            var users = new Dictionary<int, global::GarmeNex.HWUsers.User.Info>();
+            var ugs = new Dictionary<int, global::GarmeNex.HWUsers.UserGroup.Info>();
 
             foreach (CustomTreeNode obj in ownNode.Nodes)
             {
                 if (obj.Info is CustomPartition)
                 {
-                    partitions.Add(obj.Info.Number, obj.Info as GarmeNex.Partition.Info);
+                    partitions.Add(obj.Info.Number, obj.Info as global::GarmeNex.Partition.Info);
                 }
-                else if (obj.Info is GarmeNex.Trail.Info)
+                else if (obj.Info is global::GarmeNex.Trail.Info)
                 {
-                    trails.Add(obj.Info.Number, obj.Info as GarmeNex.Trail.Info);
+                    trails.Add(obj.Info.Number, obj.Info as global::GarmeNex.Trail.Info);
                     flaglocalPartition |= (byte)(1 << (trails[obj.Info.Number].LocalPartition) - 1);
                 }
-                else if (obj.Info is GarmeNex.Relays.Info)
+                else if (obj.Info is global::GarmeNex.Relays.Info)
                 {
-                    relays.Add(obj.Info.Number, obj.Info as GarmeNex.Relays.Info);
+                    relays.Add(obj.Info.Number, obj.Info as global::GarmeNex.Relays.Info);
 
-                    if ((obj.Info as GarmeNex.Relays.Info).LocalLmpSnd == true)
+                    if ((obj.Info as global::GarmeNex.Relays.Info).LocalLmpSnd == true)
                     {
                         flaglocalPartition |= (byte)(1 << (relays[obj.Info.Number].LocalPartition) - 1);
                     }
@@ -214,14 +213,14 @@ namespace GarmeNex.Programmers
             var ownSeg = ownNode.Segment;
             foreach (CustomTreeNode childUGnode in ownSeg.Nodes)
             {
-                if (childUGnode.Info is GarmeNex.HWUsers.UserGroup.Info)
+                if (childUGnode.Info is global::GarmeNex.HWUsers.UserGroup.Info)
                 {
-                    ugs.Add(childUGnode.Info.Number, childUGnode.Info as GarmeNex.HWUsers.UserGroup.Info);
+                    ugs.Add(childUGnode.Info.Number, childUGnode.Info as global::GarmeNex.HWUsers.UserGroup.Info);
                     foreach (CustomTreeNode childUser in childUGnode.Nodes)
                     {
-                        if (childUser.Info is GarmeNex.HWUsers.User.Info)
+                        if (childUser.Info is global::GarmeNex.HWUsers.User.Info)
                         {
-                            users.Add(childUser.Info.Number, childUser.Info as GarmeNex.HWUsers.User.Info);
+                            users.Add(childUser.Info.Number, childUser.Info as global::GarmeNex.HWUsers.User.Info);
                         }
                     }
                 }
@@ -360,7 +359,7 @@ namespace GarmeNex.Programmers
 
             // цикл обработки РАЗДЕЛОВ
             var parts6 = new TablePartitions_ver1();
-            var prog = new GarmeNex.Partition.Prog_ver1();
+            var prog = new global::GarmeNex.Partition.Prog_ver1();
             foreach (var part in partitions)
             {
                 int num = part.Key - 1;
@@ -531,7 +530,7 @@ namespace GarmeNex.Programmers
 
             // цикл обработки групп пользователей
             var ugTables = new TableUserGroup_ver1();
-            var ugProg = new GarmeNex.HWUsers.UserGroup.Prog_ver1();
+            var ugProg = new global::GarmeNex.HWUsers.UserGroup.Prog_ver1();
             foreach (var ug in ugs)
             {
                 var map = ugProg.ObjToMap(ugTables, ug.Value, partitions);
@@ -544,7 +543,7 @@ namespace GarmeNex.Programmers
 
             // цикл обработки пользователей
             var uTables = new TableUser_ver1();
-            var uProg = new GarmeNex.HWUsers.User.Prog_ver1();
+            var uProg = new global::GarmeNex.HWUsers.User.Prog_ver1();
             foreach (var user in users)
             {
                 var map = uProg.ObjToMap(uTables, user.Value);
@@ -597,24 +596,24 @@ namespace GarmeNex.Programmers
                     return;
                 }
 
-                var partitions = new Dictionary<int, GarmeNex.Partition.Info>();
-                var trails = new Dictionary<int, GarmeNex.Trail.Info>();
-                var relays = new Dictionary<int, GarmeNex.Relays.Info>();
+                var partitions = new Dictionary<int, global::GarmeNex.Partition.Info>();
+                var trails = new Dictionary<int, global::GarmeNex.Trail.Info>();
+                var relays = new Dictionary<int, global::GarmeNex.Relays.Info>();
 
                 foreach (CustomTreeNode obj in ownNode.Nodes)
                 {
                     if (obj.Info is CustomPartition)
                     {
-                        partitions.Add(obj.Info.Number, obj.Info as GarmeNex.Partition.Info);
+                        partitions.Add(obj.Info.Number, obj.Info as global::GarmeNex.Partition.Info);
                     }
-                    else if (obj.Info is GarmeNex.Trail.Info)
+                    else if (obj.Info is global::GarmeNex.Trail.Info)
                     {
-                        trails.Add(obj.Info.Number, obj.Info as GarmeNex.Trail.Info);
+                        trails.Add(obj.Info.Number, obj.Info as global::GarmeNex.Trail.Info);
                     
                     }
-                    else if (obj.Info is GarmeNex.Relays.Info)
+                    else if (obj.Info is global::GarmeNex.Relays.Info)
                     {
-                        relays.Add(obj.Info.Number, obj.Info as GarmeNex.Relays.Info);
+                        relays.Add(obj.Info.Number, obj.Info as global::GarmeNex.Relays.Info);
                     }
                 }
 
@@ -866,7 +865,7 @@ namespace GarmeNex.Programmers
                 }
 
                 // цикл обработки групп пользователей
-                var ugProg = new GarmeNex.HWUsers.UserGroup.Prog_ver1();
+                var ugProg = new global::GarmeNex.HWUsers.UserGroup.Prog_ver1();
 
                 var pairingPartitions2 = node.Nodes.OfType<Bshes8PartitionTreeNode>()
                     .ToDictionary(partition => partition.Info.Number, partition => partition as CustomTreeNode);
@@ -1025,7 +1024,7 @@ namespace GarmeNex.Programmers
             foreach (RowUserGroup_ver1 row in ugTable.Cast<RowUserGroup_ver1>().Where(row => row != null && 
                                                                                         row.GetMap().Aggregate(true, (current, elem) => (current && elem == 0)) == false))
             {
-                var ug = DevFactory.Instance.GetCustomInfoByType(typeof(GarmeNex.HWUsers.UserGroup.Info)) as GarmeNex.HWUsers.UserGroup.Info;
+                var ug = DevFactory.Instance.GetCustomInfoByType(typeof(global::GarmeNex.HWUsers.UserGroup.Info)) as global::GarmeNex.HWUsers.UserGroup.Info;
                 if (ug != null)
                 {
                     ug.Number = row.Index + 1;
@@ -1044,12 +1043,12 @@ namespace GarmeNex.Programmers
                 return res;
             }
 
-            var prog = new GarmeNex.HWUsers.User.Prog_ver1();
+            var prog = new global::GarmeNex.HWUsers.User.Prog_ver1();
             foreach (RowUser_ver1 row in uTable)
             {
                 if (row.IsEnable)
                 {
-                    var user = DevFactory.Instance.GetCustomInfoByType(typeof(GarmeNex.HWUsers.User.Info)) as GarmeNex.HWUsers.User.Info;
+                    var user = DevFactory.Instance.GetCustomInfoByType(typeof(global::GarmeNex.HWUsers.User.Info)) as global::GarmeNex.HWUsers.User.Info;
                     if (user != null)
                     {
                         user.Number = row.Index;
@@ -1069,7 +1068,7 @@ namespace GarmeNex.Programmers
         #endregion
 
         #region Private methods
-        private void SetRelayMode(int index, GarmeNex.Relays.Info relay)
+        private void SetRelayMode(int index, global::GarmeNex.Relays.Info relay)
         {
             // Настройка работы реле
             mainTable.SetRelayNormalMode(index, relay.LocalNormalMode);

@@ -11,14 +11,9 @@ using Core.ConfigCreation;
 using Core.Converters;
 using Core.tree;
 using Core.tree.TreeBuilders;
-using Engine.DataModel;
-using Engine.DataProcessor;
-using Engine.Devices;
 using Engine.Utils.TextGenerators;
 using Localization;
 using Localization.Attributes;
-using GarmeNex.SettingsPlugin;
-using GarmeNex.SettingsPlugin.Importer;
 using GarmeNex.Trail;
 using Engine.Utils;
 using System.Collections.Generic;
@@ -360,7 +355,7 @@ namespace GarmeNex.Relays
 		[CategoryLoc("@+Relays_InfoID138")]
 		[DynamicPropertyFilterAttribute("LocalLmpSnd", "True")]
 		[PropertyOrder(302)]
-		[global::System.ComponentModel.TypeConverterAttribute(typeof(GarmeNex.Trail.SwitchPartitionNumberConverter))]
+		[global::System.ComponentModel.TypeConverterAttribute(typeof(global::GarmeNex.Trail.SwitchPartitionNumberConverter))]
 		public int LocalPartition
 		{
 			get { return localPartition; }

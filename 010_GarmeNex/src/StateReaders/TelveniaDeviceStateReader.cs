@@ -649,7 +649,7 @@ namespace GarmeNex.StateReaders
                 {
                     if ((DateTime.Now - lastSyncTime).TotalSeconds > 600)
                     {
-                        SyncTime command = new SyncTime("");
+                        var command = new Engine.Commands.SyncTime("");
                         command.ProcessCommand(customNodeGuid, new BaseParams());
                         lastSyncTime = DateTime.Now;
                     }

@@ -135,7 +135,7 @@ namespace GarmeNex.system
 					return;
 				var dc = ApplicationManager.Instance.GetDataController();
 				var seg = dc.GetSegment(this, Number, 1) as CustomTreeNode;
-				var info = seg.Info as GarmeNex.segment.CustomInfo;
+				var info = seg.Info as global::GarmeNex.segment.CustomInfo;
 				var adapters = ApplicationManager.Instance.GetDeviceList("local", Guid.Empty);
 				if (adapters.ContainsKey(value))
 				{
@@ -181,7 +181,7 @@ namespace GarmeNex.system
 
 		public override Core.BaseDeviceStateReader GetDeviceStateReader(Core.IBaseHWEventManager manager, Core.IAdapter adapter, Guid segmentGuid)
 		{
-			return new GarmeNex.StateReaders.TelveniaDeviceStateReader(manager, adapter, segmentGuid);
+			return new global::GarmeNex.StateReaders.TelveniaDeviceStateReader(manager, adapter, segmentGuid);
 		}
 
 		public override IReaderRuner GetReaderRuner()
@@ -189,10 +189,10 @@ namespace GarmeNex.system
 			return new StateReaders.TelveniaEventListenerStartup();
 		}
 
-		public override void CreateNewProject()
+		public void CreateNewProject()
 		{
 			var dc = ApplicationManager.Instance.GetDataController();
-			var segInfo = DevFactory.Instance.GetCustomInfoByType(typeof(GarmeNex.segment.CustomInfo)) as GarmeNex.segment.CustomInfo;
+			var segInfo = DevFactory.Instance.GetCustomInfoByType(typeof(global::GarmeNex.segment.CustomInfo)) as global::GarmeNex.segment.CustomInfo;
 			segInfo.Number = 1;
 			var prt = dc.AddNode(this, Owner.Guid, String.Empty, segInfo);
 			var commInfo = DevFactory.Instance.GetCustomInfoByType(typeof(Info)) as Info;

@@ -13,7 +13,7 @@ namespace GarmeNex.Trail
 
         public override System.Type StateVectorType()
         {
-            return typeof(GarmeNex.Managment.TelveniaStateVector);
+            return typeof(global::GarmeNex.Managment.TelveniaStateVector);
         }
     }
 }

@@ -48,8 +48,8 @@ namespace GarmeNex.HWUsers.User
         #region Properities
 
         [Core.Attributes.PropertyOrder(120)]
-        [LocDisplayName("@+BaseRelayID677")]
-        [LocCategory("@+BaseRelayID87")]
+        [DisplayNameLoc("@+BaseRelayID677")]
+        [CategoryLoc("@+BaseRelayID87")]
         [ReadOnly(true)]
         public override int Number
         {
@@ -59,12 +59,12 @@ namespace GarmeNex.HWUsers.User
 
 
 
-        [LocCategory("@+User_InfoID113")]
+        [CategoryLoc("@+User_InfoID113")]
         [Editor(typeof(DiqitalPasswordEditor), typeof(UITypeEditor))]
         [ReadOnly(true)]
         [Core.Attributes.PropertyOrder(210)]
         [XmlIgnore]
-        [LocDisplayName("@+User_InfoID528")]
+        [DisplayNameLoc("@+User_InfoID528")]
         [DynamicPropertyFilter("PasswordType", "0")]
         public string DigitalKey
         {
@@ -76,11 +76,11 @@ namespace GarmeNex.HWUsers.User
         }
 
         [Core.Attributes.PropertyOrder(210)]
-        [LocDisplayName("@+User_InfoID528")]
+        [DisplayNameLoc("@+User_InfoID528")]
         [Editor(typeof(ProximityKeyEditor),typeof(UITypeEditor))]
         [ReadOnly(true)]
         [XmlIgnore]
-        [LocCategory("@+User_InfoID113")]
+        [CategoryLoc("@+User_InfoID113")]
         [DynamicPropertyFilter("PasswordType", "1")]
         public string ProximityKey
         {
@@ -101,7 +101,7 @@ namespace GarmeNex.HWUsers.User
         }
 
 
-        [LocCategory("@+Отладка")]
+        [CategoryLoc("@+Отладка")]
         [XmlIgnore]
         [ReadOnly(true)]
         public bool DeleteCommandEnabler
@@ -194,7 +194,7 @@ namespace GarmeNex.HWUsers.User
             if (node == null)
                 return null;
 
-            GarmeNex.TableParams.RowUser_ver1 row = (GarmeNex.TableParams.RowUser_ver1)(table.CreateRow());
+            global::GarmeNex.TableParams.RowUser_ver1 row = (global::GarmeNex.TableParams.RowUser_ver1)(table.CreateRow());
             if (info.Password != null)
                 row.Password = info.Password;
             else
@@ -220,7 +220,7 @@ namespace GarmeNex.HWUsers.User
             return row;
         }
 
-        public void MapToObj(GarmeNex.TableParams.RowUser_ver1 row, Info info)
+        public void MapToObj(global::GarmeNex.TableParams.RowUser_ver1 row, Info info)
         {
             using(ConfigModeSingle.GetHolder())
             {

@@ -10,10 +10,8 @@ namespace GarmeNex.HWUsers.UserGroup
     using Core.Visualizer;
     using Engine;
     using Engine.Utils;
-    using Engine.Utils.Forms;
     using Engine.Utils.TextGenerators;
     using global::GarmeNex.Partition;
-    using global::GarmeNex.RelayOutBehaviour;
     using global::GarmeNex.TableParams;
     using Localization;
     using Localization.Attributes;
@@ -92,8 +90,8 @@ namespace GarmeNex.HWUsers.UserGroup
 
         #region Properities
 
-        [LocCategory("@+BaseRelayID87")]
-        [LocDisplayName("@+BaseRelayID677")]
+        [CategoryLoc("@+BaseRelayID87")]
+        [DisplayNameLoc("@+BaseRelayID677")]
         [ReadOnly(true)]
         [Core.Attributes.PropertyOrder(120)]
         public override int Number
@@ -105,11 +103,11 @@ namespace GarmeNex.HWUsers.UserGroup
         /// <summary>
         /// Разделы группы
         /// </summary>
-        [Editor(typeof(PartitionsEditor), typeof(UITypeEditor))]
+        [Editor(typeof(global::GarmeNex.Trail.editor), typeof(UITypeEditor))]
         [Core.Attributes.PropertyOrder(200)]
-        [LocCategory("@+IntegralUserGroupID115")]
-        [LocDisplayName("@+IntegralUserGroupID968")]
-        [LocDescription("@+IntegralUserGroupID1161")]
+        [CategoryLoc("@+IntegralUserGroupID115")]
+        [DisplayNameLoc("@+IntegralUserGroupID968")]
+        [DescriptionLoc("@+IntegralUserGroupID1161")]
         [XmlIgnore]
         public string Razdels
         {
@@ -139,7 +137,7 @@ namespace GarmeNex.HWUsers.UserGroup
             }
         }
 
-        [LocCategory("@+Права на выходы", 5)]
+        [CategoryLoc("@+Права на выходы", 5)]
         [Browsable(false)]
         [Core.Attributes.PropertyOrder(500)]
         public override bool RelayGroupOff
@@ -155,7 +153,7 @@ namespace GarmeNex.HWUsers.UserGroup
         }
 
         [Core.Attributes.PropertyOrder(505)]
-        [LocCategory("@+Права на выходы", 5)]
+        [CategoryLoc("@+Права на выходы", 5)]
         [Browsable(false)]
         public override bool RelayGroupStop
         {
@@ -173,9 +171,9 @@ namespace GarmeNex.HWUsers.UserGroup
         /// Зона доступа
         /// </summary>
         [Editor(typeof(AccessZoneDropDownEditor), typeof(UITypeEditor))]
-        [LocDisplayName("@+UserGroup_InfoID469")]
+        [DisplayNameLoc("@+UserGroup_InfoID469")]
         [Core.Attributes.PropertyOrder(300)]
-        [LocCategory("@+UserGroup_InfoID144")]
+        [CategoryLoc("@+UserGroup_InfoID144")]
         public string AccessZone
         {
             get
@@ -193,8 +191,8 @@ namespace GarmeNex.HWUsers.UserGroup
         /// Действие на взятие/снятие с одного считывателя
         /// </summary>
         [TypeConverter(typeof(ActionTypeConverter))]
-        [LocDisplayName("@+UserGroup_InfoID758")]
-        [LocCategory("@+UserGroup_InfoID162")]
+        [DisplayNameLoc("@+UserGroup_InfoID758")]
+        [CategoryLoc("@+UserGroup_InfoID162")]
         public byte SimpleAction
         {
             get
@@ -215,9 +213,9 @@ namespace GarmeNex.HWUsers.UserGroup
         /// <summary>
         /// Действие на взятие/снятие с двух считывателей
         /// </summary>
-        [LocDisplayName("@+IntegralUserGroupID391")]
+        [DisplayNameLoc("@+IntegralUserGroupID391")]
         [TypeConverter(typeof(ActionTypeConverter))]
-        [LocCategory("@+UserGroup_InfoID162")]
+        [CategoryLoc("@+UserGroup_InfoID162")]
         public byte DoubleAction
         {
             get
@@ -246,10 +244,10 @@ namespace GarmeNex.HWUsers.UserGroup
 
         #region Fields
 
-        [LocCategory("@+Отладка")]
+        [CategoryLoc("@+Отладка")]
         [ReadOnly(true)]
         [Core.Attributes.PropertyOrder(110)]
-        [LocDisplayName("@+Relay_InfoID981")]
+        [DisplayNameLoc("@+Relay_InfoID981")]
         public override int ViewMode
         {
             get { return viewMode; }
@@ -284,7 +282,7 @@ namespace GarmeNex.HWUsers.UserGroup
             Dictionary<int, Guid> relays_num_guid = new Dictionary<int, Guid>();
             foreach (CustomTreeNode childNode in parent.Nodes)
             {
-                GarmeNex.Relays.Info relay = childNode.Info as GarmeNex.Relays.Info;
+                global::GarmeNex.Relays.Info relay = childNode.Info as global::GarmeNex.Relays.Info;
                 if (relay != null && relay.LocalRelayType == 0x0c)
                     relays_num_guid.Add(relay.Number, relay.Owner.Guid);
             }
@@ -480,7 +478,7 @@ namespace GarmeNex.HWUsers.UserGroup
 
         public DataMap ObjToMap(DataMapTable table, Info info, Dictionary<int, Partition.Info> allPartitions)
         {
-            GarmeNex.TableParams.RowUserGroup_ver1 row = table.CreateRow() as GarmeNex.TableParams.RowUserGroup_ver1;
+            global::GarmeNex.TableParams.RowUserGroup_ver1 row = table.CreateRow() as global::GarmeNex.TableParams.RowUserGroup_ver1;
             row.GuardOn = info.GroupGuardOn;
             row.GuardOff = info.GroupGuardOff;
             row.ResetAlarm = info.GroupResetAlarm;

@@ -1,4 +1,3 @@
-using GarmeNex.Visitors;
 
 namespace GarmeNex.Plugins.Monitoring
 {

@@ -5,10 +5,7 @@ using System.Collections;
 using System.Linq;
 
 using Engine.Commands;
-using Engine.Controllers;
 using Engine.Controls;
-using Engine.Elements;
-using GarmeNex.Utils;
 
 using Guids = System.Collections.Generic.ICollection<Core.Common.PairGuids>;
 

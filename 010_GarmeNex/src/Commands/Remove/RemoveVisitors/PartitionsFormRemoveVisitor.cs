@@ -3,8 +3,6 @@
 using System;
 using System.Collections;
 
-using GarmeNex.Utils;
-using Engine.Elements;
 
 using Guids = System.Collections.Generic.ICollection<Core.Common.PairGuids>;
 
