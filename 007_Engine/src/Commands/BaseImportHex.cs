@@ -11,6 +11,15 @@ namespace Engine.Commands
 {
     public abstract class BaseImportHex : BaseCommand
     {
+        protected BaseImportHex()
+        {
+        }
+
+        protected BaseImportHex(string key)
+            : base(key)
+        {
+        }
+
         #region Методы
         #region Поля и свойства
         protected DeviceTreeNode currNode;

@@ -82,7 +82,7 @@ namespace GarmeNex.Commands
                 return false;
             }
 
-            Adapter = ApplicationManager.Instance.GetAdapter(adapterName);
+            Adapter = ApplicationManager.Instance.GetAdapter(segmentNode.Guid);
             if (Adapter == null)
             {
                 return false;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 using Core;
+using Core.Commands;
 using Core.Commands.Params;
 using Core.Common;
 using Core.tree;

@@ -88,8 +88,8 @@ namespace GarmeNex.Commands
             try
             {
                 log.Info("Поток загрузки конфигурации запущен");
-                StartProcess(LocString.Localization.ConfigLoaderID206.LocKey());
-                ChangeGlobalProcess(10, string.Format(LocString.Localization.ConfigLoaderID179.LocKey(), ksNode.Text));
+                StartProcess(LocStrings.Localization.ConfigLoaderID206.LocKey());
+                ChangeGlobalProcess(10, string.Format(LocStrings.Localization.ConfigLoaderID179.LocKey(), ksNode.Text));
                 ksInfo.Programmer = this.GetProgrammer(ksInfo);
                 if (ksInfo.Programmer == null)
                     return;
@@ -98,34 +98,34 @@ namespace GarmeNex.Commands
                 {
                     if (currInfo.GetRequiredKsgFirmwareVersion() > ksInfo.FirmwareVersion)
                     {
-                        var ermsg = string.Format(LocString.Localization.ConfigLoaderID231.LocKey(), currNode.Text, currInfo.GetRequiredKsgFirmwareVersion());
+                        var ermsg = string.Format(LocStrings.Localization.ConfigLoaderID231.LocKey(), currNode.Text, currInfo.GetRequiredKsgFirmwareVersion());
                         EndProcessWithError(ermsg);
                         return;
                     }
-                    ChangeGlobalProcess(15, string.Format(LocString.Localization.ConfigLoaderID222.LocKey(), currNode.Text));
+                    ChangeGlobalProcess(15, string.Format(LocStrings.Localization.ConfigLoaderID222.LocKey(), currNode.Text));
                     if (!UpdateAddres(newDeviceAddres, currInfo, currNode))
                         return;
-                    ChangeGlobalProcess(20, string.Format(LocString.Localization.ConfigLoaderID179.LocKey(), currNode.Text));
+                    ChangeGlobalProcess(20, string.Format(LocStrings.Localization.ConfigLoaderID179.LocKey(), currNode.Text));
                     currInfo.Programmer = this.GetProgrammer(currInfo);
                     if (currInfo.Programmer == null)
                         return;
                 }
 
                 // далее обрабатываем настройки
-                ChangeGlobalProcess(30, LocString.Localization.ConfigLoaderID203.LocKey());
+                ChangeGlobalProcess(30, LocStrings.Localization.ConfigLoaderID203.LocKey());
                 if (!ksInfo.Programmer.Programm(ksNode))
                 {
-                    var erm = string.Format(LocString.Localization.ConfigCleanerID115.LocKey(), currNode.Text);
+                    var erm = string.Format(LocStrings.Localization.ConfigCleanerID115.LocKey(), currNode.Text);
                     log.Error(erm);
                     EndProcessWithError(erm);
                     return;
                 }
                 if (ksNode.Guid != currNode.Guid)
                 {
-                    ChangeGlobalProcess(50, LocString.Localization.ConfigLoaderID203.LocKey());
+                    ChangeGlobalProcess(50, LocStrings.Localization.ConfigLoaderID203.LocKey());
                     if (!currInfo.Programmer.Programm(currNode))
                     {
-                        var erm = string.Format(LocString.Localization.ConfigCleanerID115.LocKey(), currNode.Text);
+                        var erm = string.Format(LocStrings.Localization.ConfigCleanerID115.LocKey(), currNode.Text);
                         log.Error(erm);
                         EndProcessWithError(erm);
                         return;
@@ -133,11 +133,11 @@ namespace GarmeNex.Commands
                 }
                 var list = currInfo.Programmer.GetDataMaps();
                 var ksList = ksInfo.Programmer.GetDataMapsFor(currInfo);
-                ChangeGlobalProcess(60, LocString.Localization.ConfigLoaderID56.LocKey());
+                ChangeGlobalProcess(60, LocStrings.Localization.ConfigLoaderID56.LocKey());
 
                 if (list.Count > 0 && IsSupportSetProgrammMode(currInfo) && adapter.SetCommand(currInfo.Addres, 11, new byte[] { 1 }, 1) == null)
                 {
-                    string msg = log.Error(LocString.Localization.SetProgModeError.LocKey(), currNode.Text);
+                    string msg = log.Error(LocStrings.Localization.SetProgModeError.LocKey(), currNode.Text);
                     EndProcessWithError(msg);
                     return;
                 }
@@ -146,15 +146,15 @@ namespace GarmeNex.Commands
                     if (!WriteDataMaps(currInfo.Addres, list, 60, 80))
                     {
                         log.Error("Ошибка записи настроек в устройство {0} c адресом {1}", currNode.Text, currInfo.Addres);
-                        EndProcessWithError(string.Format(LocString.Localization.ConfigLoaderID120.LocKey(), currNode.Text));
+                        EndProcessWithError(string.Format(LocStrings.Localization.ConfigLoaderID120.LocKey(), currNode.Text));
                         return;
                     }
 
-                    ChangeGlobalProcess(80, LocString.Localization.ConfigLoaderID56.LocKey());
+                    ChangeGlobalProcess(80, LocStrings.Localization.ConfigLoaderID56.LocKey());
                     if (!WriteDataMaps(ksInfo.Addres, ksList, 80, 95))
                     {
                         log.Error("Ошибка записи настроек в устройство {0} c адресом {1}", ksNode.Text, ksInfo.Addres);
-                        EndProcessWithError(string.Format(LocString.Localization.ConfigLoaderID120.LocKey(), ksNode.Text));
+                        EndProcessWithError(string.Format(LocStrings.Localization.ConfigLoaderID120.LocKey(), ksNode.Text));
                         return;
                     }
                 }
@@ -194,16 +194,16 @@ namespace GarmeNex.Commands
                 if (!SendProgrammCompleted(currInfo, newDeviceAddres != null))
                 {
                     log.Error("Ошибка записи события об окончании програмирования устройтва {0}", currNode.Text);
-                    EndProcessWithError(LocString.Localization.ConfigLoaderID119.LocKey());
+                    EndProcessWithError(LocStrings.Localization.ConfigLoaderID119.LocKey());
                     return;
                 }
 
-                EndProcess(string.Format(LocString.Localization.ConfigLoaderID190.LocKey(), currNode.Text));
+                EndProcess(string.Format(LocStrings.Localization.ConfigLoaderID190.LocKey(), currNode.Text));
             }
             catch (ChangeEncryptionException ex)
             {
                 log.Error(ex.Message);
-                EndProcessWithError(LocString.Localization.ConfigLoaderID150.LocKey());
+                EndProcessWithError(LocStrings.Localization.ConfigLoaderID150.LocKey());
             }
             catch (ThreadAbortException)
             {
@@ -221,8 +221,8 @@ namespace GarmeNex.Commands
             catch (Exception err)
             {
                 log.Error("Процесс программирования завершился с эксепшеном.");
-                log.Exception(err);
-                EndProcessWithError(LocString.Localization.ConfigLoaderID150.LocKey());
+                log.Error(err.Message, err);
+                EndProcessWithError(LocStrings.Localization.ConfigLoaderID150.LocKey());
             }
         }
 
@@ -289,7 +289,7 @@ namespace GarmeNex.Commands
 
             if (type != info.Type || subtype != info.SubType)
             {
-                var erm = string.Format(LocString.Localization.BaseConfigThreadID23.LocKey(), info.Owner.Run(), desc.Name);
+                var erm = string.Format(LocStrings.Localization.BaseConfigThreadID23.LocKey(), Engine.Utils.TextGenerators.TextDecorator.Run(info.Owner), desc.Name);
                 log.Error(erm);
                 throw new ApplicationException(erm);
             }

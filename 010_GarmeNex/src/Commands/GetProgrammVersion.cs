@@ -56,7 +56,7 @@ namespace GarmeNex.Commands
 
             if (Adapter == null)
             {
-                log.Error(LocString.Localization.ProgrammID629.LocKey(), true);
+                log.Error(LocStrings.Localization.ProgrammID629.LocKey(), true);
                 return;
             }
             base.Adapter.SetCommand(currInfo.Addres, 36, new byte[2], 2);
@@ -66,7 +66,7 @@ namespace GarmeNex.Commands
             // if we didn't get response then device is bad
             if (version == null || version.Data == null)
             {
-                MessageBox.Show(LocString.Localization.FoundDeviceDialogID237.LocKey(), LocString.Localization.GetProgrammVersionID806.LocKey(), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(LocStrings.Localization.FoundDeviceDialogID237.LocKey(), LocStrings.Localization.GetProgrammVersionID806.LocKey(), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
 
@@ -89,7 +89,7 @@ namespace GarmeNex.Commands
         /// <param name="icon">Иконка сообщения</param>
         private static void ShowMessageOK(string msg, MessageBoxIcon icon)
         {
-            MessageBox.Show(msg, LocString.Localization.GetProgrammVersionID891.LocKey(), MessageBoxButtons.OK, icon);
+            MessageBox.Show(msg, LocStrings.Localization.GetProgrammVersionID891.LocKey(), MessageBoxButtons.OK, icon);
         }
 
         /// <summary>
@@ -104,12 +104,12 @@ namespace GarmeNex.Commands
 
             if (desc != null)
             {
-                string s = string.Format(LocString.Localization.GetProgrammVersionID1173.LocKey(), desc.Name, msg.Data[1]);
+                string s = string.Format(LocStrings.Localization.GetProgrammVersionID1173.LocKey(), desc.Name, msg.Data[1]);
                 ShowMessageOK(s, MessageBoxIcon.Information);
             }
             else
             {
-                string s = string.Format(LocString.Localization.GetProgrammVersionID647.LocKey(), type, subtype, msg.Data[1]);
+                string s = string.Format(LocStrings.Localization.GetProgrammVersionID647.LocKey(), type, subtype, msg.Data[1]);
                 ShowMessageOK(s, MessageBoxIcon.Warning);
             }
         }

@@ -53,14 +53,14 @@ namespace GarmeNex.Commands
 
             if (Adapter == null)
             {
-                log.Error(LocString.Localization.ProgrammID629.LocKey(), true);
+                log.Error(LocStrings.Localization.ProgrammID629.LocKey(), true);
                 return;
             }
             var version = GetInfo();
             // if we didn't get response then device is bad
             if (version == null || version.Data == null)
             {
-                MessageBox.Show(LocString.Localization.FoundDeviceDialogID237.LocKey(), LocString.Localization.GetProgrammVersionID806.LocKey(), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(LocStrings.Localization.FoundDeviceDialogID237.LocKey(), LocStrings.Localization.GetProgrammVersionID806.LocKey(), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
 

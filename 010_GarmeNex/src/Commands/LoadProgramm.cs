@@ -44,17 +44,17 @@ namespace GarmeNex.Commands
             foreach (var pair in nodesGuid)
             {
                 if (!PreCommandCheck(pair.NodeGuid, true, false).IsOk)
-                    errnodes.Add(string.Format(LocString.KeyToString("@+Обобщенная неисправность"), currNode.Run()));
+                    errnodes.Add(string.Format(LocString.KeyToString("@+Обобщенная неисправность"), Engine.Utils.TextGenerators.TextDecorator.Run(currNode)));
                 SingleProcessCommand(pair.NodeGuid, parameters);
                 if (!(result is OkResult))
-                    errnodes.Add(string.Format("{0}", currNode.Run()));
+                    errnodes.Add(string.Format("{0}", Engine.Utils.TextGenerators.TextDecorator.Run(currNode)));
             }
             if (errnodes.Count > 0)
             {
                 var text = new System.Text.StringBuilder(LocString.KeyToString("@+Ошибка смены прошивки"));
                 foreach (string errnode in errnodes)
                     text.Append(string.Format("- {0}\r\n", errnode));
-                MessageBox.Show(text.ToString(), LocString.Localization.User_InfoID329.LocKey(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(text.ToString(), LocStrings.Localization.User_InfoID329.LocKey(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
 
@@ -76,11 +76,11 @@ namespace GarmeNex.Commands
                         ((LonDevice)CurrNode.Info).IsNeedSetAddress = true;
 
                         if (
-                            MessageBox.Show(LocString.Localization.LoadProgrammID947.LocKey(),
-                                            LocString.Localization.User_InfoID329.LocKey(), MessageBoxButtons.YesNo,
+                            MessageBox.Show(LocStrings.Localization.LoadProgrammID947.LocKey(),
+                                            LocStrings.Localization.User_InfoID329.LocKey(), MessageBoxButtons.YesNo,
                                             MessageBoxIcon.Question) == DialogResult.Yes)
                         {
-                            nextCommand = new Programm(LocString.Localization.LoadProgrammID945.LocKey());
+                            nextCommand = new Programm(LocStrings.Localization.LoadProgrammID945.LocKey());
                             nextCommand.ProcessCommand(nodeGuid, new BoolParams(!(CurrNode == KsNode)));
                         }
 

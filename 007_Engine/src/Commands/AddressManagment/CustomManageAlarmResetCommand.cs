@@ -2,6 +2,15 @@ namespace Engine.Commands.AddressManagment
 {
   public abstract class CustomManageAlarmResetCommand : CustomManageCommand
   {
+      protected CustomManageAlarmResetCommand()
+      {
+      }
+
+      protected CustomManageAlarmResetCommand(string key)
+          : base(key)
+      {
+      }
+
     /// <summary>
     /// Позвращает тип команды
     /// </summary>

@@ -5,6 +5,15 @@ namespace Engine.Commands.AddressManagment
     /// </summary>
     public abstract class CustomManageBypassCommand : CustomManageCommand
     {
+        protected CustomManageBypassCommand()
+        {
+        }
+
+        protected CustomManageBypassCommand(string key)
+            : base(key)
+        {
+        }
+
         /// <summary>
         /// Позвращает тип команды
         /// </summary>

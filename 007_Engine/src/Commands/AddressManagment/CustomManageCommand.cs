@@ -20,6 +20,15 @@ namespace Engine.Commands.AddressManagment
     /// </summary>
     public abstract class CustomManageCommand : BaseProgrammCommand
     {
+        protected CustomManageCommand()
+        {
+        }
+
+        protected CustomManageCommand(string key)
+            : base(key)
+        {
+        }
+
         protected abstract Guid GetTargetNodeGuid(PairGuids pair);
 
         protected abstract byte GetCommandType();

@@ -15,6 +15,15 @@ namespace Engine.Commands.AddressManagment
     /// </summary>
     public abstract class CustomManageTestingCommand : CustomManageCommand
     {
+        protected CustomManageTestingCommand()
+        {
+        }
+
+        protected CustomManageTestingCommand(string key)
+            : base(key)
+        {
+        }
+
         protected override byte GetCommandType()
         {
             return 2;

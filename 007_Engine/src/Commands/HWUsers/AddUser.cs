@@ -20,6 +20,20 @@ namespace Engine.Commands.HWUsers
     /// </summary>
     public class AddUser : AddNode
     {
+        public AddUser()
+        {
+        }
+
+        public AddUser(string key)
+            : base(key)
+        {
+        }
+
+        public AddUser(string key, Core.Common.ApplicationType appType)
+            : base(key, appType)
+        {
+        }
+
         /// <summary>
         /// Returns icon key.
         /// </summary>

@@ -5,6 +5,20 @@ namespace Engine.Commands.HWUsers
     /// </summary>
     public class AddUserGroup : AddNode
     {
+        public AddUserGroup()
+        {
+        }
+
+        public AddUserGroup(string key)
+            : base(key)
+        {
+        }
+
+        public AddUserGroup(string key, Core.Common.ApplicationType appType)
+            : base(key, appType)
+        {
+        }
+
         /// <summary>
         /// Returns icon key.
         /// </summary>

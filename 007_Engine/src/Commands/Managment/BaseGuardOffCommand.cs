@@ -12,6 +12,15 @@ namespace Engine.Commands.Managment
     /// </summary>
     public class BaseGuardOffCommand : SimpleManagmentCommand
     {
+        public BaseGuardOffCommand()
+        {
+        }
+
+        public BaseGuardOffCommand(string key)
+            : base(key)
+        {
+        }
+
         public override string GetIconKey()
         {
             return "BSHES_8_GROUP_CANCEL";

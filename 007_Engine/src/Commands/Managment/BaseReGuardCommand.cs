@@ -12,6 +12,15 @@ namespace Engine.Commands.Managment
     /// </summary>
     public class BaseReGuardCommand : SimpleManagmentCommand
     {
+        public BaseReGuardCommand()
+        {
+        }
+
+        public BaseReGuardCommand(string key)
+            : base(key)
+        {
+        }
+
         public override string GetIconKey()
         {
             return "RE_ON_GUARD";

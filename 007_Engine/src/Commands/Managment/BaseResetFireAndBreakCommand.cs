@@ -12,6 +12,15 @@ namespace Engine.Commands.Managment
     /// </summary>
     public class BaseResetFireAndBreakCommand : SimpleManagmentCommand
     {
+        public BaseResetFireAndBreakCommand()
+        {
+        }
+
+        public BaseResetFireAndBreakCommand(string key)
+            : base(key)
+        {
+        }
+
         public override string GetIconKey()
         {
             return "BSHES_8_OPA_CANCEL";

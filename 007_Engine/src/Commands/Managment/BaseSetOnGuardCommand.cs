@@ -12,6 +12,15 @@ namespace Engine.Commands.Managment
     /// </summary>
     public class BaseSetOnGuardCommand : SimpleManagmentCommand
     {
+        public BaseSetOnGuardCommand()
+        {
+        }
+
+        public BaseSetOnGuardCommand(string key)
+            : base(key)
+        {
+        }
+
         public override string GetIconKey()
         {
             return "BSHES_8_OPA";

@@ -15,6 +15,15 @@ namespace Engine.Commands.Managment
     /// </summary>
     public abstract class ManagmentCommand : BaseProgrammCommand
     {
+        protected ManagmentCommand()
+        {
+        }
+
+        protected ManagmentCommand(string key)
+            : base(key)
+        {
+        }
+
         private int panelBshes8Address;
 
         /// <summary>

@@ -20,6 +20,15 @@ namespace Engine.Commands.Managment
     /// </summary>
     public abstract class SimpleManagmentCommand : ManagmentCommand
     {
+        protected SimpleManagmentCommand()
+        {
+        }
+
+        protected SimpleManagmentCommand(string key)
+            : base(key)
+        {
+        }
+
         protected ManagmentCommandType managmentCommandType;
         /// <summary>
         /// Л/Ф признак разделов управления

@@ -64,7 +64,7 @@ namespace GarmeNex.Commands.DeviceManagement
         {
             if (resp == null || resp.Data == null)
             {
-                MessageBox.Show(LocString.Localization.CustomManageCommandID73.LocKey(), LocString.Localization.ManagmentThreadID154.LocKey(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                MessageBox.Show(LocStrings.Localization.CustomManageCommandID73.LocKey(), LocStrings.Localization.ManagmentThreadID154.LocKey(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
                 return false;
             }
             return true;

@@ -85,11 +85,11 @@ namespace GarmeNex.Commands.Partition
                     if (checkBreak == true)
                     {
                         CheckForBreakResult cfbResult = ManagmentCommandUtils.CheckForBreak(node);
-                        if (cfbResult == CheckForBreakResult.Unknown)
+                        if (cfbResult == CheckForBreakResult.BreakAndCancel)
                         {
                             unknownNodeGuids.Add(node);
                         }
-                        else if (cfbResult == CheckForBreakResult.Broken || cfbResult == CheckForBreakResult.Clear)
+                        else if (cfbResult == CheckForBreakResult.BreakAndAutomaticCheck || cfbResult == CheckForBreakResult.NoBreak)
                         {
                             chk2Nodes.Add(item);
                         }

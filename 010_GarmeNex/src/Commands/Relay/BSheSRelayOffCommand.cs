@@ -76,7 +76,7 @@ namespace GarmeNex.Commands.Relay
 
                 using (ManagmentDialog managmentDialog = new ManagmentDialog(ksNode, Adapter,
                     new Engine.Commands.Managment.ManagmentCommandProperties((int)BSheSManagmentCommand.ManagmentGroup,
-                    System.Convert.ToByte(managmentCommandType), false, keyValue.Value, param.UserGuid)))
+                    System.Convert.ToByte(managmentCommandType), false, keyValue.Value, param.UserGuid, 1)))
                 {
                     if (managmentDialog.ShowDialog() == System.Windows.Forms.DialogResult.Cancel)
                     {

@@ -11,6 +11,15 @@ namespace Engine.Commands.Managment.RelayGroup
     /// </summary>
     public class AllRelaysOffCommand : BaseRelayCommand
     {
+        public AllRelaysOffCommand()
+        {
+        }
+
+        public AllRelaysOffCommand(string key)
+            : base(key)
+        {
+        }
+
         
         public override string GetIconKey()
         {

@@ -11,6 +11,15 @@ namespace Engine.Commands.Managment.RelayGroup
     /// </summary>
     public class AllRelaysOnCommand : BaseRelayCommand
     {
+        public AllRelaysOnCommand()
+        {
+        }
+
+        public AllRelaysOnCommand(string key)
+            : base(key)
+        {
+        }
+
         public override string GetIconKey()
         {
             return "ALL-RELAYS-ON";

@@ -15,6 +15,11 @@ namespace Engine.Commands.Managment.RelayGroup
     /// </summary>
     public abstract class BaseRelayCommand : ManagmentCommand
     {
+        protected BaseRelayCommand(string key)
+            : base(key)
+        {
+        }
+
         protected int managmentCommandType;
 
         public BaseRelayCommand() : base()

@@ -11,6 +11,15 @@ namespace Engine.Commands.Managment.RelayGroup
     /// </summary>
     public class RelayOffCommand : BaseRelayCommand
     {   
+        public RelayOffCommand()
+        {
+        }
+
+        public RelayOffCommand(string key)
+            : base(key)
+        {
+        }
+
         public override string GetIconKey()
         {
             return "BSHES_8_GROUP_CANCEL";

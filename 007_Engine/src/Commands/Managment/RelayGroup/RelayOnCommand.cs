@@ -11,6 +11,15 @@ namespace Engine.Commands.Managment.RelayGroup
     /// </summary>
     public class RelayOnCommand : BaseRelayCommand
     {
+        public RelayOnCommand()
+        {
+        }
+
+        public RelayOnCommand(string key)
+            : base(key)
+        {
+        }
+
         public override string GetIconKey()
         {
             return "BSHES_8_OPA";

@@ -160,7 +160,7 @@ namespace GarmeNex.Commands.Remove.RemoveVisitors {
 
         #region Strategy
         protected override int GetViewMode() {
-            return (int)SitePurposes.Partitions;
+            return (int)Core.Common.NodeType.PartitionTreeNode;
         }
         #endregion
     }

@@ -38,7 +38,7 @@ namespace GarmeNex.Commands.Remove.RemoveVisitors
                         dataController.DeleteNode(this, new[]
                         {
                             new Core.Common.PairGuids(lPartitionNode.Guid, lPartitionNode.SegmentGuid)
-                        }, (int) RvFormNodeTypes.Lpartition, true);
+                        }, (int)Core.Common.NodeType.PartitionTreeNode, true);
                 }
 
                 var relayInfo = current.Info as Core.BaseOutputInfo;

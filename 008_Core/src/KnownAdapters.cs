@@ -1,0 +1,8 @@
+namespace Core
+{
+    /// <summary>Известные типы адаптеров (adapterType объектов дерева)</summary>
+    public static class KnownAdapters
+    {
+        public const string Lon = "lon";
+    }
+}

@@ -1,0 +1,8 @@
+namespace GarmeNex
+{
+    /// <summary>Выход, которым управляет считыватель (зона доступа)</summary>
+    public enum SwitchTypes
+    {
+        Switch = 12
+    }
+}
