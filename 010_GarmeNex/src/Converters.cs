@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using Core;
+using Core.tree;
 using Core.Converters;
 using Localization;
 using GarmeNex.Relays;

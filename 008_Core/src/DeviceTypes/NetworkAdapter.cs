@@ -11,6 +11,9 @@ namespace Core.DeviceTypes
         {
             return LocString.KeyToString("NetworkAdapterID110");
         }
+
+        /// <summary>Части имен устройств, которые обслуживает адаптер этого типа</summary>
+        public abstract string[] NameTemplate();
         [XmlIgnore]
         [Browsable(false)]
         public bool EnablerDelete

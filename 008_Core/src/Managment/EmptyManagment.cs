@@ -4,6 +4,15 @@ namespace Core.Managment
 {
     public class EmptyManagment : BaseManagment
     {
+        public EmptyManagment()
+        {
+        }
+
+        public EmptyManagment(BaseCustomInfo info)
+        {
+            Info = info;
+        }
+
         public override object GetStatusObject()
         {
             return null;

@@ -82,7 +82,7 @@ namespace GarmeNex.Commands
                 return false;
             }
 
-            Adapter = ApplicationManager.Instance.GetAdapter(segmentNode.Guid);
+            Adapter = ApplicationManager.Instance.GetAdapter(adapterName);
             if (Adapter == null)
             {
                 return false;

@@ -6,6 +6,7 @@ using Core;
 using Core.tree;
 using Engine;
 using Engine.Dialogs;
+using ConfigLoader = GarmeNex.Commands.ConfigLoader;
 using Localization;
 
 namespace GarmeNex.Dialogs

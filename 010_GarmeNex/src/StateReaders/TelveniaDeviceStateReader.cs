@@ -542,7 +542,7 @@ namespace GarmeNex.StateReaders
                 byte[] data = message.Data;
                 lastEvent = (ushort)((data[0] | data[1] << 8) & mask);
                 NewEvent(new InternalEvent(segmentGuid, InternalEventType.LastCriticalEvent, 
-                    DateTime.Now, (lastEvent + mask -1) % mask));
+                    DateTime.Now, ((lastEvent + mask -1) % mask).ToString()));
                 newEventsCount = 0;
             }
 
@@ -619,7 +619,7 @@ namespace GarmeNex.StateReaders
                     newEventsCount = lastIndex - lastEvent;
 
                 if (newEventsCount > 0)
-                    NewEvent(new InternalEvent(segmentGuid, InternalEventType.LastCriticalEvent, DateTime.Now, (lastIndex + mask -1) % mask));
+                    NewEvent(new InternalEvent(segmentGuid, InternalEventType.LastCriticalEvent, DateTime.Now, ((lastIndex + mask -1) % mask).ToString()));
             }
 
             if (newEventsCount > 0)

@@ -8,6 +8,7 @@ using Core.tree.TreeBuilders;
 using Engine;
 using Engine.Commands;
 using Localization;
+using MessageBox = Core.MessageBox;
 
 namespace GarmeNex.Commands.Remove.RemoveVisitors
 {

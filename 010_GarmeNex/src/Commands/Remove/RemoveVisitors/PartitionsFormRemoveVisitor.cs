@@ -18,7 +18,7 @@ namespace GarmeNex.Commands.Remove.RemoveVisitors
 
         private void RecursiveRemove(Core.tree.CustomTreeNode node)
         {
-            var inspector = new Core.Common.TreeInspector(node);
+            var inspector = new Core.tree.TreeInspector(node);
             while (inspector.GetNext())
             {
                 var current = inspector.Current;

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Core;
 using Core.tree;
 using Engine;
 using Engine.Commands;
