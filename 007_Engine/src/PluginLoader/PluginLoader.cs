@@ -60,7 +60,9 @@ namespace Engine.PluginLoader
       var icons = new Dictionary<string, Image>();
       PluginChecker pluginChecker = new PluginChecker(fileName);
 
-      var appDomain = AppDomain.CreateDomain(fileName);
+      // the checker domain resolves Core/Engine beside Engine.dll, whatever process hosts the program
+      var setup = new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(typeof(PluginChecker).Assembly.Location) };
+      var appDomain = AppDomain.CreateDomain(fileName, null, setup);
       bool isPlugin = false;
 
       try

@@ -127,7 +127,7 @@ namespace GarmeNex.system
 			{
 				var dc = ApplicationManager.Instance.GetDataController();
 				var seg = dc.GetSegment(this, Number, 1) as CustomTreeNode;
-				return seg.Info.AdapterName;
+				return seg == null ? adapterName : seg.Info.AdapterName;
 			}
 			set
 			{

@@ -29,6 +29,9 @@ namespace GarmeNex.system
 
 		public override int GetNewNumber(Type type, Guid parentGuid)
 		{
+			// сегмент в системе один (счётчик выше); номера выдаются группам пользователей
+			if (typeof(Segment).IsAssignableFrom(type))
+				return SegmentIndex.First;
 			return GetNewUserGroup();
 		}
 

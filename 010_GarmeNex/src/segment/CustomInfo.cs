@@ -212,7 +212,7 @@ namespace GarmeNex.segment
                 var containModelCounter = ((CustomTreeNode) dc.GetSystemTreeNode()).Info as IContainModelCounter;
                 return containModelCounter != null ? containModelCounter.GetCounter() : null;
             }
-            counter = new global::GarmeNex.system.TelveniaSystemCounter(GetType());
+            counter = new SegmentSystemCounter(GetType());
             return counter;
         }
 

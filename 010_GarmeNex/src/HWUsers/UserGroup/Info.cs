@@ -279,6 +279,7 @@ namespace GarmeNex.HWUsers.UserGroup
         {
             DataController dataController = ApplicationManager.Instance.GetDataController();
             CustomTreeNode parent = dataController.GetSegmentControllerNode(Owner.SegmentGuid);
+            if (parent == null) return LocString.KeyToString("@+Нет");
             Dictionary<int, Guid> relays_num_guid = new Dictionary<int, Guid>();
             foreach (CustomTreeNode childNode in parent.Nodes)
             {
