@@ -2,10 +2,11 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using GarmeNex.Commands;
-using GarmeNex.Core.tree;
-using GarmeNex.Core;
-using GarmeNex.Engine;
-using GarmeNex.Engine.Dialogs;
+using Core;
+using Core.tree;
+using Engine;
+using Engine.Dialogs;
+using ConfigLoader = GarmeNex.Commands.ConfigLoader;
 using Localization;
 
 namespace GarmeNex.Dialogs

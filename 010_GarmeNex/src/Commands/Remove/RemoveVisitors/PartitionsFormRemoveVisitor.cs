@@ -3,8 +3,6 @@
 using System;
 using System.Collections;
 
-using GarmeNex.Utils;
-using Engine.Elements;
 
 using Guids = System.Collections.Generic.ICollection<Core.Common.PairGuids>;
 
@@ -20,7 +18,7 @@ namespace GarmeNex.Commands.Remove.RemoveVisitors
 
         private void RecursiveRemove(Core.tree.CustomTreeNode node)
         {
-            var inspector = new Core.Common.TreeInspector(node);
+            var inspector = new Core.tree.TreeInspector(node);
             while (inspector.GetNext())
             {
                 var current = inspector.Current;
@@ -40,7 +38,7 @@ namespace GarmeNex.Commands.Remove.RemoveVisitors
                         dataController.DeleteNode(this, new[]
                         {
                             new Core.Common.PairGuids(lPartitionNode.Guid, lPartitionNode.SegmentGuid)
-                        }, (int) RvFormNodeTypes.Lpartition, true);
+                        }, (int)Core.Common.NodeType.PartitionTreeNode, true);
                 }
 
                 var relayInfo = current.Info as Core.BaseOutputInfo;
