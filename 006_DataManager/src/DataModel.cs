@@ -123,7 +123,7 @@ namespace DataManager
             if (node == null) return;
             if (NodeLinksChanged != null)
                 NodeLinksChanged(this, NodeEvent(node));
-            InvalidateNode(this, new[] { guid }.Concat(reason));
+            InvalidateNode(this, new[] { guid }.Concat(reason ?? Enumerable.Empty<Guid>()));
         }
 
         /// <summary>Связи узла изменились из-за одного узла.</summary>

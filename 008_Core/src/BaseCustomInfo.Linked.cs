@@ -27,6 +27,12 @@ namespace Core
             set { localMode = value; }
         }
 
+        /// <summary>Можно ли перевести объект в вид newViewMode (объект без своих видов остаётся в своём).</summary>
+        public virtual bool IsPosibleViewModeChange(int newViewMode)
+        {
+            return newViewMode == localMode;
+        }
+
         /// <summary>
         ///     Идёт смена имени: имя может передаваться связанным объектам
         ///     (реле - устройству с одним реле и обратно), повторно его не передают.

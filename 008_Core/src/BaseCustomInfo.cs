@@ -360,5 +360,12 @@ namespace Core
         {
             get { return owner == null ? Guid.Empty : owner.Guid; }
         }
+
+        /// <summary>Объект имеет собственные подвходы (шлейфы - потомки его узла); count - их количество.</summary>
+        public virtual bool HasOwnSubinputs(out int count)
+        {
+            count = owner == null ? 0 : owner.Nodes.OfType<CustomTrailTreeNode>().Count();
+            return count > 0;
+        }
     }
 }

@@ -86,5 +86,12 @@ namespace Core
 		{
 			return 1000;
 		}
+
+		/// <summary>
+		/// Версия прошивки устройства, для которой настроен раздел (задается при создании раздела под устройство)
+		/// </summary>
+		[CategoryLoc("@+Отладка")]
+		[ReadOnly(true)]
+		public int ConfigFirmwareVersion { get; set; }
 	}
 }

@@ -303,6 +303,36 @@ namespace Localization
         {
             return LocalizeStringFactory.Instance.GetElementID(key);
         }
+
+        /// <summary>Шлейф датчика: {0} ключ датчика, {1} его адрес, {2} ключ шлейфа.</summary>
+        public static string SensorTrail
+        {
+            get { return KeyToString("{0} {1} {2}"); }
+        }
+
+        /// <summary>Раздел Стрельца в группе: {0} номер в группе, {1}/{2} адрес и ключ устройства, {3}/{4} ключ и адрес датчика, {5}/{6} ключ и адрес раздела.</summary>
+        public static string StreletsOnRailway
+        {
+            get { return KeyToString("{0}: {2} {1}, {3} {4}, {5} {6}"); }
+        }
+
+        /// <summary>Раздел устройства в группе: {0} номер в группе, {1}/{2} адрес и ключ устройства, {3}/{4} ключ и номер раздела.</summary>
+        public static string Bshes8OnRailway
+        {
+            get { return KeyToString("{0}: {2} {1}, {3} {4}"); }
+        }
+
+        /// <summary>Номер раздела в группе: {0}.</summary>
+        public static string RelativeToGroup
+        {
+            get { return KeyToString("{0}."); }
+        }
+
+        /// <summary>Вертикальный номер шлейфа Стрельца: {0} "Стрелец", {1} "вертикальный номер", {2} адрес.</summary>
+        public static string VertNumbersStreeletsTemp
+        {
+            get { return KeyToString("{0} {1} {2}"); }
+        }
     }
 
     /// <summary>

@@ -20,6 +20,11 @@ namespace Engine.Guardant
         /// <summary>
         /// Программа работает в демо-режиме
         /// </summary>
-        Demo = 3
+        Demo = 3,
+
+        /// <summary>
+        /// Ошибка при работе с ключом
+        /// </summary>
+        Error = 4
     }
 }

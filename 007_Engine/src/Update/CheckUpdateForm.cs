@@ -70,5 +70,12 @@ namespace Engine.Update
 			else
 				base.Close();
 		}
+
+		/// <summary>
+		/// Проверка обновления без пакета: только сведения загрузчика (GetInfo)
+		/// </summary>
+		public CheckUpdateForm(Downloader downloader) : this(downloader, null, null)
+		{
+		}
 	}
 }

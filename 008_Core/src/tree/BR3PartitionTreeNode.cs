@@ -62,6 +62,29 @@ namespace Core.tree
         {
             return true;
         }
+
+        /// <summary>
+        /// Реле устройства, принадлежащие разделу: реле с тем же номером, что и раздел, или привязанные к нему
+        /// </summary>
+        public List<RelayOutputNode> GetPartitionsRelays()
+        {
+            var res = new List<RelayOutputNode>();
+            if (Parent is not CustomTreeNode pr)
+            {
+                return res;
+            }
+
+            foreach (CustomTreeNode node in pr.Nodes)
+            {
+                var relay = node as RelayOutputNode;
+                if (relay != null && (relay.Info.Number == Info.Number || relay.GetRelayInfo().PartitionNumber == Info.Number))
+                {
+                    res.Add(relay);
+                }
+            }
+
+            return res;
+        }
         #endregion
     }
 }

@@ -28,5 +28,13 @@ namespace Core.tree
             }
             return false;            
         }
+
+        /// <summary>
+        /// Номер группы (зоны тушения), в которую включено пусковое реле
+        /// </summary>
+        public int IntegrationID
+        {
+            get { return GetRelayInfo().RelayGroup; }
+        }
     }
 }

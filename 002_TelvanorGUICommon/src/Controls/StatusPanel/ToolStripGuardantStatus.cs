@@ -13,7 +13,7 @@ namespace Telvanor.GUI.Common.Controls.StatusPanel
         private System.Timers.Timer _timer;
         private IContainer components;
         private int _secondsLeft = 600;
-        private GuardantKeyState _keyState = GuardantKeyState.NotFound;
+        private GuardantKeyState _keyState = GuardantKeyState.KeyNotFound;
 
         public ToolStripGuardantStatus()
         {
@@ -59,12 +59,12 @@ namespace Telvanor.GUI.Common.Controls.StatusPanel
             {
                 _timer.SynchronizingObject = FormManager.Instance.MainForm;
             }
-            if (_keyState == GuardantKeyState.Valid)
+            if (_keyState == GuardantKeyState.KeyFound)
             {
                 Text = string.Empty;
                 return;
             }
-            if (_secondsLeft > 0 && _keyState != GuardantKeyState.Valid)
+            if (_secondsLeft > 0 && _keyState != GuardantKeyState.KeyFound)
             {
                 _secondsLeft--;
                 int minutes = _secondsLeft / 60;
@@ -90,17 +90,17 @@ namespace Telvanor.GUI.Common.Controls.StatusPanel
         {
             switch (ApplicationManager.Instance.GetListenerManager().GetGuardantKeyState())
             {
-                case GuardantKeyState.Valid:
-                    _keyState = GuardantKeyState.Valid;
+                case GuardantKeyState.KeyFound:
+                    _keyState = GuardantKeyState.KeyFound;
                     _timer.Stop();
                     SetText(string.Empty);
                     return;
-                case GuardantKeyState.NotFound:
-                    _keyState = GuardantKeyState.NotFound;
+                case GuardantKeyState.KeyNotFound:
+                    _keyState = GuardantKeyState.KeyNotFound;
                     RestartTimer();
                     return;
-                case GuardantKeyState.Invalid:
-                    _keyState = GuardantKeyState.Invalid;
+                case GuardantKeyState.OutOfLicense:
+                    _keyState = GuardantKeyState.OutOfLicense;
                     RestartTimer();
                     return;
                 case GuardantKeyState.Error:
@@ -116,11 +116,11 @@ namespace Telvanor.GUI.Common.Controls.StatusPanel
         {
             switch (state)
             {
-                case GuardantKeyState.Valid:
+                case GuardantKeyState.KeyFound:
                     return string.Empty;
-                case GuardantKeyState.NotFound:
+                case GuardantKeyState.KeyNotFound:
                     return LocString.KeyToString(b.A(-1912662137));
-                case GuardantKeyState.Invalid:
+                case GuardantKeyState.OutOfLicense:
                     return LocString.KeyToString(b.A(-1912662117));
                 case GuardantKeyState.Error:
                     return LocString.KeyToString(b.A(-1912662082));

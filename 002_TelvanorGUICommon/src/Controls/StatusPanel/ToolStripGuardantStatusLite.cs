@@ -11,7 +11,7 @@ namespace Telvanor.GUI.Common.Controls.StatusPanel
     public class ToolStripGuardantStatusLite : ToolStripStatusLabel
     {
         private IContainer components;
-        private GuardantKeyState _keyState = GuardantKeyState.NotFound;
+        private GuardantKeyState _keyState = GuardantKeyState.KeyNotFound;
 
         public ToolStripGuardantStatusLite()
         {
@@ -41,16 +41,16 @@ namespace Telvanor.GUI.Common.Controls.StatusPanel
         {
             switch (ApplicationManager.Instance.GetListenerManager().GetGuardantKeyState())
             {
-                case GuardantKeyState.Valid:
-                    _keyState = GuardantKeyState.Valid;
+                case GuardantKeyState.KeyFound:
+                    _keyState = GuardantKeyState.KeyFound;
                     SetText(string.Empty);
                     return;
-                case GuardantKeyState.NotFound:
-                    _keyState = GuardantKeyState.NotFound;
+                case GuardantKeyState.KeyNotFound:
+                    _keyState = GuardantKeyState.KeyNotFound;
                     SetText(GetStateText(_keyState));
                     return;
-                case GuardantKeyState.Invalid:
-                    _keyState = GuardantKeyState.Invalid;
+                case GuardantKeyState.OutOfLicense:
+                    _keyState = GuardantKeyState.OutOfLicense;
                     SetText(GetStateText(_keyState));
                     return;
                 case GuardantKeyState.Error:
@@ -81,11 +81,11 @@ namespace Telvanor.GUI.Common.Controls.StatusPanel
         {
             switch (state)
             {
-                case GuardantKeyState.Valid:
+                case GuardantKeyState.KeyFound:
                     return string.Empty;
-                case GuardantKeyState.NotFound:
+                case GuardantKeyState.KeyNotFound:
                     return LocString.KeyToString(b.A(-1912662137));
-                case GuardantKeyState.Invalid:
+                case GuardantKeyState.OutOfLicense:
                     return LocString.KeyToString(b.A(-1912662117));
                 case GuardantKeyState.Error:
                     return LocString.KeyToString(b.A(-1912662082));

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Telvanor.Configuration;
 using Telvanor.GUI.Common.Forms.FormManager;
 using Telvanor.GUI.Common.Properties;
+using LocKey = Core.LocKey;
 using Core.Managment;
 using Core.tree;
 using Engine;

@@ -14,7 +14,7 @@ namespace Telvanor.GUI.Common.Visitors.HWUsers {
         public override void Visit(DescriptionContext context, HWUserTreeNode node) {
             if (context.ParentNode is SYSUserGroupTreeNode) {
                 context.NodeText = new CustomStaticDecorator(node.CustomAddres, LocString.KeyToString(0), node.CustomName,
-                    CustomStaticDecorator.Style.Default, CustomStaticDecorator.StaticMember.SecondaryText
+                    CustomStaticDecorator.Style.FirstKey, CustomStaticDecorator.StaticMember.AllChengable
                     );
             } else {
                 base.Visit(context, node);

@@ -177,7 +177,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions
     {
       var number = node.Info.Number - 45;
 
-      context.NodeText = new Engine.Utils.TextGenerators.CustomStaticDecorator(number.ToString(), node.Info.TypeName, node.CustomName, Engine.Utils.TextGenerators.CustomStaticDecorator.Style.None, Engine.Utils.TextGenerators.CustomStaticDecorator.StaticMember.TypeName);
+      context.NodeText = new Engine.Utils.TextGenerators.CustomStaticDecorator(number.ToString(), node.Info.TypeName, node.CustomName, Engine.Utils.TextGenerators.CustomStaticDecorator.Style.FirstKey, Engine.Utils.TextGenerators.CustomStaticDecorator.StaticMember.Key);
     }
 
     /// <summary>
@@ -205,7 +205,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions
 
       var text = string.Format("{0} - {1}, {2}", Localization.LocString.KeyToString("RCL_StreletcSensor_key_tag"), Localization.LocString.KeyToString("RCL_StreletcTrail_key_tag"), node.CustomAddres);
 
-      context.NodeText = new Engine.Utils.TextGenerators.CustomStaticDecorator(parrent.CustomAddres, text, node.CustomName, Engine.Utils.TextGenerators.CustomStaticDecorator.Style.None, Engine.Utils.TextGenerators.CustomStaticDecorator.StaticMember.Mark);
+      context.NodeText = new Engine.Utils.TextGenerators.CustomStaticDecorator(parrent.CustomAddres, text, node.CustomName, Engine.Utils.TextGenerators.CustomStaticDecorator.Style.FirstKey, Engine.Utils.TextGenerators.CustomStaticDecorator.StaticMember.Key);
     }
 
     public override void Visit(Core.Common.Descriptions.DescriptionContext context, Core.tree.BSLChildTreeNode node)
@@ -221,8 +221,8 @@ namespace Telvanor.GUI.Common.Visitors.Partitions
     public override void Visit(Core.Common.Descriptions.DescriptionContext context, Core.tree.BR3RelayNode node)
     {
       int number = 0;
-      if(node.ParentNode != null && node.ParentNode.Info.HasOwnRelays(ref number))
-        context.NodeText = number > 1 ? Engine.Utils.TextGenerators.NodeTextGenerator.FirstKey(node) : new Engine.Utils.TextGenerators.CustomStaticDecorator(node.ParentNode.CustomAddres, node.ParentNode.CustomKey, node.ParentNode.CustomName, Engine.Utils.TextGenerators.CustomStaticDecorator.Style.None, Engine.Utils.TextGenerators.CustomStaticDecorator.StaticMember.Mark);
+      if(node.ParentNode != null && node.ParentNode.Info.HasOwnRelays(out number))
+        context.NodeText = number > 1 ? Engine.Utils.TextGenerators.NodeTextGenerator.FirstKey(node) : new Engine.Utils.TextGenerators.CustomStaticDecorator(node.ParentNode.CustomAddres, node.ParentNode.CustomKey, node.ParentNode.CustomName, Engine.Utils.TextGenerators.CustomStaticDecorator.Style.FirstKey, Engine.Utils.TextGenerators.CustomStaticDecorator.StaticMember.Key);
       else
         context.NodeText = Engine.Utils.TextGenerators.NodeTextGenerator.FirstKey(node);
     }
@@ -254,8 +254,8 @@ namespace Telvanor.GUI.Common.Visitors.Partitions
     public override void Visit(Core.Common.Descriptions.DescriptionContext context, Core.tree.RelayOutputNode node)
     {
       int number = 0;
-      if (node.ParentNode != null && node.ParentNode.Info.HasOwnRelays(ref number))
-        context.NodeText = number > 1 ? Engine.Utils.TextGenerators.NodeTextGenerator.FirstKey(node) : new Engine.Utils.TextGenerators.CustomStaticDecorator(node.ParentNode.CustomAddres, node.CustomKey, node.CustomName, Engine.Utils.TextGenerators.CustomStaticDecorator.Style.None, Engine.Utils.TextGenerators.CustomStaticDecorator.StaticMember.Mark);
+      if (node.ParentNode != null && node.ParentNode.Info.HasOwnRelays(out number))
+        context.NodeText = number > 1 ? Engine.Utils.TextGenerators.NodeTextGenerator.FirstKey(node) : new Engine.Utils.TextGenerators.CustomStaticDecorator(node.ParentNode.CustomAddres, node.CustomKey, node.CustomName, Engine.Utils.TextGenerators.CustomStaticDecorator.Style.FirstKey, Engine.Utils.TextGenerators.CustomStaticDecorator.StaticMember.Key);
       else
         context.NodeText = Engine.Utils.TextGenerators.NodeTextGenerator.FirstKey(node);
     }

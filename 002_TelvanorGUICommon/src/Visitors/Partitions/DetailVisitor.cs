@@ -88,7 +88,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions
             foreach (var n in t)
             {
                 int d = 0;
-                if (!n.Info.HasOwnSubinputs(ref d))
+                if (!n.Info.HasOwnSubinputs(out d))
                 {
                     // если узел является сенсором - выводим сенсор напрямую а не раздел, во избежание зацикливания
                     if (n is StreletcSensorTreeNode)

@@ -61,7 +61,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions
 				? dataController.GetNode(this, nodeToSave.Guid).Segment
 				: segment;
 			lonPartition = null;
-			foreach (var lonPartitionCandidate in dataController.GetLonPartitions(segmentGuid))
+			foreach (LonPartitionTreeNode lonPartitionCandidate in dataController.GetLonPartitions(segmentGuid))
 			{
 				lonPartition = lonPartitionCandidate;
 				foreach (var entity in lonPartitionCandidate.GetChildEntities())
@@ -116,7 +116,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions
 				dataController.AddNode(this, dropSegment.Guid, string.Empty, AutoLoc.LON_PARTITION,
 					(castedObject) =>
 					{
-						( (LonPartitionInfo)( (LonPartitionTreeNode)castedObject ).Info).ConfigFirmwareVersion = Device.SRV26S_DEV_FIRMWARE_VERSION;
+						( (CustomPartition)( (LonPartitionTreeNode)castedObject ).Info).ConfigFirmwareVersion = Device.SRV26S_DEV_FIRMWARE_VERSION;
 						return ( (LonPartitionTreeNode)castedObject ).AddEntity(strelecPartition);
 					});
 
@@ -190,7 +190,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions
 					lonPartition.PartitionInfo.RemoveChildLink(lonPartition, partition);
 				}
 				dataController.AddNode(this, dropSegment.Guid, string.Empty, AutoLoc.LON_PARTITION,
-						(castedObject) => { ((LonPartitionInfo)((LonPartitionTreeNode)castedObject).Info).ConfigFirmwareVersion = Device.STARTING_DEV_FIRMWARE_VERSION;
+						(castedObject) => { ((CustomPartition)((LonPartitionTreeNode)castedObject).Info).ConfigFirmwareVersion = Device.STARTING_DEV_FIRMWARE_VERSION;
 							return ((LonPartitionTreeNode)castedObject).AddEntity(partition);
 						});
 
@@ -244,7 +244,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions
 				dataController.AddNode(this, dropSegment.Guid, string.Empty, AutoLoc.LON_PARTITION,
 						(o) =>
 						{
-							((LonPartitionInfo)((LonPartitionTreeNode)o).Info).ConfigFirmwareVersion = Device.LZS_DEV_FIRMWARE_VERSION;
+							((CustomPartition)((LonPartitionTreeNode)o).Info).ConfigFirmwareVersion = Device.LZS_DEV_FIRMWARE_VERSION;
 							return ((LonPartitionTreeNode)o).AddEntity(partition);
 						});
 				availableInputCountForSegment = availableInputCountForSegment - inputCount;
@@ -282,7 +282,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions
 				dataController.AddNode(this, dropSegment.Guid, string.Empty, AutoLoc.LON_PARTITION,
 						(o) =>
 						{
-							((LonPartitionInfo)((LonPartitionTreeNode)o).Info).ConfigFirmwareVersion = Device.R3_DEV_FIRMWARE_VERSION;
+							((CustomPartition)((LonPartitionTreeNode)o).Info).ConfigFirmwareVersion = Device.R3_DEV_FIRMWARE_VERSION;
 							return ((LonPartitionTreeNode)o).AddEntity(partition);
 						});
 				availableInputCountForSegment = availableInputCountForSegment - inputCount;

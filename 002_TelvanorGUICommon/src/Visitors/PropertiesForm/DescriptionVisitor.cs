@@ -42,8 +42,8 @@ namespace Telvanor.GUI.Common.Visitors.PropertiesForm
                 (node.Info.Number - 45).ToString(),
                 node.Info.TypeName,
                 node.CustomName,
-                CustomStaticDecorator.Style.KeyValue,
-                CustomStaticDecorator.StaticMember.FirstDescription);
+                CustomStaticDecorator.Style.FirstKey,
+                CustomStaticDecorator.StaticMember.AllChengable);
         }
     }
 }

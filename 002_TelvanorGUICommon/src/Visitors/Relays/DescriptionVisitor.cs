@@ -28,7 +28,7 @@ namespace Telvanor.GUI.Common.Visitors.Relays
             int count;
             if (node.ParentNode != null && node.ParentNode.Info.HasOwnRelays(out count))
             {
-                context.NodeText = (count > 1) ? NodeTextGenerator.FirstKey(node) : new CustomStaticDecorator(node.ParentNode.CustomAddres, node.CustomKey, node.CustomName, CustomStaticDecorator.Style.Empty, CustomStaticDecorator.StaticMember.CustomAddress);
+                context.NodeText = (count > 1) ? NodeTextGenerator.FirstKey(node) : new CustomStaticDecorator(node.ParentNode.CustomAddres, node.CustomKey, node.CustomName, CustomStaticDecorator.Style.FirstKey, CustomStaticDecorator.StaticMember.Number);
                 return;
             }
             context.NodeText = NodeTextGenerator.FirstKey(node);
@@ -44,7 +44,7 @@ namespace Telvanor.GUI.Common.Visitors.Relays
             int count;
             if (node.ParentNode != null && node.ParentNode.Info.HasOwnRelays(out count))
             {
-                context.NodeText = (count > 1) ? NodeTextGenerator.FirstKey(node) : new CustomStaticDecorator(node.ParentNode.CustomAddres, node.ParentNode.CustomKey, node.CustomName, CustomStaticDecorator.Style.Empty, CustomStaticDecorator.StaticMember.CustomAddress);
+                context.NodeText = (count > 1) ? NodeTextGenerator.FirstKey(node) : new CustomStaticDecorator(node.ParentNode.CustomAddres, node.ParentNode.CustomKey, node.CustomName, CustomStaticDecorator.Style.FirstKey, CustomStaticDecorator.StaticMember.Number);
                 return;
             }
             context.NodeText = NodeTextGenerator.FirstKey(node);

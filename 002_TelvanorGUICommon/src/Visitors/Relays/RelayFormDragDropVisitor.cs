@@ -55,7 +55,7 @@ namespace Telvanor.GUI.Common.Visitors.Relays
         {
             SegmentTreeNode segment = targetSegment ?? dataController.GetNode(this, node.Guid).Segment;
             parent = null;
-            foreach (var parentNode in dataController.GetLonPartitions(segment))
+            foreach (LonPartitionTreeNode parentNode in dataController.GetLonPartitions(segment))
             {
                 parent = parentNode;
                 if (parentNode.GetChildEntities().Select(child => child == node.Guid).Any(x => x))
@@ -111,7 +111,7 @@ namespace Telvanor.GUI.Common.Visitors.Relays
             {
                 ExceptNotAttachedBr3Partitions(new[]
                                                {
-                                                   notAssignedBr3Relay.ParentNode.Nodes.OfType<BR3PartitionTreeNode>().First(x => x.GetPartitionsRelays().Any(y => y.TreeEntity.Guid == notAssignedBr3Relay.Guid))
+                                                   notAssignedBr3Relay.ParentNode.Nodes.OfType<BR3PartitionTreeNode>().First(x => x.GetPartitionsRelays().Any(y => y.Guid == notAssignedBr3Relay.Guid))
                                                }, notAssignedBr3Relay.Segment);
             }
         }
@@ -764,6 +764,25 @@ namespace Telvanor.GUI.Common.Visitors.Relays
                 numberCanAdd--;
             }
             dataController.NodeEdited(this, dataController.GetSystemTreeNode().Guid);
+        }
+
+        /// <summary>
+        /// Разделить реле на уже входящие в группу выходов сегмента (их место в счётчике занято) и ещё не входящие
+        /// </summary>
+        /// <returns>Число реле, уже входящих в группу: перенос их не занимает новых мест</returns>
+        private int SeparateNodes(IEnumerable<RelayOutputNode> relays, out ICollection<RelayOutputNode> relayWithParent, out ICollection<RelayOutputNode> relayWithNoParent)
+        {
+            relayWithParent = new List<RelayOutputNode>();
+            relayWithNoParent = new List<RelayOutputNode>();
+            foreach (var relay in relays)
+            {
+                OutputGroupTreeNode parent;
+                if (FindIsParentSectionAssinged(relay, out parent))
+                    relayWithParent.Add(relay);
+                else
+                    relayWithNoParent.Add(relay);
+            }
+            return relayWithParent.Count;
         }
     }
 }

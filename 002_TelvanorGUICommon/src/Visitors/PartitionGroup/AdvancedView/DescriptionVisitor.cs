@@ -53,7 +53,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.AdvancedView
         public override void Visit(DescriptionContext e, LonPartitionGroupTreeNode node)
         {
             Int32 number = node.PartitionGroupInfo.GlobalNumber;
-            e.NodeText = new CustomStaticDecorator(number.ToString(), node.CustomKey, node.CustomName, CustomStaticDecorator.Style.Coherous, CustomStaticDecorator.StaticMember.Address);
+            e.NodeText = new CustomStaticDecorator(number.ToString(), node.CustomKey, node.CustomName, CustomStaticDecorator.Style.FirstAddress, CustomStaticDecorator.StaticMember.Number);
         }
 
         public override void Visit(DescriptionContext e, LonPartitionTreeNode node)
@@ -139,7 +139,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.AdvancedView
         public override void Visit(DescriptionContext e, RropTrailTreeNode node)
         {
             Int32 number = node.Info.Number - 45;
-            e.NodeText = new CustomStaticDecorator(number.ToString(), node.Info.TypeName, node.CustomName, CustomStaticDecorator.Style.NotCoherous, CustomStaticDecorator.StaticMember.Address);
+            e.NodeText = new CustomStaticDecorator(number.ToString(), node.Info.TypeName, node.CustomName, CustomStaticDecorator.Style.FirstKey, CustomStaticDecorator.StaticMember.Number);
         }
 
         public override void Visit(DescriptionContext e, StreletcTrailTreeNode node)
@@ -148,7 +148,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.AdvancedView
             String keyText = String.Format(LocString.VertNumbersStreeletsTemp,
                 LocString.KeyToString("Streelet"), LocString.KeyToString("VerticalNumber"),
                 node.CustomAddres);
-            e.NodeText = new CustomStaticDecorator(parentNode.CustomAddres, keyText, node.CustomName, CustomStaticDecorator.Style.NotCoherous, CustomStaticDecorator.StaticMember.Parent);
+            e.NodeText = new CustomStaticDecorator(parentNode.CustomAddres, keyText, node.CustomName, CustomStaticDecorator.Style.FirstKey, CustomStaticDecorator.StaticMember.KeyAndNumber);
         }
 
         public override void Visit(DescriptionContext e, BSLChildTreeNode node)

@@ -133,7 +133,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.AdvancedView
 
 		public override void Visit(TreeEntity context, LonPartitionGroupTreeNode node)
 		{
-			if (node is ExtinguisherPartitionGroupTreeNode && !Telvanor.Configuration.Configuration.Instance.GetBoolParameter(ParamsLibrary.ShowOsupsAdvertisement))
+			if (node is ExtinguisherPartitionGroupTreeNode && !Telvanor.Configuration.Configuration.Instance.GetBoolParameter(ParamsLibrary.ShowOsupsAdvertisement, true))
 				return;
 
 			var newContext = AddNewNode(context, node);

@@ -77,9 +77,9 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
                 LocString.KeyToString("NODELCPart"),
                 node.CustomName,
                 // Первым идет статическое поле
-                CustomStaticDecorator.Style.FirstStatic,
+                CustomStaticDecorator.Style.FirstKey,
                 // Параметр dsc
-                CustomStaticDecorator.StaticMember.Dsc);
+                CustomStaticDecorator.StaticMember.Key);
         }
 
         /// <summary>
@@ -114,9 +114,9 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
                 stat,
                 node.CustomName,
                 // Первым идет статическое поле
-                CustomStaticDecorator.Style.FirstStatic,
+                CustomStaticDecorator.Style.FirstKey,
                 // Параметр dsc
-                CustomStaticDecorator.StaticMember.Dsc);
+                CustomStaticDecorator.StaticMember.Key);
         }
 
         /// <summary>
@@ -156,9 +156,9 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
                  node.Info.TypeName,
                  node.CustomName,
                  // Первое значение
-                 CustomStaticDecorator.Style.FirstValue,
+                 CustomStaticDecorator.Style.FirstAddress,
                  // Статический параметр - тип
-                 CustomStaticDecorator.StaticMember.Type);
+                 CustomStaticDecorator.StaticMember.Key);
         }
 
         /// <summary>
@@ -278,9 +278,9 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
                 // Имя
                 node.CustomName,
                 // Стиль формировнаия
-                CustomStaticDecorator.Style.FirstValue,
+                CustomStaticDecorator.Style.FirstAddress,
                 // Второй параметр имя
-                CustomStaticDecorator.StaticMember.Name);
+                CustomStaticDecorator.StaticMember.Key);
         }
 
         /// <summary>
@@ -317,9 +317,9 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
                 // Имя
                 node.CustomName,
                 // Стиль формировнаия
-                CustomStaticDecorator.Style.FirstValue,
+                CustomStaticDecorator.Style.FirstAddress,
                 // Второй параметр имя
-                CustomStaticDecorator.StaticMember.Name);
+                CustomStaticDecorator.StaticMember.Key);
         }
 
         /// <summary>
@@ -356,9 +356,9 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
                 // Имя
                 node.CustomName,
                 // Стиль формировнаия
-                CustomStaticDecorator.Style.FirstValue,
+                CustomStaticDecorator.Style.FirstAddress,
                 // Второй параметр имя
-                CustomStaticDecorator.StaticMember.Name);
+                CustomStaticDecorator.StaticMember.Key);
         }
 
         /// <summary>
@@ -399,9 +399,9 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
                      // Имя
                      node.CustomName,
                      // Стиль формировнаия
-                     CustomStaticDecorator.Style.FirstValue,
+                     CustomStaticDecorator.Style.FirstAddress,
                      // Второй параметр имя
-                     CustomStaticDecorator.StaticMember.Name);
+                     CustomStaticDecorator.StaticMember.Key);
             }
             else
             {
@@ -423,9 +423,9 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
                     // Имя
                     node.CustomName,
                     // Стиль формировнаия
-                    CustomStaticDecorator.Style.FirstValue,
+                    CustomStaticDecorator.Style.FirstAddress,
                     // Второй параметр имя
-                    CustomStaticDecorator.StaticMember.Name);
+                    CustomStaticDecorator.StaticMember.Key);
             }
         }
 
@@ -465,9 +465,9 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
                     // Имя
                     node.CustomName,
                     // Стиль формировнаия
-                    CustomStaticDecorator.Style.FirstValue,
+                    CustomStaticDecorator.Style.FirstAddress,
                     // Второй параметр имя
-                    CustomStaticDecorator.StaticMember.Name);
+                    CustomStaticDecorator.StaticMember.Key);
                 return;
             }
 
@@ -491,9 +491,9 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
                     // Имя
                     node.CustomName,
                     // Стиль формировнаия
-                    CustomStaticDecorator.Style.FirstValue,
+                    CustomStaticDecorator.Style.FirstAddress,
                     // Второй параметр имя
-                    CustomStaticDecorator.StaticMember.Name);
+                    CustomStaticDecorator.StaticMember.Key);
                 return;
             }
 
@@ -519,9 +519,9 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
                     // Имя
                     node.CustomName,
                     // Стиль формировнаия
-                    CustomStaticDecorator.Style.FirstValue,
+                    CustomStaticDecorator.Style.FirstAddress,
                     // Второй параметр имя
-                    CustomStaticDecorator.StaticMember.Name);
+                    CustomStaticDecorator.StaticMember.Key);
             }
         }
     }

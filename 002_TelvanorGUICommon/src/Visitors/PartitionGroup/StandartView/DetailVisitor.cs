@@ -184,7 +184,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
 
             //Для каждого дочернего узла
             foreach (var child in childs)
-                if (!child.Info.HasOwnSubinputs(ref count))
+                if (!child.Info.HasOwnSubinputs(out count))
                     // Слияние нескольких конфигураций в одну, 
                     // вычисляем все дочерние узлы для раздела подключений
                     AddNewNode(context, child);

@@ -4,6 +4,7 @@ using Core.Common.Descriptions;
 using Core.tree;
 using Engine;
 using Engine.Utils;
+using TextGenerators = Engine.Utils.TextGenerators;
 using Localization;
 
 namespace Telvanor.GUI.Common.Visitors.Partitions.BshsSystem

@@ -40,7 +40,7 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.DeviceTab
         public override void Visit(DescriptionContext e, RropTrailTreeNode node)
         {
             var graphicNumber = node.Info.Number - 45;
-            e.NodeText = new CustomStaticDecorator(graphicNumber.ToString(), node.Info.TypeName, node.CustomName, CustomStaticDecorator.Style.TypeNameAndKeyAndName, CustomStaticDecorator.StaticMember.CustomKey);
+            e.NodeText = new CustomStaticDecorator(graphicNumber.ToString(), node.Info.TypeName, node.CustomName, CustomStaticDecorator.Style.FirstKey, CustomStaticDecorator.StaticMember.Key);
         }
         public override void Visit(DescriptionContext e, StartTrailTreeNode node)
         {

@@ -43,7 +43,7 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.PartitionGroupTab
         {
             var sensorNode = (StreletcSensorTreeNode)@as.ParentNode;
             var keyDesc = string.Format("{0} {1} {2}", LocString.KeyToString("1018"), LocString.KeyToString("201"), @as.CustomAddres);
-            e.NodeText = new CustomStaticDecorator(sensorNode.CustomAddres, keyDesc, @as.CustomName); 
+            e.NodeText = new CustomStaticDecorator(sensorNode.CustomAddres, keyDesc, @as.CustomName, CustomStaticDecorator.Style.FirstKey, CustomStaticDecorator.StaticMember.KeyAndNumber); 
         }
 
 
@@ -53,7 +53,7 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.PartitionGroupTab
         public override void Visit(DescriptionContext e, RropTrailTreeNode @as)
         {
                 int number = @as.Info.Number - 45;
-                e.NodeText = new CustomStaticDecorator(number.ToString(), @as.Info.TypeName, @as.CustomName, CustomStaticDecorator.Style.ADRESS_FIRST, CustomStaticDecorator.StaticMember.ADDITIONAL);
+                e.NodeText = new CustomStaticDecorator(number.ToString(), @as.Info.TypeName, @as.CustomName, CustomStaticDecorator.Style.FirstAddress, CustomStaticDecorator.StaticMember.AllChengable);
         }
 
         public override void Visit(DescriptionContext e, BSLChildTreeNode @as)

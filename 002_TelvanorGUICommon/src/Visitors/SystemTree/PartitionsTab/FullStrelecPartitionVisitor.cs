@@ -128,7 +128,7 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.PartitionsTab
 
             int bug = 0;
             foreach (var child in childs)
-                if (!child.Info.HasOwnSubinputs(ref bug))
+                if (!child.Info.HasOwnSubinputs(out bug))
                     AddNewNode(section, child);     // добавляем дочерние элементы
         }
 
@@ -225,6 +225,11 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.PartitionsTab
     /// </summary>
     sealed class StrelecPartitionDescriptionVisitor : CommonDescriptionVisitor
     {
+        public StrelecPartitionDescriptionVisitor(int viewMode, Engine.DataController controller)
+            : base(viewMode, controller)
+        {
+        }
+
         #region BsheS-8
 
         public override void Visit(Core.Common.Descriptions.DescriptionContext ctx,
@@ -271,8 +276,8 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.PartitionsTab
             ctx.NodeText = new CustomStaticDecorator(((CustomTreeNode)parent).CustomAddres,
                                                      info,
                                                      ((CustomTreeNode)elem).CustomName,
-                                                     CustomStaticDecorator.Style.Extended,
-                                                     CustomStaticDecorator.StaticMember.Type);
+                                                     CustomStaticDecorator.Style.FirstKey,
+                                                     CustomStaticDecorator.StaticMember.Key);
         }
 
         /// <summary>
@@ -286,7 +291,7 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.PartitionsTab
             ctx.NodeText = new CustomStaticDecorator(number.ToString(),
                                                      ((CustomTreeNode)elem).Info.TypeName,
                                                      ((CustomTreeNode)elem).CustomName,
-                                                     CustomStaticDecorator.Style.Extended,
+                                                     CustomStaticDecorator.Style.FirstKey,
                                                      CustomStaticDecorator.StaticMember.Number);
         }
 
@@ -305,8 +310,8 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.PartitionsTab
             ctx.NodeText = new CustomStaticDecorator(((CustomTreeNode)elem).CustomAddres,
                                                      LocString.KeyToString("(494)Partition.Strelec_name"),
                                                      ((CustomTreeNode)elem).CustomName,
-                                                     CustomStaticDecorator.Style.Address,
-                                                     CustomStaticDecorator.StaticMember.Type);
+                                                     CustomStaticDecorator.Style.FirstAddress,
+                                                     CustomStaticDecorator.StaticMember.Key);
         }
 
         #endregion

@@ -153,6 +153,11 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.RelaysTab
 
 	sealed class RelayVisitorDescriptionVisitor : Engine.Controls.Common.CommonDescriptionVisitor
 	{
+		public RelayVisitorDescriptionVisitor(int viewMode, Engine.DataController controller)
+			: base(viewMode, controller)
+		{
+		}
+
 		public override void Visit(Core.Common.Descriptions.DescriptionContext e, SegmentControlTreeNode node)
 		{
 			e.NodeText = Engine.Utils.TextGenerators.NodeTextGenerator.FirstAddress(node);
@@ -167,8 +172,8 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.RelaysTab
 		{
 			if (((CustomTreeNode)node).ParentNode != null && ((CustomTreeNode)node).ParentNode.Info.HasOwnRelays(out int partit) && partit <= 1)
 				e.NodeText = new Engine.Utils.TextGenerators.CustomStaticDecorator(((CustomTreeNode)node).ParentNode.CustomAddres, node.CustomKey, node.CustomName,
-					Engine.Utils.TextGenerators.CustomStaticDecorator.Style.OtherData,
-					Engine.Utils.TextGenerators.CustomStaticDecorator.StaticMember.First);
+					Engine.Utils.TextGenerators.CustomStaticDecorator.Style.FirstKey,
+					Engine.Utils.TextGenerators.CustomStaticDecorator.StaticMember.Number);
 			else
 				e.NodeText = Engine.Utils.TextGenerators.NodeTextGenerator.FirstKey(node);
 		}
@@ -177,8 +182,8 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.RelaysTab
 		{
 			if (((CustomTreeNode)node).ParentNode != null && ((CustomTreeNode)node).ParentNode.Info.HasOwnRelays(out int partit) && partit <= 1)
 				e.NodeText = new Engine.Utils.TextGenerators.CustomStaticDecorator(((CustomTreeNode)node).ParentNode.CustomAddres, ((CustomTreeNode)node).ParentNode.CustomKey, node.CustomName,
-					Engine.Utils.TextGenerators.CustomStaticDecorator.Style.OtherData,
-					Engine.Utils.TextGenerators.CustomStaticDecorator.StaticMember.First);
+					Engine.Utils.TextGenerators.CustomStaticDecorator.Style.FirstKey,
+					Engine.Utils.TextGenerators.CustomStaticDecorator.StaticMember.Number);
 			else
 				e.NodeText = Engine.Utils.TextGenerators.NodeTextGenerator.FirstKey(node);
 		}
