@@ -29,6 +29,7 @@ namespace Core
         Filter = 0x80,
         Repplicator = 0x100,
         CONTROL_DOCUMENTS = 0x200,
+        Administrator = Configuration | Managment | Service | ReadOnly | WriteOnly | System,
     }
 
     public interface IApplicationUser

@@ -11,7 +11,9 @@ namespace Telvanor.GUI.Common.Forms
         Monitoring              = 0x4,
         ConfigurationVertical   = 0x8,
         SchemasConfigurator     = 0x10,
-        SchemasARM              = 0x20
+        SchemasARM              = 0x20,
+        Panel                   = 0x40,
+        Content                 = 0x80
 
     }
 }

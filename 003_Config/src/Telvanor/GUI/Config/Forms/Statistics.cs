@@ -35,7 +35,7 @@ namespace Telvanor.GUI.Config.Forms
 
 		private readonly RefreshHandler refreshHandler;
 
-		private readonly StatisticsTreeModel treeModel = new StatisticsTreeModel();
+		private readonly TreeModel treeModel = new TreeModel();
 
 		private readonly HardwareEventSweeper eventSweeper;
 
@@ -279,12 +279,12 @@ namespace Telvanor.GUI.Config.Forms
 			valueColumn.SortOrder = SortOrder.None;
 			valueColumn.TooltipText = null;
 			valueColumn.Width = 80;
-			((BindableControl) descriptionTextBox).DataPropertyName = "Description";
+			((BindableControl) descriptionTextBox).DataPropertyName = "Text";
 			((BindableControl) descriptionTextBox).IncrementalSearchEnabled = true;
 			((NodeControl) descriptionTextBox).LeftMargin = 3;
 			((NodeControl) descriptionTextBox).ParentColumn = descriptionColumn;
 			descriptionTextBox.UseCompatibleTextRendering = true;
-			((BindableControl) valueTextBox).DataPropertyName = "Value";
+			((BindableControl) valueTextBox).DataPropertyName = "Count";
 			((BindableControl) valueTextBox).IncrementalSearchEnabled = true;
 			((NodeControl) valueTextBox).LeftMargin = 3;
 			((NodeControl) valueTextBox).ParentColumn = valueColumn;

@@ -24,6 +24,11 @@ namespace Telvanor.GUI.Config.Forms
 			ID = new System.Guid("5A7CD260-62A5-46e7-A76D-2C2C8C4CAA4A");
 		}
 
+		public TreeForm()
+		{
+			InitializeComponent();
+		}
+
 		private void Localize()
 		{
 			((System.Windows.Forms.Control) this).Text = LocString.KeyToString("FORM_TITLE_STREAMS");

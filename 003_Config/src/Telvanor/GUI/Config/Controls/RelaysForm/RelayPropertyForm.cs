@@ -12,18 +12,15 @@ using Core.tree.TreeBuilders;
 using Engine;
 using Engine.MenuBuilders;
 using Engine.Dialogs;
-using Engine.Extensions;
 using Aga.Controls.Tree;
 using Aga.Controls.Tree.NodeControls;
 
 using Telvanor.GUI.Common.Visitors;
-using Telvanor.GUI.Common.Hotkeys;
 using Telvanor.GUI.Common.TreeEnvironment;
 using Telvanor.GUI.Common.Visitors.Relays;
-using Telvanor.GUI.Common.Visitors.Relays.BshsSystem;
-using Telvanor.GUI.Common.Visitors.Relays.MshsSystem;
+using BshsSystem = Telvanor.GUI.Common.Visitors.Relays.BshsSystem;
+using MshsSystem = Telvanor.GUI.Common.Visitors.Relays.MshsSystem;
 
-using Telvanor.GUI.Config.ConfigEvents;
 using Telvanor.GUI.Config.MenuBuilders;
 
 namespace Telvanor.GUI.Config.Controls.RelaysForm

@@ -77,7 +77,7 @@ namespace Telvanor.GUI.Config.Forms.PreferenceForms
             this.InitializeLocalization();
 
             // Сокрытие вкладки с обработкой контрола, если у пользователя нет право на его обработку
-            this.SetControlTabVisibility((Telvanor.Configuration.Configuration.Instance.CurrentUser.GetUserRights() & UserRights.CONTROL_DOCUMENTS) > 0);
+            this.SetControlTabVisibility((Telvanor.Configuration.Configuration.Instance.CurrentUser.GetUserRights() & Core.UserRights.CONTROL_DOCUMENTS) > 0);
         }
 
         private void RemoveTabsFromControl()

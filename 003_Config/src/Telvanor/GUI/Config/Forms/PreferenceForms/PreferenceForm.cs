@@ -108,7 +108,7 @@ namespace Telvanor.GUI.Config.Forms.PreferenceForms
                 gbTrafficUpdae.Visible = false;
 
             LoadDisableParameters(Telvanor.Configuration.Configuration.Instance.CurrentUser.GetUserRights() ==
-                                  UserRightEnum.Administrator);
+                                  Core.UserRights.Administrator);
         }
 
         private void RemoveSideTabPages()

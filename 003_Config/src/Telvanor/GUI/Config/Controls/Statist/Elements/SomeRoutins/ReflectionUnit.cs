@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Engine.Extensions;
 namespace Telvanor.GUI.Config.Controls.Statist.Elements.SomeRoutins
 {
     public class ReflectionUnit

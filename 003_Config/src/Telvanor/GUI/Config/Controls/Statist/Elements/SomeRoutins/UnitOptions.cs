@@ -30,5 +30,18 @@ namespace Telvanor.GUI.Config.Controls.Statist.Elements.SomeRoutins
             get { return needSum; }
             set { needSum = value; }
         }
+
+        public UnitOptions(string groupTitle, object[] parameters)
+            : this(groupTitle, parameters, false)
+        {
+        }
+
+        public UnitOptions(string groupTitle, object[] parameters, bool alwaysShown)
+        {
+            this.groupTitle = groupTitle;
+            p = parameters;
+            always = alwaysShown;
+            needSum = true;
+        }
     }
 }

@@ -1,0 +1,59 @@
+using System.ComponentModel;
+using Core.tree.TreeBuilders;
+using Engine.MenuBuilders;
+
+using Telvanor.GUI.Common.TreeEnvironment;
+using Telvanor.GUI.Common.Visitors.PropertiesForm;
+
+using Telvanor.GUI.Config.MenuBuilders;
+
+using BshsSystem = Telvanor.GUI.Common.Visitors.PropertiesForm.BshsSystem;
+using MshsSystem = Telvanor.GUI.Common.Visitors.PropertiesForm.MshsSystem;
+
+namespace Telvanor.GUI.Config.Controls.PropertiesForm
+{
+    /// <summary>
+    /// Вкладка "Система": дерево устройств системы
+    /// </summary>
+    [ToolboxItem(true)]
+    public class SystemPropertyForm : CommonPropertyForm
+    {
+        public SystemPropertyForm()
+            : base()
+        {
+            dragOverVisitor = new PropertiesFormsDragOverVisitor();
+            dragDropVisitor = new PropertiesFormsDragDropVisitor();
+            descriptionVisitor = new DescriptionVisitor(GetViewMode(), dataController);
+        }
+
+        public override int GetViewMode()
+        {
+            return 1;
+        }
+
+        protected override void SetVisitor()
+        {
+            switch (dataModel.GetModelType())
+            {
+                case BuilderTypeEnum.ArchiveBshs:
+                    SetNewVisitor(new BshsSystem.Visitor(treeModel, nodes, dataController, GetHolder()));
+                    SetNewEditVisitor(new BshsSystem.EditVisitor());
+                    descriptionVisitor = new BshsSystem.DescriptionVisitor(GetViewMode(), dataController);
+                    break;
+                case BuilderTypeEnum.ArchiveMshs:
+                    SetNewVisitor(new MshsSystem.Visitor(treeModel, nodes, dataController, GetHolder()));
+                    descriptionVisitor = new MshsSystem.DescriptionVisitor(GetViewMode(), dataController);
+                    break;
+                default:
+                    SetNewVisitor(new Visitor(treeModel, nodes, dataController, GetHolder()));
+                    descriptionVisitor = new DescriptionVisitor(GetViewMode(), dataController);
+                    break;
+            }
+        }
+
+        protected override IMenuBuilder GetMenuBuilder()
+        {
+            return new SystemPropertyMenuBuilder();
+        }
+    }
+}

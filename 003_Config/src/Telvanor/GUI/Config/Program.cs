@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Core;
+using Core.Common;
+using DataManager;
+using Engine;
+using Engine.Events;
+using Engine.PluginLoader;
+using Engine.Programmers;
+using Engine.Update;
+using Localization;
+using Telvanor.Configuration;
+using Telvanor.GUI.Config.Forms;
+
+namespace Telvanor.GUI.Config
+{
+    /// <summary>
+    /// Запуск конфигуратора: настройки и пользователь, локализация, менеджеры приложения,
+    /// модуль устройств из папки plugins, главное окно
+    /// </summary>
+    internal static class Program
+    {
+        /// <summary>Локализация по умолчанию (файл Content/Locale/RU.xml)</summary>
+        private const string DefaultLocale = "RU";
+
+        [STAThread]
+        private static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+
+            Start();
+
+            Application.Run(new MainForm());
+
+            ApplicationManager.Instance.Dispose();
+        }
+
+        /// <summary>Создаёт и связывает менеджеры приложения в порядке, который им нужен</summary>
+        internal static void Start()
+        {
+            Telvanor.Configuration.Configuration.Instance.CurrentUser =
+                new ApplicationUser(1, Environment.UserName, new byte[0], UserRights.Administrator);
+
+            LocalizeStringFactory.Instance.ReinitLocalization(DefaultLocale, new LocalizationFileLoader());
+            string language = Telvanor.Configuration.Configuration.Instance.GetParameter("Language");
+            if (!string.IsNullOrEmpty(language))
+                LocalizeStringFactory.Instance.SetCurrentLocale(Path.GetFileNameWithoutExtension(language));
+
+            ApplicationManager manager = ApplicationManager.Instance;
+            manager.PresentSelf(ApplicationType.Configurator);
+            manager.RegisterEventManager(new EventManager());
+
+            var model = new DataModel();
+            manager.RegisterDataManager(model, new DataController(model));
+            manager.RegisterProgrammer(new ConfiguratorProgrammer());
+            manager.RegisterFirmwareUpdater(new FirmwareUpdater());
+            manager.RegisterHardwareEventManager(new HWEventManager4());
+            manager.RegisterListenerManager(new BaseListenerManager());
+            manager.RegisterImages();
+            manager.RegisterNetworkAdapter(new S1Adapter.AdapterFactory());
+
+            string plugins = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "plugins");
+            manager.GetResourceManager().AddIcons(
+                PluginLoader.LoadPluginsFromFolder(plugins, DevFactory.Instance, manager.GetEventParserFactory()));
+        }
+    }
+}
