@@ -343,7 +343,6 @@ namespace Telvanor.GUI.Config.Forms
             IsMdiContainer = false;
             Name = CommonConstants.MAIN_WINDOW_FORM;
             Text = "Configurator";
-            Icon = Telvanor.GUI.Common.Properties.Resources.master;
             StartPosition = FormStartPosition.CenterScreen;
             ResumeLayout(false);
             PerformLayout();
