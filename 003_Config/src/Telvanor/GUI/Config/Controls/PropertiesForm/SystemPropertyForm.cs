@@ -37,7 +37,7 @@ namespace Telvanor.GUI.Config.Controls.PropertiesForm
             {
                 case BuilderTypeEnum.ArchiveBshs:
                     SetNewVisitor(new BshsSystem.Visitor(treeModel, nodes, dataController, GetHolder()));
-                    SetNewEditVisitor(new BshsSystem.EditVisitor());
+                    SetNewEditVisitor(new BshsSystem.EditVisitor(dataController, GetViewMode()));
                     descriptionVisitor = new BshsSystem.DescriptionVisitor(GetViewMode(), dataController);
                     break;
                 case BuilderTypeEnum.ArchiveMshs:
