@@ -29,6 +29,10 @@ namespace Core
         Filter = 0x80,
         Repplicator = 0x100,
         CONTROL_DOCUMENTS = 0x200,
+        /// <summary>
+        /// Выбор сегментов для чтения в дереве навигации
+        /// </summary>
+        Move = 0x400,
     }
 
     public interface IApplicationUser

@@ -303,6 +303,9 @@ namespace Localization
         {
             return LocalizeStringFactory.Instance.GetElementID(key);
         }
+
+        /// <summary>Формат имени узла: ключ типа и номер (как TextDecorator для узла без имени).</summary>
+        public const string NodeNameFormat = "{0:d2}-{1}";
     }
 
     /// <summary>

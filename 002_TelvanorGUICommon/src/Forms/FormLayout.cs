@@ -11,7 +11,10 @@ namespace Telvanor.GUI.Common.Forms
         Monitoring              = 0x4,
         ConfigurationVertical   = 0x8,
         SchemasConfigurator     = 0x10,
-        SchemasARM              = 0x20
+        SchemasARM              = 0x20,
+        Segments                = 0x40,
+        Display                 = 0x80,
+        All                     = 0x100
 
     }
 }

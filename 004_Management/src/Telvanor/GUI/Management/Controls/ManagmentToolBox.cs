@@ -311,7 +311,7 @@ namespace Telvanor.GUI.Management.Controls
             if (selectedObject != null && ParentForm != null)
             {
                 if (ApplicationManager.Instance.GetEventManager().LastSelectedManagmentConditionItemOwner ==
-                    ((FormManager.RegisteredForm)ParentForm).GetFormID())
+                    ((Common.Forms.FormManager.RegisteredForm)ParentForm).GetFormID())
                 {
                     var node = selectedObject.Managment.Info.Owner.SegmentGuid;
                     if (node == Guid.Empty)

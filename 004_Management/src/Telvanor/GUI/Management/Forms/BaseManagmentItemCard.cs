@@ -10,8 +10,6 @@ using Core.Managment;
 
 using Engine;
 using Engine.Sweepers;
-using Engine.Controls.Common.Triggers;
-using Engine.Controls.Common.StateVectors;
 using Engine.Managment;
 
 using Telvanor.GUI.Common.Visitors;

@@ -5,15 +5,11 @@ using Core.tree;
 using Core.tree.TreeBuilders;
 using Core.Managment;
 using Engine;
-using Engine.Controls.ControllersManager;
 using Engine.Managment;
 using DataManager;
 using Telvanor.GUI.Management.Controls;
 using System.Collections.Generic;
-using Telvanor.GUI.Common.Visitors.ExtinguisherZoneItem;
-using Engine.Controls.Common.Triggers;
 using Engine.Sweepers;
-using Telvanor.GUI.Common.EventArgs;
 using Telvanor.GUI.Common.Forms;
 using Telvanor.GUI.Common.Forms.FormManager;
 
@@ -50,7 +46,7 @@ namespace Telvanor.GUI.Management.Forms
 
 			ApplicationManager.Instance.GetViewerManager().FullUpdate += managmentToolBox_FullUpdated;
 
-			managmentSweeper = ApplicationManager.Instance.GetManagmentSweeper(SweeperType.ExtinguisherZone);
+			managmentSweeper = ApplicationManager.Instance.GetManagmentSweeper(SweeperType.Extinguishers);
 			managmentSweeper.DataChange += Run;
 			managmentSweeper.ItemEvent += managmentSweeper_ItemEvent;
 			managmentSweeper.Start += managmentSweeper_Start;
@@ -130,12 +126,12 @@ namespace Telvanor.GUI.Management.Forms
             ApplicationManager.Instance.GetEventManager().LastSelectedManagmentConditionItemOwner = GetFormID();
         }
 
-		private void managmentSweeper_Start(Guid itemGuid, int param1, int param2, int param3, bool flag)
+		private void managmentSweeper_Start(Guid obj)
 		{
 			managmentToolBox.ReDraw();
 		}
 
-		private void managmentSweeper_ItemEvent(Guid obj)
+		private void managmentSweeper_ItemEvent(Guid itemGuid, int param1, int param2, int param3, bool flag)
 		{
 			managmentToolBox.ReDraw();
 		}

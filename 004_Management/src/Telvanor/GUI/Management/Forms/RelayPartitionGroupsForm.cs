@@ -36,7 +36,7 @@ namespace Telvanor.GUI.Management.Forms
             ApplicationManager.Instance.GetViewerManager().ChangeSegmentState += OnApplicationManagerChangeSegmentState;
             ApplicationManager.Instance.GetViewerManager().FullUpdate += OnApplicationManagerUpdateFullUpdate;
             managmentSweeper =
-                ApplicationManager.Instance.GetManagmentSweeper(SweeperType.RelayGroups);
+                ApplicationManager.Instance.GetManagmentSweeper(SweeperType.RelayGroup);
             managmentSweeper.DataChange += OnManagmentSweeperDataChange;
             managmentSweeper.ItemEvent += OnManagmentSweeperItemEvent;
             managmentSweeper.Start += OnManagmentSweeperStart;

@@ -641,7 +641,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
         {
             XmlNode configurationNode = mainXmlDocument.CreateNode(XmlNodeType.Element, "EventPanel", string.Empty);
 
-            if (((Form)FormManager.Instance.MainForm).WindowState == FormWindowState.Minimized) 
+            if (((System.Windows.Forms.Form)FormManager.Instance.MainForm).WindowState == FormWindowState.Minimized) 
             {
                 if (currentConfig == null) 
                 {

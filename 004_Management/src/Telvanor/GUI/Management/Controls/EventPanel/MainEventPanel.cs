@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using Telvanor.Configuration;
 using Telvanor.GUI.Common.Forms;
 using Telvanor.GUI.Common.Forms.FormManager;
-using Telvanor.GUI.Common.Frames;
-using Telvanor.GUI.Common.Frames.Definitions;
 using Telvanor.GUI.Common.Properties;
 using Telvanor.GUI.Management.MenuBuilders.Actions;
 using Core.Common;
@@ -15,7 +13,6 @@ using Core.Events;
 using Core.Logger;
 using System.ComponentModel;
 using DataManager.Events;
-using DataManager.Structures;
 using Engine;
 using Engine.Managment;
 using Engine.Media;
@@ -23,7 +20,7 @@ using Localization;
 
 namespace Telvanor.GUI.Management.Controls.EventPanel
 {
-    public class MainEventPanel : EventPanel
+    public partial class MainEventPanel : EventPanel
     {
         #region Variables
 

@@ -30,7 +30,7 @@ namespace Telvanor.GUI.Management.Forms.NavigationTree
 
 		public NavigationFormControl()
 		{
-			this.descriptionVisitor = new DescriptionVisitor(6, dataController);
+			this.descriptionVisitor = new Engine.Controls.Common.CommonDescriptionVisitor(6, dataController);
 			this.InitializeComponent();
 
 			nodeCheckBox.CheckStateChanged += this.nodeCheckBox_CheckStateChanged;
@@ -66,7 +66,7 @@ namespace Telvanor.GUI.Management.Forms.NavigationTree
 			if (ApplicationManager.Instance.ApplicationType == Core.Common.ApplicationType.Monitoring 
 				|| ApplicationManager.Instance.ApplicationType == ApplicationType.Simple)
 			{
-				if ((Telvanor.Configuration.Configuration.Instance.CurrentUser.GetUserRights() & UserRightsEnum.Move) > 0)
+				if ((Telvanor.Configuration.Configuration.Instance.CurrentUser.GetUserRights() & Core.UserRights.Move) > 0)
 				{
 					this.nodeCheckBox.EditEnabled = true;
 					return;
@@ -141,7 +141,7 @@ namespace Telvanor.GUI.Management.Forms.NavigationTree
 
 		public override int GetViewMode()
 		{
-			return (int)ViewMode.None;
+			return (int)Core.Commands.ViewMode.Null;
 		}
 
 		protected override void SetVisitor()

@@ -3,9 +3,6 @@ using System.Linq;
 using Telvanor.GUI.Common.TreeEnvironment;
 using Core.tree;
 using Engine.Controls.Common;
-using Engine.Controls.Types.ColumnInfo;
-using Engine.Controls.CommonInterfaces.Poll;
-using Telvanor.GUI.Common.Forms.MainForms;
 using Engine;
 using System.Windows.Forms;
 using Localization;
@@ -18,7 +15,7 @@ namespace Telvanor.GUI.Management.Forms.NavigationTree
 		public Visitor(CommonTreeModel treeModel, NodesList nodes, DataController control, TreeHolder holder)
 			: base(treeModel, nodes, control, holder)
 		{
-			base.viewMode = (int)ViewMode.JunoCommandStateSmall;
+			base.viewMode = (int)Core.Commands.ViewMode.Managment;
 		}
 
 		public override void Visit(TreeEntity context, RootTreeNode node)
