@@ -5,10 +5,7 @@ using System.Collections;
 using System.Linq;
 
 using Engine.Commands;
-using Engine.Controllers;
 using Engine.Controls;
-using Engine.Elements;
-using GarmeNex.Utils;
 
 using Guids = System.Collections.Generic.ICollection<Core.Common.PairGuids>;
 
@@ -163,7 +160,7 @@ namespace GarmeNex.Commands.Remove.RemoveVisitors {
 
         #region Strategy
         protected override int GetViewMode() {
-            return (int)SitePurposes.Partitions;
+            return (int)Core.Common.NodeType.PartitionTreeNode;
         }
         #endregion
     }
