@@ -10,6 +10,12 @@ namespace Engine.Sweepers
 {
     public class ExtinguishersSweeper : ManagmentSweeper
     {
+        // события Sweeper, что относятся к элементам этого свипера
+        public ExtinguishersSweeper()
+        {
+            Sweeper.Instance.ExtinguisherEvent += Event;
+        }
+
         /// <summary>
         /// Заполнение данными
         /// </summary>

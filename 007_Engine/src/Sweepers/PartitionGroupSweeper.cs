@@ -11,6 +11,12 @@ namespace Engine.Sweepers
 {
 	public class PartitionGroupSweeper : ManagmentSweeper
 	{
+	    // события Sweeper, что относятся к элементам этого свипера
+	    public PartitionGroupSweeper()
+	    {
+	        Sweeper.Instance.PartitionGroupEvent += Event;
+	    }
+
 		protected override void FillData()
 		{
             if (ApplicationManager.Instance.GetDataModel().GetState() != DataModelStatus.RestoreComplete)

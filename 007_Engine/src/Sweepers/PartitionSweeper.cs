@@ -12,6 +12,12 @@ namespace Engine.Sweepers
 {
 	public class PartitionSweeper : ManagmentSweeper
 	{
+	    // события Sweeper, что относятся к элементам этого свипера
+	    public PartitionSweeper()
+	    {
+	        Sweeper.Instance.PartitionEvent += Event;
+	    }
+
         protected override void initialStateEvent(Guid segmentGuid, byte[][] stateVectors, InitialStateEventType type)
         {
             if (model.GetState() == DataManager.DataModelStatus.Restoring || model.GetState() == DataManager.DataModelStatus.UnLink)

@@ -10,6 +10,12 @@ namespace Engine.Sweepers
 {
     public class RelayGroupSweeper : ManagmentSweeper
     {
+        // события Sweeper, что относятся к элементам этого свипера
+        public RelayGroupSweeper()
+        {
+            Sweeper.Instance.RelayEvent += Event;
+        }
+
         protected override void FillData()
         {
             UnsubscribeItemEvents();

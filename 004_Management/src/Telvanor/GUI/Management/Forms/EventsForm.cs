@@ -14,6 +14,11 @@ namespace Telvanor.GUI.Management.Forms
         private MainEventPanel MainEventPanelControl;
 
         public static readonly Guid ID = new Guid("3B88C15A-865E-4350-9841-FC9499661132");
+
+        public EventsForm()
+        {
+            InitializeComponent();
+        }
 		
         #region Methods
         private void InitText()

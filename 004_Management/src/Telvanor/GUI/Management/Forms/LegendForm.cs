@@ -13,6 +13,11 @@ namespace Telvanor.GUI.Management.Forms
         private Controls.LegendPanel legendPanel;
 
         public static readonly Guid ID = new Guid("1445C63B-D3EC-49a3-93A5-7A3E6C82C774");
+
+        public LegendForm()
+        {
+            InitializeComponent();
+        }
 		
         #region Methods
         private void InitText()

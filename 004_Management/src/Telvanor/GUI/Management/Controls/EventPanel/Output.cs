@@ -50,8 +50,8 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
         {
             using (SaveFileDialog dlg = new SaveFileDialog
                                             {
-                                                FileName = this.Text + @"ControlMessages.Output.docs",
-                                                Filter = @"ControlMessages.Output.filter"
+                                                FileName = this.Text + @".html",
+                                                Filter = @"HTML (*.html)|*.html"
                                             })
             {
                 if (dlg.ShowDialog() == DialogResult.OK)
