@@ -7,6 +7,11 @@ using Core.tree;
 
 internal sealed class PartitionTreeVisitor : DetailVisitor
 {
+    public PartitionTreeVisitor(Engine.Controls.Common.CommonTreeModel treeModel, NodesList nodes, Engine.DataController control, TreeHolder holder)
+        : base(treeModel, nodes, control, holder)
+    {
+    }
+
     public override void Visit(TreeEntity e, StreletcPartitionTreeNode o)
     {
         if (!(e.CustomNode is LonPartitionTreeNode))

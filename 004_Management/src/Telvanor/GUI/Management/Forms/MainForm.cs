@@ -96,7 +96,7 @@ namespace Telvanor.GUI.Management.Forms
             var manager = ApplicationManager.Instance;
             manager.GetEventStartupManager().Stop();
 
-            IDataModel model = manager.GetDataModel();
+            var model = (DataModel)manager.GetDataModel();
             model.LoadProject(fileName, manager.ManagmentInfo);
             // панели заполняются каждая в своём состоянии модели: зоны пожаротушения в Ready,
             // разделы и группы разделов в RestoreComplete, группы реле в Managment (режим управления)
