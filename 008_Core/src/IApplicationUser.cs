@@ -30,6 +30,10 @@ namespace Core
         Repplicator = 0x100,
         CONTROL_DOCUMENTS = 0x200,
         Administrator = Configuration | Managment | Service | ReadOnly | WriteOnly | System,
+        /// <summary>
+        /// Выбор сегментов для чтения в дереве навигации
+        /// </summary>
+        Move = 0x400,
     }
 
     public interface IApplicationUser
