@@ -198,6 +198,7 @@ namespace GarmeNex.Commands
                     return;
                 }
 
+                result = true;
                 EndProcess(string.Format(LocStrings.Localization.ConfigLoaderID190.LocKey(), currNode.Text));
             }
             catch (ChangeEncryptionException ex)
