@@ -412,7 +412,9 @@ namespace DataManager
         /// <summary>Серверы аппаратуры, которые знают узлы конфигурации.</summary>
         public IEnumerable<HWServerData> GetHWServersData()
         {
-            return nodes.Values.Select(node => node.Info).OfType<IHWServerListRetreiver>().SelectMany(info => info.GetHWServersData()).ToList();
+            // an info still held as loaded XML is not read here: reading it (a segment's HWServer) asks for the servers again
+            return nodes.Values.Where(node => string.IsNullOrEmpty(node.LoadedData)).Select(node => node.Info)
+                .OfType<IHWServerListRetreiver>().SelectMany(info => info.GetHWServersData()).ToList();
         }
 
         /// <summary>Журнал событий модель конфигурации не хранит: события сохраняет менеджер событий.</summary>

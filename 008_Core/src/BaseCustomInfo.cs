@@ -331,7 +331,9 @@ namespace Core
             using (XmlWriter writer = XmlWriter.Create(builder, settings))
             {
                 var namespaces = new XmlSerializerNamespaces();
-                namespaces.Add(string.Empty, string.Empty);
+                // the type's own namespace as the default one: elements stay unprefixed, so the loaders find "CustomType" by its tag name
+                var root = (XmlRootAttribute)Attribute.GetCustomAttribute(GetType(), typeof(XmlRootAttribute), false);
+                namespaces.Add(string.Empty, root != null && root.Namespace != null ? root.Namespace : string.Empty);
                 new XmlSerializer(GetType()).Serialize(writer, this, namespaces);
             }
             return builder.ToString();

@@ -30,7 +30,7 @@ namespace GarmeNex
                 devFactory.RegisterCustomInfo<system.CustomInfo>("Система МШС", 253, 1);
                 devFactory.RegisterCustomInfo<segment.CustomInfo>("Сегмент", 253, 2);
                 devFactory.RegisterCustomInfo<Info>("МШС4", 22, 4);
-                devFactory.RegisterCustomInfo<global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Info>("Объектовая станция", 32, 6);
+                devFactory.RegisterCustomInfo<global::GarmeNex.Plugins.Monitoring.Strelets_monitoring.Info>("Объектовая станция", 0x1B, 1);
 
 
                 devFactory.RegisterCustomInfo<global::GarmeNex.Relays.Info>("StandartMheS_4Relay");

@@ -189,7 +189,7 @@ namespace Core.tree
             }
             else
             {
-                node = new SegmentDevTreeNode();
+                node = DevFactory.Instance.GetNodeInstanceForInfo(newInfo.GetType());
             }
 
             if (this.Info != null)
@@ -324,7 +324,7 @@ namespace Core.tree
             }
             else
             {
-                node = new SegmentDevTreeNode();
+                node = DevFactory.Instance.GetNodeInstanceForInfo(DevFactory.Instance.GetCustomInfoTypeByKey(key));
                 newInfo = InfoCreator.CreateByType(key, node);
                 newInfo.Number = GetNewNumber(newInfo.GetType(), this);
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Core;
+using Core.Exceptions;
 using Core.Managment;
 using Core.tree;
 using Core.tree.TreeBuilders;
@@ -20,7 +21,7 @@ namespace Telvanor.Tests.DataManager
         {
             // the programs create their settings first: tree nodes read the icon set from them
             Assert.NotNull(Telvanor.Configuration.Configuration.Instance);
-            TestPlugin.Register();
+            global::Telvanor.Tests.GarmeNex.GarmeNexPlugin.Load();
         }
 
         public void Dispose()
@@ -42,18 +43,23 @@ namespace Telvanor.Tests.DataManager
             SegmentTreeNode segment = (SegmentTreeNode)model.GetSegments().Single();
             Assert.Same(system, segment.ParentNode);
 
+            // an МШС4 is the segment's controller and comes with its four trails, six local partitions and two relays
             model.AddNode(this, segment.Guid, "Вход", "МШС4", null);
-            model.AddNode(this, segment.Guid, string.Empty, "МШС4", node => node.Info.Number == 2);
-            var devices = segment.Nodes.OfType<SegmentDevTreeNode>().ToList();
-            Assert.Equal(new[] { 1, 2 }, devices.Select(d => d.Info.Number));
-            Assert.Equal(new[] { segment.Guid, devices[0].Guid, devices[1].Guid }, added);
+            SegmentControlTreeNode device = segment.GetSegmentController();
+            Assert.Equal("МШС4", device.Info.Key);
+            Assert.Equal(new[] { 1, 2, 3, 4 }, device.Nodes.OfType<Bshes8TrailTreeNode>().Select(n => n.Info.Number));
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, device.Nodes.OfType<Bshes8PartitionTreeNode>().Select(n => n.Info.Number));
+            Assert.Equal(new[] { 1, 2 }, device.Nodes.OfType<RelayOutputNode>().Select(n => n.Info.Number));
+            Assert.Equal(new[] { segment.Guid, device.Guid }.Concat(device.Nodes.Cast<CustomTreeNode>().Select(n => n.Guid)), added);
+            // a segment holds one МШС4
+            Assert.Throws<MaxElementCountExceededException>(() => model.AddNode(this, segment.Guid, string.Empty, "МШС4", null));
 
             Guid edited = Guid.Empty;
             model.NodeEdit += (s, e) => edited = e.Guid;
-            devices[1].Info.Name = "Кухня";
-            model.NodeEdited(this, devices[1].Guid, "Кухня");
-            Assert.Equal(devices[1].Guid, edited);
-            Assert.Contains("Кухня", devices[1].Text);
+            device.Info.Name = "Кухня";
+            model.NodeEdited(this, device.Guid, "Кухня");
+            Assert.Equal(device.Guid, edited);
+            Assert.Contains("Кухня", device.Text);
 
             model.SaveProject(file, new BaseManagmentInfo());
             var loaded = new DataModel();
@@ -67,8 +73,8 @@ namespace Telvanor.Tests.DataManager
             Assert.Equal(expected.Select(n => n.Info.GetType()), actual.Select(n => n.Info.GetType()));
             Assert.Equal(expected.Select(n => n.Info.Number), actual.Select(n => n.Info.Number));
             Assert.Equal(expected.Select(n => n.CustomName), actual.Select(n => n.CustomName));
-            Assert.Equal("Кухня", loaded.GetNode(devices[1].Guid).Info.Name);
-            Assert.Equal(segment.Guid, loaded.GetNode(devices[1].Guid).ParentNode.Guid);
+            Assert.Equal("Кухня", loaded.GetNode(device.Guid).Info.Name);
+            Assert.Equal(segment.Guid, loaded.GetNode(device.Guid).ParentNode.Guid);
             Assert.Single(loaded.GetSegments());
         }
 
@@ -94,7 +100,9 @@ namespace Telvanor.Tests.DataManager
             model.NewProject(BuilderTypeEnum.SystemTreeBuilder);
             CustomTreeNode segment = model.GetSegments().Single();
             model.AddNode(this, segment.Guid, string.Empty, "МШС4", null);
-            Guid device = segment.Nodes.OfType<SegmentDevTreeNode>().Single().Guid;
+            CustomTreeNode deviceNode = segment.Nodes.OfType<SegmentDevTreeNode>().Single();
+            Guid device = deviceNode.Guid;
+            var subtree = new[] { segment.Guid, device }.Concat(deviceNode.Nodes.Cast<CustomTreeNode>().Select(n => n.Guid)).ToList();
             model.SelectNode(this, model.GetNode(device), 1);
 
             var before = new List<TypedGuid>();
@@ -103,13 +111,12 @@ namespace Telvanor.Tests.DataManager
             model.AfterNodeDelete += (s, e) => after.AddRange(e.Guids);
             model.DeleteNodes(this, new[] { new TypedGuid(segment.Guid, segment.GetType()) });
 
-            Assert.Null(model.GetNode(segment.Guid));
-            Assert.Null(model.GetNode(device));
+            Assert.All(subtree, guid => Assert.Null(model.GetNode(guid)));
             Assert.Null(model.GetSelectedNode());
             Assert.Empty(model.GetSegments());
             Assert.Empty(model.GetRootNode().Nodes[0].Nodes);
-            Assert.Equal(new[] { segment.Guid, device }, before.Select(t => t.Guid));
-            Assert.Equal(typeof(SegmentDevTreeNode), after[1].Type);
+            Assert.Equal(subtree, before.Select(t => t.Guid));
+            Assert.Equal(typeof(SegmentControlTreeNode), after[1].Type);
         }
     }
 }

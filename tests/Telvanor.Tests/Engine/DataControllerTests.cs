@@ -5,7 +5,6 @@ using Core.tree;
 using Core.tree.TreeBuilders;
 using DataManager;
 using Engine;
-using Telvanor.Tests.DataManager;
 using Xunit;
 
 namespace Telvanor.Tests.Engine
@@ -18,7 +17,7 @@ namespace Telvanor.Tests.Engine
         public DataControllerTests()
         {
             Assert.NotNull(Telvanor.Configuration.Configuration.Instance);
-            TestPlugin.Register();
+            global::Telvanor.Tests.GarmeNex.GarmeNexPlugin.Load();
             controller = new DataController(model);
             ApplicationManager.Instance.RegisterDataManager(model, controller);
             model.NewProject(BuilderTypeEnum.MshsSystemTreeBuilder);
@@ -30,38 +29,39 @@ namespace Telvanor.Tests.Engine
             DevFactory.Instance.Dispose();
         }
 
-        private int Devices()
+        private int UserGroups()
         {
-            return model.GetSegments().Single().Nodes.OfType<SegmentDevTreeNode>().Count();
+            return model.GetSegments().Single().Nodes.OfType<Bshes8HWUserGroupTreeNode>().Count();
         }
 
         [Fact]
         public void ACommittedTransactionKeepsItsNodesAndARolledBackOneRestoresTheTree()
         {
+            // the programs register their adapter factory at start: added devices get their addresses from it
+            ApplicationManager.Instance.RegisterNetworkAdapter(new global::S1Adapter.AdapterFactory());
             Guid segment = model.GetSegments().Single().Guid;
 
-            controller.StartTransaction(this, TransactionType.Add);
-            Assert.Equal(DataModelStatus.Add, controller.GetDataModelState());
-            model.AddNode(this, segment, string.Empty, "МШС4", null);
-            model.AddNode(this, segment, string.Empty, "МШС4", null);
-            controller.CommitTransaction(this);
-            Assert.Equal(2, Devices());
+            // the Add menu's path: the controller wraps the addition in a transaction of its own
+            CustomTreeNode device = controller.AddNodes(this, segment, string.Empty, "МШС4", 1).Single();
             Assert.Equal(DataModelStatus.Browse, controller.GetDataModelState());
+            Assert.Equal(1, ((DeviceCustomInfo)device.Info).Addres.NodeAddres);
+            Assert.Equal(12, device.Nodes.Count);
 
             controller.StartTransaction(this, TransactionType.Import);
-            model.AddNode(this, segment, string.Empty, "МШС4", null);
-            var first = model.GetSegments().Single().Nodes.OfType<SegmentDevTreeNode>().First();
-            first.Info.Name = "Склад";
-            model.NodeEdited(this, first.Guid, "Склад");
-            Assert.Equal(3, Devices());
+            Assert.Equal(DataModelStatus.Import, controller.GetDataModelState());
+            controller.AddNodes(this, segment, string.Empty, "Группа пользователей БШС-8", 2);
+            device.Info.Name = "Склад";
+            model.NodeEdited(this, device.Guid, "Склад");
+            Assert.Equal(2, UserGroups());
             controller.RollbackTransaction(this);
             // a commit after the rollback (as the readers' finally blocks do) changes nothing
             controller.CommitTransaction(this);
 
-            Assert.Equal(2, Devices());
+            Assert.Equal(0, UserGroups());
             Assert.Equal(segment, model.GetSegments().Single().Guid);
-            Assert.Equal(new[] { 1, 2 }, model.GetSegments().Single().Nodes.OfType<SegmentDevTreeNode>().Select(n => n.Info.Number));
-            Assert.NotEqual("Склад", model.GetNode(first.Guid).Info.Name);
+            CustomTreeNode restored = model.GetNode(device.Guid);
+            Assert.NotEqual("Склад", restored.Info.Name);
+            Assert.Equal(12, restored.Nodes.Count);
             Assert.Equal(DataModelStatus.Browse, controller.GetDataModelState());
         }
     }

@@ -6,7 +6,6 @@ using Core.tree.TreeBuilders;
 using DataManager;
 using Engine;
 using Telvanor.GUI.Common.TreeEnvironment.DragDrop;
-using Telvanor.Tests.DataManager;
 using Xunit;
 using AdvancedView = Telvanor.GUI.Common.Visitors.PartitionGroup.AdvancedView;
 
@@ -19,7 +18,7 @@ namespace Telvanor.Tests.GUI
         public DragDropTests()
         {
             Assert.NotNull(Telvanor.Configuration.Configuration.Instance);
-            TestPlugin.Register();
+            global::Telvanor.Tests.GarmeNex.GarmeNexPlugin.Load();
             ApplicationManager.Instance.RegisterDataManager(model, new DataController(model));
             model.NewProject(BuilderTypeEnum.MshsSystemTreeBuilder);
             model.ApplyProject();

@@ -110,7 +110,7 @@ namespace DataManager.Model.TreeBuilders
         public override CustomTreeNode AddNode(CustomTreeNode node, string name, string key)
         {
             var result = node.AddNode(name, key);
-            NodePreparingVisitor.Run(node, result, LoadingTypes.Loading, new MshsSystemTreeBuilder());
+            NodePreparingVisitor.Run(node, result, LoadingTypes.CreateNewNode, new MshsSystemTreeBuilder());
             return result;
         }
 

@@ -110,7 +110,7 @@ namespace DataManager.Model.TreeBuilders
         public override Core.tree.CustomTreeNode AddNode(Core.tree.CustomTreeNode node, string name, string key)
         {
             Core.tree.CustomTreeNode result = node.AddNode(name, key);
-            NodePreparingVisitor.Run(node, result, LoadingTypes.Loading, new SystemTreeBuilder());
+            NodePreparingVisitor.Run(node, result, LoadingTypes.CreateNewNode, new SystemTreeBuilder());
             return result;
         }
 
