@@ -59,7 +59,7 @@ namespace Core.tree
         public override CustomTreeNode AddNode(string name, BaseCustomInfo newInfo)
         {
             HWUserTreeNode newNode;
-            if (newInfo.Key == @"GuardUser")
+            if (newInfo.Key == @"Пользователь БШС-8")
             {
                 newNode = new Bshes8HWUserTreeNode();
             }
@@ -103,14 +103,14 @@ namespace Core.tree
         /// <returns>Ссылка на добавленный узел.</returns>
         public override CustomTreeNode AddNode(string name, string key)
         {
-            key = key.Equals(@"User") ? @"GuardUser" : key;
-            if (key != @"GuardUser")
+            key = key.Equals(@"User") ? @"Пользователь БШС-8" : key;
+            if (key != @"Пользователь БШС-8")
             {
                 return null;
             }
 
             CustomTreeNode newNode = new Bshes8HWUserTreeNode();
-            BaseCustomInfo newInfo = InfoCreator.CreateByType(@"GuardUser", newNode);
+            BaseCustomInfo newInfo = InfoCreator.CreateByType(@"Пользователь БШС-8", newNode);
             SelectIdentifier(newInfo);
 
             if (Info != null)
