@@ -330,7 +330,7 @@ namespace Telvanor.Configuration
 
 		private string GetDefaultConfigFileName()
 		{
-			string application = Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(Process.GetCurrentProcess().MainModule.FileName));
+			string application = Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(Application.ExecutablePath));
 			switch (ConfigurationFileType)
 			{
 				case ConfigFileType.Configurator:
@@ -374,7 +374,7 @@ namespace Telvanor.Configuration
 
 		private static ConfigFileType GetConfigurationFileType()
 		{
-			string processName = Path.GetFileNameWithoutExtension(Process.GetCurrentProcess().MainModule.FileName.ToLower());
+			string processName = Path.GetFileNameWithoutExtension(Application.ExecutablePath.ToLower());
 			if (string.IsNullOrEmpty(processName))
 				throw new ApplicationException();
 

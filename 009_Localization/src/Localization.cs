@@ -118,7 +118,7 @@ namespace Localization
 
         public static void CheckKeyFormat(string key)
         {
-            if (String.IsNullOrEmpty(key) || key.Length < 2 || !string.Equals("id", key.Substring(0, 2)))
+            if (String.IsNullOrEmpty(key) || !char.IsLetterOrDigit(key[0]))
                 throw new WrongLocStringKeyFormatException(key ?? "null");
         }
 

@@ -39,7 +39,7 @@ namespace Telvanor.Tests.Localization
         [Fact]
         public void MissingDefaultLocaleAndBadKeysFail()
         {
-            Assert.Throws<WrongLocStringKeyFormatException>(() => LocalizeStringFactory.CheckKeyFormat("Hello"));
+            Assert.Throws<WrongLocStringKeyFormatException>(() => LocalizeStringFactory.CheckKeyFormat("{0} {1}"));
             var ex = Assert.Throws<LocalizationException>(() =>
                 LocalizeStringFactory.Instance.ReinitLocalization("XX-none", new LocalizationFileLoader()));
             Assert.IsType<DefaultLocalizationAbsent>(ex.InnerException);

@@ -111,20 +111,20 @@ namespace Telvanor.GUI.Config.Forms.PreferenceForms
             string currentCultureInfo = Telvanor.Configuration.Configuration.Instance.GetParameter("Language");
 
             // открытие папки с локализованными файлами
-            DirectoryInfo di = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory + "Locales");
+            DirectoryInfo di = new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content", "Locale"));
             
             // проверка на наличие папки
             if (!di.Exists) return;
             
             // проход по всем файлам .xml для загрузки
-            foreach (FileInfo fi in di.GetFiles("lang.*.xml"))
+            foreach (FileInfo fi in di.GetFiles("*.xml"))
             {
                 string cultureName;
 
                 // получение текущей культуры
                 try
                 {
-                    CultureInfo ci = new CultureInfo(fi.Name.Replace("lang.", string.Empty));
+                    CultureInfo ci = new CultureInfo(Path.GetFileNameWithoutExtension(fi.Name));
                     cultureName = ci.DisplayName;
                 }
                 catch (System.Exception)

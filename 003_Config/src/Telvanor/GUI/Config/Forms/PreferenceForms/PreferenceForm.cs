@@ -132,7 +132,7 @@ namespace Telvanor.GUI.Config.Forms.PreferenceForms
             locales.Clear();
 
             string path = Telvanor.Configuration.Configuration.Instance.GetParameter("LocaleFile");
-            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory + "Locale");
+            var dir = new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content", "Locale"));
 
             if (!dir.Exists)
                 return;
