@@ -304,6 +304,9 @@ namespace Localization
             return LocalizeStringFactory.Instance.GetElementID(key);
         }
 
+        /// <summary>Формат имени узла: ключ типа и номер (как TextDecorator для узла без имени).</summary>
+        public const string NodeNameFormat = "{0:d2}-{1}";
+
         /// <summary>Шлейф датчика: {0} ключ датчика, {1} его адрес, {2} ключ шлейфа.</summary>
         public static string SensorTrail
         {

@@ -13,7 +13,10 @@ namespace Telvanor.GUI.Common.Forms
         SchemasConfigurator     = 0x10,
         SchemasARM              = 0x20,
         Panel                   = 0x40,
-        Content                 = 0x80
+        Content                 = 0x80,
+        Segments                = 0x100,
+        Display                 = 0x200,
+        All                     = 0x400
 
     }
 }
