@@ -183,6 +183,7 @@ namespace Telvanor.GUI.Config.Forms
         private void RestoreLayoutItem_Click(object sender, EventArgs e)
         {
             FormManager.Instance.RestoreDefaultLayout(FormManager.Instance.CurrentLayout);
+            FormManager.Instance.ResetLayout(FormManager.Instance.CurrentLayout);
         }
 
         private void SaveLayoutItem_Click(object sender, EventArgs e)
