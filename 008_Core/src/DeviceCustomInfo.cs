@@ -98,7 +98,7 @@ namespace Core
         [Browsable(false)]
         public BaseProgrammer Programmer
         {
-            get { return programmer ?? (programmer = DevFactory.Instance.GetProgrammer(this)); }
+            get { return programmer; }
             set { programmer = value; }
         }
 

@@ -65,7 +65,7 @@ namespace GarmeNex
                 devFactory.RegisterCustomCommand<global::GarmeNex.system.CustomInfo, BuildSegment>(Guid.NewGuid(), "@+CorePluginsID1071", CommandType.Programm, 1, 10);//@+CorePluginsID1071 = Конфигурировать сегмент
                 devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.Programm>(Guid.NewGuid(), "@+RROP-LONID451", CommandType.Programm, 1, 10);//@+RROP-LONID451 = Программа
                 devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.Clear>(Guid.NewGuid(), clearDescription, CommandType.Programm, 1, 20);//@+CorePluginsID802 = Очистить
-                devFactory.RegisterCustomCommand<Info, global::Engine.Commands.SyncTime>(Guid.NewGuid(), "@+BSL240ID1048", CommandType.Programm, 1, 10);
+                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.SyncTime>(Guid.NewGuid(), "@+BSL240ID1048", CommandType.Programm, 1, 10);
                 devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.LoadProgramm>(Guid.NewGuid(), ServerWriteFileDescription, CommandType.FirmWareLoad, 1, 10);
                 devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.GetProgrammVersion>(Guid.NewGuid(), ServerGetSerialInformation, CommandType.FirmWareLoad, 1, 20);
 

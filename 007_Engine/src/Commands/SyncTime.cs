@@ -35,7 +35,8 @@ namespace Engine.Commands
         public override void ProcessCommand(IEnumerable<PairGuids> nodesGuid, BaseParams parameters)
         {
             if (ApplicationManager.Instance.ApplicationType == ApplicationType.RemoteUser ||
-                ApplicationManager.Instance.ApplicationType == ApplicationType.Local)
+                ApplicationManager.Instance.ApplicationType == ApplicationType.Local ||
+                ApplicationManager.Instance.GetProgrammer().CommandExecutor == null)
             {
                 foreach (PairGuids pair in nodesGuid)
                 {
@@ -94,7 +95,7 @@ namespace Engine.Commands
                 byte[] arr = msg.Data;
                 var date = new DateTime(2000 + arr[0], arr[1] + 1, arr[2] + 1, arr[3], arr[4], arr[5]);
                 TimeSpan tsp = DateTime.Now - date;
-                syncTime = (uint)tsp.TotalSeconds > 2;
+                syncTime = Math.Abs(tsp.TotalSeconds) > 2;
             }
             catch (Exception)
             {

@@ -12,7 +12,7 @@ namespace GarmeNex.HexLoader
         private const int rowsCount = 125000;
 
         public TableHex() : 
-            base(DataMapType.ByteData, rowSize, tableOffset, rowsCount)
+            base(DataMapType.IntROM, rowSize, tableOffset, rowsCount)
         {
             SetColumn(0, 16, 0, 0, 0);
         }

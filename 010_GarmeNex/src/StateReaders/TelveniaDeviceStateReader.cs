@@ -649,7 +649,7 @@ namespace GarmeNex.StateReaders
                 {
                     if ((DateTime.Now - lastSyncTime).TotalSeconds > 600)
                     {
-                        var command = new Engine.Commands.SyncTime("");
+                        SyncTime command = new SyncTime("");
                         command.ProcessCommand(customNodeGuid, new BaseParams());
                         lastSyncTime = DateTime.Now;
                     }

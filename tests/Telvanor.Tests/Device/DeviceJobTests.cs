@@ -5,6 +5,7 @@ using Core;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Programmers;
+using Core.tree;
 using Engine;
 using Xunit;
 
@@ -55,6 +56,106 @@ namespace Telvanor.Tests.Device
                 byte[] record = LastEvent(stand);
                 Assert.Equal(57, record[4]);
                 Assert.Equal(0x96, record[9]);
+            }
+        }
+
+        [Fact]
+        public void ClearingWritesTheProgrammersClearMaps()
+        {
+            using (var stand = new Stand())
+            {
+                Assert.True(stand.Run(ConfigLoader(stand)));
+                var cleaner = new ConfigCleaner(stand.Mshs4, stand.Mshs4, stand.Adapter, stand.Progress, null);
+                Assert.True(stand.Run(cleaner), string.Join("\n", stand.Messages));
+
+                BaseProgrammer programmer = DevFactory.Instance.GetProgrammer(stand.Mshs4.Info.GetType(), "МШС4_version1");
+                Assert.True(programmer.Clear(stand.Mshs4));
+                List<DataMap> maps = programmer.GetClearDataMaps();
+                Assert.Equal(new[] { 0, 0x4B0, 0x530 }, maps.Select(m => m.Offset));
+                foreach (DataMap map in maps)
+                    Assert.Equal(map.GetMap(), Rom(stand, map.Offset, map.Size));
+            }
+        }
+
+        [Fact]
+        public void SyncTimeSetsAClockThatIsAnHourOff()
+        {
+            using (var stand = new Stand("--skew 3600"))
+            {
+                Stand.Command(stand.Mshs4.Info.GetType(), CommandType.Programm, 1, "SyncTime").ProcessCommand(stand.Mshs4.Guid, null);
+
+                byte[] c = Ram(stand, 13, 6);
+                var clock = new DateTime(2000 + c[0], c[1] + 1, c[2] + 1, c[3], c[4], c[5]);
+                Assert.InRange((clock - DateTime.Now).TotalSeconds, -3, 3);
+            }
+        }
+
+        [Fact]
+        public void BypassTestingAndAlarmResetOfATrailReachTheDevice()
+        {
+            using (var stand = new Stand())
+            {
+                Assert.True(stand.Run(ConfigLoader(stand)));      // gives the trails their table IDs
+                DeviceTreeNode trail = stand.Children("GarmeNex.Trail.Info").ElementAt(1);
+                Type info = trail.Info.GetType();
+                Func<string, BaseCommand> command = name => Stand.Command(info, name == "BypassOn" || name == "BypassOff" ? CommandType.Bypass : CommandType.Management, 8, name);
+
+                command("BypassOn").ProcessCommand(trail.Guid, null);
+                Assert.Equal(new byte[] { 16, 0, 129 }, LastEvent(stand).Skip(4).Take(3));
+                Assert.Equal(0x02, Ram(stand, 7, 1)[0]);       // the stand-in's bypass bits
+                command("BypassOff").ProcessCommand(trail.Guid, null);
+                Assert.Equal(0x00, Ram(stand, 7, 1)[0]);
+                command("Testing").ProcessCommand(trail.Guid, null);
+                Assert.Equal(0x02, Ram(stand, 8, 1)[0]);       // testing bits
+                command("AlarmReset").ProcessCommand(trail.Guid, null);
+                Assert.Equal(new byte[] { 5, 0, 129 }, LastEvent(stand).Skip(4).Take(3));
+                Assert.Equal(0, LastEvent(stand)[3] & 0x80);   // a restore
+            }
+        }
+
+        // Intel-HEX lines: a 0x80 record (МШС4, revision 2), an extended address 0x0001, two data records, the end
+        private static string Hex(int type, int address, params byte[] data)
+        {
+            var line = new List<byte> { (byte)data.Length, (byte)(address >> 8), (byte)address, (byte)type };
+            line.AddRange(data);
+            line.Add((byte)-line.Sum(b => b));
+            return ":" + string.Concat(line.Select(b => b.ToString("X2")));
+        }
+
+        [Fact]
+        public void AHexProgramIsWrittenAtItsAddresses()
+        {
+            using (var stand = new Stand())
+            {
+                byte[] code = Enumerable.Range(0, 32).Select(i => (byte)(0xA0 + i)).ToArray();
+                string file = string.Join("\r\n", Hex(0x80, 0, 0x96, 2), Hex(4, 0, 0x00, 0x01),
+                    Hex(0, 0x0100, code.Take(16).ToArray()), Hex(0, 0x0110, code.Skip(16).ToArray()), Hex(1, 0));
+                // the HexLoaderDialog's widget, given the segment's adapter and the device's address
+                object widget = Activator.CreateInstance(Stand.Plugin("GarmeNex.HexLoader.StatePanelWidget"));
+                widget.GetType().GetMethod("SetAdapter").Invoke(widget, new object[] { stand.Adapter });
+                widget.GetType().GetMethod("SetAddres").Invoke(widget, new object[] { stand.Mshs4.GetDeviceInfo().Addres });
+                var loader = (BaseConfigThread)Activator.CreateInstance(Stand.Plugin("GarmeNex.HexLoader.Loader"),
+                    widget, (ChangeProgress)stand.Progress, System.Text.Encoding.ASCII.GetBytes(file));
+
+                stand.Run(loader);
+                Assert.StartsWith("100 ", stand.Messages.Last());
+                Assert.Equal(code, Rom(stand, 0x10100, 32));
+            }
+        }
+
+        [Fact]
+        public void ProgrammingADeviceOfAnotherTypeStopsWithItsMessage()
+        {
+            using (var stand = new Stand())
+            {
+                // the device on the line answers as another type (ПУЛ-S1: 24 | 1 << 5)
+                Assert.True(stand.Adapter.WriteRAM(stand.Mshs4.GetDeviceInfo().Addres, new byte[] { 0x38, 0x01 }, 2, 0));
+                Assert.Equal(new byte[] { 0x38, 0x01 }, Ram(stand, 0, 2));
+
+                Assert.False(stand.Run(ConfigLoader(stand)), string.Join("\n", stand.Messages));
+                Assert.StartsWith("-1 ", stand.Messages.Last());
+                Assert.Contains(stand.Mshs4.Text, stand.Messages.Last());
+                Assert.Equal(0xFF, Rom(stand, 0, 1)[0]);       // nothing written
             }
         }
     }

@@ -15,8 +15,8 @@ namespace Telvanor.Tests.Device
 {
     /// <summary>
     /// The device stand-in on its line, and a configuration (system, segment, МШС4 with its trails,
-    /// partitions and relays, a user group with users) whose segment's adapter is the stand-in's port,
-    /// set up as the Configurator's start, File New and the Add menus do.
+    /// partitions and relays, a user group with two users) whose segment's adapter is the stand-in's
+    /// port, set up as the Configurator's start, File New and the Add menus do.
     /// </summary>
     internal sealed class Stand : IDisposable
     {
@@ -35,49 +35,16 @@ namespace Telvanor.Tests.Device
             ApplicationManager.Instance.RegisterDataManager(Model, Controller);
             GarmeNexPlugin.Load();
             ApplicationManager.Instance.RegisterNetworkAdapter(new global::S1Adapter.AdapterFactory());
+            ApplicationManager.Instance.RegisterProgrammer(new global::Engine.Programmers.ConfiguratorProgrammer());
             Line = Line.Device(options);
             Model.NewProject(BuilderTypeEnum.MshsSystemTreeBuilder);
             Model.ApplyProject();
             Segment = (SegmentTreeNode)Model.GetSegments().Single();
-            Mshs4 = AddMshs4();
-            Model.AddNode(this, Segment.Guid, string.Empty, "Группа пользователей БШС-8", null);
+            Mshs4 = (DeviceTreeNode)Controller.AddNodes(this, Segment.Guid, string.Empty, "МШС4", 1).Single();
+            CustomTreeNode group = Controller.AddNodes(this, Segment.Guid, string.Empty, "Группа пользователей БШС-8", 1).Single();
+            Controller.AddNodes(this, group.Guid, string.Empty, "Пользователь БШС-8", 2);
             ((global::Core.DeviceTypes.Segment)Segment.Info).AdapterName = Line.Port;
             Adapter = ApplicationManager.Instance.GetAdapter(Segment.Guid);
-        }
-
-        // the МШС4 with the children its GetSubInfos lists (4 trails, 6 partitions, 2 relays)
-        // TODO: Model.AddNode(this, Segment.Guid, "", "МШС4", null) once it builds these (wt-gn2)
-        private DeviceTreeNode AddMshs4()
-        {
-            var mshs4 = (DeviceTreeNode)Node("МШС4", 1, Segment);
-            for (int i = 1; i <= 4; i++)
-                ((DeviceCustomInfo)Node("Telvenia4Trail", i, mshs4).Info).LocalPartition = i;
-            for (int i = 1; i <= 6; i++)
-                Node("Telvenia4Partition", i, mshs4);
-            for (int i = 1; i <= 2; i++)
-                Node("StandartMheS_4Relay", i, mshs4);
-            var holder = new System.Windows.Forms.TreeNode();
-            holder.Nodes.Add(mshs4);
-            Model.AddNodes(Segment.Guid, holder.Nodes);
-            return mshs4;
-        }
-
-        private static CustomTreeNode Node(string key, int number, CustomTreeNode parent)
-        {
-            BaseCustomInfo info = DevFactory.Instance.GetCustomInfoByKey(key);
-            CustomTreeNode node = DevFactory.Instance.GetNodeInstanceForInfo(info.GetType());
-            node.Info = info;
-            info.Number = number;
-            if (parent is SegmentTreeNode)
-                return node;
-            parent.Nodes.Add(node);
-            node.ParentNode = parent;
-            node.ParentGuid = parent.Guid;
-            node.Segment = parent.Segment;
-            node.SegmentGuid = parent.SegmentGuid;
-            node.System = parent.System;
-            node.SystemGuid = parent.SystemGuid;
-            return node;
         }
 
         public IEnumerable<DeviceTreeNode> Children(string infoType)
