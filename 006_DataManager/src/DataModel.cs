@@ -245,6 +245,7 @@ namespace DataManager
 
             CustomTreeNode segment = treeBuilder.AddNode(system, string.Empty, factory.GetCustomInfoKeyByTypeAndSubtype(ConfigurationDeviceType, 2, false));
             AddNode(this, segment);
+            AddSystemUsers(system);
             if (AfterLoadProject != null) AfterLoadProject();
         }
 
@@ -463,6 +464,29 @@ namespace DataManager
                 NodeAdd(sender, new DataNodesAddEvent(Subtree(node).Select(n => new PairGuids(n.Guid, n.ParentGuid))));
             DoneSomethingEmit(sender);
         }
+
+        /// <summary>
+        /// Группа системных пользователей с корневым пользователем конфигурации (номер 2047, HWUser.RootMode),
+        /// под которым программы входят в конфигурацию; тип пользователя - зарегистрированный плагином.
+        /// </summary>
+        private void AddSystemUsers(CustomTreeNode system)
+        {
+            DevFactory factory = DevFactory.Instance;
+            string userKey = factory.GetCustomInfos().Where(p => typeof(HWUser).IsAssignableFrom(p.Value)).Select(p => p.Key).FirstOrDefault();
+            CustomTreeNode group = treeBuilder.AddNode(system, string.Empty, SystemUserGroupKey);
+            if (group == null || userKey == null)
+                return;
+            CustomTreeNode user = treeBuilder.AddNode(group, string.Empty, userKey);
+            user.Info.Number = RootUserNumber;
+            user.RenameNode(user.CustomName, false);
+            group.Nodes.Add(user);
+            AddNode(this, group);
+        }
+
+        /// <summary>Ключ группы системных пользователей (SystemTreeNode строит для него SYSUserGroupTreeNode).</summary>
+        private const string SystemUserGroupKey = "Группа системных пользователей";
+
+        private const int RootUserNumber = 2047;
 
         private void SetModelType(BuilderTypeEnum type)
         {

@@ -37,6 +37,7 @@ namespace GarmeNex
                 devFactory.RegisterCustomInfo<global::GarmeNex.Partition.Info>("Telvenia4Partition");
                 devFactory.RegisterCustomInfo<global::GarmeNex.Trail.Info>("Telvenia4Trail");
                 devFactory.RegisterCustomInfo<global::GarmeNex.HWUsers.UserGroup.Info>("Группа пользователей БШС-8");
+                devFactory.RegisterCustomInfo<global::GarmeNex.HWUsers.SystemUserGroup.Info>("Группа системных пользователей");
                 devFactory.RegisterCustomInfo<global::GarmeNex.HWUsers.User.Info>("Пользователь БШС-8");
             }
 
@@ -52,6 +53,7 @@ namespace GarmeNex
                 devFactory.RegisterVisualiser<global::GarmeNex.Partition.Info, global::GarmeNex.Partition.Visualiser>(VisualiserTypeEnum.Form);
                 devFactory.RegisterVisualiser<global::GarmeNex.Trail.Info, global::GarmeNex.Trail.Visualiser>(VisualiserTypeEnum.Form);
                 devFactory.RegisterVisualiser<global::GarmeNex.HWUsers.UserGroup.Info, global::GarmeNex.HWUsers.UserGroup.Visualiser>(VisualiserTypeEnum.Form);
+                devFactory.RegisterVisualiser<global::GarmeNex.HWUsers.SystemUserGroup.Info, global::GarmeNex.HWUsers.UserGroup.Visualiser>(VisualiserTypeEnum.Form);
                 devFactory.RegisterVisualiser<global::GarmeNex.HWUsers.User.Info, global::GarmeNex.HWUsers.User.Visualiser>(VisualiserTypeEnum.Form);
 
             }
@@ -129,6 +131,7 @@ namespace GarmeNex
                 devFactory.RegisterTreeNodeForInfo<global::GarmeNex.Trail.Info, Bshes8TrailTreeNode>();
                 devFactory.RegisterTreeNodeForInfo<global::GarmeNex.HWUsers.User.Info, Bshes8HWUserTreeNode>();
                 devFactory.RegisterTreeNodeForInfo<global::GarmeNex.HWUsers.UserGroup.Info, Bshes8HWUserGroupTreeNode>();
+                devFactory.RegisterTreeNodeForInfo<global::GarmeNex.HWUsers.SystemUserGroup.Info, SYSUserGroupTreeNode>();
 
 
             }

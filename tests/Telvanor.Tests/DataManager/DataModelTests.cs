@@ -9,6 +9,7 @@ using Core.tree;
 using Core.tree.TreeBuilders;
 using DataManager;
 using DataManager.Events;
+using Engine;
 using Xunit;
 
 namespace Telvanor.Tests.DataManager
@@ -34,6 +35,7 @@ namespace Telvanor.Tests.DataManager
         public void ConfigurationIsBuiltSavedAndLoadedBack()
         {
             var model = new DataModel();
+            ApplicationManager.Instance.RegisterDataManager(model, new DataController(model));
             var added = new List<Guid>();
             model.NodeAdd += (s, e) => added.AddRange(e.Guids.Select(g => g.NodeGuid));
             model.NewProject(BuilderTypeEnum.MshsSystemTreeBuilder);
@@ -42,6 +44,9 @@ namespace Telvanor.Tests.DataManager
             SystemTreeNode system = root.Nodes.OfType<SystemTreeNode>().Single();
             SegmentTreeNode segment = (SegmentTreeNode)model.GetSegments().Single();
             Assert.Same(system, segment.ParentNode);
+            // the system's users: the configuration's root user (2047), whom the programs log in as
+            CustomTreeNode users = system.Nodes.OfType<SYSUserGroupTreeNode>().Single();
+            Assert.Equal(2047, ((CustomTreeNode)users.Nodes[0]).Info.Number);
 
             // an МШС4 is the segment's controller and comes with its four trails, six local partitions and two relays
             model.AddNode(this, segment.Guid, "Вход", "МШС4", null);
@@ -50,7 +55,7 @@ namespace Telvanor.Tests.DataManager
             Assert.Equal(new[] { 1, 2, 3, 4 }, device.Nodes.OfType<Bshes8TrailTreeNode>().Select(n => n.Info.Number));
             Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, device.Nodes.OfType<Bshes8PartitionTreeNode>().Select(n => n.Info.Number));
             Assert.Equal(new[] { 1, 2 }, device.Nodes.OfType<RelayOutputNode>().Select(n => n.Info.Number));
-            Assert.Equal(new[] { segment.Guid, device.Guid }.Concat(device.Nodes.Cast<CustomTreeNode>().Select(n => n.Guid)), added);
+            Assert.Equal(new[] { segment.Guid, users.Guid, ((CustomTreeNode)users.Nodes[0]).Guid, device.Guid }.Concat(device.Nodes.Cast<CustomTreeNode>().Select(n => n.Guid)), added);
             // a segment holds one МШС4
             Assert.Throws<MaxElementCountExceededException>(() => model.AddNode(this, segment.Guid, string.Empty, "МШС4", null));
 
@@ -69,7 +74,8 @@ namespace Telvanor.Tests.DataManager
             var expected = model.GetPlanarDataModel().OrderBy(n => n.Guid).ToList();
             var actual = loaded.GetPlanarDataModel().OrderBy(n => n.Guid).ToList();
             Assert.Equal(expected.Select(n => n.Guid), actual.Select(n => n.Guid));
-            Assert.Equal(expected.Select(n => n.GetType()), actual.Select(n => n.GetType()));
+            // (the root user, made as a plain user node under the system's users, loads as the plug-in's user node)
+            Assert.All(expected.Zip(actual, (e, a) => new { e, a }), p => Assert.IsAssignableFrom(p.e.GetType(), p.a));
             Assert.Equal(expected.Select(n => n.Info.GetType()), actual.Select(n => n.Info.GetType()));
             Assert.Equal(expected.Select(n => n.Info.Number), actual.Select(n => n.Info.Number));
             Assert.Equal(expected.Select(n => n.CustomName), actual.Select(n => n.CustomName));
@@ -82,6 +88,7 @@ namespace Telvanor.Tests.DataManager
         public void ConfigurationWithoutADevicesHeaderIsRefused()
         {
             var model = new DataModel();
+            ApplicationManager.Instance.RegisterDataManager(model, new DataController(model));
             model.NewProject(BuilderTypeEnum.SystemTreeBuilder);
             model.SaveProject(file, new BaseManagmentInfo());
             string text = File.ReadAllText(file);
@@ -97,6 +104,7 @@ namespace Telvanor.Tests.DataManager
         public void DeletingANodeTakesItsChildren()
         {
             var model = new DataModel();
+            ApplicationManager.Instance.RegisterDataManager(model, new DataController(model));
             model.NewProject(BuilderTypeEnum.SystemTreeBuilder);
             CustomTreeNode segment = model.GetSegments().Single();
             model.AddNode(this, segment.Guid, string.Empty, "МШС4", null);
@@ -114,7 +122,7 @@ namespace Telvanor.Tests.DataManager
             Assert.All(subtree, guid => Assert.Null(model.GetNode(guid)));
             Assert.Null(model.GetSelectedNode());
             Assert.Empty(model.GetSegments());
-            Assert.Empty(model.GetRootNode().Nodes[0].Nodes);
+            Assert.IsType<SYSUserGroupTreeNode>(Assert.Single(model.GetRootNode().Nodes[0].Nodes));
             Assert.Equal(subtree, before.Select(t => t.Guid));
             Assert.Equal(typeof(SegmentControlTreeNode), after[1].Type);
         }
