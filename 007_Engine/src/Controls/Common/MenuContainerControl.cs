@@ -142,7 +142,7 @@ namespace Engine.Controls.Common
             try
             {
                 if (GetMainToolStrip() != null)
-                    ToolStripManager.RevertMerge(GetMainToolStrip());
+                    RevertMerge(GetMainToolStrip());
                 toolStripsManager.Clear();
                 if (selectedNodes.Any())
                 {
@@ -222,6 +222,21 @@ namespace Engine.Controls.Common
         private void InitializeComponent()
         {
             components = new Container();
+        }
+
+        /// <summary>
+        /// Отменить слияние меню с тулбаром. Mono бросает ArgumentNullException, когда ничего не слито
+        /// (.NET тогда ничего не делает).
+        /// </summary>
+        private static void RevertMerge(ToolStrip target)
+        {
+            try
+            {
+                ToolStripManager.RevertMerge(target);
+            }
+            catch (ArgumentNullException)
+            {
+            }
         }
     }
 }
