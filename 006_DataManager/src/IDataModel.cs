@@ -351,7 +351,8 @@ namespace DataManager
         RestoreComplete,
         Restoring,
         UnLink,
-        Updated
+        /// <summary>Модель снова в покое после загрузки или правки (то же, что Browse): формы перестраивают меню</summary>
+        Updated = Browse
     }
     public delegate void ModelTypeChanging(BuilderTypeEnum modelType);
 }

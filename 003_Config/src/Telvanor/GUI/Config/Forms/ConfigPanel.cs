@@ -59,6 +59,24 @@ namespace Telvanor.GUI.Config.Forms
             }
         }
 
+        /// <summary>Узел выбран во вкладке конфигурации: дерево показывает его подробно (режим 100 + вкладка)</summary>
+        protected override void NodeSelected(object sender, DataEvent e)
+        {
+            if (sender == this)
+            {
+                base.NodeSelected(sender, e);
+                return;
+            }
+            if (dataController.GetNode(this, e.Guid) == null)
+            {
+                nodes.Clear();
+                treeModel.Nodes.Clear();
+                return;
+            }
+            TreeUpdate(this, e, true);
+            PrepareMenu();
+        }
+
         /// <summary>Вкладка конфигурации сменилась: дерево перестраивается в её разрезе</summary>
         protected override void TabChangeEvent(int tabIndex)
         {
