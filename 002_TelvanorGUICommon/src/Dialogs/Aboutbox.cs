@@ -179,7 +179,7 @@ namespace Telvanor.GUI.Common.Dialogs
 
                 if (fi1.Directory != null)
                     foreach (Assembly t in assemblies)
-                        if (t.ManifestModule.ScopeName != "<Unknown>" && !string.IsNullOrEmpty(t.Location))
+                        if (!t.IsDynamic && t.ManifestModule.ScopeName != "<Unknown>" && !string.IsNullOrEmpty(t.Location))
                         {
                             FileInfo fi2 = new FileInfo(t.Location);
 
