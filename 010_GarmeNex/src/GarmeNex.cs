@@ -77,6 +77,7 @@ namespace GarmeNex
 
 
                 devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.AddHWUserGroup>(new System.Guid("{23DE129C-9885-4f4e-AA97-371D2D763573}"), "@+Группа пользователей", CommandType.Add, 5);
+                devFactory.RegisterCustomCommand<segment.CustomInfo, Engine.Commands.AddNode>(new System.Guid("{6D0C2B8E-3F1A-4C57-9E2D-8B4F7A1C5E90}"), "@+Прибор", CommandType.AddByType, new List<int> { 1, 101 });
                 devFactory.RegisterCustomCommand<global::GarmeNex.HWUsers.UserGroup.Info, global::GarmeNex.Commands.AddHWUser>(new System.Guid("{CC3CFE37-C070-4080-B3F5-3FA831B123AC}"), "@+Пользователь", CommandType.Add, 5);
                 devFactory.RegisterCustomCommand<global::GarmeNex.HWUsers.UserGroup.Info, global::GarmeNex.Commands.Remove.HWUserRemove>(Guid.NewGuid(), removeKey, CommandType.Remove, 5);
                 devFactory.RegisterCustomCommand<global::GarmeNex.HWUsers.User.Info, global::GarmeNex.Commands.Remove.HWUserRemove>(Guid.NewGuid(), removeKey, CommandType.Remove, 5, 10, "DeleteCommandEnabler");

@@ -8,5 +8,10 @@ namespace Core.DeviceTypes
     [Serializable]
     public abstract class LonCommunicator : LonDevice
     {
+        /// <summary>Заголовок подменю "Добавить" для таких приборов.</summary>
+        public static string GetSubMenuText()
+        {
+            return Localization.LocString.KeyToString("ADD_MENU_COMMUNICATORS");
+        }
     }
 }

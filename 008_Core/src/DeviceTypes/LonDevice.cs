@@ -12,6 +12,17 @@ namespace Core.DeviceTypes
     [Serializable]
     public abstract class LonDevice:DeviceCustomInfo
     {
+        /// <summary>
+        /// Ключи зарегистрированных плагинами приборов типа type (их можно добавить в дерево).
+        /// </summary>
+        public static ICollection<string> GetPossibleVisualisers(Type type)
+        {
+            return DevFactory.Instance.GetCustomInfos()
+                .Where(info => type.IsAssignableFrom(info.Value) && !info.Value.IsAbstract)
+                .Select(info => info.Key)
+                .ToList();
+        }
+
         protected LonDevice()
         {
             control_OP = true;

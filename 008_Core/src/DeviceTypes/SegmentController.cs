@@ -10,6 +10,12 @@ namespace Core.DeviceTypes
     [Serializable]
     public abstract class SegmentController:LonDevice
     {
+        /// <summary>Заголовок подменю "Добавить" для контроллеров сегмента.</summary>
+        public static string GetSubMenuText()
+        {
+            return LocString.KeyToString("ADD_MENU_SEGMENT_CONTROLLERS");
+        }
+
         [Browsable(false)]
         [PropertyOrder(130)]
         [DisplayNameLoc("BaseStreletcInfoID855")]
