@@ -37,6 +37,7 @@ namespace GarmeNex
                 devFactory.RegisterCustomInfo<global::GarmeNex.Partition.Info>("Telvenia4Partition");
                 devFactory.RegisterCustomInfo<global::GarmeNex.Trail.Info>("Telvenia4Trail");
                 devFactory.RegisterCustomInfo<global::GarmeNex.HWUsers.UserGroup.Info>("Группа пользователей БШС-8");
+                devFactory.RegisterCustomInfo<global::GarmeNex.HWUsers.SystemUserGroup.Info>("Группа системных пользователей");
                 devFactory.RegisterCustomInfo<global::GarmeNex.HWUsers.User.Info>("Пользователь БШС-8");
             }
 
@@ -52,6 +53,7 @@ namespace GarmeNex
                 devFactory.RegisterVisualiser<global::GarmeNex.Partition.Info, global::GarmeNex.Partition.Visualiser>(VisualiserTypeEnum.Form);
                 devFactory.RegisterVisualiser<global::GarmeNex.Trail.Info, global::GarmeNex.Trail.Visualiser>(VisualiserTypeEnum.Form);
                 devFactory.RegisterVisualiser<global::GarmeNex.HWUsers.UserGroup.Info, global::GarmeNex.HWUsers.UserGroup.Visualiser>(VisualiserTypeEnum.Form);
+                devFactory.RegisterVisualiser<global::GarmeNex.HWUsers.SystemUserGroup.Info, global::GarmeNex.HWUsers.UserGroup.Visualiser>(VisualiserTypeEnum.Form);
                 devFactory.RegisterVisualiser<global::GarmeNex.HWUsers.User.Info, global::GarmeNex.HWUsers.User.Visualiser>(VisualiserTypeEnum.Form);
 
             }
@@ -75,6 +77,7 @@ namespace GarmeNex
 
 
                 devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.AddHWUserGroup>(new System.Guid("{23DE129C-9885-4f4e-AA97-371D2D763573}"), "@+Группа пользователей", CommandType.Add, 5);
+                devFactory.RegisterCustomCommand<segment.CustomInfo, Engine.Commands.AddNode>(new System.Guid("{6D0C2B8E-3F1A-4C57-9E2D-8B4F7A1C5E90}"), "@+Прибор", CommandType.AddByType, new List<int> { 1, 101 });
                 devFactory.RegisterCustomCommand<global::GarmeNex.HWUsers.UserGroup.Info, global::GarmeNex.Commands.AddHWUser>(new System.Guid("{CC3CFE37-C070-4080-B3F5-3FA831B123AC}"), "@+Пользователь", CommandType.Add, 5);
                 devFactory.RegisterCustomCommand<global::GarmeNex.HWUsers.UserGroup.Info, global::GarmeNex.Commands.Remove.HWUserRemove>(Guid.NewGuid(), removeKey, CommandType.Remove, 5);
                 devFactory.RegisterCustomCommand<global::GarmeNex.HWUsers.User.Info, global::GarmeNex.Commands.Remove.HWUserRemove>(Guid.NewGuid(), removeKey, CommandType.Remove, 5, 10, "DeleteCommandEnabler");
@@ -129,6 +132,7 @@ namespace GarmeNex
                 devFactory.RegisterTreeNodeForInfo<global::GarmeNex.Trail.Info, Bshes8TrailTreeNode>();
                 devFactory.RegisterTreeNodeForInfo<global::GarmeNex.HWUsers.User.Info, Bshes8HWUserTreeNode>();
                 devFactory.RegisterTreeNodeForInfo<global::GarmeNex.HWUsers.UserGroup.Info, Bshes8HWUserGroupTreeNode>();
+                devFactory.RegisterTreeNodeForInfo<global::GarmeNex.HWUsers.SystemUserGroup.Info, SYSUserGroupTreeNode>();
 
 
             }
