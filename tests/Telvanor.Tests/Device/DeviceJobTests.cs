@@ -123,7 +123,7 @@ namespace Telvanor.Tests.Device
         }
 
         [Fact]
-        public void AHexProgramIsWrittenAtItsAddresses()
+        public void AHexProgramIsWrittenAtItsAddressesAndTheProgramVersionReads()
         {
             using (var stand = new Stand())
             {
@@ -140,6 +140,22 @@ namespace Telvanor.Tests.Device
                 stand.Run(loader);
                 Assert.StartsWith("100 ", stand.Messages.Last());
                 Assert.Equal(code, Rom(stand, 0x10100, 32));
+
+                // the program version: the command's message box, which a test host (not interactive) logs instead
+                var log = new log4net.Appender.MemoryAppender();
+                log4net.Config.BasicConfigurator.Configure(log);
+                ApplicationManager.Instance.GetLogger().Enabled = true;
+                try
+                {
+                    Stand.Command(stand.Mshs4.Info.GetType(), CommandType.FirmWareLoad, 1, "GetProgrammVersion").ProcessCommand(stand.Mshs4.Guid, null);
+                }
+                finally
+                {
+                    ApplicationManager.Instance.GetLogger().Enabled = false;
+                    log4net.LogManager.ResetConfiguration();
+                }
+                string shown = string.Join("\n", log.GetEvents().Select(e => e.RenderedMessage));
+                Assert.Contains("версия программы: 1", shown);
             }
         }
 
