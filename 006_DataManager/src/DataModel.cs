@@ -243,8 +243,13 @@ namespace DataManager
             root = newRoot;
             Visitor.Run(this, root, DataManagerCommand.Add, this);
 
-            CustomTreeNode segment = treeBuilder.AddNode(system, string.Empty, factory.GetCustomInfoKeyByTypeAndSubtype(ConfigurationDeviceType, 2, false));
-            AddNode(this, segment);
+            // система наполняет новую конфигурацию сама (плагин: сегмент с его приборами), иначе - пустой сегмент
+            ((Core.DeviceTypes.System)system.Info).CreateNewProject();
+            if (!segments.Any())
+            {
+                CustomTreeNode segment = treeBuilder.AddNode(system, string.Empty, factory.GetCustomInfoKeyByTypeAndSubtype(ConfigurationDeviceType, 2, false));
+                AddNode(this, segment);
+            }
             AddSystemUsers(system);
             if (AfterLoadProject != null) AfterLoadProject();
         }

@@ -282,6 +282,8 @@ namespace Engine
                     cutTreeNode = GetTreeBuilder().AddNode(nodeToAdd, name, info);
                     if (cutTreeNode != null)
                     {
+                        // узел нового объекта: его вложенные объекты (шлейфы, разделы, реле прибора) создаются вместе с ним
+                        NodePreparingVisitor.Run(nodeToAdd, cutTreeNode, LoadingTypes.CreateNewNode, GetTreeBuilder());
                         SetAddres(cutTreeNode.Info as DeviceCustomInfo);
                         dataModel.AddNode(sender, cutTreeNode);
                     }

@@ -86,6 +86,14 @@ namespace Core.DeviceTypes
         }
 
         /// <summary>
+        /// Наполнить новую конфигурацию системы (сегменты и их приборы). Система, которая этого не делает,
+        /// получает от модели данных один пустой сегмент.
+        /// </summary>
+        public virtual void CreateNewProject()
+        {
+        }
+
+        /// <summary>
         /// Тип состояния приборов системы, если управление прибора не задаёт свой (null - не задан)
         /// </summary>
         public virtual Type GetDefaultStateVectorType()

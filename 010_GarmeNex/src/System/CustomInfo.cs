@@ -189,7 +189,7 @@ namespace GarmeNex.system
 			return new StateReaders.TelveniaEventListenerStartup();
 		}
 
-		public void CreateNewProject()
+		public override void CreateNewProject()
 		{
 			var dc = ApplicationManager.Instance.GetDataController();
 			var segInfo = DevFactory.Instance.GetCustomInfoByType(typeof(global::GarmeNex.segment.CustomInfo)) as global::GarmeNex.segment.CustomInfo;

@@ -36,6 +36,7 @@ namespace Telvanor.Tests.DataManager
         {
             var model = new DataModel();
             ApplicationManager.Instance.RegisterDataManager(model, new DataController(model));
+            ApplicationManager.Instance.RegisterNetworkAdapter(new global::S1Adapter.AdapterFactory());
             var added = new List<Guid>();
             model.NodeAdd += (s, e) => added.AddRange(e.Guids.Select(g => g.NodeGuid));
             model.NewProject(BuilderTypeEnum.MshsSystemTreeBuilder);
@@ -48,14 +49,16 @@ namespace Telvanor.Tests.DataManager
             CustomTreeNode users = system.Nodes.OfType<SYSUserGroupTreeNode>().Single();
             Assert.Equal(2047, ((CustomTreeNode)users.Nodes[0]).Info.Number);
 
-            // an МШС4 is the segment's controller and comes with its four trails, six local partitions and two relays
-            model.AddNode(this, segment.Guid, "Вход", "МШС4", null);
+            // the new system's segment comes with its МШС4 (the segment's controller, with its four trails,
+            // six local partitions and two relays) and a monitoring station
             SegmentControlTreeNode device = segment.GetSegmentController();
             Assert.Equal("МШС4", device.Info.Key);
             Assert.Equal(new[] { 1, 2, 3, 4 }, device.Nodes.OfType<Bshes8TrailTreeNode>().Select(n => n.Info.Number));
             Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, device.Nodes.OfType<Bshes8PartitionTreeNode>().Select(n => n.Info.Number));
             Assert.Equal(new[] { 1, 2 }, device.Nodes.OfType<RelayOutputNode>().Select(n => n.Info.Number));
-            Assert.Equal(new[] { segment.Guid, users.Guid, ((CustomTreeNode)users.Nodes[0]).Guid, device.Guid }.Concat(device.Nodes.Cast<CustomTreeNode>().Select(n => n.Guid)), added);
+            Assert.Equal(2, segment.Nodes.Count);
+            // every node below the system was announced as added, once
+            Assert.Equal(model.GetPlanarDataModel().Select(n => n.Guid).Except(new[] { root.Guid, system.Guid }).OrderBy(g => g), added.OrderBy(g => g));
             // a segment holds one МШС4
             Assert.Throws<MaxElementCountExceededException>(() => model.AddNode(this, segment.Guid, string.Empty, "МШС4", null));
 
@@ -89,6 +92,7 @@ namespace Telvanor.Tests.DataManager
         {
             var model = new DataModel();
             ApplicationManager.Instance.RegisterDataManager(model, new DataController(model));
+            ApplicationManager.Instance.RegisterNetworkAdapter(new global::S1Adapter.AdapterFactory());
             model.NewProject(BuilderTypeEnum.SystemTreeBuilder);
             model.SaveProject(file, new BaseManagmentInfo());
             string text = File.ReadAllText(file);
@@ -105,12 +109,14 @@ namespace Telvanor.Tests.DataManager
         {
             var model = new DataModel();
             ApplicationManager.Instance.RegisterDataManager(model, new DataController(model));
+            ApplicationManager.Instance.RegisterNetworkAdapter(new global::S1Adapter.AdapterFactory());
             model.NewProject(BuilderTypeEnum.SystemTreeBuilder);
-            CustomTreeNode segment = model.GetSegments().Single();
-            model.AddNode(this, segment.Guid, string.Empty, "МШС4", null);
-            CustomTreeNode deviceNode = segment.Nodes.OfType<SegmentDevTreeNode>().Single();
-            Guid device = deviceNode.Guid;
-            var subtree = new[] { segment.Guid, device }.Concat(deviceNode.Nodes.Cast<CustomTreeNode>().Select(n => n.Guid)).ToList();
+            SegmentTreeNode segment = (SegmentTreeNode)model.GetSegments().Single();
+            Guid device = segment.GetSegmentController().Guid;
+            var subtree = new List<Guid>();
+            var inspector = new TreeInspector(segment);
+            while (inspector.GetNext())
+                subtree.Add(inspector.Current.Guid);
             model.SelectNode(this, model.GetNode(device), 1);
 
             var before = new List<TypedGuid>();
@@ -123,7 +129,7 @@ namespace Telvanor.Tests.DataManager
             Assert.Null(model.GetSelectedNode());
             Assert.Empty(model.GetSegments());
             Assert.IsType<SYSUserGroupTreeNode>(Assert.Single(model.GetRootNode().Nodes[0].Nodes));
-            Assert.Equal(subtree, before.Select(t => t.Guid));
+            Assert.Equal(subtree.OrderBy(g => g), before.Select(t => t.Guid).OrderBy(g => g));
             Assert.Equal(typeof(SegmentControlTreeNode), after[1].Type);
         }
     }

@@ -40,7 +40,8 @@ namespace Telvanor.Tests.Device
             Model.NewProject(BuilderTypeEnum.MshsSystemTreeBuilder);
             Model.ApplyProject();
             Segment = (SegmentTreeNode)Model.GetSegments().Single();
-            Mshs4 = (DeviceTreeNode)Controller.AddNodes(this, Segment.Guid, string.Empty, "МШС4", 1).Single();
+            // a new МШС system comes with its segment's МШС4
+            Mshs4 = Segment.GetSegmentController();
             CustomTreeNode group = Controller.AddNodes(this, Segment.Guid, string.Empty, "Группа пользователей БШС-8", 1).Single();
             Controller.AddNodes(this, group.Guid, string.Empty, "Пользователь БШС-8", 2);
             ((global::Core.DeviceTypes.Segment)Segment.Info).AdapterName = Line.Port;

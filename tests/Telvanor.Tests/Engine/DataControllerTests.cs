@@ -20,6 +20,8 @@ namespace Telvanor.Tests.Engine
             global::Telvanor.Tests.GarmeNex.GarmeNexPlugin.Load();
             controller = new DataController(model);
             ApplicationManager.Instance.RegisterDataManager(model, controller);
+            // the programs register their adapter factory at start: added devices get their addresses from it
+            ApplicationManager.Instance.RegisterNetworkAdapter(new global::S1Adapter.AdapterFactory());
             model.NewProject(BuilderTypeEnum.MshsSystemTreeBuilder);
             model.ApplyProject();
         }
@@ -37,12 +39,11 @@ namespace Telvanor.Tests.Engine
         [Fact]
         public void ACommittedTransactionKeepsItsNodesAndARolledBackOneRestoresTheTree()
         {
-            // the programs register their adapter factory at start: added devices get their addresses from it
-            ApplicationManager.Instance.RegisterNetworkAdapter(new global::S1Adapter.AdapterFactory());
             Guid segment = model.GetSegments().Single().Guid;
 
             // the Add menu's path: the controller wraps the addition in a transaction of its own
-            CustomTreeNode device = controller.AddNodes(this, segment, string.Empty, "МШС4", 1).Single();
+            // the new system's segment comes with its МШС4, addressed through the registered adapter factory
+            CustomTreeNode device = ((SegmentTreeNode)model.GetSegments().Single()).GetSegmentController();
             Assert.Equal(DataModelStatus.Browse, controller.GetDataModelState());
             Assert.Equal(1, ((DeviceCustomInfo)device.Info).Addres.NodeAddres);
             Assert.Equal(12, device.Nodes.Count);

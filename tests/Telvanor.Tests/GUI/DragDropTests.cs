@@ -20,6 +20,7 @@ namespace Telvanor.Tests.GUI
             Assert.NotNull(Telvanor.Configuration.Configuration.Instance);
             global::Telvanor.Tests.GarmeNex.GarmeNexPlugin.Load();
             ApplicationManager.Instance.RegisterDataManager(model, new DataController(model));
+            ApplicationManager.Instance.RegisterNetworkAdapter(new global::S1Adapter.AdapterFactory());
             model.NewProject(BuilderTypeEnum.MshsSystemTreeBuilder);
             model.ApplyProject();
         }

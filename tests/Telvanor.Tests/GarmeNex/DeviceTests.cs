@@ -31,7 +31,7 @@ namespace Telvanor.Tests.GarmeNex
             model.NewProject(BuilderTypeEnum.MshsSystemTreeBuilder);
             model.ApplyProject();
             segment = model.GetSegments().Single();
-            device = controller.AddNodes(this, segment.Guid, string.Empty, "МШС4", 1).Single();
+            device = ((SegmentTreeNode)segment).GetSegmentController();
             CustomTreeNode group = controller.AddNodes(this, segment.Guid, string.Empty, "Группа пользователей БШС-8", 1).Single();
             user = controller.AddNodes(this, group.Guid, string.Empty, "Пользователь БШС-8", 1).Single();
         }

@@ -272,7 +272,7 @@ namespace Engine.Controls.Menu
             {
                 ToolStripRenderer renderer = this.Renderer;
                 Graphics g = e.Graphics;
-                renderer.DrawMenuItemBackground(new ToolStripItemRenderEventArgs(g, this));
+                DrawMenuItemBackground(renderer, new ToolStripItemRenderEventArgs(g, this));
                 Color textColor = SystemColors.MenuText;
                 bool flag = this.RightToLeft == RightToLeft.Yes;
                 if ((this.DisplayStyle & ToolStripItemDisplayStyle.Text) == ToolStripItemDisplayStyle.Text)
@@ -281,6 +281,22 @@ namespace Engine.Controls.Menu
                     renderer.DrawItemText(new ToolStripItemTextRenderEventArgs(g, this, this.Text, rect,
                         textColor, this.Font, flag ? ContentAlignment.MiddleRight : ContentAlignment.MiddleLeft));
                 }
+            }
+        }
+
+        /// <summary>
+        /// Фон пункта меню. Отрисовщик Mono рисует фон пункта меню только у ToolStripMenuItem (для других
+        /// элементов бросает InvalidCastException), .NET - у любого элемента; тогда рисуем фон элемента.
+        /// </summary>
+        private static void DrawMenuItemBackground(ToolStripRenderer renderer, ToolStripItemRenderEventArgs args)
+        {
+            try
+            {
+                renderer.DrawMenuItemBackground(args);
+            }
+            catch (InvalidCastException)
+            {
+                renderer.DrawItemBackground(args);
             }
         }
         #endregion
