@@ -35,7 +35,8 @@ namespace Engine.Commands
         public override void ProcessCommand(IEnumerable<PairGuids> nodesGuid, BaseParams parameters)
         {
             if (ApplicationManager.Instance.ApplicationType == ApplicationType.RemoteUser ||
-                ApplicationManager.Instance.ApplicationType == ApplicationType.Local)
+                ApplicationManager.Instance.ApplicationType == ApplicationType.Local ||
+                ApplicationManager.Instance.GetProgrammer().CommandExecutor == null)
             {
                 foreach (PairGuids pair in nodesGuid)
                 {

@@ -142,7 +142,8 @@ namespace Engine.Controls.Common
             try
             {
                 if (GetMainToolStrip() != null)
-                    ToolStripManager.RevertMerge(GetMainToolStrip());
+                    try { ToolStripManager.RevertMerge(GetMainToolStrip()); }
+                    catch (ArgumentNullException) { } // Mono throws where .NET answers false: nothing was merged
                 toolStripsManager.Clear();
                 if (selectedNodes.Any())
                 {

@@ -9,6 +9,11 @@ namespace Telvanor.GUI.Management.Controls
     /// </summary>
     public class LegendPanel : UserControl
     {
+        public LegendPanel()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Localizes component by current language defined by automatic localizer
         /// </summary>

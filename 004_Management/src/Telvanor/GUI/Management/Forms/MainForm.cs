@@ -76,6 +76,11 @@ namespace Telvanor.GUI.Management.Forms
 
             LoadConfiguration(Telvanor.Configuration.Configuration.Instance.Load(ConfigurationID));
 
+            // формы читают систему из модели при создании: до открытия конфигурации модель пуста
+            var model = (DataModel)ApplicationManager.Instance.GetDataModel();
+            if (model.GetRootNode() == null)
+                model.NewProject(Core.tree.TreeBuilders.BuilderTypeEnum.MshsSystemTreeBuilder);
+
             FormManager.Instance.RegisterForms(ManagmentForms);
             FormManager.Instance.Initialize(dockPanel, this);
             FormManager.Instance.SetLayout(FormLayout.Managment);
