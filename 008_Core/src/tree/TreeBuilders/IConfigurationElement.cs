@@ -19,7 +19,6 @@ namespace Core.tree.TreeBuilders
         Logical,
         Fake,
         Segment,
-        GUARD,
         DEVICE_LIST,
         CLIENT,
         CONFIGURATOR,
@@ -39,7 +38,9 @@ namespace Core.tree.TreeBuilders
         TCPCaptureTree,
         Shs870,
         Shn895,
-        Shs650S
+        Shs650S,
+        // the МШС system under the name GarmeNex registers its event parsers for
+        GUARD = MshsSystemTreeBuilder
     }
 
     /// <summary>
