@@ -344,14 +344,16 @@ namespace DataManager
         Editing,
         Opening,
         Inactived,
-        Managment,
         Null,
         Offline,
         Ready,
-        RestoreComplete,
         Restoring,
         UnLink,
-        Updated
+        Updated,
+        // the model restored from a configuration and under management: the sweepers fill in it and
+        // the management panels take their data in it, so these name the one state Ready
+        RestoreComplete = Ready,
+        Managment = Ready
     }
     public delegate void ModelTypeChanging(BuilderTypeEnum modelType);
 }

@@ -21,10 +21,11 @@ TRAILS, PARTITIONS, RELAY_GROUPS = 4, 8, 2
 TRAIL_VECTOR, CLOCK, EVENT_INDEX, RELAYS = 3, 13, 0x0B, 0x1B   # RAM offsets the programs read
 BYPASS, TESTING = 7, 8                    # the stand-in's own bits: bypassed / testing trails
 PARTITION_VECTORS, JOURNAL = 0xE0, 4096
-# partition state vectors: RAM 0xE0 + index, bit (partition - 1), in the order of Core.Managment.proxy:
-# 0 guard alarm, 1 fire, 2 fire attention, 3 technological, 4 compulsion, 5 panic, 6 fault,
-# 7 fault break, 8 short, 9 on guard, 10 delay, 11 re-guard, 12 break (the reader polls it every 4 s)
-V_GUARD_ALARM, V_FIRE, V_FIRE_ATTENTION, V_ON_GUARD, V_BREAK = 0, 1, 2, 9, 12
+# partition state vectors: RAM 0xE0 + index, bit (partition - 1), in the order that
+# Core.Managment.ManagmentUtils.GetManagmentItemEventByVector reads them:
+# 0 guard alarm, 1 technological, 2 fire, 3 fire attention, 4 fault break, 5 fault, 6 compulsion,
+# 7 on guard, 8 short, 9 panic, 10 delay, 11 re-guard, 12 break (the reader polls it every 4 s)
+V_GUARD_ALARM, V_FIRE, V_FIRE_ATTENTION, V_ON_GUARD, V_BREAK = 0, 2, 3, 7, 12
 TRAIL_ID = 127                            # table ID of trail n is 127 + n (of relay n: 131 + n)
 # event codes (010_GarmeNex parser ranges): trails 0-23, partitions 24-30, relays 72-78
 EV_ALARM, EV_FIRE, EV_BYPASS, EV_TESTING = 5, 8, 16, 17

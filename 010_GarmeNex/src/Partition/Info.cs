@@ -24,6 +24,7 @@ namespace GarmeNex.Partition
 
         protected Info()
         {
+            managment = new PartitionManagment(this);
         }
 
         [CategoryLoc("@+BaseRelayID87")]

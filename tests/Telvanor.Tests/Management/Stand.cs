@@ -69,6 +69,12 @@ namespace Telvanor.Tests.Management
             CustomTreeNode group = controller.AddNodes(this, segment.Guid, string.Empty, "Группа пользователей БШС-8", 1).Single();
             controller.AddNodes(this, group.Guid, string.Empty, "Пользователь БШС-8", 1).Single().Info.Name = "Иванов";
             device.Nodes.OfType<Bshes8PartitionTreeNode>().First().Info.Name = "Склад";
+            // each trail is linked to the partition it guards (a partition without one has no tile)
+            foreach (Bshes8TrailTreeNode trail in device.Nodes.OfType<Bshes8TrailTreeNode>())
+            {
+                var partition = device.Nodes.OfType<Bshes8PartitionTreeNode>().Single(p => p.Info.Number == trail.GetDeviceInfo().LocalPartition);
+                ((ILinkedInfo)partition.Info).AddChildLink(partition, trail);
+            }
             segment.Info.AdapterName = Device.Port;
             // programming gives the trails and relays the table IDs that the journal's records carry
             var programmer = DevFactory.Instance.GetProgrammer(device.Info.GetType(), "МШС4_version1");

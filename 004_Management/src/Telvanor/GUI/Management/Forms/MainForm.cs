@@ -103,13 +103,9 @@ namespace Telvanor.GUI.Management.Forms
 
             var model = (DataModel)manager.GetDataModel();
             model.LoadProject(fileName, manager.ManagmentInfo);
-            // панели заполняются каждая в своём состоянии модели: зоны пожаротушения в Ready,
-            // разделы и группы разделов в RestoreComplete, группы реле в Managment (режим управления)
-            foreach (var state in new[] { DataModelStatus.Ready, DataModelStatus.RestoreComplete, DataModelStatus.Managment })
-            {
-                model.SetState(this, state);
-                model.RebuildTree(this);
-            }
+            // восстановленная модель готова (Ready): свиперы и панели управления заполняются
+            model.SetState(this, DataModelStatus.Ready);
+            model.RebuildTree(this);
 
             Telvanor.Configuration.Configuration.Instance.SetUserParameter(LastConfigurationParameter, fileName);
             Text = string.Format("{0} - {1}", LocString.KeyToString("Management"), Path.GetFileName(fileName));

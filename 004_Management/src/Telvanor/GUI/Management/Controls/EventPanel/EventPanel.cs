@@ -371,6 +371,8 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             }
 
             binding.DataSource = eventDataTable;
+            // Mono binds a grid anew (its columns made again) when the grid's window is made: make it first
+            IntPtr gridHandle = dataGridViewEvents.Handle;
             dataGridViewEvents.DataSource = binding;
 
             var width = 100 / totalCount;
