@@ -37,28 +37,21 @@ namespace Telvanor.Tests.S1Adapter
                 throw new IOException(file + " made no " + Port);
         }
 
-        /// <summary>The stand-in at node 1, on a port name that Mono's port list shows.</summary>
-        public static Line Device()
+        /// <summary>The stand-in at node 1 (with the given options), on a port name that Mono's port list shows.</summary>
+        public static Line Device(string options = "")
         {
             string dir = Path.GetDirectoryName(typeof(Line).Assembly.Location);
             while (!File.Exists(Path.Combine(dir, "stubs", "Mshs4Device", "mshs4_device.py")))
                 dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
             string script = Path.Combine(dir, "stubs", "Mshs4Device", "mshs4_device.py");
             return new Line("/dev/ttyS" + (4000 + Process.GetCurrentProcess().Id % 1000), "python3",
-                            "\"" + script + "\" --link {0}");
+                            "\"" + script + "\" --link {0} " + options);
         }
 
         /// <summary>A bare pair: the adapter opens Port, the test answers on Peer.</summary>
         public static Line Pair()
         {
             return new Line(null, "socat", "pty,raw,echo=0,link={0} pty,raw,echo=0,link={1}");
-        }
-
-        /// <summary>A line typed on the stand-in's standard input (as `alarm 1`).</summary>
-        public void Type(string line)
-        {
-            process.StandardInput.WriteLine(line);
-            process.StandardInput.Flush();
         }
 
         public void Dispose()
