@@ -344,15 +344,17 @@ namespace DataManager
         Editing,
         Opening,
         Inactived,
-        Managment,
         Null,
         Offline,
         Ready,
-        RestoreComplete,
         Restoring,
         UnLink,
         /// <summary>Модель снова в покое после загрузки или правки (то же, что Browse): формы перестраивают меню</summary>
-        Updated = Browse
+        Updated = Browse,
+        // the model restored from a configuration and under management: the sweepers fill in it and
+        // the management panels take their data in it, so these name the one state Ready
+        RestoreComplete = Ready,
+        Managment = Ready
     }
     public delegate void ModelTypeChanging(BuilderTypeEnum modelType);
 }
