@@ -9,7 +9,7 @@ namespace Engine
     using DataManager;
     using DataManager.Events;
 
-    public class StartupManager
+    public class StartupManager : Managment.IMonitoringManager
     {
         protected readonly DataController dc;
 
@@ -141,6 +141,17 @@ namespace Engine
             }
 
             this.readers[segmentGuid].Resume();
+        }
+
+        /// <summary>Опрос сегмента на время команды останавливается (пауза читателя), затем возобновляется.</summary>
+        void Managment.IMonitoringManager.StopMonitoring(Guid segmentGuid)
+        {
+            Pause(segmentGuid);
+        }
+
+        void Managment.IMonitoringManager.StartMonitoring(Guid segmentGuid)
+        {
+            Resume(segmentGuid);
         }
 
         public void Stop()

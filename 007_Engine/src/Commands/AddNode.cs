@@ -40,6 +40,7 @@ namespace Engine.Commands
                 if (node == null) return;
 
                 ApplicationManager.Instance.GetDataController().AddNodes(this, node.Guid, String.Empty, comParams.InfoKey, number);
+                result = new OkResult();
             }
             catch (MaxElementCountExceededException ex)
             {

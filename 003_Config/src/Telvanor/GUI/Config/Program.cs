@@ -60,6 +60,10 @@ namespace Telvanor.GUI.Config
             manager.RegisterListenerManager(new BaseListenerManager());
             manager.RegisterImages();
             manager.RegisterNetworkAdapter(new S1Adapter.AdapterFactory());
+            // commands pause and resume the segments' monitoring through the startup manager
+            var startupManager = new StartupManager();
+            manager.RegisterStartupManager(startupManager);
+            Engine.Managment.MonitoringManagerFactory.SetMonitoringManager(startupManager);
 
             string plugins = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "plugins");
             manager.GetResourceManager().AddIcons(

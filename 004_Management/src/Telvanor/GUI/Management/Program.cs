@@ -79,7 +79,9 @@ namespace Telvanor.GUI.Management
 
             manager.RegisterListenerManager(new BaseListenerManager());
             manager.RegisterViewerManager(new ViewerManager());
-            manager.RegisterStartupManager(new StartupManager());
+            var startupManager = new StartupManager();
+            manager.RegisterStartupManager(startupManager);
+            Engine.Managment.MonitoringManagerFactory.SetMonitoringManager(startupManager);
 
             manager.RegisterManagmentSweeper(SweeperType.Partition, new PartitionSweeper());
             manager.RegisterManagmentSweeper(SweeperType.PartitionGroup, new PartitionGroupSweeper());
