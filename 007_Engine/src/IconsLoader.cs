@@ -62,7 +62,7 @@ namespace Engine
 			return dot < 0 ? name : name.Substring(dot + 1);
 		}
 
-		private static Image ReadImage(Stream stream, string extension)
+		internal static Image ReadImage(Stream stream, string extension)
 		{
 			if (extension == ".ico")
 			{

@@ -40,22 +40,11 @@ namespace Engine.Utils.IconManager
                     {
                         stream.CopyTo(buffer);
                         buffer.Position = 0;
-                        icons.Add(key, ReadImage(buffer, extension));
+                        icons.Add(key, IconsLoader.ReadImage(buffer, extension));
                     }
                 }
             }
             return icons;
-        }
-
-        private static Image ReadImage(Stream stream, string extension)
-        {
-            if (extension == ".ico")
-            {
-                using (var icon = new Icon(stream))
-                    return icon.ToBitmap();
-            }
-            using (var image = Image.FromStream(stream))
-                return new Bitmap(image);
         }
     }
 }
