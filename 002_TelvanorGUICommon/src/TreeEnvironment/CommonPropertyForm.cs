@@ -47,6 +47,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment
         private TreeColumn _iconColumn;
         private TreeColumn _nodeColumn;
         private readonly NodesAddHandler _synchroNodeAdd;
+        private readonly List<Action> _deferredChanges = new List<Action>();
         private readonly List<TreeEntity> _sourceNodes = new List<TreeEntity>();
         private readonly List<TreeEntity> _targetNodes = new List<TreeEntity>();
         private Dictionary<PairGuids, TreeEntity> _validNodes;
@@ -351,11 +352,11 @@ namespace Telvanor.GUI.Common.TreeEnvironment
 
         protected virtual void DataModel_SynchroNodeAdd(object sender, DataNodesAddEvent e)
         {
-            DataModel_NodeAdd(sender, e);
-            if (dataModel.GetState() != DataManager.DataModelStatus.Browse)
+            if (DeferChange(() => DataModel_SynchroNodeAdd(sender, e)))
             {
                 return;
             }
+            DataModel_NodeAdd(sender, e);
             PairGuids toSelect = null;
 
             if (e.Guids.Any())
@@ -397,6 +398,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment
 
         protected virtual void DataModel_NewProject(object sender, DataEvent e)
         {
+            _deferredChanges.Clear();
             TreeUpdate(sender, e, true);
             PrepareMenu();
         }
@@ -551,7 +553,33 @@ namespace Telvanor.GUI.Common.TreeEnvironment
 
         protected override void dataModel_DataModelStatusChanged(object sender, ModelStatus e)
         {
+            if (e.Status == DataManager.DataModelStatus.Browse && _deferredChanges.Count > 0)
+            {
+                List<Action> changes = _deferredChanges.ToList();
+                _deferredChanges.Clear();
+                changes.ForEach(change => change());
+            }
             base.dataModel_DataModelStatusChanged(sender, e);
+        }
+
+        /// <summary>
+        /// Дерево формы меняется, только когда модель в покое (Browse). Узлы, добавленные и удаленные в транзакции
+        /// (добавление, удаление, импорт), форма показывает, когда транзакция закрыта и модель вернулась в покой.
+        /// </summary>
+        /// <returns>true, если модель не в покое и изменение сейчас не применяется</returns>
+        private bool DeferChange(Action change)
+        {
+            DataManager.DataModelStatus state = dataModel.GetState();
+            if (state == DataManager.DataModelStatus.Browse)
+            {
+                return false;
+            }
+            if (state == DataManager.DataModelStatus.Add || state == DataManager.DataModelStatus.Delete ||
+                state == DataManager.DataModelStatus.Import)
+            {
+                _deferredChanges.Add(change);
+            }
+            return true;
         }
 
         protected override void TreeUpdate(object sender,
@@ -809,7 +837,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment
 
         private void DataModel_AfterNodeDelete(object sender, DataNodesDeleteEvent e)
         {
-            if (dataModel.GetState() != DataManager.DataModelStatus.Browse)
+            if (DeferChange(() => DataModel_AfterNodeDelete(sender, e)))
             {
                 return;
             }

@@ -22,7 +22,13 @@ namespace Engine.Controls.Menu
 
             NumericHostedControl hostedContrl = Control as NumericHostedControl;
             if (hostedContrl != null)
+            {
                 hostedContrl.Owner = this;
+                // ToolStripControlHost под Mono подписывается только на фокус и клавиши самой панели (какой бы
+                // элемент ему ни передали), щелчок не передает: щелчок по тексту пункта выполняет пункт здесь
+                if (Type.GetType("Mono.Runtime") != null)
+                    hostedContrl.MenuItemText.Click += (sender, e) => { if (Enabled) PerformClick(); };
+            }
         }
 
         #endregion
