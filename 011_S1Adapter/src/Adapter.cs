@@ -8,6 +8,8 @@ namespace S1Adapter {
         private PsAPI _serialCom;
         private string _portName;
         private int modCount;
+        // собственный адрес интерфейса на линии (байт отправителя в кадре); по умолчанию 42
+        private IAddres address;
 
         public Adapter(string url)
         {
@@ -139,7 +141,10 @@ namespace S1Adapter {
 
         public IAddres FindDevice(IAddres addres)
         {
-            throw new NotImplementedException();
+            // один запрос типа и прошивки (ОЗУ 0, 2 байта) без повторов: ответил - адрес занят
+            byte[] InData = { (byte)addres.GetNumber(), (byte)GetAddress().NodeAddres, 9, 4, 0, 0, 0, 1 };
+            byte[] OutData = _serialCom.SendQueryAndGetReply(InData);
+            return OutData != null && OutData.Length >= 6 ? addres.ToIAddres() : null;
         }
 
         public BaseMessage QueryStatus(IAddres addres)
@@ -159,17 +164,23 @@ namespace S1Adapter {
 
         public IAddres GetAddress()
         {
-            return null;
+            if (address == null)
+            {
+                address = new NodeAddres();
+                address.NodeAddres = 42;
+            }
+            return address.ToIAddres();
         }
 
         public void SetAddress(IAddres address)
         {
-            throw new NotImplementedException();
+            this.address = address.ToIAddres();
         }
 
         public IAddres GetNid(IAddres address)
         {
-            throw new NotImplementedException();
+            // у приборов S1 нет Neuron ID: прибор, ответивший по адресу, и есть этот узел
+            return ReadRAM(address, 2, 0) != null ? address.ToIAddres() : null;
         }
 
         public string GetInterfaceName()
@@ -389,7 +400,7 @@ namespace S1Adapter {
 
         private bool SendAndRecive(byte[] InData, out byte[] OutData)
         {
-            byte val = InData[1];
+            byte val = (byte)(GetAddress().NodeAddres & 0x3F);
 
             OutData = new byte[0];
             

@@ -6,8 +6,8 @@ It stands in for the device hardware that 011_S1Adapter (PsAPI.cs, Adapter.cs) t
 opens the first end and answers the S1 frames that arrive on the second (the port the user picks in
 the programs, e.g. /dev/ttyS40, which Mono's SerialPort.GetPortNames lists).
 
-Frames: request [2A][dest][2A|seq<<6][cmd][len][payload][CRC hi][CRC lo]
-        reply   [2A][2A|seq<<6][node|seq<<6][cmd][80|len][data][CRC hi][CRC lo]
+Frames: request [2A][dest][src|seq<<6][cmd][len][payload][CRC hi][CRC lo]
+        reply   [2A][src|seq<<6][node|seq<<6][cmd][80|len][data][CRC hi][CRC lo]
 CRC-16/CCITT-FALSE (poly 0x1021, init 0xFFFF) over the frame from the 2A start byte, high byte first
 (011_S1Adapter/src/Ports/CCITT_16.cs). RAM, ROM/EEPROM and the event journal live in memory.
 
@@ -249,8 +249,8 @@ def serve(dev, fd, verbose, socat):
             except (IndexError, ValueError) as e:
                 log('command %d %s: %s' % (frame[3], frame[5:n].hex(' '), e))
                 continue
-            seq = frame[2] & 0xC0
-            reply = bytes([0x2A, 0x2A | seq, dev.node | seq, frame[3], 0x80 | len(data)]) + data
+            seq = frame[2] & 0xC0                           # the reply goes back to the sender (src)
+            reply = bytes([0x2A, frame[2], dev.node | seq, frame[3], 0x80 | len(data)]) + data
             reply += crc16(reply).to_bytes(2, 'big')
             os.write(fd, reply)
             if verbose:

@@ -76,6 +76,9 @@ namespace GarmeNex.Programmers
                 ugTable = new TableUserGroup_ver1();
                 listDataMap.Add(ugTable);
 
+                uTable = new TableUser_ver1();
+                listDataMap.Add(uTable);
+
                 BaseConfiguration manager = Configuration.Instance;
                 bool enableDescriptionRW = manager.GetBoolParameter("ReadWriteDescriptions", true);
                 if (enableDescriptionRW)

@@ -39,12 +39,19 @@ namespace GarmeNex.segment
             if (ksNode == null || ksNode.GetDeviceInfo() == null)
                 return false;
             var prog = ksNode.GetDeviceInfo().Programmer as BaseProg;
-            segmentNode = ksNode.Segment;
+            // ksNode - прочитанный контроллер в копии сегмента: узлы создаются в сегменте дерева
+            segmentNode = dc.GetNode(this, ksNode.ParentGuid) as SegmentTreeNode;
             if (prog == null || segmentNode == null)
                 return false;
 
             var partitions = ksNode.Nodes.OfType<LocalPartitionTreeNode>()
                 .ToDictionary(n => n.Info.Number, n => (CustomTreeNode)n);
+            // приборы, которых в сегменте нет (МШС4 создается со своими шлейфами, разделами и реле)
+            foreach (var device in prog.GetDevices(segmentNode.Guid, partitions, new Dictionary<int, CustomTreeNode>()))
+            {
+                if (device != null && !segmentNode.Nodes.OfType<DeviceTreeNode>().Any(n => n.Info.GetType() == device.GetType() && n.Info.Number == device.Number))
+                    dc.AddNode(this, segmentNode.Guid, device.Name, device);
+            }
             var relays = ksNode.Nodes.OfType<RelayOutputNode>()
                 .ToDictionary(n => n.Info.Number, n => (CustomTreeNode)n);
             foreach (var group in prog.GetUserGroups(partitions, relays))

@@ -6,6 +6,7 @@ using Core.Commands;
 using Core.Commands.Params;
 using Core.Programmers;
 using Core.tree;
+using Core.tree.TreeBuilders;
 using Engine;
 using Xunit;
 
@@ -56,6 +57,70 @@ namespace Telvanor.Tests.Device
                 byte[] record = LastEvent(stand);
                 Assert.Equal(57, record[4]);
                 Assert.Equal(0x96, record[9]);
+            }
+        }
+
+        private static void Set(CustomTreeNode node, string property, object value)
+        {
+            node.Info.GetType().GetProperty(property).SetValue(node.Info, value);
+        }
+
+        // the segment's items: the МШС4's trails, partitions and relays, the user groups and users, with what the device keeps of them
+        private static List<string> Items(SegmentTreeNode segment)
+        {
+            var items = new List<string>();
+            var walk = new TreeInspector(segment);
+            while (walk.GetNext())
+            {
+                BaseCustomInfo info = walk.Current.Info;
+                var shown = new[] { "TrailType", "LocalPartition", "OffDelay", "OnDelay", "LocalRelayType", "LocalDelayDuration", "Password" }
+                    .Select(p => info.GetType().GetProperty(p)).Where(p => p != null)
+                    .Select(p => p.GetValue(info)).Select(v => v is byte[] ? BitConverter.ToString((byte[])v) : v);
+                items.Add(info.GetType().FullName + " " + info.Number + " " + info.Name + ": " + string.Join(", ", shown));
+            }
+            items.Sort();
+            return items;
+        }
+
+        private static List<CustomTreeNode> Devices(SegmentTreeNode segment)
+        {
+            return segment.Nodes.Cast<CustomTreeNode>().Where(n => n.Info is DeviceCustomInfo).ToList();
+        }
+
+        [Fact]
+        public void AProgrammedConfigurationReadsBackIntoAFreshOne()
+        {
+            using (var stand = new Stand())
+            {
+                // the user's configuration: trails, partitions, relays and users of their own
+                Func<string, List<CustomTreeNode>> of = name => stand.Mshs4.Nodes.Cast<CustomTreeNode>().Where(n => n.Info.GetType().FullName == "GarmeNex." + name).ToList();
+                List<CustomTreeNode> trails = of("Trail.Info"), partitions = of("Partition.Info");
+                Set(trails[1], "LocalPartition", 3);
+                Set(trails[2], "TrailType", (byte)1);
+                Set(partitions[2], "Name", "Склад");
+                Set(partitions[2], "OffDelay", (byte)5);
+                Set(of("Relays.Info")[0], "LocalRelayType", (byte)1);
+                List<CustomTreeNode> users = stand.Controller.GetUsers(stand, stand.Segment.Guid).ToList();
+                Set(users[1], "Name", "Петров");
+                Set(users[0], "Password", new byte[] { 1, 2, 3, 4, 5, 6 });
+                Set(users[1], "Password", new byte[] { 9, 8, 7, 6, 5, 4 });
+                // the segment's monitoring station (a LON address, not on this line) is not part of it
+                stand.Controller.DeleteNode(stand, Devices(stand.Segment).Single(n => n != stand.Mshs4).Guid);
+                Assert.True(stand.Run(ConfigLoader(stand)), string.Join("\n", stand.Messages));
+                List<string> programmed = Items(stand.Segment);
+
+                // File New, the segment pointed at the device, its МШС4 removed: the segment is configured from the device
+                stand.Model.NewProject(BuilderTypeEnum.MshsSystemTreeBuilder);
+                stand.Model.ApplyProject();
+                var segment = (SegmentTreeNode)stand.Model.GetSegments().Single();
+                ((global::Core.DeviceTypes.Segment)segment.Info).AdapterName = stand.Line.Port;
+                foreach (CustomTreeNode device in Devices(segment))
+                    stand.Controller.DeleteNode(stand, device.Guid);
+                Assert.Empty(Devices(segment));
+
+                var reader = new SegmentConfigReader(segment, ApplicationManager.Instance.GetAdapter(segment.Guid), null, stand.Progress, false);
+                Assert.True(stand.Run(reader), string.Join("\n", stand.Messages));
+                Assert.Equal(programmed, Items(segment));
             }
         }
 
