@@ -44,8 +44,6 @@ namespace Telvanor.GUI.Management
         internal static void Start()
         {
             var configuration = Telvanor.Configuration.Configuration.Instance;
-            configuration.CurrentUser = new ApplicationUser(1, Environment.UserName, new byte[0],
-                UserRights.Managment | UserRights.ReadOnly | UserRights.WriteOnly);
 
             LocalizeStringFactory.Instance.ReinitLocalization(DefaultLocale, new LocalizationFileLoader());
             string language = configuration.GetParameter("LastLanguage");

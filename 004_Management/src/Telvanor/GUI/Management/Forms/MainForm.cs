@@ -4,10 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
+using Core.Commands;
+using Core.Common;
 using Core.Managment;
 using Core.tree;
 using DataManager;
 using Engine;
+using Engine.Commands;
 using Engine.Controls.Common;
 using Engine.Sweepers;
 using Localization;
@@ -103,6 +106,11 @@ namespace Telvanor.GUI.Management.Forms
 
             var model = (DataModel)manager.GetDataModel();
             model.LoadProject(fileName, manager.ManagmentInfo);
+            // вход пользователя конфигурации: окно авторизации (до трёх попыток)
+            var autorisation = new Autorisation();
+            autorisation.ProcessCommand(new[] { new PairGuids(model.GetRootNode().Guid, Guid.Empty) }, autorisation.GetParametrs());
+            if (!(autorisation.GetResult() is OkResult))
+                return;
             // восстановленная модель готова (Ready): свиперы и панели управления заполняются
             model.SetState(this, DataModelStatus.Ready);
             model.RebuildTree(this);
