@@ -22,6 +22,8 @@ namespace S1Adapter {
             adaptersForm.Add("system", typeof(Core.DomenAddres));
             adaptersForm.Add("segment", typeof(Core.SegmentAddres));
             adaptersForm.Add("node", typeof(Core.NodeAddres));
+            // прибор сегмента со своим адресом по умолчанию (LonDevice) на линии S1 - узел с его номером
+            adaptersForm.Add(Core.LonCustomAddres.STRING_ID, typeof(Core.NodeAddres));
         }
         /// <summary>
         /// Завершении работы фабрики

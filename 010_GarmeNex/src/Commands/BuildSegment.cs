@@ -61,7 +61,7 @@ namespace GarmeNex.Commands
             }
 
             FoundKSG(nodeGuid);
-            if (segment.Info.AdapterName == String.Empty)
+            if (string.IsNullOrEmpty(segment.Info.AdapterName))
             {
                 currNode = dc.GetNode(this, nodeGuid) as DeviceTreeNode;
                 if (currNode == null)
