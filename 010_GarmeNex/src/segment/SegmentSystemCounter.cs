@@ -39,6 +39,10 @@ namespace GarmeNex.segment
 			CustomTreeNode parent = owner != null && owner.Guid == parentGuid
 				? owner
 				: ApplicationManager.Instance.GetDataController().GetNode(this, parentGuid);
+			// сегмент считается по узлу, который держит его информацию: копия сегмента, в которую читает
+			// SegmentConfigReader, берет ее себе (Clone), и контроллер читается в нее рядом с уже имеющимся
+			if (parent != null && parent.Info != null && parent.Info.Owner != null)
+				parent = parent.Info.Owner;
 			var used = new HashSet<int>(parent.Nodes.OfType<CustomTreeNode>()
 				.Where(n => n.Info != null && GetMaxCountType(n.Info.GetType()) == GetMaxCountType(type))
 				.Select(n => n.Info.Number));
