@@ -22,7 +22,7 @@ namespace GarmeNex.HexLoader
             widget.SetAddres(node.GetDeviceInfo().Addres);
             widget.SetAdapter(Engine.ApplicationManager.Instance.GetAdapter(node.SegmentGuid));
             Text = LocString.KeyToString("@+LoaderID745");
-            ClientSize = new System.Drawing.Size(360, 260);
+            ClientSize = widget.Size;
             Controls.Add(widget);
             CancelButton = widget.CancelButton;
         }

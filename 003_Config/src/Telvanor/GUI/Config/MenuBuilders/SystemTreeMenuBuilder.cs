@@ -18,6 +18,9 @@ namespace Telvanor.GUI.Config.MenuBuilders
 			menuGroups.Add(20, new MenuGroup(LocString.KeyToString("READ_FROM_ORION"), (CommandType)11));
 			menuGroups.Add(30, new MenuGroup(LocString.KeyToString("MENU_TREE_COUNT"), (CommandType)10));
 			menuGroups.Add(40, new MenuGroup(LocString.KeyToString("MANAGE_ORION"), (CommandType)12));
+			// управление шлейфом (обход, тестирование, сброс тревоги): GarmeNex регистрирует их для этого дерева (101)
+			menuGroups.Add(50, new MenuGroup(null, CommandType.Management));
+			menuGroups.Add(60, new MenuGroup(null, CommandType.Bypass));
 		}
 	}
 }
