@@ -56,6 +56,7 @@ namespace Engine
 			if (systemInfo.IsCryptoEnable)
 				controllerInfo.Addres.SetCryptoKey( systemInfo.CryptoKey );
 			segmentClone.Nodes.Add( controllerNode );
+			segmentInfo.SetOwner( segmentNode );	// копия взяла информацию сегмента себе (Clone): она снова у сегмента
 			needSetInterfaceAddress = true;
 			if( adapterNode != null )
 				{

@@ -64,7 +64,8 @@ namespace Core
         public string SerialazableAddres
         {
             get { return addres != null ? addres.Save() : string.Empty; }
-            set { if (!string.IsNullOrEmpty(value) && addres != null) addres.Load(value); }
+            // прибор, который не строит адрес сам (станция сегмента, LonDevice), получает его из сохраненного
+            set { if (!string.IsNullOrEmpty(value)) (addres ?? (addres = new IAddres())).Load(value); }
         }
 
         [Browsable(false)]
