@@ -65,6 +65,19 @@ namespace Engine.Controls.Menu
             #endregion
         }
 
+        /// <summary>
+        /// Поле количества. Mono передает клавиши поля в ProcessCmdKey всех пунктов меню с клавишами быстрого вызова, а те
+        /// приводят окно верхнего уровня поля (выпадающее меню, не Form) к Form: InvalidCastException закрывает программу.
+        /// Клавиши, набранные в поле, сочетаниями меню не обрабатываются.
+        /// </summary>
+        private sealed class CountUpDown : NumericUpDown
+        {
+            protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+            {
+                return false;
+            }
+        }
+
         #endregion
     }
 }

@@ -315,7 +315,7 @@ namespace Engine.Controls.Menu
                 AutoSize = true;
                 this.TabStop = true;
 
-                numericUpDown = new NumericUpDown();
+                numericUpDown = new CountUpDown();
                 numericUpDown.Size = new Size(50, 23);
                 numericUpDown.Dock = DockStyle.Right;
                 numericUpDown.TabStop = true;
