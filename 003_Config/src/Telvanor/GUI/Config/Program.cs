@@ -3,8 +3,10 @@ using System.IO;
 using System.Windows.Forms;
 using Core;
 using Core.Common;
+using Core.Controls;
 using DataManager;
 using Engine;
+using Engine.Controls;
 using Engine.Events;
 using Engine.PluginLoader;
 using Engine.Programmers;
@@ -64,6 +66,12 @@ namespace Telvanor.GUI.Config
             var startupManager = new StartupManager();
             manager.RegisterStartupManager(startupManager);
             Engine.Managment.MonitoringManagerFactory.SetMonitoringManager(startupManager);
+
+            // редакторы свойств модуля устройств (LowEventManager.ReiseConfigurator) показывают в форме настройки
+            // списки разрешенного и запрещенного объекта (IAllowDenyInfo)
+            foreach (EventType type in new[] { EventType.ShowUserGroupConfigurator, EventType.DEVICE_INFO_SELECTED,
+                EventType.SelectedNodeInProject, EventType.LinkProperty })
+                LowEventManager.Instance.RegisterConfigurator(type, typeof(BaseAllowDenyConfigurationControl));
 
             string plugins = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "plugins");
             manager.GetResourceManager().AddIcons(
