@@ -15,6 +15,12 @@ namespace Aga.Controls.Tree.NodeControls
     {
         private const int Padding = 2;
 
+        /// <summary>As in Aga's text box, in-place editing is on unless the form turns it off.</summary>
+        public NodeTextBox()
+        {
+            EditEnabled = true;
+        }
+
         /// <summary>Draw and measure with GDI+ (Graphics.DrawString) instead of TextRenderer.</summary>
         public bool UseCompatibleTextRendering { get; set; }
 
