@@ -26,8 +26,16 @@ namespace Engine.Controls.Menu
                 hostedContrl.Owner = this;
                 // ToolStripControlHost под Mono подписывается только на фокус и клавиши самой панели (какой бы
                 // элемент ему ни передали), щелчок не передает: щелчок по тексту пункта выполняет пункт здесь
+                // (и закрывает его выпадающее меню, которое Mono вместе с родительскими не закрывает)
                 if (Type.GetType("Mono.Runtime") != null)
-                    hostedContrl.MenuItemText.Click += (sender, e) => { if (Enabled) PerformClick(); };
+                    hostedContrl.MenuItemText.Click += (sender, e) =>
+                    {
+                        if (!Enabled)
+                            return;
+                        if (Owner != null)
+                            Owner.Hide();
+                        PerformClick();
+                    };
             }
         }
 
