@@ -70,6 +70,8 @@ namespace Telvanor.GUI.Config.Forms
 			dataModel.NodeAdd += new EventHandler<DataNodesAddEvent>(OnDataChanged);
 			dataModel.NodeLinksChanged += new EventHandler<DataEvent>(OnDataChanged);
 			dataModel.NodeChange += new EventHandler<DataNodeChangeEvent>(OnNodeChange);
+			// узлы добавляются и удаляются в транзакции, когда модель не в покое: статистика пересчитывается, когда она вернулась в покой
+			dataModel.DataModelStatusChanged += new EventHandler<ModelStatus>(OnDataChanged);
 			if (ApplicationManager.Instance.ApplicationType == ApplicationType.Desktop)
 			{
 				eventSweeper = new HardwareEventSweeper(this);
