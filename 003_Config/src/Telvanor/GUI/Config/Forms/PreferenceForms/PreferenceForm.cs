@@ -124,6 +124,9 @@ namespace Telvanor.GUI.Config.Forms.PreferenceForms
 
             tcMainPreferenceForm.TabPages.Remove(tpGeneralPreference);
             tcMainPreferenceForm.TabPages.Remove(tpToolStripPreference);
+            // Mono не показывает вкладку, ставшую выбранной вместо удаленной
+            if (tcMainPreferenceForm.SelectedTab != null)
+                tcMainPreferenceForm.SelectedTab.Show();
         }
 
         private void LoadLocales()
