@@ -118,7 +118,8 @@ namespace Localization
 
         public static void CheckKeyFormat(string key)
         {
-            if (String.IsNullOrEmpty(key) || !char.IsLetterOrDigit(key[0]))
+            // ключи строк модуля устройств начинаются с "@+" ("@+RROP-LONID451")
+            if (String.IsNullOrEmpty(key) || !(char.IsLetterOrDigit(key[0]) || key.StartsWith("@+")))
                 throw new WrongLocStringKeyFormatException(key ?? "null");
         }
 

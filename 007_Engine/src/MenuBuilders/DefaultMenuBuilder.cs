@@ -188,7 +188,7 @@ namespace Engine.MenuBuilders
                     if (command != null && command.IsVisible(nodes))
                     {
                         var icon = ApplicationManager.Instance.GetResourceManager().GetIcon(command.GetIconKey(), 16);
-                        var item = new NodeAllDropDownItem(DevFactory.Instance.GetCommandName(cGuid), command, CommandClick, icon);
+                        var item = new NodeAllDropDownItem(LocString.KeyToString(DevFactory.Instance.GetCommandName(cGuid)), command, CommandClick, icon);
                         item.Enabled = DevFactory.Instance.GetCommandEnabled(cGuid, nodes.First().Node.Info, GetViewMode());
                         var item2 = item as IContextMenuStripItem;
                         if (item2 != null)
@@ -268,7 +268,7 @@ namespace Engine.MenuBuilders
                     {
                         //получаем иконку
                         var image = ApplicationManager.Instance.GetResourceManager().GetIcon(command.GetIconKey(), 16);
-                        var commandItem = new NodeContextMenuStripItem(DevFactory.Instance.GetCommandName(cGuid),
+                        var commandItem = new NodeContextMenuStripItem(LocString.KeyToString(DevFactory.Instance.GetCommandName(cGuid)),
                                                                        command,
                                                                        CommandClick,
                                                                        true,
