@@ -8,6 +8,9 @@ using Core.tree.TreeBuilders;
 using DataManager;
 using Engine;
 using Engine.Commands;
+using Engine.Events;
+using Telvanor.GUI.Common.Forms.FormManager;
+using Telvanor.GUI.Config.Controls.PropertiesForm;
 using Xunit;
 
 namespace Telvanor.Tests.Config
@@ -37,6 +40,11 @@ namespace Telvanor.Tests.Config
             var startupManager = new StartupManager();
             ApplicationManager.Instance.RegisterStartupManager(startupManager);
             global::Engine.Managment.MonitoringManagerFactory.SetMonitoringManager(startupManager);
+            // the system tab, as the Configurator shows it
+            ApplicationManager.Instance.RegisterEventManager(new EventManager());
+            var host = new ConfigurationTabsTests.HostForm();
+            FormManager.Instance.Initialize(new WeifenLuo.WinFormsUI.Docking.DockPanel(), host);
+            var tab = new SystemPropertyForm();
             controller.NewProject(BuilderTypeEnum.ArchiveBshs, ApplicationType.Configurator);
             controller.ApplyProject(ApplicationType.Configurator);
             var segment = (SegmentTreeNode)model.GetSegments().Single();
@@ -52,6 +60,9 @@ namespace Telvanor.Tests.Config
 
             Assert.Equal(4, segment.Nodes.Count);
             Assert.Equal(12, counter.GetCanAddCount(DevFactory.Instance.GetCustomInfoTypeByKey("Объектовая станция"), segment.Guid));
+            Assert.All(segment.Nodes.Cast<CustomTreeNode>(), station => Assert.True(ConfigurationTabsTests.Shows(tab, station.Guid)));
+            tab.Dispose();
+            host.Dispose();
         }
     }
 }

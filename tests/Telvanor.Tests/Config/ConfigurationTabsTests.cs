@@ -1,0 +1,118 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using Core;
+using Core.Common;
+using Core.tree;
+using DataManager;
+using Engine;
+using Engine.Commands;
+using Engine.Events;
+using Telvanor.GUI.Common.Forms;
+using Telvanor.GUI.Common.Forms.FormManager;
+using Telvanor.GUI.Common.TreeEnvironment;
+using Telvanor.GUI.Config.Controls.HWUsersForm;
+using Telvanor.GUI.Config.Forms.PreferenceForms;
+using WeifenLuo.WinFormsUI.Docking;
+using Xunit;
+
+namespace Telvanor.Tests.Config
+{
+    /// <summary>The configuration tabs as the Configurator runs them: the menus' commands change the model in a transaction.</summary>
+    public class ConfigurationTabsTests : IDisposable
+    {
+        private readonly IApplicationUser user = Telvanor.Configuration.Configuration.Instance.CurrentUser;
+        private readonly HostForm host = new HostForm();
+        private readonly DataController controller;
+        private readonly DataModel model = new DataModel();
+
+        public ConfigurationTabsTests()
+        {
+            Telvanor.Configuration.Configuration.Instance.SetParameter("LastLanguage", "default.xml");
+            global::Telvanor.Tests.GarmeNex.GarmeNexPlugin.Load();
+            controller = new DataController(model);
+            ApplicationManager.Instance.RegisterDataManager(model, controller);
+            ApplicationManager.Instance.RegisterEventManager(new EventManager());
+            ApplicationManager.Instance.RegisterNetworkAdapter(new global::S1Adapter.AdapterFactory());
+            ApplicationManager.Instance.RegisterProgrammer(new global::Engine.Programmers.ConfiguratorProgrammer());
+            var startupManager = new StartupManager();
+            ApplicationManager.Instance.RegisterStartupManager(startupManager);
+            global::Engine.Managment.MonitoringManagerFactory.SetMonitoringManager(startupManager);
+            var panel = new DockPanel();
+            host.Controls.Add(panel);
+            FormManager.Instance.Initialize(panel, host);
+        }
+
+        public void Dispose()
+        {
+            host.Dispose();
+            Telvanor.Configuration.Configuration.Instance.CurrentUser = user;
+            DevFactory.Instance.Dispose();
+        }
+
+        private void NewConfiguration()
+        {
+            controller.NewProject(global::Core.tree.TreeBuilders.BuilderTypeEnum.ArchiveBshs, ApplicationType.Configurator);
+            controller.ApplyProject(ApplicationType.Configurator);
+        }
+
+        internal static bool Shows(CommonPropertyForm tab, Guid node)
+        {
+            return tab.Tree.AllNodes.Select(n => n.Tag).OfType<TreeEntity>().Any(e => e.Guid == node);
+        }
+
+        [Fact]
+        public void AUserGroupRemovedFromItsMenuLeavesTheUsersTab()
+        {
+            using (var tab = new HWUserPropertyForm())
+            {
+                NewConfiguration();
+                CustomTreeNode mshs4 = ((SegmentTreeNode)model.GetSegments().Single()).GetSegmentController();
+                var add = (AddNode)DevFactory.Instance.GetCommand(DevFactory.Instance.GetCommandsFromCustomInfo(mshs4.Info.GetType(), global::Core.Commands.CommandType.Add, 5).Single());
+                add.Count = 1;
+                ApplicationManager.Instance.GetProgrammer().Run(add, mshs4.Guid, add.GetParametrs());
+                CustomTreeNode group = controller.GetUserGroups(this, model.GetSegments().Single().Guid).Cast<CustomTreeNode>().Single();
+                Assert.True(Shows(tab, group.Guid));
+                Guid remove = DevFactory.Instance.GetCommandsFromCustomInfo(group.Info.GetType(), global::Core.Commands.CommandType.Remove, 5).Single();
+
+                // the menu asks whether to delete; the test answers for the user by running it silently
+                var removeCommand = (RemoveNode)DevFactory.Instance.GetCommand(remove);
+                removeCommand.SilentMode = true;
+                ApplicationManager.Instance.GetProgrammer().Run(removeCommand, new[] { new PairGuids(group.Guid, mshs4.Guid) }, removeCommand.GetParametrs());
+
+                Assert.Null(controller.GetNode(this, group.Guid));
+                Assert.False(Shows(tab, group.Guid));
+            }
+        }
+
+        [Fact]
+        public void AConfigurationUserSeesTheLanguageTabOfThePreferences()
+        {
+            NewConfiguration();
+            using (var preferences = new ConfiguratorPreferenceForm())
+            {
+                preferences.Show();
+                TabControl tabs = preferences.Controls.OfType<Control>().SelectMany(Descendants).OfType<TabControl>().First();
+                Assert.Equal(3, tabs.TabPages.Count);
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
+        {
+            return new[] { control }.Concat(control.Controls.OfType<Control>().SelectMany(Descendants));
+        }
+
+        /// <summary>The main window the tree panes hand model events to (FormManager.MainForm).</summary>
+        internal sealed class HostForm : CustomMainForm
+        {
+            public override XmlNode SaveConfiguration(XmlDocument mainXmlDocument) { return mainXmlDocument.CreateElement("MainForm"); }
+            public override void LoadConfiguration(XmlNode xmlConfiguration) { }
+            public override void RefreshButtonsImages() { }
+            public override void RefreshStateMenuLayouts() { }
+            public override void RefreshGripStyle() { }
+            public override void RefreshActionsStatus() { }
+            public override void SaveMainForm() { }
+        }
+    }
+}
