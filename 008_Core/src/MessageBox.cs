@@ -12,7 +12,9 @@ namespace Core
     {
         public static bool IsService(uint pID)
         {
-            return !Environment.UserInteractive;
+            // Mono не считает процесс интерактивным и для программы с окнами: окно сообщения показывает тот, чей поток
+            // открыл окна
+            return !Environment.UserInteractive && Application.OpenForms.Count == 0;
         }
         /// <summary>
         /// Отображает диалоговое окно с указанным текстом.
