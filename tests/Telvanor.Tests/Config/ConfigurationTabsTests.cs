@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
+using Aga.Controls.Tree;
 using Core;
 using Core.Common;
 using Core.tree;
@@ -13,6 +14,7 @@ using Telvanor.GUI.Common.Forms;
 using Telvanor.GUI.Common.Forms.FormManager;
 using Telvanor.GUI.Common.TreeEnvironment;
 using Telvanor.GUI.Config.Controls.HWUsersForm;
+using Telvanor.GUI.Config.Forms;
 using Telvanor.GUI.Config.Forms.PreferenceForms;
 using WeifenLuo.WinFormsUI.Docking;
 using Xunit;
@@ -83,6 +85,28 @@ namespace Telvanor.Tests.Config
 
                 Assert.Null(controller.GetNode(this, group.Guid));
                 Assert.False(Shows(tab, group.Guid));
+            }
+        }
+
+        [Fact]
+        public void TheStatisticsCountTheUserGroupsAddedFromTheUsersMenu()
+        {
+            using (var statistics = new Statistics())
+            {
+                FormManager.Instance.AddNewForm(statistics);
+                NewConfiguration();
+                // the users tab chosen, as FormCollector announces it
+                ApplicationManager.Instance.GetEventManager().ConfigurationTabChangeEvent(5);
+                CustomTreeNode mshs4 = ((SegmentTreeNode)model.GetSegments().Single()).GetSegmentController();
+                var add = (AddNode)DevFactory.Instance.GetCommand(DevFactory.Instance.GetCommandsFromCustomInfo(mshs4.Info.GetType(), global::Core.Commands.CommandType.Add, 5).Single());
+                add.Count = 3;
+
+                ApplicationManager.Instance.GetProgrammer().Run(add, mshs4.Guid, add.GetParametrs());
+
+                TreeViewAdv tree = statistics.Controls.OfType<TreeViewAdv>().Single();
+                string groups = global::Localization.LocString.KeyToString("STR_SPRUT_USER_GROUPS");
+                Assert.Contains(tree.AllNodes.Select(n => n.Tag).Where(t => ((Aga.Controls.Tree.Node)t).Text == groups),
+                    node => (string)node.GetType().GetProperty("Count").GetValue(node, null) == "3");
             }
         }
 
