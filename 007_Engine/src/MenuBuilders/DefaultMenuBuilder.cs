@@ -84,6 +84,19 @@ namespace Engine.MenuBuilders
             }
         }
 
+        /// <summary>
+        /// Описание прибора из таблицы типов: по типу и подтипу, под которыми модуль зарегистрировал ключ
+        /// (ключи таблицы и модуля у прибора могут различаться), иначе по ключу
+        /// </summary>
+        private static Core.DeviceTypes.DeviceDescription GetDeviceDescription(string key)
+        {
+            PluginDescription plugin;
+            var devices = ApplicationManager.Instance.GetDevicesCollection();
+            return DevFactory.Instance.GetCustomTypes().TryGetValue(key, out plugin)
+                ? devices.GetDeviceDescription(plugin.DeviceType, plugin.DevicesubType)
+                : devices.GetDeviceDescription(key);
+        }
+
         protected void CommandClick(object sender, EventArgs e)
         {
             BaseCommand command = ((NodeDropDownItem)sender).Command;
@@ -380,12 +393,13 @@ namespace Engine.MenuBuilders
                                     if (addcommand != null)
                                     {
                                         addcommand.InfoKey = visualizerKey;
-                                        string name = ApplicationManager.Instance.GetDevicesCollection().GetDeviceDescription(visualizerKey).Name;
+                                        Core.DeviceTypes.DeviceDescription description = GetDeviceDescription(visualizerKey);
+                                        string name = description.Name;
 
                                         var item = new NodeAllDropDownItem(name, command, CommandClick, true, img);
                                         (item as NodeDropDownItem).NumeratorCount = counter.GetCanAddCount(customInfoType, node.Guid);
                                         item.Enabled = DevFactory.Instance.GetCommandEnabled(commandGuids[0], node.Info, GetViewMode());
-                                        item.ToolTipText = ApplicationManager.Instance.GetDevicesCollection().GetDeviceDescription(visualizerKey).Description;
+                                        item.ToolTipText = description.Description;
                                         ((ToolStripDropDownItem)dt).DropDownItems.Add(item);
                                     }
                                 }
