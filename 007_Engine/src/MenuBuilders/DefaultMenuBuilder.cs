@@ -84,6 +84,19 @@ namespace Engine.MenuBuilders
             }
         }
 
+        /// <summary>
+        /// Описание прибора из таблицы типов: по типу и подтипу, под которыми модуль зарегистрировал ключ
+        /// (ключи таблицы и модуля у прибора могут различаться), иначе по ключу
+        /// </summary>
+        private static Core.DeviceTypes.DeviceDescription GetDeviceDescription(string key)
+        {
+            PluginDescription plugin;
+            var devices = ApplicationManager.Instance.GetDevicesCollection();
+            return DevFactory.Instance.GetCustomTypes().TryGetValue(key, out plugin)
+                ? devices.GetDeviceDescription(plugin.DeviceType, plugin.DevicesubType)
+                : devices.GetDeviceDescription(key);
+        }
+
         protected void CommandClick(object sender, EventArgs e)
         {
             BaseCommand command = ((NodeDropDownItem)sender).Command;
@@ -188,7 +201,7 @@ namespace Engine.MenuBuilders
                     if (command != null && command.IsVisible(nodes))
                     {
                         var icon = ApplicationManager.Instance.GetResourceManager().GetIcon(command.GetIconKey(), 16);
-                        var item = new NodeAllDropDownItem(DevFactory.Instance.GetCommandName(cGuid), command, CommandClick, icon);
+                        var item = new NodeAllDropDownItem(LocString.KeyToString(DevFactory.Instance.GetCommandName(cGuid)), command, CommandClick, icon);
                         item.Enabled = DevFactory.Instance.GetCommandEnabled(cGuid, nodes.First().Node.Info, GetViewMode());
                         var item2 = item as IContextMenuStripItem;
                         if (item2 != null)
@@ -268,7 +281,7 @@ namespace Engine.MenuBuilders
                     {
                         //получаем иконку
                         var image = ApplicationManager.Instance.GetResourceManager().GetIcon(command.GetIconKey(), 16);
-                        var commandItem = new NodeContextMenuStripItem(DevFactory.Instance.GetCommandName(cGuid),
+                        var commandItem = new NodeContextMenuStripItem(LocString.KeyToString(DevFactory.Instance.GetCommandName(cGuid)),
                                                                        command,
                                                                        CommandClick,
                                                                        true,
@@ -380,12 +393,13 @@ namespace Engine.MenuBuilders
                                     if (addcommand != null)
                                     {
                                         addcommand.InfoKey = visualizerKey;
-                                        string name = ApplicationManager.Instance.GetDevicesCollection().GetDeviceDescription(visualizerKey).Name;
+                                        Core.DeviceTypes.DeviceDescription description = GetDeviceDescription(visualizerKey);
+                                        string name = description.Name;
 
                                         var item = new NodeAllDropDownItem(name, command, CommandClick, true, img);
                                         (item as NodeDropDownItem).NumeratorCount = counter.GetCanAddCount(customInfoType, node.Guid);
                                         item.Enabled = DevFactory.Instance.GetCommandEnabled(commandGuids[0], node.Info, GetViewMode());
-                                        item.ToolTipText = ApplicationManager.Instance.GetDevicesCollection().GetDeviceDescription(visualizerKey).Description;
+                                        item.ToolTipText = description.Description;
                                         ((ToolStripDropDownItem)dt).DropDownItems.Add(item);
                                     }
                                 }

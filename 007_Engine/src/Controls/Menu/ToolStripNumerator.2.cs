@@ -26,8 +26,16 @@ namespace Engine.Controls.Menu
                 hostedContrl.Owner = this;
                 // ToolStripControlHost под Mono подписывается только на фокус и клавиши самой панели (какой бы
                 // элемент ему ни передали), щелчок не передает: щелчок по тексту пункта выполняет пункт здесь
+                // (и закрывает его выпадающее меню, которое Mono вместе с родительскими не закрывает)
                 if (Type.GetType("Mono.Runtime") != null)
-                    hostedContrl.MenuItemText.Click += (sender, e) => { if (Enabled) PerformClick(); };
+                    hostedContrl.MenuItemText.Click += (sender, e) =>
+                    {
+                        if (!Enabled)
+                            return;
+                        if (Owner != null)
+                            Owner.Hide();
+                        PerformClick();
+                    };
             }
         }
 
@@ -63,6 +71,19 @@ namespace Engine.Controls.Menu
             }
 
             #endregion
+        }
+
+        /// <summary>
+        /// Поле количества. Mono передает клавиши поля в ProcessCmdKey всех пунктов меню с клавишами быстрого вызова, а те
+        /// приводят окно верхнего уровня поля (выпадающее меню, не Form) к Form: InvalidCastException закрывает программу.
+        /// Клавиши, набранные в поле, сочетаниями меню не обрабатываются.
+        /// </summary>
+        private sealed class CountUpDown : NumericUpDown
+        {
+            protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+            {
+                return false;
+            }
         }
 
         #endregion
