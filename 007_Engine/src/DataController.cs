@@ -1939,6 +1939,14 @@ namespace Engine
                 }
                 return text;
             }
+            // конфигурация, которую записывает программа: <file><version><stype>тип изделия</stype>
+            XmlNodeList stype = doc.GetElementsByTagName("stype");
+            if (modelBuilderNode.Name == "file" && stype.Count == 1)
+            {
+                if (dataModel.GetModelType() != (BuilderTypeEnum)Enum.Parse(typeof(BuilderTypeEnum), stype[0].InnerText))
+                    throw new DifferentSystemTypeException();
+                return text;
+            }
             return null;
         }
         

@@ -95,7 +95,7 @@ namespace Engine.Commands.Export.HtmlExport
                     row[0] = item.CustomAddres;
                     row[1] = item.CustomKey;
                     row[2] = item.CustomName;
-                    row[3] = item.Info is DeviceCustomInfo ? Arrays.ArrayToString(((DeviceCustomInfo)item.Info).Addres.GetNID()) : string.Empty;
+                    row[3] = item.Info is DeviceCustomInfo && ((DeviceCustomInfo)item.Info).Addres != null ? Arrays.ArrayToString(((DeviceCustomInfo)item.Info).Addres.GetNID()) : string.Empty;
                     dt.Rows.Add(row);
                 }
             }

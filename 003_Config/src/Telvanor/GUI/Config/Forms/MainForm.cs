@@ -36,7 +36,7 @@ namespace Telvanor.GUI.Config.Forms
         private StatusStrip statusStrip;
         private ToolStripStatusLabel fileStatusLabel;
         private ToolStripEventsStatus eventsStatus;
-        private ToolStripMenuItem fileMenu, newItem, openItem, saveItem, saveAsItem, exitItem;
+        private ToolStripMenuItem fileMenu, newItem, openItem, saveItem, saveAsItem, exitItem, exportHtmlItem, exportXmlItem, importItem;
         private ToolStripMenuItem viewMenu, statisticsItem, layoutItem, verticalLayoutItem, resetLayoutItem, restoreLayoutItem, saveLayoutItem;
         private ToolStripMenuItem toolsMenu, preferencesItem, programPreferencesItem;
         private ToolStripMenuItem helpMenu, aboutItem;
@@ -80,6 +80,9 @@ namespace Telvanor.GUI.Config.Forms
             openItem.Text = openButton.ToolTipText = LocString.KeyToString("MENU_FILE_OPEN");
             saveItem.Text = saveButton.ToolTipText = LocString.KeyToString("MENU_FILE_SAVE");
             saveAsItem.Text = LocString.KeyToString("MENU_FILE_SAVE_AS");
+            exportHtmlItem.Text = LocString.KeyToString("MENU_FILE_EXPORT_HTML");
+            exportXmlItem.Text = LocString.KeyToString("MENU_FILE_EXPORT_XML");
+            importItem.Text = LocString.KeyToString("MENU_FILE_IMPORT_SEGMENT");
             exitItem.Text = LocString.KeyToString("MENU_FILE_EXIT");
             viewMenu.Text = LocString.KeyToString("MENU_VIEW");
             statisticsItem.Text = LocString.KeyToString("FORM_TITLE_STATISTICS");
@@ -151,6 +154,46 @@ namespace Telvanor.GUI.Config.Forms
                     return;
                 ApplicationManager.Instance.GetDataController().SaveProject(dialog.FileName, ApplicationManager.Instance.ManagmentInfo);
                 SetFileName(dialog.FileName);
+            }
+        }
+
+        /// <summary>Экспорт устройств: HTML (таблица устройств) или XML (и описание ключей "имя_info.html")</summary>
+        private void ExportItem_Click(object sender, EventArgs e)
+        {
+            bool html = sender == exportHtmlItem;
+            using (var dialog = new SaveFileDialog { Filter = html ? "HTML (*.html)|*.html" : "XML (*.xml)|*.xml" })
+            {
+                if (dialog.ShowDialog(this) != DialogResult.OK)
+                    return;
+                try
+                {
+                    (html ? (Core.Commands.BaseCommand)new Engine.Commands.Export.HtmlExport.ExportCommand(dialog.FileName)
+                        : new Engine.Commands.Export.XmlExport.ExportCommand(dialog.FileName)).ProcessCommand(new PairGuids[0], null);
+                }
+                catch (Exception ex)
+                {
+                    Core.MessageBox.Show(ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+            }
+        }
+
+        /// <summary>Импорт сегментов из файла конфигурации в систему текущей конфигурации</summary>
+        private void ImportItem_Click(object sender, EventArgs e)
+        {
+            using (var dialog = new OpenFileDialog { Filter = FileFilter })
+            {
+                if (dialog.ShowDialog(this) != DialogResult.OK)
+                    return;
+                DataController controller = ApplicationManager.Instance.GetDataController();
+                if (controller.GetRootNode(this) == null)
+                    return;
+                bool drop;
+                var segments = controller.ImportSegment(dialog.FileName, ((Core.tree.CustomTreeNode)controller.GetRootNode(this).Nodes[0]).Guid, ApplicationType.Configurator, out drop);
+                if (segments == null)
+                    return;
+                if (drop)
+                    segments.ForEach(segment => segment.DropProgrammedForWholeSegment());
+                controller.RebuildTree(this);
             }
         }
 
@@ -302,8 +345,12 @@ namespace Telvanor.GUI.Config.Forms
             openItem = new ToolStripMenuItem("Open", null, OpenItem_Click, Keys.Control | Keys.O);
             saveItem = new ToolStripMenuItem("Save", null, SaveItem_Click, Keys.Control | Keys.S);
             saveAsItem = new ToolStripMenuItem("Save as", null, SaveAsItem_Click);
+            exportHtmlItem = new ToolStripMenuItem("Export to HTML", null, ExportItem_Click);
+            exportXmlItem = new ToolStripMenuItem("Export to XML", null, ExportItem_Click);
+            importItem = new ToolStripMenuItem("Import segment", null, ImportItem_Click);
             exitItem = new ToolStripMenuItem("Exit", null, (sender, e) => Close());
-            fileMenu = new ToolStripMenuItem("File", null, newItem, openItem, saveItem, saveAsItem, new ToolStripSeparator(), exitItem);
+            fileMenu = new ToolStripMenuItem("File", null, newItem, openItem, saveItem, saveAsItem, new ToolStripSeparator(),
+                exportHtmlItem, exportXmlItem, importItem, new ToolStripSeparator(), exitItem);
 
             statisticsItem = new ToolStripMenuItem("Statistics", null, StatisticsItem_Click);
             layoutItem = new ToolStripMenuItem("Horizontal layout", null, LayoutItem_Click);
