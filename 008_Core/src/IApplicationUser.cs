@@ -28,7 +28,10 @@ namespace Core
         Developer = 0x40,
         Filter = 0x80,
         Repplicator = 0x100,
-        CONTROL_DOCUMENTS = 0x200,
+        /// <summary>
+        /// Работа с документами конфигурации (вкладки общих настроек и языка в настройках конфигуратора) - доступ в конфигуратор
+        /// </summary>
+        CONTROL_DOCUMENTS = Configuration,
         Administrator = Configuration | Managment | Service | ReadOnly | WriteOnly | System,
         /// <summary>
         /// Выбор сегментов для чтения в дереве навигации

@@ -12,7 +12,9 @@ namespace Core
     {
         public static bool IsService(uint pID)
         {
-            return !Environment.UserInteractive;
+            // Mono всегда отвечает UserInteractive == false: там окно показывает поток, которому принадлежит главное окно программы
+            return !Environment.UserInteractive && (Environment.OSVersion.Platform == PlatformID.Win32NT ||
+                Application.OpenForms.Count == 0 || Application.OpenForms[0].InvokeRequired || !Application.OpenForms[0].Visible);
         }
         /// <summary>
         /// Отображает диалоговое окно с указанным текстом.

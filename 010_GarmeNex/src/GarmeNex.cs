@@ -68,7 +68,7 @@ namespace GarmeNex
                 devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.Programm>(Guid.NewGuid(), "@+RROP-LONID451", CommandType.Programm, 1, 10);//@+RROP-LONID451 = Программа
                 devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.Clear>(Guid.NewGuid(), clearDescription, CommandType.Programm, 1, 20);//@+CorePluginsID802 = Очистить
                 devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.SyncTime>(Guid.NewGuid(), "@+BSL240ID1048", CommandType.Programm, 1, 10);
-                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.LoadProgramm>(Guid.NewGuid(), ServerWriteFileDescription, CommandType.FirmWareLoad, 1, 10);
+                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.LoadProgramm>(new System.Guid("{8e2b6f5c-93a4-4c1e-b1b7-5a0d3c6f2e41}"), ServerWriteFileDescription, CommandType.FirmWareLoad, 1, 10);
                 devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.GetProgrammVersion>(Guid.NewGuid(), ServerGetSerialInformation, CommandType.FirmWareLoad, 1, 20);
 
 

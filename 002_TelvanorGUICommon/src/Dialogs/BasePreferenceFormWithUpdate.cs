@@ -35,7 +35,7 @@ namespace Telvanor.GUI.Common.Dialogs
         /// </summary>
         protected void CheckUpdate()
         {
-            piDownLoader = new Downloader("Firmware.url", Localization.LocString.KeyToString("Firmware.date"));
+            piDownLoader = new Downloader(Telvanor.Configuration.Configuration.Instance.GetParameter("Firmware.url"), Localization.LocString.KeyToString("Firmware.date"));
 
             string updateFile = Telvanor.Configuration.Configuration.Instance.GetParameter("Telvanor.GUI.exe.config:UpdateFile");
             bool b = FirmwareCreator.Load(updateFile, out piBundleUpdate, out piStream);

@@ -2,6 +2,10 @@ namespace Engine.Media
 {
 public class FileLoadControl : System.Windows.Forms.UserControl
 {
+public FileLoadControl()
+{
+InitializeComponent();
+}
 private string filter;
 public string Filter
 {

@@ -40,8 +40,8 @@ namespace Engine.Update
 		{
 			if (_zip == null || _decryptStream == null)
 			{
-				_updateAvalable = _firmware.GetInfo();
-				Close();
+				// не в потоке окна: под Mono ответ HTTP приходит через контекст синхронизации окна
+				new Thread(() => { _updateAvalable = _firmware.GetInfo(); Close(); }).Start();
 				return;
 			}
 

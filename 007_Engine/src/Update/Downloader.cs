@@ -68,7 +68,7 @@ using MessageBox = global::Core.MessageBox;
 				
 				XmlDocument xd = new XmlDocument();
 				xd.XmlResolver = null;
-				MemoryStream stream = new MemoryStream(requestState.BufferRead);
+				MemoryStream stream = new MemoryStream(requestState.AllBufferRead, 0, requestState.Offset); // only what arrived
 				xd.Load(stream);
 				XmlNodeList updates=xd.GetElementsByTagName("Product");
 				if (updates.Count!=1)
@@ -164,7 +164,7 @@ using MessageBox = global::Core.MessageBox;
 			SubProducts.Clear();
 			XmlDocument xd = new XmlDocument();
 			xd.XmlResolver = null;
-			MemoryStream stream = new MemoryStream(requestState.AllBufferRead);
+			MemoryStream stream = new MemoryStream(requestState.AllBufferRead, 0, requestState.Offset);
 			xd.Load(stream);
 			XmlNodeList updates=xd.GetElementsByTagName("Product");
 			if (updates.Count!=1)

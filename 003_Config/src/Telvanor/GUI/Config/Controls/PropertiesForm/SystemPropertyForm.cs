@@ -24,6 +24,8 @@ namespace Telvanor.GUI.Config.Controls.PropertiesForm
             dragOverVisitor = new PropertiesFormsDragOverVisitor();
             dragDropVisitor = new PropertiesFormsDragDropVisitor();
             descriptionVisitor = new DescriptionVisitor(GetViewMode(), dataController);
+            // отметка устройства, для прошивки которого в файле прошивок есть более новая версия
+            mainTreeView.NodeControls.Add(new FirmwareUpdateIcon { ParentColumn = NodeIcon.ParentColumn });
         }
 
         public override int GetViewMode()
