@@ -59,9 +59,10 @@ def main():
     with open(os.path.join(root, 'index.xml'), 'w', encoding='utf-8') as f:
         f.write('<?xml version="1.0" encoding="utf-8"?>\n<Updates><Product><Item Name=%s URL="http://%s/%s"/></Product></Updates>\n'
                 % (quoteattr(args.product), host, product_file))
-    print('serving %s (%s, %d bytes, MD5 %s) at http://%s/index.xml' % (root, args.bundle, len(data), md5, host), flush=True)
     handler = functools.partial(http.server.SimpleHTTPRequestHandler, directory=root)
-    http.server.ThreadingHTTPServer((args.bind, args.port), handler).serve_forever()
+    server = http.server.ThreadingHTTPServer((args.bind, args.port), handler)
+    print('serving %s (%s, %d bytes, MD5 %s) at http://%s/index.xml' % (root, args.bundle, len(data), md5, host), flush=True)
+    server.serve_forever()
 
 
 if __name__ == '__main__':

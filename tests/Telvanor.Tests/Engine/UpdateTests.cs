@@ -4,6 +4,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Windows.Forms;
 using Engine.Update;
 using Engine.Utils.Compression;
 using Xunit;
@@ -66,6 +68,46 @@ namespace Telvanor.Tests.Engine
 
             Assert.Equal("Mshs4.hex", description);
             Assert.Equal(downloader.Size, downloader.GetFile().Length);
+        }
+    
+
+        [Fact]
+        public void ABundleWhoseMD5DoesNotMatchIsNotSaved()
+        {
+            var downloader = new Downloader(StartServer(), "Telvanor.Firmware");
+            Assert.True(downloader.GetInfo());
+            // the bundle changes on the server after its description was written
+            string served = Path.Combine(folder, "www", "FIRMS.015");
+            byte[] bundle = File.ReadAllBytes(served);
+            bundle[bundle.Length - 30] ^= 0xff;
+            File.WriteAllBytes(served, bundle);
+            string saved = Path.Combine(folder, "FIRMS.015");
+            // the save dialog's filter is the Configurator's locale string
+            string bin = Path.GetDirectoryName(typeof(UpdateTests).Assembly.Location);
+            File.Copy(Path.Combine(bin, "..", "..", "..", "..", "003_Config", "bin", "Debug", "Content", "Locale", "RU.xml"),
+                Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content", "Locale", "Configurator.xml"), true);
+            global::Localization.LocalizeStringFactory.Instance.ReinitLocalization("Configurator", new global::Localization.LocalizationFileLoader());
+
+            // the user names the file in the save dialog (Mono's dialog form keeps its dialog as "owner")
+            var answer = new Timer { Interval = 200 };
+            answer.Tick += (sender, e) =>
+            {
+                foreach (Form form in Application.OpenForms)
+                {
+                    var dialog = form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form) as FileDialog;
+                    if (dialog == null)
+                        continue;
+                    answer.Stop();
+                    ((Control)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Text = saved;
+                    ((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).PerformClick();
+                    return;
+                }
+            };
+            answer.Start();
+
+            Assert.False(downloader.DownloadFile());
+            answer.Dispose();
+            Assert.False(File.Exists(saved));
         }
     }
 }
