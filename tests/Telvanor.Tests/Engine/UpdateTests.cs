@@ -28,7 +28,7 @@ namespace Telvanor.Tests.Engine
             Directory.Delete(folder, true);
         }
 
-        /// <summary>Starts the stand-in and returns the index URL, as the setting "Firmware.url" holds it</summary>
+        /// <summary>Starts the stand-in and returns the index URL (what the setting "Firmware.url" holds)</summary>
         private string StartServer()
         {
             Directory.CreateDirectory(Path.Combine(folder, "www"));
@@ -48,7 +48,7 @@ namespace Telvanor.Tests.Engine
         [Fact]
         public void TheCheckFindsTheNewerFirmwareTheServerHolds()
         {
-            Telvanor.Configuration.Configuration.Instance.SetParameter("Firmware.url", StartServer());
+            string url = StartServer();
             string local = Path.Combine(folder, "FIRMS.015");
             using (var zip = new ZipArchive(File.Create(local), ZipArchiveMode.Create))
             {
@@ -60,7 +60,7 @@ namespace Telvanor.Tests.Engine
             ZipStorer bundle;
             Stream stream;
             Assert.True(FirmwareCreator.Load(local, out bundle, out stream));
-            var downloader = new Downloader(Telvanor.Configuration.Configuration.Instance.GetParameter("Firmware.url"), "Telvanor.Firmware");
+            var downloader = new Downloader(url, "Telvanor.Firmware");
 
             string description;
             Assert.True(FirmwareCreator.CheckUpdate(bundle, ref downloader, out description));
