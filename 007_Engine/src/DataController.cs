@@ -1787,6 +1787,9 @@ namespace Engine
                             else
                             {
                                 ((CustomTreeNode)segment).ParentGuid = systemGuid;
+                                // модель подвешивает узел к его ParentNode: сегмент уходит из дерева файла в систему
+                                ((TreeNode)segment).Remove();
+                                ((CustomTreeNode)segment).ParentNode = node;
                                 ((CustomTreeNode)segment).Info.Number = number;
                             
                                 ((CustomTreeNode)segment).ReInitWeights();

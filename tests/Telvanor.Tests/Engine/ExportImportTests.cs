@@ -87,7 +87,7 @@ namespace Telvanor.Tests.Engine
             Assert.NotNull(controller.ImportSegment(file, system, ApplicationType.Configurator, out drop));
             login.Dispose();
 
-            Assert.Equal(2, controller.GetSegments(this, Guid.Empty).Count);
+            Assert.Equal(2, controller.GetNode(this, system).Nodes.OfType<SegmentTreeNode>().Count());
         }
     }
 }
