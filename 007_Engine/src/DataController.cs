@@ -1787,6 +1787,9 @@ namespace Engine
                             else
                             {
                                 ((CustomTreeNode)segment).ParentGuid = systemGuid;
+                                // модель подвешивает узел к его ParentNode: сегмент уходит из дерева файла в систему
+                                ((TreeNode)segment).Remove();
+                                ((CustomTreeNode)segment).ParentNode = node;
                                 ((CustomTreeNode)segment).Info.Number = number;
                             
                                 ((CustomTreeNode)segment).ReInitWeights();
@@ -1937,6 +1940,14 @@ namespace Engine
                         throw new DifferentSystemTypeException();
                     return text;
                 }
+                return text;
+            }
+            // конфигурация, которую записывает программа: <file><version><stype>тип изделия</stype>
+            XmlNodeList stype = doc.GetElementsByTagName("stype");
+            if (modelBuilderNode.Name == "file" && stype.Count == 1)
+            {
+                if (dataModel.GetModelType() != (BuilderTypeEnum)Enum.Parse(typeof(BuilderTypeEnum), stype[0].InnerText))
+                    throw new DifferentSystemTypeException();
                 return text;
             }
             return null;
