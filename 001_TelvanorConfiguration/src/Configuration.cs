@@ -80,7 +80,7 @@ namespace Telvanor.Configuration
 			string username = CurrentUser.GetUserName();
 			username = XmlConvert.EncodeName(username);
 			if (string.IsNullOrEmpty(username))
-				username = string.Format("UserId {0}", CurrentUser);
+				username = XmlConvert.EncodeName(string.Format("UserId {0}", CurrentUser.GetUserID()));
 
 			XmlNode userNode = doc.CreateNode(XmlNodeType.Element, username, string.Empty);
 			XmlNode modules = doc.CreateNode(XmlNodeType.Element, "Modules", string.Empty);
@@ -226,7 +226,7 @@ namespace Telvanor.Configuration
 				string username = CurrentUser.GetUserName();
 				username = XmlConvert.EncodeName(username);
 				if (string.IsNullOrEmpty(username))
-					username = string.Format("UserId {0}", CurrentUser.GetUserID());
+					username = XmlConvert.EncodeName(string.Format("UserId {0}", CurrentUser.GetUserID()));
 
 				XmlNode userNode = (xmlConfiguration.GetElementsByTagName(username))[0];
 

@@ -39,6 +39,14 @@ namespace Telvanor.GUI.Config
             ApplicationManager.Instance.Dispose();
         }
 
+        /// <summary>Язык, выбранный в настройках текущего пользователя</summary>
+        internal static void SetLanguage()
+        {
+            string language = Telvanor.Configuration.Configuration.Instance.GetParameter("Language");
+            if (!string.IsNullOrEmpty(language))
+                LocalizeStringFactory.Instance.SetCurrentLocale(Path.GetFileNameWithoutExtension(language));
+        }
+
         /// <summary>Создаёт и связывает менеджеры приложения в порядке, который им нужен</summary>
         internal static void Start()
         {
@@ -46,9 +54,7 @@ namespace Telvanor.GUI.Config
                 new ApplicationUser(1, Environment.UserName, new byte[0], UserRights.Administrator);
 
             LocalizeStringFactory.Instance.ReinitLocalization(DefaultLocale, new LocalizationFileLoader());
-            string language = Telvanor.Configuration.Configuration.Instance.GetParameter("Language");
-            if (!string.IsNullOrEmpty(language))
-                LocalizeStringFactory.Instance.SetCurrentLocale(Path.GetFileNameWithoutExtension(language));
+            SetLanguage();
 
             ApplicationManager manager = ApplicationManager.Instance;
             manager.PresentSelf(ApplicationType.Configurator);

@@ -70,6 +70,14 @@ namespace Telvanor.GUI.Config.Forms
             RefreshStateMenuLayouts();
             Localize();
             LocalizeStringFactory.Instance.LocalizationChanged += (sender, e) => Localize();
+            // новая или открытая конфигурация входит своим пользователем: окно и язык - по его настройкам
+            Telvanor.Configuration.Configuration.Instance.ChangeUser += (sender, e) =>
+            {
+                Program.SetLanguage();
+                RefreshGripStyle();
+                RefreshButtonsImages();
+                RefreshStateMenuLayouts();
+            };
         }
 
         private void Localize()

@@ -239,7 +239,7 @@ namespace Telvanor.GUI.Config.Forms.PreferenceForms
             this.showProcessModelMenuCheckBox.Checked = Telvanor.Configuration.Configuration.Instance.GetBoolParameter("StateMenuStripView", false);
 
             // Показывать меню управления для состояний
-            this.showStateMenuCheckBox.Checked = Telvanor.Configuration.Configuration.Instance.GetBoolParameter("StateMenuStripShow", false);
+            this.showStateMenuCheckBox.Checked = Telvanor.Configuration.Configuration.Instance.GetBoolParameter("StateMenuStripShow", true);
 
             // Используется XML-конфигурирование DockPanel Suite
             this.xmlConfigurationCheckBox.Checked = Telvanor.Configuration.Configuration.Instance.GetBoolParameter("UseXmlConfig", true);

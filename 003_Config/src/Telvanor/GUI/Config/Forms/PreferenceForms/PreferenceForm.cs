@@ -134,7 +134,7 @@ namespace Telvanor.GUI.Config.Forms.PreferenceForms
             cLangComboBox.Items.Clear();
             locales.Clear();
 
-            string path = Telvanor.Configuration.Configuration.Instance.GetParameter("LocaleFile");
+            string path = Telvanor.Configuration.Configuration.Instance.GetParameter("Language");
             var dir = new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content", "Locale"));
 
             if (!dir.Exists)
@@ -207,7 +207,7 @@ namespace Telvanor.GUI.Config.Forms.PreferenceForms
             Telvanor.Configuration.Configuration.Instance.SaveToFile();
 
             // Вот это надо запихнуть сюда потому что идет запись файла конфигурации
-            LocalizeStringFactory.Instance.SetCurrentLocale(Path.GetFileNameWithoutExtension(Telvanor.Configuration.Configuration.Instance.GetParameter("LocaleFile")));
+            LocalizeStringFactory.Instance.SetCurrentLocale(Path.GetFileNameWithoutExtension(Telvanor.Configuration.Configuration.Instance.GetParameter("Language")));
             FormManager.Instance.ReinitLocalization();
         }
 
@@ -276,7 +276,7 @@ namespace Telvanor.GUI.Config.Forms.PreferenceForms
 
         private void cLangComboBox_SelectionChangeCommitted(object sender, EventArgs e)
         {
-            Telvanor.Configuration.Configuration.Instance.SetUserParameter("LocaleFile", locales[cLangComboBox.SelectedIndex]);
+            Telvanor.Configuration.Configuration.Instance.SetUserParameter("Language", locales[cLangComboBox.SelectedIndex]);
         }
 
         private void cCheckLibPcapCheckBox_CheckedChanged(object sender, EventArgs e)
