@@ -52,7 +52,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment.DragDrop
                 for (CustomTreeNode node = target; node != null; node = node.ParentNode)
                 {
                     if (node.Guid == dragged.Guid)
-                        throw new TreeEntityCycleException(string.Format("{0} cannot be dropped on itself or on its child {1}",
+                        throw new TreeEntityCycleException(string.Format(Localization.LocString.KeyToString("TREE_ENTITY_CYCLE"),
                                                                          TextDecorator.Run(dragged), TextDecorator.Run(target)));
                 }
             }
