@@ -281,7 +281,7 @@ namespace Telvanor.GUI.Config.Forms
 
         public override void LoadConfiguration(XmlNode xmlConfiguration)
         {
-            var node = xmlConfiguration as XmlElement;
+            var node = xmlConfiguration is XmlDocument ? ((XmlDocument)xmlConfiguration).DocumentElement : xmlConfiguration as XmlElement;
             if (node == null)
                 return;
             string[] parts = node.GetAttribute("Bounds").Split(',');
@@ -298,7 +298,10 @@ namespace Telvanor.GUI.Config.Forms
 
         public override void SaveMainForm()
         {
-            Telvanor.Configuration.Configuration.Instance.Save(SettingsID, SaveConfiguration(new XmlDocument()));
+            // документом: настройки хранят его целиком (у узла сохранилось бы только содержимое, без атрибутов окна)
+            var document = new XmlDocument();
+            SaveConfiguration(document);
+            Telvanor.Configuration.Configuration.Instance.Save(SettingsID, document);
         }
 
         /// <summary>Подписи кнопок панели инструментов - по настройке "ShowMenuText"</summary>
