@@ -54,6 +54,13 @@ namespace Telvanor.Tests.S1Adapter
             return new Line(null, "socat", "pty,raw,echo=0,link={0} pty,raw,echo=0,link={1}");
         }
 
+        /// <summary>A line typed on the stand-in's standard input (as `alarm 1`).</summary>
+        public void Type(string line)
+        {
+            process.StandardInput.WriteLine(line);
+            process.StandardInput.Flush();
+        }
+
         public void Dispose()
         {
             kill(process.Id, 15);
