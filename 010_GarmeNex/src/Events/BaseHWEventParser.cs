@@ -35,13 +35,13 @@ namespace GarmeNex.Events
 			}
 
 			short eType = data[4];
+			result.EventType = eType;
 			
 			if (eType == 255)
 			{
 				return result;
 			}
 
-			result.EventType = eType;
 
 			var converter = new DateTimeConverter(data, DTConverterType.FromEvent);
 

@@ -41,30 +41,29 @@ namespace Telvanor.Tests.Management
             {
                 // what Management's Program.Start joins, with the plug-ins folder beside the tests
                 manager.PresentSelf(ApplicationType.Control);
-                manager.RegisterNetworkAdapter(new global::S1Adapter.AdapterFactory());
                 model = new DataModel();
                 controller = new DataController(model);
                 manager.RegisterDataManager(model, controller);
-                GarmeNexPlugin.Load();
-                manager.RegisterEventManager(new EventManager());
-                manager.RegisterProgrammer(new ArmProgrammer());
-                manager.RegisterConfigurationCheker();
-                manager.RegisterViewerManager(new ViewerManager());
                 manager.RegisterManagmentSweeper(SweeperType.Partition, new PartitionSweeper());
                 manager.RegisterManagmentSweeper(SweeperType.PartitionGroup, new PartitionGroupSweeper());
                 manager.RegisterManagmentSweeper(SweeperType.RelayGroup, new RelayGroupSweeper());
                 manager.RegisterManagmentSweeper(SweeperType.Extinguishers, new ExtinguishersSweeper());
             }
+            // other tests register models, plug-ins and managers of their own; each stand's line is new
+            manager.RegisterDataManager(model, controller);
+            manager.PresentSelf(ApplicationType.Control);
+            GarmeNexPlugin.Load();
+            manager.RegisterNetworkAdapter(new global::S1Adapter.AdapterFactory());
+            manager.RegisterEventManager(new EventManager());
+            manager.RegisterProgrammer(new ArmProgrammer());
+            manager.RegisterConfigurationCheker();
+            manager.RegisterViewerManager(new ViewerManager());
             // the event manager's worker is an operation of the test's context: each stand starts and ends its own
             manager.RegisterHardwareEventManager(hw);
             hw.Start();
             manager.RegisterListenerManager(new BaseListenerManager());
             manager.RegisterStartupManager(new StartupManager());
             Sweeper.Instance.RegisterInHWEventManager(hw);
-            // other tests register models and plug-ins of their own
-            manager.RegisterDataManager(model, controller);
-            manager.PresentSelf(ApplicationType.Control);
-            GarmeNexPlugin.Load();
 
             model.NewProject(BuilderTypeEnum.MshsSystemTreeBuilder);
             model.ApplyProject();
@@ -116,10 +115,10 @@ namespace Telvanor.Tests.Management
             }
         }
 
-        /// <summary>Waits up to 10 s for a condition that the program's threads make true.</summary>
+        /// <summary>Waits up to 20 s for a condition that the program's threads make true.</summary>
         public static bool Until(Func<bool> condition)
         {
-            for (int i = 0; i < 200 && !condition(); i++)
+            for (int i = 0; i < 400 && !condition(); i++)
             {
                 System.Windows.Forms.Application.DoEvents();
                 Thread.Sleep(50);

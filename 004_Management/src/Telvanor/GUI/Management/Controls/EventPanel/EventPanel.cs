@@ -134,6 +134,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             timer.Tick += OnTimerTick;
             timer.Interval = 1000;
             timer.Start();
+            Disposed += (s, e) => timer.Dispose();
         }
 
         protected virtual bool GetNeedChangePosition()
@@ -237,7 +238,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
         {
             var filterStatus = DataGridViewAutoFilterColumnHeaderCell.GetFilterStatus(dataGridViewEvents);
 
-            if (DataGridViewAutoFilterColumnHeaderCell.IsFiltered(dataGridViewEvents))
+            if (!DataGridViewAutoFilterColumnHeaderCell.IsFiltered(dataGridViewEvents))
             {
                 lblFilterIndicator.Visible = false;
                 lblFilterStatus.Visible = false;
