@@ -94,8 +94,6 @@ namespace Engine
             byte[] password = new byte[0];
             if (userNode != null && userNode.UserInfo != null)
             {
-                if (userNode.SegmentGuid != ksNode.SegmentGuid)
-                    throw new IncorrectUserException(string.Format(LocString.KeyToString("ManagmentThread.UserOfOtherSegment"), userNode.Text, ksNode.Text));
                 userNumber = userNode.Info.Number;
                 int length = 0;
                 byte[] userPassword = userNode.UserInfo.Password ?? new byte[0];

@@ -67,7 +67,7 @@ namespace GarmeNex.Partition
                     continue;
                 var attributes = (DescriptionAttribute[])typeof(ManagmentItemEvent).GetField(itemEvent.ToString())
                     .GetCustomAttributes(typeof(DescriptionAttribute), false);
-                toolTips.Add(new Core.Controls.ToolTip { Text = attributes.Length > 0 ? attributes[0].Description : itemEvent.ToString() });
+                toolTips.Add(new Core.Controls.ToolTip { ImageKey = itemEvent.ToString(), Text = attributes.Length > 0 ? attributes[0].Description : itemEvent.ToString() });
             }
             ToolTip = toolTips;
             return toolTips;

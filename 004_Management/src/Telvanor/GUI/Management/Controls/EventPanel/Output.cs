@@ -18,12 +18,16 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
 
         #endregion
 
+        private readonly Stream document;
+
         public Output(Stream InputStream)
         {
             this.InitializeComponent();
             Text = DateTime.Now.ToString(LocString.KeyToString(@"ControlMessages.Output.Content"));
             InputStream.Position = 0;
             webBrowser.DocumentStream = InputStream;
+            // без движка браузера (Mono) DocumentStream не возвращается: сохраняется сам документ
+            document = InputStream;
         }
 
         #region Methods
@@ -58,9 +62,11 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
                 {
                     using (FileStream Stream = new FileStream(dlg.FileName, FileMode.Create, FileAccess.Write))
                     {
-                        using (BinaryReader Reader = new BinaryReader(webBrowser.DocumentStream))
+                        Stream source = webBrowser.DocumentStream ?? document;
+                        source.Position = 0;
+                        using (BinaryReader Reader = new BinaryReader(source))
                         {
-                            byte[] Source = new byte[webBrowser.DocumentStream.Length];
+                            byte[] Source = new byte[source.Length];
                             Reader.Read(Source, 0, Source.Length);
                             using (BinaryWriter Writer = new BinaryWriter(Stream))
                             {
