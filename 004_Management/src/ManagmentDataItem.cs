@@ -43,7 +43,7 @@ internal sealed partial class ManagmentDataItem: IComparable, IDataPanelObject
     public DataToolTip GetToolTip()
     {
         DataToolTip dataToolTip = new DataToolTip();
-        this.m_Managment.ProcessToolTip();
+        this.m_Managment.ToolTip = this.m_Managment.ProcessToolTip();
         dataToolTip.Caption = GetToolTipCaption(this.m_Managment.Caption, this.m_Managment.Description);
         if (this.IsGroup && this.m_Managment.Info.Owner.Segment != null)
             dataToolTip.Caption = string.Format("{0} {1}", TextDecorator.Run(m_Managment.Info.Owner.Segment), dataToolTip.Caption);

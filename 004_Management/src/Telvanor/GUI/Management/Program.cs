@@ -61,6 +61,8 @@ namespace Telvanor.GUI.Management
 
             var model = new DataModel();
             manager.RegisterDataManager(model, new DataController(model));
+            // узлы карточки раздела (режим 2) описываются, как узлы дерева навигации (режим 6)
+            new Engine.Controls.Common.CommonDescriptionVisitor(2, manager.GetDataController());
 
             string plugins = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "plugins");
             manager.GetResourceManager().AddIcons(

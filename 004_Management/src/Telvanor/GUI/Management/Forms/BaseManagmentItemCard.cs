@@ -176,7 +176,8 @@ namespace Telvanor.GUI.Management.Forms
             {
                 if (dataModel.GetModelType() == Core.tree.TreeBuilders.BuilderTypeEnum.Shs870)
                     return typeof(Common.Visitors.Partitions.BshsSystem.DetailVisitor);
-                else if (dataModel.GetModelType() == Core.tree.TreeBuilders.BuilderTypeEnum.Shn895)
+                else if (dataModel.GetModelType() == Core.tree.TreeBuilders.BuilderTypeEnum.Shn895
+                    || dataModel.GetModelType() == Core.tree.TreeBuilders.BuilderTypeEnum.MshsSystemTreeBuilder)
                     return typeof(Common.Visitors.Partitions.MshsSystem.DetailVisitor);
                 else
                     return typeof(Common.Visitors.Partitions.DetailVisitor);
