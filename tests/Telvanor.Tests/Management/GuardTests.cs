@@ -33,20 +33,43 @@ namespace Telvanor.Tests.Management
                 IAdapter adapter = ApplicationManager.Instance.GetAdapter(segment.Guid);
                 BaseManagment tile = ApplicationManager.Instance.GetManagmentSweeper(SweeperType.Partition).GetItem(segment.Guid, 2);
 
-                Assert.True(Send(mshs4, adapter, partition, ManagmentCommandType.SetOnGuard));
+                Assert.True(Send(mshs4, adapter, partition.Guid, 32, (byte)ManagmentCommandType.SetOnGuard, 2));
                 Assert.Equal(2, adapter.ReadRAM(mshs4.GetDeviceInfo().Addres, 1, 0xE7).Data[0] & 2);
                 Assert.True(Stand.Until(() => (tile.ManagmentItemEvent & ManagmentItemEvent.DelaysGuardOn) != 0));
 
-                Assert.True(Send(mshs4, adapter, partition, ManagmentCommandType.GuardOff));
+                Assert.True(Send(mshs4, adapter, partition.Guid, 32, (byte)ManagmentCommandType.GuardOff, 2));
                 Assert.Equal(0, adapter.ReadRAM(mshs4.GetDeviceInfo().Addres, 1, 0xE7).Data[0] & 2);
                 Assert.True(Stand.Until(() => (tile.ManagmentItemEvent & ManagmentItemEvent.DelaysGuardOn) == 0));
             }
         }
 
-        private static bool Send(DeviceTreeNode mshs4, IAdapter adapter, CustomTreeNode partition, ManagmentCommandType type)
+        /// <summary>
+        /// Job 25: relay on for the first relay group and all off, sent as the relay groups' tiles
+        /// send them, switch the device's relays.
+        /// </summary>
+        [Fact]
+        public void RelayOnAndAllOffSwitchTheDevicesRelays()
+        {
+            using (var stand = new Stand())
+            using (var form = new MainForm())
+            {
+                stand.Open(form);
+                var segment = (SegmentTreeNode)ApplicationManager.Instance.GetDataController().GetSegments(this, Guid.Empty).Single();
+                DeviceTreeNode mshs4 = segment.GetSegmentController();
+                IAdapter adapter = ApplicationManager.Instance.GetAdapter(segment.Guid);
+                Guid group = ApplicationManager.Instance.GetManagmentSweeper(SweeperType.RelayGroup).GetItem(segment.Guid, 1).NodeId;
+
+                Assert.True(Send(mshs4, adapter, group, 35, 1, 1));
+                Assert.Equal(1, adapter.ReadRAM(mshs4.GetDeviceInfo().Addres, 1, 0x1B).Data[0]);
+                Assert.True(Send(mshs4, adapter, group, 35, 2, 1));
+                Assert.Equal(0, adapter.ReadRAM(mshs4.GetDeviceInfo().Addres, 1, 0x1B).Data[0]);
+            }
+        }
+
+        private static bool Send(DeviceTreeNode mshs4, IAdapter adapter, Guid node, int command, byte type, int size)
         {
             Guid user = Telvanor.Configuration.Configuration.Instance.CurrentUser.GetUserGuid();
-            var properties = new ManagmentCommandProperties(32, (byte)type, false, new[] { new PairGuids(partition.Guid) }, user, 2);
+            var properties = new ManagmentCommandProperties(command, type, false, new[] { new PairGuids(node) }, user, size);
             var thread = new ManagmentThread(mshs4, adapter, properties, (a, b, c, d) => { }, () => { });
             thread.ThreadProc();
             return thread.Result;
