@@ -120,6 +120,9 @@ namespace Telvanor.GUI.Management.Forms
 
             var segments = manager.GetDataController().GetSegments(this, Guid.Empty).Select(s => s.Guid).ToList();
             manager.GetEventStartupManager().Start(segments);
+            // счётчик трафика в строке состояния (её окно показано) показывает первый опрашиваемый сегмент
+            if (IsHandleCreated)
+                Engine.Managment.ItemSelector.Instance.OnTrafficSegmentSelected(this, segments, false);
             RefreshActionsStatus();
         }
 
