@@ -118,7 +118,7 @@ namespace Engine
                 ((LonDevice)this.currentInfo).IsNeedSetAddress = false;
 
                 dataMaps = this.currentInfo.Programmer.GetReadDataMaps(this.currNode, true);
-                if (!this.ReadDataMaps(this.currentInfo, dataMaps, this.adapterNode.Guid == this.currNode.Guid))
+                if (!this.ReadDataMaps(this.currentInfo, dataMaps, this.adapterNode != null && this.adapterNode.Guid == this.currNode.Guid))
                 {
                     throw new Exception();
                 }

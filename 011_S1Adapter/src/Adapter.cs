@@ -159,7 +159,8 @@ namespace S1Adapter {
 
         public IAddres GetAdapterNid()
         {
-            throw new NotImplementedException();
+            // у интерфейса S1 нет Neuron ID: его собственный адрес
+            return GetAddress();
         }
 
         public IAddres GetAddress()

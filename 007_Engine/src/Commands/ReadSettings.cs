@@ -7,6 +7,11 @@ namespace Engine.Commands
 {
     public class ReadSettings : BaseProgrammCommand
     {
+        public ReadSettings(string key)
+            : base(key)
+        {
+        }
+
         public override string GetIconKey()
         {            
             return "ICO_READ_SETTINGS";

@@ -21,6 +21,11 @@ namespace Engine.Commands
     /// </summary>
     public class SynchronizeSegment : BaseProgrammCommand
     {
+        public SynchronizeSegment(string key)
+            : base(key)
+        {
+        }
+
         /// <summary>
         /// получить ключ строки иконки на кнопке
         /// </summary>

@@ -76,8 +76,8 @@ namespace Engine.Dialogs
             }
             else
             {
-                cbxType.SelectedIndex = 2;
-                dataMapType = DataMapType.PldSlot2;
+                cbxType.SelectedIndex = 0;
+                dataMapType = DataMapType.IntROM;
             }
             
             btStop.Visible = false;
@@ -255,16 +255,16 @@ namespace Engine.Dialogs
                 switch (cbxType.SelectedIndex)
                 {
                     case 0:
-                        dataMapType = DataMapType.PldSlot0;
+                        dataMapType = DataMapType.IntROM;
                         break;
                     case 1:
-                        dataMapType = DataMapType.PldSlot1;
+                        dataMapType = DataMapType.ExtROM;
                         break;
                     case 2:
-                        dataMapType = DataMapType.PldSlot2;
+                        dataMapType = DataMapType.IntRAM;
                         break;
                     case 3:
-                        dataMapType = DataMapType.PldSlot3;
+                        dataMapType = DataMapType.ExtRAM;
                         break;
                     default:
                         return;
@@ -556,10 +556,10 @@ namespace Engine.Dialogs
             // 
             this.cbxType.FormattingEnabled = true;
             this.cbxType.Items.AddRange(new object[] {
-            "Slot 0",
-            "Slot 1",
-            "Slot 2",
-            "Slot 3"});
+            "ROM",
+            "Ext ROM",
+            "RAM",
+            "Ext RAM"});
             this.cbxType.Location = new System.Drawing.Point(104, 19);
             this.cbxType.Name = "cbxType";
             this.cbxType.Size = new System.Drawing.Size(264, 21);

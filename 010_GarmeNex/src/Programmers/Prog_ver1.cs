@@ -905,7 +905,7 @@ namespace GarmeNex.Programmers
                     var user = insp1.Current as Bshes8HWUserTreeNode;
                     if (user != null)
                     {
-                        if (user.UserInfo.Password.Aggregate(false, (current, elem) => (current || elem != 0)))
+                        if (user.UserInfo.Password != null && user.UserInfo.Password.Aggregate(false, (current, elem) => (current || elem != 0)))
                         {
                             user.Programmed();
                         }

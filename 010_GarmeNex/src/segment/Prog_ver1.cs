@@ -49,7 +49,10 @@ namespace GarmeNex.segment
             // приборы, которых в сегменте нет (МШС4 создается со своими шлейфами, разделами и реле)
             foreach (var device in prog.GetDevices(segmentNode.Guid, partitions, new Dictionary<int, CustomTreeNode>()))
             {
-                if (device != null && !segmentNode.Nodes.OfType<DeviceTreeNode>().Any(n => n.Info.GetType() == device.GetType() && n.Info.Number == device.Number))
+                var found = device == null ? null : segmentNode.Nodes.OfType<DeviceTreeNode>().FirstOrDefault(n => n.Info.GetType() == device.GetType() && n.Info.Number == device.Number);
+                if (found != null)
+                    Keep(found);
+                else if (device != null)
                     dc.AddNode(this, segmentNode.Guid, device.Name, device);
             }
             var relays = ksNode.Nodes.OfType<RelayOutputNode>()
@@ -58,6 +61,8 @@ namespace GarmeNex.segment
             {
                 if (FindGroup(group.Number) == null)
                     dc.AddNode(this, segmentNode.Guid, group.Name, group);
+                else
+                    FindGroup(group.Number).NeedToSync = false;
             }
             AddUsers(prog);
             return true;
@@ -136,10 +141,22 @@ namespace GarmeNex.segment
             foreach (var user in prog.GetUsers().OfType<HWUser>())
             {
                 var group = FindGroup(user.GroupNumber);
-                if (group == null || group.Nodes.OfType<HWUserTreeNode>().Any(u => u.Info.Number == user.Number))
-                    continue;
-                dc.AddNode(this, group.Guid, user.Name, user);
+                var found = group == null ? null : group.Nodes.OfType<HWUserTreeNode>().FirstOrDefault(u => u.Info.Number == user.Number);
+                if (found != null)
+                    found.NeedToSync = false;
+                else if (group != null)
+                    dc.AddNode(this, group.Guid, user.Name, user);
             }
+        }
+
+        /// <summary>
+        /// Узел есть в приборе: синхронизация сегмента не удаляет ни его, ни его ветви
+        /// </summary>
+        private static void Keep(CustomTreeNode node)
+        {
+            var walk = new TreeInspector(node);
+            while (walk.GetNext())
+                walk.Current.NeedToSync = false;
         }
     }
 }

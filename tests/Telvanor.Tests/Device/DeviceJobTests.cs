@@ -125,6 +125,26 @@ namespace Telvanor.Tests.Device
         }
 
         [Fact]
+        public void SynchronizingTheSegmentBringsBackWhatTheDeviceHolds()
+        {
+            using (var stand = new Stand())
+            {
+                stand.Controller.DeleteNode(stand, Devices(stand.Segment).Single(n => n != stand.Mshs4).Guid);
+                Assert.True(stand.Run(ConfigLoader(stand)), string.Join("\n", stand.Messages));
+                List<string> programmed = Items(stand.Segment);
+                CustomTreeNode trail = stand.Mshs4.Nodes.Cast<CustomTreeNode>().First(n => n.Info.GetType().FullName == "GarmeNex.Trail.Info");
+                Set(trail, "TrailType", (byte)1);
+                Assert.NotEqual(programmed, Items(stand.Segment));
+
+                // as SynchronizeSegment runs it: inside the data controller's transaction
+                stand.Controller.StartTransaction(stand, TransactionType.Import);
+                Assert.True(stand.Run(new SegmentConfigSynchronizer(stand.Segment, stand.Adapter, null, stand.Progress, false)), string.Join("\n", stand.Messages));
+                stand.Controller.CommitTransaction(stand);
+                Assert.Equal(programmed, Items(stand.Segment));
+            }
+        }
+
+        [Fact]
         public void ClearingWritesTheProgrammersClearMaps()
         {
             using (var stand = new Stand())
