@@ -72,7 +72,7 @@ namespace GarmeNex
                 devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.GetProgrammVersion>(Guid.NewGuid(), ServerGetSerialInformation, CommandType.FirmWareLoad, 1, 20);
                 devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.ReadMemory>(Guid.NewGuid(), "MENU_READ_MEMORY", CommandType.Programm, 1, 30);
                 devFactory.RegisterCustomCommand<Info, Engine.Commands.ReadSettings>(Guid.NewGuid(), "MENU_READ_SETTINGS", CommandType.Programm, 1, 30);
-                devFactory.RegisterCustomCommand<segment.CustomInfo, Engine.Commands.SynchronizeSegment>(Guid.NewGuid(), "MENU_SYNCHRONIZE_SEGMENT", CommandType.Programm, 1, 10);
+                devFactory.RegisterCustomCommand<segment.CustomInfo, Engine.Commands.SynchronizeSegment>(Guid.NewGuid(), "MENU_SYNCHRONIZE_SEGMENT", CommandType.Programm, new List<int> { 1, 101 });
 
 
 
