@@ -70,6 +70,9 @@ namespace GarmeNex
                 devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.SyncTime>(Guid.NewGuid(), "@+BSL240ID1048", CommandType.Programm, 1, 10);
                 devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.LoadProgramm>(new System.Guid("{8e2b6f5c-93a4-4c1e-b1b7-5a0d3c6f2e41}"), ServerWriteFileDescription, CommandType.FirmWareLoad, 1, 10);
                 devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.GetProgrammVersion>(Guid.NewGuid(), ServerGetSerialInformation, CommandType.FirmWareLoad, 1, 20);
+                devFactory.RegisterCustomCommand<Info, global::GarmeNex.Commands.ReadMemory>(Guid.NewGuid(), "MENU_READ_MEMORY", CommandType.Programm, 1, 30);
+                devFactory.RegisterCustomCommand<Info, Engine.Commands.ReadSettings>(Guid.NewGuid(), "MENU_READ_SETTINGS", CommandType.Programm, 1, 30);
+                devFactory.RegisterCustomCommand<segment.CustomInfo, Engine.Commands.SynchronizeSegment>(Guid.NewGuid(), "MENU_SYNCHRONIZE_SEGMENT", CommandType.Programm, new List<int> { 1, 101 });
 
 
 
