@@ -51,6 +51,7 @@ namespace Telvanor.Tests.Management
             }
             // other tests register models, plug-ins and managers of their own; each stand's line is new
             manager.RegisterDataManager(model, controller);
+            new global::Engine.Controls.Common.CommonDescriptionVisitor(2, controller);
             manager.PresentSelf(ApplicationType.Control);
             GarmeNexPlugin.Load();
             manager.RegisterNetworkAdapter(new global::S1Adapter.AdapterFactory());

@@ -235,14 +235,14 @@ namespace Telvanor.GUI.Management.Controls.TreeStates
 			// 
 			// nodeStateIcon
 			// 
-			this.nodeStateIcon.DataPropertyName = "StateIcon";
+			this.nodeStateIcon.DataPropertyName = "ManagmentImage";
 			this.nodeStateIcon.LeftMargin = 1;
 			this.nodeStateIcon.ParentColumn = this.titleColumn;
 			this.nodeStateIcon.ScaleMode = Aga.Controls.Tree.ImageScaleMode.Clip;
 			// 
 			// titleTextBox
 			// 
-			this.titleTextBox.DataPropertyName = "Title";
+			this.titleTextBox.DataPropertyName = "Text";
 			this.titleTextBox.IncrementalSearchEnabled = true;
 			this.titleTextBox.LeftMargin = 3;
 			this.titleTextBox.ParentColumn = this.titleColumn;
@@ -250,7 +250,7 @@ namespace Telvanor.GUI.Management.Controls.TreeStates
 			// 
 			// valueTextBox
 			// 
-			this.valueTextBox.DataPropertyName = "Value";
+			this.valueTextBox.DataPropertyName = "ManagmentStatus";
 			this.valueTextBox.IncrementalSearchEnabled = true;
 			this.valueTextBox.LeftMargin = 3;
 			this.valueTextBox.ParentColumn = this.valueColumn;

@@ -89,14 +89,14 @@ namespace Telvanor.GUI.Management.Forms.NavigationTree
 			this.Tree.NodeControls.Insert(0, nodeCheckBox);
 			this.nodeIcon1 = new NodeIcon()
 			{
-				DataPropertyName = "Icon",
+				DataPropertyName = "Image",
 				IncrementalSearchEnabled = true,
 				LeftMargin = 3
 			};
 			this.Tree.NodeControls.Add(this.nodeIcon1);
 			this._Text = new NodeTextBox()
 			{
-				DataPropertyName = "Column1",
+				DataPropertyName = "Text",
 				IncrementalSearchEnabled = true,
 				LeftMargin = 3,
 				UseCompatibleTextRendering = true

@@ -1,0 +1,48 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Aga.Controls.Tree;
+using Aga.Controls.Tree.NodeControls;
+using Core.tree;
+using Engine;
+using Telvanor.GUI.Management.Controls.TreeStates;
+using Telvanor.GUI.Management.Forms;
+using Xunit;
+
+namespace Telvanor.Tests.Management
+{
+    public class ItemCardTests
+    {
+        /// <summary>
+        /// Job 26: a partition's item card, opened as a double-click on its tile opens it, lists the
+        /// partition and the trail it guards, each row with the text its columns read.
+        /// </summary>
+        [Fact]
+        public void APartitionsCardListsItsStateTreeWithText()
+        {
+            using (var stand = new Stand())
+            using (var form = new MainForm())
+            using (var card = new ManagmentItemCard())
+            {
+                stand.Open(form);
+                var segment = (SegmentTreeNode)ApplicationManager.Instance.GetDataController().GetSegments(this, Guid.Empty).Single();
+                CustomTreeNode partition = segment.GetSegmentController().Nodes.OfType<Bshes8PartitionTreeNode>().Single(p => p.Info.Number == 1);
+                card.SetObject(partition.Guid, false);
+                card.Show();
+
+                TreeViewAdv tree = Find(card).Tree;
+                // the text boxes that the card's columns show
+                var rows = tree.AllNodes.Select(node => string.Concat(tree.NodeControls.OfType<NodeTextBox>()
+                    .Where(box => tree.Columns.Contains(box.ParentColumn)).Select(box => node.Tag.GetType().GetProperty(box.DataPropertyName)?.GetValue(node.Tag, null)))).ToList();
+                Assert.Equal(2, rows.Count);
+                Assert.Contains("Склад", rows[0]);
+                Assert.False(string.IsNullOrWhiteSpace(rows[1]));
+            }
+        }
+
+        private static TreeInfo Find(Control control)
+        {
+            return control as TreeInfo ?? control.Controls.Cast<Control>().Select(Find).FirstOrDefault(c => c != null);
+        }
+    }
+}
