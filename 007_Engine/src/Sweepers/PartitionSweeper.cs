@@ -67,6 +67,7 @@ namespace Engine.Sweepers
             }
             UnsubscribeItemEvents();
 			dictionary.Clear();
+            currentStateVector = null;
 
             foreach (SegmentTreeNode segment in model.GetSegments())
             {

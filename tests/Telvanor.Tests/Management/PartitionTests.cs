@@ -1,0 +1,34 @@
+using System;
+using System.Linq;
+using Core.Managment;
+using Engine;
+using Engine.Sweepers;
+using Telvanor.GUI.Management.Forms;
+using Xunit;
+
+namespace Telvanor.Tests.Management
+{
+    public class PartitionTests
+    {
+        /// <summary>
+        /// Job 24: the opened configuration's partitions get their managment items from the partition
+        /// sweeper, and the state the device reports (an alarm on a trail) colours the partition.
+        /// </summary>
+        [Fact]
+        public void APartitionTakesTheStateOfItsTrail()
+        {
+            using (var stand = new Stand())
+            using (var form = new MainForm())
+            {
+                stand.Open(form);
+                Guid segment = ApplicationManager.Instance.GetDataController().GetSegments(this, Guid.Empty).Single().Guid;
+                ManagmentSweeper sweeper = ApplicationManager.Instance.GetManagmentSweeper(SweeperType.Partition);
+                Assert.Equal(new[] { 1, 2, 3, 4 }, sweeper.GetSegmentItems(segment).Select(i => i.Number).OrderBy(n => n));
+
+                stand.Device.Type("alarm 1");
+                BaseManagment first = sweeper.GetItem(segment, 1);
+                Assert.True(Stand.Until(() => (first.ManagmentItemEvent & ManagmentItemEvent.Break) != 0));
+            }
+        }
+    }
+}
