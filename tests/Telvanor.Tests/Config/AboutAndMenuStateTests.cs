@@ -24,6 +24,7 @@ namespace Telvanor.Tests.Config
         [Fact]
         public void AnAppliedConfigurationIsInTheStateOnWhichTreePanesRebuildTheirMenus()
         {
+            FirstRun.Settings();
             global::Telvanor.Tests.GarmeNex.GarmeNexPlugin.Load();
             var model = new DataModel();
             var controller = new DataController(model);

@@ -28,8 +28,7 @@ namespace Telvanor.Tests.Config
         [Fact]
         public void TheAddMenuOfASegmentsDeviceAddsMonitoringStationsUpToTheSegmentsCount()
         {
-            Telvanor.Configuration.Configuration.Instance.SetParameter("LastLanguage", "default.xml");
-            Telvanor.Configuration.Configuration.Instance.SaveToFile();
+            FirstRun.Settings();
             global::Telvanor.Tests.GarmeNex.GarmeNexPlugin.Load();
             var model = new DataModel();
             var controller = new DataController(model);

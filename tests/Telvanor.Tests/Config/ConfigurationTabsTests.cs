@@ -31,7 +31,7 @@ namespace Telvanor.Tests.Config
 
         public ConfigurationTabsTests()
         {
-            Telvanor.Configuration.Configuration.Instance.SetParameter("LastLanguage", "default.xml");
+            FirstRun.Settings();
             global::Telvanor.Tests.GarmeNex.GarmeNexPlugin.Load();
             controller = new DataController(model);
             ApplicationManager.Instance.RegisterDataManager(model, controller);

@@ -28,6 +28,7 @@ namespace Telvanor.Tests.Config
         public void APreferenceOfTheConfigurationsRootUserIsReadBackAfterARestart()
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+            FirstRun.Settings();
             ApplicationManager.Instance.RegisterNetworkAdapter(new global::S1Adapter.AdapterFactory());
             global::Telvanor.Tests.GarmeNex.GarmeNexPlugin.Load();
             var model = new DataModel();

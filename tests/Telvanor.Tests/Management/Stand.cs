@@ -36,6 +36,7 @@ namespace Telvanor.Tests.Management
 
         public Stand()
         {
+            FirstRun.Settings();
             ApplicationManager manager = ApplicationManager.Instance;
             if (model == null)
             {

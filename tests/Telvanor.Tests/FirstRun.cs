@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using System.Text;
+using Telvanor.GUI.Common.Forms;
+using Telvanor.GUI.Common.Forms.FormManager;
+using WeifenLuo.WinFormsUI.Docking;
+
+namespace Telvanor.Tests
+{
+    /// <summary>
+    /// The settings a program has after its first run, saved for the user the test starts with: the language,
+    /// and a layout for every window arrangement (the test host is not the program, so FormManager finds no
+    /// UserLayouts.cfg beside it). Without them a fresh machine's settings make the tests depend on their order.
+    /// </summary>
+    internal static class FirstRun
+    {
+        internal static void Settings()
+        {
+            var settings = Telvanor.Configuration.Configuration.Instance;
+            settings.SetParameter("LastLanguage", "default.xml");
+            var empty = new MemoryStream();
+            new DockPanel().SaveAsXml(empty, Encoding.Unicode);
+            foreach (FormLayout layout in Enum.GetValues(typeof(FormLayout)))
+                if (settings.GetParameter(layout + "_layout") == null)
+                    settings.SetUserParameter(layout + "_layout", Convert.ToBase64String(empty.ToArray()));
+            settings.SaveToFile();
+            FormManager.Instance.ReloadLayouts();
+        }
+    }
+}
