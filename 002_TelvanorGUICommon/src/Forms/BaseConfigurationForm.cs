@@ -1,13 +1,17 @@
 using System;
 using System.Windows.Forms;
 using Core.Controls;
+using Core.tree;
+using DataManager.Events;
+using Engine;
 using Telvanor.GUI.Common.Forms.FormManager;
 
 namespace Telvanor.GUI.Common.Forms
 {
     /// <summary>
     /// Пристыкованная форма настройки: показывает редактор (IConfiguratorControl), который
-    /// модуль устройства вызывает через LowEventManager.ReiseConfigurator.
+    /// модуль устройства вызывает через LowEventManager.ReiseConfigurator, а без него - свойства
+    /// выбранного узла (Grid, в который DataController.SelectNode грузит узел; правка - NodeEdited).
     /// </summary>
     public class BaseConfigurationForm : RegisteredForm, IConfiguratorForm
     {
@@ -15,9 +19,32 @@ namespace Telvanor.GUI.Common.Forms
 
         private IConfiguratorControl _configuratorControl;
 
+        private readonly PropertyGrid _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill };
+
+        private CustomTreeNode _node;
+
         public BaseConfigurationForm()
         {
             ShowInMenu = false;
+            Controls.Add(_propertyGrid);
+            _propertyGrid.PropertyValueChanged += PropertyGrid_PropertyValueChanged;
+            ApplicationManager.Instance.GetDataModel().NodeSelect += DataModel_NodeSelect;
+        }
+
+        /// <summary>Свойства выбранного узла (узел без сведений - пустая таблица)</summary>
+        private void DataModel_NodeSelect(object sender, DataEvent e)
+        {
+            RemoveConfiguratorControl();
+            _node = ApplicationManager.Instance.GetDataController().GetSelectedNode();
+            _propertyGrid.SelectedObject = _node == null ? null : _node.Info;
+            _propertyGrid.Visible = true;
+            Text = TabText = _node == null ? string.Empty : _node.CustomKey;
+        }
+
+        private void PropertyGrid_PropertyValueChanged(object s, PropertyValueChangedEventArgs e)
+        {
+            if (_node != null)
+                ApplicationManager.Instance.GetDataController().NodeEdited(this, _node.Guid);
         }
 
         public override Guid GetFormID()
@@ -38,6 +65,7 @@ namespace Telvanor.GUI.Common.Forms
             {
                 control.Dock = DockStyle.Fill;
                 Controls.Add(control);
+                _propertyGrid.Visible = false;
             }
 
             Text = value.GetFormCaption();
@@ -70,6 +98,7 @@ namespace Telvanor.GUI.Common.Forms
                 control.Dispose();
             }
             _configuratorControl = null;
+            _propertyGrid.Visible = true;
         }
     }
 }

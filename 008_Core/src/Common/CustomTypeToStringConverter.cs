@@ -84,7 +84,7 @@ namespace Core.Common
 
 		public override System.ComponentModel.TypeConverter.StandardValuesCollection GetStandardValues(System.ComponentModel.ITypeDescriptorContext context)
 		{
-			if (modes.Count > 0)
+			if (context != null)
 				FillModes(context.Instance as BaseCustomInfo);
 			values = new System.ComponentModel.TypeConverter.StandardValuesCollection(modes.Keys);
 			return values;

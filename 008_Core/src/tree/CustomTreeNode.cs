@@ -128,7 +128,9 @@ namespace Core.tree
 		/// </summary>
 		protected virtual BaseCustomInfo LazyPrepareData()
 		{
-			m_info = InfoCreator.CreateByData(loadedData);
+			// свойства, которые задаёт разбор, видят режим загрузки
+			using (ConfigModeSingle.GetHolder())
+				m_info = InfoCreator.CreateByData(loadedData);
 			if (m_info != null)
 			{
 				m_info.SetOwner(this);

@@ -16,6 +16,12 @@ namespace GarmeNex.Partition
     [XmlRoot(Namespace = "GarmeNex.Partition")]
     public class Info : CustomPartition
     {
+
+        /// <summary>Название типа в дереве</summary>
+        public static string TypeDescription()
+        {
+            return Localization.LocString.KeyToString("@+Раздел");
+        }
         protected byte offDelay;
         protected byte onDelay;
         protected byte autoReset;

@@ -28,6 +28,12 @@ namespace GarmeNex.Relays
 	/// </summary>
 	public class Info : Relay, IAllowDenyInfo, IGarbage
 	{
+
+		/// <summary>Название типа в дереве</summary>
+		public static string TypeDescription()
+		{
+			return Localization.LocString.KeyToString("@+Реле");
+		}
 	   protected Info()
 		{
 			localMode = 2;

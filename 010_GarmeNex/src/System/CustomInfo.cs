@@ -131,7 +131,7 @@ namespace GarmeNex.system
 			}
 			set
 			{
-				if (ConfigModeSingle.GetMode() != Mode.Local)
+				if (ConfigModeSingle.GetMode() != Mode.NormalWork)
 					return;
 				var dc = ApplicationManager.Instance.GetDataController();
 				var seg = dc.GetSegment(this, Number, 1) as CustomTreeNode;

@@ -29,6 +29,12 @@ namespace GarmeNex.Trail
 	[XmlRoot(Namespace = "GarmeNex.Trail")]
 	public class Info : DeviceCustomInfo, IInput, IAllowDenyInfo, IGarbage, IStateVectorAddress
 	{
+
+		/// <summary>Название типа в дереве</summary>
+		public static string TypeDescription()
+		{
+			return Localization.LocString.KeyToString("@+Trail_InfoID142");
+		}
 		#region данные
 
 		protected byte trailType;

@@ -12,6 +12,12 @@ namespace GarmeNex.HWUsers.SystemUserGroup
     [XmlRoot(Namespace = "BSheS_8.HWUsers.SystemUserGroup")]
     public class Info : HWUserGroup
     {
+
+        /// <summary>Название типа в дереве</summary>
+        public static string TypeDescription()
+        {
+            return Localization.LocString.KeyToString("@+Группа системных пользователей");
+        }
         protected Info()
         {
             configEnable = true;

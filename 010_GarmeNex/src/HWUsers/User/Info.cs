@@ -22,6 +22,12 @@ namespace GarmeNex.HWUsers.User
     [XmlRoot(Namespace = "BSheS_8.HWUsers.User")]
     public class Info : HWUser
     {
+
+        /// <summary>Название типа в дереве</summary>
+        public static string TypeDescription()
+        {
+            return Localization.LocString.KeyToString("@+Пользователь");
+        }
         #region Fields
 
         protected string digitalKey;

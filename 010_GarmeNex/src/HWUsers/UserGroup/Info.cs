@@ -29,6 +29,12 @@ namespace GarmeNex.HWUsers.UserGroup
     [XmlRoot(Namespace = "BSheS_8.HWUsers.UserGroup")]
     public class Info : HWUserGroup, IAllowDenyInfo, IGarbage
     {
+
+        /// <summary>Название типа в дереве</summary>
+        public static string TypeDescription()
+        {
+            return Localization.LocString.KeyToString("@+Группа пользователей");
+        }
         #region Fields
 
         protected bool guardReOn;
