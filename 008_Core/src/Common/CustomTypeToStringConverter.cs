@@ -53,7 +53,7 @@ namespace Core.Common
 
 		public override bool CanConvertTo(System.ComponentModel.ITypeDescriptorContext context, Type destType)
 		{
-			return destType == typeof(T);
+			return destType == typeof(T) || destType == typeof(string);
 		}
 
 		public override object ConvertFrom(System.ComponentModel.ITypeDescriptorContext context, CultureInfo culture, object value)

@@ -35,7 +35,7 @@ namespace Core.Converters
 
 		public override bool CanConvertTo( ITypeDescriptorContext context, Type destType )
 		{
-			return destType == typeof( byte );
+			return destType == typeof( byte ) || destType == typeof( String );
 		}
 
 		public override object ConvertFrom( ITypeDescriptorContext context, CultureInfo culture, object value )
