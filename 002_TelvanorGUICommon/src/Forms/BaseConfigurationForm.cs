@@ -86,18 +86,20 @@ namespace Telvanor.GUI.Common.Forms
 
         private void RemoveConfiguratorControl()
         {
-            if (_configuratorControl == null)
+            IConfiguratorControl configuratorControl = _configuratorControl;
+            if (configuratorControl == null)
                 return;
 
-            _configuratorControl.SaveData();
+            // сохранение данных редактора может снова выбрать узел
+            _configuratorControl = null;
+            configuratorControl.SaveData();
 
-            var control = _configuratorControl as Control;
+            var control = configuratorControl as Control;
             if (control != null)
             {
                 Controls.Remove(control);
                 control.Dispose();
             }
-            _configuratorControl = null;
             _propertyGrid.Visible = true;
         }
     }

@@ -18,8 +18,11 @@ namespace Telvanor.Tests.Config
     {
         private readonly string file = Path.Combine(Path.GetTempPath(), "telvanor-properties-" + Guid.NewGuid() + ".xml");
 
+        private readonly IApplicationUser user = Telvanor.Configuration.Configuration.Instance.CurrentUser;
+
         public void Dispose()
         {
+            Telvanor.Configuration.Configuration.Instance.CurrentUser = user;
             File.Delete(file);
             DevFactory.Instance.Dispose();
         }
