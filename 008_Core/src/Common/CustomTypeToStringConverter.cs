@@ -53,7 +53,7 @@ namespace Core.Common
 
 		public override bool CanConvertTo(System.ComponentModel.ITypeDescriptorContext context, Type destType)
 		{
-			return destType == typeof(T);
+			return destType == typeof(T) || destType == typeof(string);
 		}
 
 		public override object ConvertFrom(System.ComponentModel.ITypeDescriptorContext context, CultureInfo culture, object value)
@@ -84,7 +84,7 @@ namespace Core.Common
 
 		public override System.ComponentModel.TypeConverter.StandardValuesCollection GetStandardValues(System.ComponentModel.ITypeDescriptorContext context)
 		{
-			if (modes.Count > 0)
+			if (context != null)
 				FillModes(context.Instance as BaseCustomInfo);
 			values = new System.ComponentModel.TypeConverter.StandardValuesCollection(modes.Keys);
 			return values;
