@@ -30,6 +30,7 @@ namespace Telvanor.Tests.Config
         [Fact]
         public void ThePortChosenInTheSystemsPropertiesIsItsSegmentsAdapterAfterSaveAndOpen()
         {
+            FirstRun.Settings();
             global::Telvanor.Tests.GarmeNex.GarmeNexPlugin.Load();
             var model = new DataModel();
             var controller = new DataController(model);
