@@ -19,7 +19,10 @@ namespace GarmeNex
 
             public string LocKey()
             {
-                return LocString.KeyToString("@+" + text);
+                // без ключа в файле локализации - русский текст по умолчанию
+                string key = "@+" + text;
+                string value = LocString.KeyToString(key);
+                return value == key ? text : value;
             }
         }
 
