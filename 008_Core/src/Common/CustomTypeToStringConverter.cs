@@ -86,7 +86,7 @@ namespace Core.Common
 		{
 			if (context != null)
 				FillModes(context.Instance as BaseCustomInfo);
-			values = new System.ComponentModel.TypeConverter.StandardValuesCollection(modes.Keys);
+			values = new System.ComponentModel.TypeConverter.StandardValuesCollection(new List<T>(modes.Keys));
 			return values;
 		}
 
