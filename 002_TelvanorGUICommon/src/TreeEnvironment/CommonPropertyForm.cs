@@ -189,7 +189,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment
                                                               ? nodes.GetNodes(g)
                                                               : new List<TreeEntity>();
                     List<TreeEntity> targetNodes = sourceNodes.Any()
-                                                       ? sourceNodes.Where(e1 => e1.Parent is TreeEntity).Select(e12 => e12.Parent as TreeEntity).ToList()
+                                                       ? sourceNodes.Select(e12 => e12.Parent as TreeEntity).ToList()
                                                        : nodes.ContainsNode(customNode.ParentGuid)
                                                              ? nodes.GetNodes(customNode.ParentGuid).ToList()
                                                              : new List<TreeEntity>();

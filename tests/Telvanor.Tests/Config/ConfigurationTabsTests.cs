@@ -14,6 +14,7 @@ using Telvanor.GUI.Common.Forms;
 using Telvanor.GUI.Common.Forms.FormManager;
 using Telvanor.GUI.Common.TreeEnvironment;
 using Telvanor.GUI.Config.Controls.HWUsersForm;
+using Telvanor.GUI.Config.Controls.PropertiesForm;
 using Telvanor.GUI.Config.Forms;
 using Telvanor.GUI.Config.Forms.PreferenceForms;
 using WeifenLuo.WinFormsUI.Docking;
@@ -85,6 +86,22 @@ namespace Telvanor.Tests.Config
 
                 Assert.Null(controller.GetNode(this, group.Guid));
                 Assert.False(Shows(tab, group.Guid));
+            }
+        }
+
+        [Fact]
+        public void ATrailEditedInTheSystemTabLeavesTheUsersTab()
+        {
+            using (var system = new SystemPropertyForm())
+            using (var tab = new HWUserPropertyForm())
+            {
+                NewConfiguration();
+                CustomTreeNode mshs4 = ((SegmentTreeNode)model.GetSegments().Single()).GetSegmentController();
+                Assert.True(Shows(tab, mshs4.Guid));
+
+                controller.NodeEdited(this, mshs4.Nodes.OfType<Bshes8TrailTreeNode>().First().Guid);
+
+                Assert.True(Shows(tab, mshs4.Guid));
             }
         }
 
