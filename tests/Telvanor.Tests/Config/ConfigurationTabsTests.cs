@@ -89,6 +89,16 @@ namespace Telvanor.Tests.Config
         }
 
         [Fact]
+        public void TheUsersTabShowsTheSystemUser2047()
+        {
+            using (var tab = new HWUserPropertyForm())
+            {
+                NewConfiguration();
+                Assert.True(Shows(tab, controller.GetSysUsers(this).Single(u => u.Info.Number == 2047).Guid));
+            }
+        }
+
+        [Fact]
         public void TheStatisticsCountTheUserGroupsAddedFromTheUsersMenu()
         {
             using (var statistics = new Statistics())

@@ -52,7 +52,8 @@ namespace GarmeNex.HWUsers.User
                 for (int i = 0; i < text.Length; i++)
                     password[i] = (byte)(text[i] - '0');
 
-                List<CustomTreeNode> users = ApplicationManager.Instance.GetDataController().GetUsers(this, info.Owner.SegmentGuid);
+                DataController controller = ApplicationManager.Instance.GetDataController();
+                List<CustomTreeNode> users = info.IsSystemUser ? controller.GetSysUsers(this) : controller.GetUsers(this, info.Owner.SegmentGuid);
                 foreach (HWUserTreeNode user in users.OfType<HWUserTreeNode>())
                 {
                     if (user.Info != info && user.UserInfo.PasswordType == info.PasswordType &&

@@ -27,6 +27,10 @@ namespace Telvanor.GUI.Common.Visitors.HWUsers.BshsSystem {
             SkipNode(context, node);
         }
 
+        public override void Visit(TreeEntity context, SYSUserGroupTreeNode node) {
+            AddNewNode(context, node);
+        }
+
         public override void Visit(TreeEntity context, SegmentControlTreeNode node) {
             TreeEntity entity = AddNewNode(null, node);
             foreach (TreeNode childNode in node.ParentNode.Nodes) {
