@@ -130,11 +130,17 @@ namespace Telvanor.Tests.Management
 
         public void Dispose()
         {
-            ApplicationManager.Instance.GetEventStartupManager().Stop();
-            hw.Dispose();
-            Telvanor.Configuration.Configuration.Instance.CurrentUser = user;
-            Device.Dispose();
-            System.IO.File.Delete(File);
+            try
+            {
+                ApplicationManager.Instance.GetEventStartupManager().Stop();
+                hw.Dispose();
+                Telvanor.Configuration.Configuration.Instance.CurrentUser = user;
+            }
+            finally
+            {
+                Device.Dispose();
+                System.IO.File.Delete(File);
+            }
         }
     }
 }
