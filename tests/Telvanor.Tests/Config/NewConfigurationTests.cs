@@ -27,9 +27,7 @@ namespace Telvanor.Tests.Config
         [Fact]
         public void ANewConfigurationHasItsRootUserWhoIsLoggedInAgainWhenItIsOpened()
         {
-            // the programs ship languages/default.xml, which the settings name as the last language
-            Telvanor.Configuration.Configuration.Instance.SetParameter("LastLanguage", "default.xml");
-            Telvanor.Configuration.Configuration.Instance.SaveToFile();
+            FirstRun.Settings();
             global::Telvanor.Tests.GarmeNex.GarmeNexPlugin.Load();
             var model = new DataModel();
             var controller = new DataController(model);

@@ -29,8 +29,7 @@ namespace Telvanor.Tests.Engine
         private DataController NewConfiguration()
         {
             Directory.CreateDirectory(folder);
-            Telvanor.Configuration.Configuration.Instance.SetParameter("LastLanguage", "default.xml");
-            Telvanor.Configuration.Configuration.Instance.SaveToFile();
+            FirstRun.Settings();
             global::Telvanor.Tests.GarmeNex.GarmeNexPlugin.Load();
             var model = new DataModel();
             var controller = new DataController(model);
