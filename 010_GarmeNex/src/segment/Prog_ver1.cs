@@ -59,10 +59,11 @@ namespace GarmeNex.segment
                 .ToDictionary(n => n.Info.Number, n => (CustomTreeNode)n);
             foreach (var group in prog.GetUserGroups(partitions, relays))
             {
-                if (FindGroup(group.Number) == null)
+                var found = FindGroup(group.Number);
+                if (found == null)
                     dc.AddNode(this, segmentNode.Guid, group.Name, group);
                 else
-                    FindGroup(group.Number).NeedToSync = false;
+                    found.NeedToSync = false;
             }
             AddUsers(prog);
             return true;
