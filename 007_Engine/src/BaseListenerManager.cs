@@ -522,6 +522,7 @@ namespace Engine
             switch (typeMapType)
             {
                 case DataMapType.IntRAM:
+                case DataMapType.Bshes9:
                     return ApplicationManager.Instance.GetAdapter(segmentGuid).ReadRAM(addres, sizeBytes, offset);
                 case DataMapType.Flash:
                     return ApplicationManager.Instance.GetAdapter(segmentGuid).ReadExtRAM(addres, sizeBytes, offset);
@@ -689,6 +690,7 @@ namespace Engine
                 if (!GetSystemServerConnection() &&
                     internalEvent.EventType != InternalEventType.SystemServerCommunicationRestore &&
                     internalEvent.EventType != InternalEventType.Connect &&
+                    internalEvent.EventType != InternalEventType.Initialize &&
                     internalEvent.EventType != InternalEventType.GuardantKeyFound &&
                     internalEvent.EventType != InternalEventType.GuardantKeyNotFound &&
                     internalEvent.EventType != InternalEventType.SystemServerGuardantOutOfLicense)
@@ -753,6 +755,7 @@ namespace Engine
                 switch (internalEvent.EventType)
                 {
                     case InternalEventType.Connect:
+                    case InternalEventType.Initialize:
                         systemServerConnection = true;
                         SetNewState(internalEvent, true, false, string.Empty, false, false, null, false, null, false);
                         break;
@@ -769,6 +772,7 @@ namespace Engine
                         SetNewState(internalEvent, null, null, string.Empty, false, false, null, null, false, false);
                         break;
                     case InternalEventType.Disconnect:
+                    case InternalEventType.LastExchangeTimeExpired:
                     case InternalEventType.OutOfLicense:
                         SetNewState(internalEvent, true, true, internalEvent.Message, null, null, null, null, null, false);
                         break;
@@ -785,6 +789,7 @@ namespace Engine
                         SetNewState(internalEvent, null, null, null, null, null, null, null, true, false);
                         break;
                     case InternalEventType.TlmStop:
+                    case InternalEventType.Stoped:
                         SetNewState(internalEvent, false, null, null, null, null, null, null, null, false);
                         break;
                 }

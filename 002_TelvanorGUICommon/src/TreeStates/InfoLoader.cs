@@ -51,13 +51,15 @@ namespace Telvanor.GUI.Common.TreeStates
         }
 
         /// <summary>
-        /// Прочитанное устарело: забыть его. Если читать с приборов нельзя, чтение останавливается.
+        /// Прочитанное устарело: забыть его и прочитать заново. Если читать с приборов нельзя, чтение останавливается.
         /// </summary>
         public void Touch(bool needReadFromDevice)
         {
             lock (_sync)
                 _loaded.Clear();
-            if (!needReadFromDevice)
+            if (needReadFromDevice)
+                Start();
+            else
                 Pause();
         }
 

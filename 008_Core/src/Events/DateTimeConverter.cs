@@ -34,7 +34,9 @@ namespace Core.Events
                     break;
                 // Дата время из событий
                 case DTConverterType.FromEvent:
-                    _year = ((buff[0] >> 4) % 10) + 2010;
+                    // одна цифра года (последняя цифра года часов прибора): ближайший к текущему не будущий год
+                    _year = DateTime.Now.Year / 10 * 10 + (buff[0] >> 4) % 10;
+                    if (_year > DateTime.Now.Year) _year -= 10;
                     _month = (buff[0] & 0xF) + 1;
                     _day = (buff[1] >> 3) + 1;
                     _hour = (buff[1] & 0x7) << 2;

@@ -39,6 +39,36 @@ namespace Telvanor.Tests.Management
             }
         }
 
+        /// <summary>
+        /// Job 22: events replayed from a file (a line of hex bytes a record, as the journal holds
+        /// them) reach the panel parsed, with the time the record carries.
+        /// </summary>
+        [Fact]
+        public void AReplayedRecordShowsInThePanelWithItsTime()
+        {
+            using (var stand = new Stand())
+            using (var form = new MainForm())
+            using (var host = new Form())
+            {
+                stand.Open(form);
+                var panel = new MainEventPanel { Dock = DockStyle.Fill };
+                host.Controls.Add(panel);
+                host.Show();
+                DataGridView grid = Find<DataGridView>(panel);
+                // a trail 1 alarm in partition 1 of node 1, dated now as the device packs it (one digit of the year)
+                System.DateTime now = System.DateTime.Now;
+                var record = new[] { now.Month - 1 | now.Year % 10 << 4, now.Hour >> 2 | (now.Day - 1) << 3, now.Minute | (now.Hour & 3) << 6, now.Second | 0x80, 5, 0, 128, 2, 0, 0x96, 0, 0, 0, 0, 0, 0 };
+                string file = System.IO.Path.GetTempFileName();
+                System.IO.File.WriteAllText(file, string.Join(" ", record.Select(b => b.ToString("X2"))));
+                typeof(EventPanel).GetMethod("LoadEventsFromFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { file });
+                System.IO.File.Delete(file);
+
+                Assert.True(Stand.Until(() => grid.Rows.Count == 1));
+                Assert.Contains("Склад", grid.Rows[0].Cells[3].FormattedValue as string);
+                Assert.Equal(now.ToString("d") + " " + now.ToString("T"), grid.Rows[0].Cells[1].FormattedValue as string);
+            }
+        }
+
         private static ToolStripButton Button(EventPanel panel, string name)
         {
             return (ToolStripButton)typeof(EventPanel).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
