@@ -15,7 +15,8 @@ namespace Telvanor.Tests.Management
     {
         /// <summary>
         /// Job 26: a partition's item card, opened as a double-click on its tile opens it, lists the
-        /// partition and the trail it guards, each row with the text its columns read.
+        /// partition and the trail it guards, each row with the text its columns read; the trail's
+        /// value is its state read from the device (an alarm).
         /// </summary>
         [Fact]
         public void APartitionsCardListsItsStateTreeWithText()
@@ -27,10 +28,13 @@ namespace Telvanor.Tests.Management
                 stand.Open(form);
                 var segment = (SegmentTreeNode)ApplicationManager.Instance.GetDataController().GetSegments(this, Guid.Empty).Single();
                 CustomTreeNode partition = segment.GetSegmentController().Nodes.OfType<Bshes8PartitionTreeNode>().Single(p => p.Info.Number == 1);
-                card.SetObject(partition.Guid, false);
+                stand.Device.Type("alarm 1");
+                card.SetObject(partition.Guid, partition.Info.GetManagmentInterface().IsShowAutoUpdate());
                 card.Show();
 
                 TreeViewAdv tree = Find(card).Tree;
+                Func<string> trailValue = () => ((Telvanor.GUI.Common.TreeEnvironment.TreeEntity)tree.AllNodes.Last().Tag).ManagmentStatus;
+                Assert.True(Stand.Until(() => trailValue() != string.Empty));
                 // the text boxes that the card's columns show
                 var rows = tree.AllNodes.Select(node => string.Concat(tree.NodeControls.OfType<NodeTextBox>()
                     .Where(box => tree.Columns.Contains(box.ParentColumn)).Select(box => node.Tag.GetType().GetProperty(box.DataPropertyName)?.GetValue(node.Tag, null)))).ToList();
