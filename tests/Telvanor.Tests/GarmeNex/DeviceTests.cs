@@ -74,7 +74,7 @@ namespace Telvanor.Tests.GarmeNex
         [Fact]
         public void AJournalRecordDecodesIntoItsCodeTimeAndAddress()
         {
-            // 14.03.2015 13:25:45 new, code 5 (trail alarm), address 129 (trail 2), node 1, partition 1, МШС4 (22 | 4 << 5)
+            // 14.03.xxx5 13:25:45 (the record holds the year's last digit: the latest year ending in 5) new, code 5 (trail alarm), address 129 (trail 2), node 1, partition 1, МШС4 (22 | 4 << 5)
             byte[] record = { 0x52, 0x6B, 0x59, 0x80 | 45, 5, 0, 129, 1 << 1, 0, 0x96, 0, 0, 0, 0, 0, 0 };
             IHWEventParser parser = ((global::Core.DeviceTypes.System)model.GetNode(segment.SystemGuid).Info).GetDeviceStateReader(null, null, segment.Guid).GetHWEventParser();
             SegmentEvent decoded = parser.GetEvent(segment.Guid, 7, record);
@@ -82,7 +82,7 @@ namespace Telvanor.Tests.GarmeNex
             Assert.True(decoded.IsCorrect);
             Assert.Equal(5, decoded.EventType);
             Assert.True(decoded.NewEvent);
-            var time = new DateTime(2015, 3, 14, 13, 25, 45);
+            var time = new DateTime(DateTime.Now.Year - (DateTime.Now.Year + 5) % 10, 3, 14, 13, 25, 45);
             Assert.Equal(time.ToShortDateString() + " " + time.ToLongTimeString(), decoded.EventTime);
             Assert.Equal(129, decoded.GetSensorNumber());
             Assert.Equal(1, decoded.NodeNumber);
