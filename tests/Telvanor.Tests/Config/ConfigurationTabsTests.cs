@@ -116,6 +116,17 @@ namespace Telvanor.Tests.Config
         }
 
         [Fact]
+        public void TheUsersMenuOffersNoDeleteForTheRootUser2047()
+        {
+            NewConfiguration();
+            CustomTreeNode root = controller.GetSysUsers(this).Single(u => u.Info.Number == 2047);
+            Guid remove = DevFactory.Instance.GetCommandsFromCustomInfo(root.Info.GetType(), global::Core.Commands.CommandType.Remove, 5).Single();
+
+            // as DefaultMenuBuilder enables the menu's "Удалить"
+            Assert.False(DevFactory.Instance.GetCommandEnabled(remove, root.Info, 5));
+        }
+
+        [Fact]
         public void TheStatisticsCountTheUserGroupsAddedFromTheUsersMenu()
         {
             using (var statistics = new Statistics())

@@ -117,7 +117,7 @@ namespace GarmeNex.HWUsers.User
         
         public override bool RootMode
         {
-            get { return number == 31; }
+            get { return number == 31 || base.RootMode; }
         }
     }
 
