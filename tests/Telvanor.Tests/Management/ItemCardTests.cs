@@ -41,6 +41,8 @@ namespace Telvanor.Tests.Management
                 Assert.Equal(2, rows.Count);
                 Assert.Contains("Склад", rows[0]);
                 Assert.False(string.IsNullOrWhiteSpace(rows[1]));
+                // names and states read as words of Management's locale, not as its keys
+                Assert.All(rows, row => Assert.DoesNotContain("@+", row));
             }
         }
 

@@ -37,6 +37,13 @@ namespace Telvanor.Tests.Management
         public Stand()
         {
             FirstRun.Settings();
+            // Management's locale, as Program.Start loads it; the test host's folder is shared, so under a name of this run's own
+            string name = "Management-" + Guid.NewGuid(), locale = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content", "Locale", name + ".xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(locale));
+            System.IO.File.Copy(Path.Combine(Path.GetDirectoryName(typeof(Stand).Assembly.Location), "..", "..", "..", "..",
+                "004_Management", "bin", "Debug", "Content", "Locale", "RU.xml"), locale);
+            global::Localization.LocalizeStringFactory.Instance.ReinitLocalization(name, new global::Localization.LocalizationFileLoader());
+            System.IO.File.Delete(locale);
             ApplicationManager manager = ApplicationManager.Instance;
             if (model == null)
             {
