@@ -119,8 +119,8 @@ namespace Telvanor.GUI.Management.Forms.NavigationTree
 
 			TreeColumn treeColumn1 = new TreeColumn(LocString.KeyToString("cc546318-4e87-4fad-9073-73cada5bf49c"), 200);
 			this.Tree.Columns.Add(treeColumn1);
-			this.nodeIcon1.ParentColumn = treeColumn1;
-			this._Text.ParentColumn = treeColumn1;
+			base.nodeIcon1.ParentColumn = treeColumn1;
+			base._Text.ParentColumn = treeColumn1;
 
 			TreeColumn treeColumn2 = new TreeColumn(LocString.KeyToString("75ab03d3-36b8-4b3d-939f-c2c92ecd83d4"), 250);
 			this.Tree.Columns.Add(treeColumn2);
