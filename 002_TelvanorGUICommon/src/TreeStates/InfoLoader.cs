@@ -21,6 +21,8 @@ namespace Telvanor.GUI.Common.TreeStates
         private readonly Dictionary<Guid, BaseStateVector> _loaded = new Dictionary<Guid, BaseStateVector>();
         private Thread _thread;
         private volatile bool _running;
+        // чтение по Start (автообновление) повторяется, пока его не прервут; Touch читает один раз
+        private volatile bool _repeat;
 
         /// <summary>Вектор узла прочитан (гуид сегмента, гуид узла)</summary>
         public OnLoad OnLoad;
@@ -58,7 +60,7 @@ namespace Telvanor.GUI.Common.TreeStates
             lock (_sync)
                 _loaded.Clear();
             if (needReadFromDevice)
-                Start();
+                Read(false);
             else
                 Pause();
         }
@@ -66,8 +68,14 @@ namespace Telvanor.GUI.Common.TreeStates
         /// <summary>Начинает (продолжает) чтение непрочитанных узлов</summary>
         public void Start()
         {
+            Read(true);
+        }
+
+        private void Read(bool repeat)
+        {
             lock (_sync)
             {
+                _repeat |= repeat;
                 if (_running)
                     return;
                 _running = true;
@@ -80,12 +88,14 @@ namespace Telvanor.GUI.Common.TreeStates
         public void Pause()
         {
             _running = false;
+            _repeat = false;
         }
 
         /// <summary>Прерывает чтение и забывает запрошенные узлы</summary>
         public void Stop()
         {
             _running = false;
+            _repeat = false;
             lock (_sync)
                 _requested.Clear();
         }
@@ -124,33 +134,36 @@ namespace Telvanor.GUI.Common.TreeStates
 
         private void Run()
         {
-            List<Guid> toRead;
-            lock (_sync)
-                toRead = _requested.Where(g => !_loaded.ContainsKey(g)).ToList();
-
-            var onStart = OnSart;
-            if (onStart != null)
-                onStart(toRead.Count);
-
             try
             {
-                foreach (Guid nodeGuid in toRead)
+                do
                 {
-                    if (!_running)
-                        break;
-
-                    var vector = ApplicationManager.Instance.GetListenerManager().ReadObjectStatus(nodeGuid) as BaseStateVector;
-                    if (vector == null)
-                        continue;
-
+                    List<Guid> toRead;
                     lock (_sync)
-                        _loaded[nodeGuid] = vector;
+                        toRead = _requested.Where(g => _repeat || !_loaded.ContainsKey(g)).ToList();
 
-                    var node = ApplicationManager.Instance.GetDataController().GetNode(this, nodeGuid);
-                    var onLoad = OnLoad;
-                    if (onLoad != null)
-                        onLoad(node != null ? node.SegmentGuid : Guid.Empty, nodeGuid);
-                }
+                    var onStart = OnSart;
+                    if (onStart != null)
+                        onStart(toRead.Count);
+
+                    foreach (Guid nodeGuid in toRead)
+                    {
+                        if (!_running)
+                            break;
+
+                        var vector = ApplicationManager.Instance.GetListenerManager().ReadObjectStatus(nodeGuid) as BaseStateVector;
+                        if (vector == null)
+                            continue;
+
+                        lock (_sync)
+                            _loaded[nodeGuid] = vector;
+
+                        var node = ApplicationManager.Instance.GetDataController().GetNode(this, nodeGuid);
+                        var onLoad = OnLoad;
+                        if (onLoad != null)
+                            onLoad(node != null ? node.SegmentGuid : Guid.Empty, nodeGuid);
+                    }
+                } while (WaitNextRead());
             }
             catch (Exception ex)
             {
@@ -163,6 +176,14 @@ namespace Telvanor.GUI.Common.TreeStates
                 if (onStop != null)
                     onStop();
             }
+        }
+
+        /// <summary>Автообновление: следующее чтение через секунду, если чтение не прервали</summary>
+        private bool WaitNextRead()
+        {
+            for (int i = 0; i < 10 && _running && _repeat; i++)
+                Thread.Sleep(100);
+            return _running && _repeat;
         }
     }
 }

@@ -46,6 +46,40 @@ namespace Telvanor.Tests.Management
             }
         }
 
+        /// <summary>
+        /// With "Автообновление" on, the card keeps reading the device: a trail's fire shows, and its
+        /// restore clears the value without the Actualize button.
+        /// </summary>
+        [Fact]
+        public void ACardWithAutoRefreshKeepsReadingTheDevice()
+        {
+            using (var stand = new Stand())
+            using (var form = new MainForm())
+            using (var card = new ManagmentItemCard())
+            {
+                stand.Open(form);
+                var segment = (SegmentTreeNode)ApplicationManager.Instance.GetDataController().GetSegments(this, Guid.Empty).Single();
+                CustomTreeNode partition = segment.GetSegmentController().Nodes.OfType<Bshes8PartitionTreeNode>().Single(p => p.Info.Number == 1);
+                stand.Device.Type("fire 1");
+                card.SetObject(partition.Guid, partition.Info.GetManagmentInterface().IsShowAutoUpdate());
+                card.Show();
+                CheckBox autoRefresh = card.Controls.OfType<CheckBox>().Single();
+                autoRefresh.Checked = true;
+                try
+                {
+                    TreeViewAdv tree = Find(card).Tree;
+                    Func<string> trailValue = () => ((Telvanor.GUI.Common.TreeEnvironment.TreeEntity)tree.AllNodes.Last().Tag).ManagmentStatus;
+                    Assert.True(Stand.Until(() => trailValue() == "Пожар"));
+                    stand.Device.Type("restore 1");
+                    Assert.True(Stand.Until(() => trailValue() == string.Empty));
+                }
+                finally
+                {
+                    autoRefresh.Checked = false;
+                }
+            }
+        }
+
         private static TreeInfo Find(Control control)
         {
             return control as TreeInfo ?? control.Controls.Cast<Control>().Select(Find).FirstOrDefault(c => c != null);
