@@ -65,7 +65,7 @@ namespace Telvanor.GUI.Common.TreeStates
                 Pause();
         }
 
-        /// <summary>Начинает (продолжает) чтение непрочитанных узлов</summary>
+        /// <summary>Начинает (продолжает) чтение запрошенных узлов и повторяет его каждую секунду, пока его не прервут</summary>
         public void Start()
         {
             Read(true);
