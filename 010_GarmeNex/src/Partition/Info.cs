@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using Core;
@@ -90,6 +92,15 @@ namespace GarmeNex.Partition
                 var node = Owner as LocalPartitionTreeNode;
                 return node != null && node.GetChildEntities().Count > 0;
             }
+        }
+
+        /// <summary>
+        /// Шлейфы и выходы раздела: приборы, у которых LocalPartition - номер раздела (их меняет свойство шлейфа)
+        /// </summary>
+        public override IEnumerable<Guid> GetRelatedElementsDown()
+        {
+            var node = Owner as LocalPartitionTreeNode;
+            return node != null ? node.GetChildEntities().Select(child => child.Guid).ToList() : base.GetRelatedElementsDown();
         }
     }
 }
