@@ -234,7 +234,7 @@ namespace Engine
 							System.Threading.Thread.Sleep( 500 );
 							continue;
 							}
-						if( segmentAsString != Engine.Utils.Arrays.ArrayToString(devAddress.GetNID()) )
+						if( segmentAsString != string.Empty && segmentAsString != Engine.Utils.Arrays.ArrayToString(devAddress.GetNID()) )
 							{
 							deviceInfo.Addres.SetNID( null );
 							deviceInfo.Addres.SetPID( null );

@@ -307,7 +307,7 @@ namespace Engine
                                         continue;
                                     }
 
-                                    if (oldNID != Arrays.ArrayToString(nodeAddress.GetNID()))
+                                    if (oldNID != string.Empty && oldNID != Arrays.ArrayToString(nodeAddress.GetNID()))
                                     {
                                         lonInfo.Addres.SetNID(null);
                                         lonInfo.Addres.SetPID(null);

@@ -180,8 +180,13 @@ namespace S1Adapter {
 
         public IAddres GetNid(IAddres address)
         {
-            // у приборов S1 нет Neuron ID: прибор, ответивший по адресу, и есть этот узел
-            return ReadRAM(address, 2, 0) != null ? address.ToIAddres() : null;
+            // у приборов S1 нет Neuron ID: его заменяет тип ответившего прибора (ОЗУ 0) с его адресом на линии
+            BaseMessage reply = ReadRAM(address, 2, 0);
+            if (reply == null)
+                return null;
+            IAddres nid = address.ToIAddres();
+            nid.SetNID(new byte[] { reply.Data[0], 0, 0, address.ShortDomenAddres, address.SegmentAddres, address.NodeAddres });
+            return nid;
         }
 
         public string GetInterfaceName()

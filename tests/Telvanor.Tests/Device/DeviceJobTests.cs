@@ -145,6 +145,24 @@ namespace Telvanor.Tests.Device
         }
 
         [Fact]
+        public void ReadingTheSettingsBringsBackTheDevicesValueAndItsIdentity()
+        {
+            using (var stand = new Stand())
+            {
+                CustomTreeNode trail = stand.Children("GarmeNex.Trail.Info").First();
+                Set(trail, "TrailType", (byte)1);
+                Assert.True(stand.Run(ConfigLoader(stand)), string.Join("\n", stand.Messages));
+                Set(trail, "TrailType", (byte)0);
+
+                // as ReadSettings runs it on the МШС4, the segment's controller
+                Assert.True(stand.Run(new SettingsReader(stand.Mshs4, stand.Mshs4, stand.Adapter, stand.Progress)), string.Join("\n", stand.Messages));
+                Assert.Equal((byte)1, trail.Info.GetType().GetProperty("TrailType").GetValue(trail.Info));
+                IAddres address = stand.Mshs4.GetDeviceInfo().Addres;     // its NID: the device's type byte at its address
+                Assert.Equal(new byte[] { 0x96, 0, 0, address.ShortDomenAddres, address.SegmentAddres, 1 }, address.GetNID());
+            }
+        }
+
+        [Fact]
         public void ClearingWritesTheProgrammersClearMaps()
         {
             using (var stand = new Stand())
