@@ -12,7 +12,7 @@ namespace Engine
 	{
 		private static readonly Dictionary<int, string> strings = new Dictionary<int, string>
 		{
-			{ 1865626083, "МШС4" }, // SegmentConfigReader.cs: ключ типа контроллера сегмента для AddNode (зарегистрирован GarmeNex, DeviceTypesTable.xml)
+			{ 1865626083, "МШС4" }, // SegmentConfigReader.cs, EnterIDDialog.cs: ключ типа контроллера сегмента для AddNode (зарегистрирован GarmeNex, DeviceTypesTable.xml)
 			{ 1865694133, "Поток чтения конфигурации сегмента запущен" }, // SegmentConfigReader.cs: log, без арг.
 			{ 1865694216, "Подключение к контроллеру сегмента" }, // SegmentConfigReader.cs: ключ, без арг.
 			{ 1865694267, "Не удалось назначить адрес сетевому интерфейсу" }, // SegmentConfigReader.cs: ключ, без арг.

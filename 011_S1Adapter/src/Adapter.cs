@@ -10,6 +10,8 @@ namespace S1Adapter {
         private int modCount;
         // собственный адрес интерфейса на линии (байт отправителя в кадре); по умолчанию 42
         private IAddres address;
+        // кому сообщить идентификатор ответившего прибора (у S1 нет сервисной кнопки: его сообщает GetNid)
+        private FindDeviceDelegate findDelegate;
 
         public Adapter(string url)
         {
@@ -89,7 +91,7 @@ namespace S1Adapter {
 
         public void SetDelegate(FindDeviceDelegate findDelegate)
         {
-            throw new NotImplementedException();
+            this.findDelegate += findDelegate;
         }
 
         public bool Subscribe()
@@ -99,7 +101,7 @@ namespace S1Adapter {
 
         public void DeleteDelegate(FindDeviceDelegate findDelegate)
         {
-            throw new NotImplementedException();
+            this.findDelegate -= findDelegate;
         }
 
         public bool Unsubscribe()
@@ -115,6 +117,7 @@ namespace S1Adapter {
         public IAddres QueryDomain(IAddres addres, int index)
         {
             // S1 has no domain table: the device answers (type, firmware) at the node address it holds
+            addres = At(addres);
             BaseMessage reply = ReadRAM(addres, 2, 0);
             return reply != null ? addres.ToIAddres() : null;
         }
@@ -181,12 +184,30 @@ namespace S1Adapter {
         public IAddres GetNid(IAddres address)
         {
             // у приборов S1 нет Neuron ID: его заменяет тип ответившего прибора (ОЗУ 0) с его адресом на линии
+            address = At(address);
             BaseMessage reply = ReadRAM(address, 2, 0);
             if (reply == null)
                 return null;
             IAddres nid = address.ToIAddres();
             nid.SetNID(new byte[] { reply.Data[0], 0, 0, address.ShortDomenAddres, address.SegmentAddres, address.NodeAddres });
+            if (findDelegate != null)
+                findDelegate(_portName, nid.GetNID(), nid.GetPID());
             return nid;
+        }
+
+        // адрес прибора, заданного только идентификатором (узел 0, как его дает EnterIDDialog): домен, сегмент и узел - из идентификатора
+        private static IAddres At(IAddres addres)
+        {
+            IAddres at = addres.ToIAddres();
+            byte[] nid = at.GetNID();
+            if (at.NodeAddres == 0 && nid != null && nid.Length == 6)
+            {
+                at.DomenID = new byte[] { nid[3], 0, 0, 0, 0, 0 };
+                at.ShortDomenAddres = nid[3];
+                at.SegmentAddres = nid[4];
+                at.NodeAddres = nid[5];
+            }
+            return at;
         }
 
         public string GetInterfaceName()
