@@ -37,6 +37,27 @@ namespace Telvanor.Tests.S1Adapter
             }
         }
 
+        [Fact]
+        public void ADeviceGivenOnlyByItsIdIsReachedAtTheAddressTheIdHolds()
+        {
+            using (Line device = Line.Device())
+            using (var factory = new AdapterFactory())
+            {
+                IAdapter adapter = factory.GetAdapter("", device.Port, null);
+                byte[] announced = null;
+                adapter.SetDelegate((port, nid, pid) => announced = nid);
+                byte[] id = adapter.GetNid(Node1()).GetNID();
+                Assert.Equal(new byte[] { 0x96, 0, 0, 0, 0, 1 }, id);
+                Assert.Equal(id, announced);
+
+                // as the find-device dialog gives it: node 0 and the ID typed in
+                var typed = new IAddres();
+                typed.SetNID(new byte[] { 0x96, 0, 0, 5, 2, 1 });
+                IAddres found = adapter.QueryDomain(typed, 0);
+                Assert.Equal(new[] { 5, 2, 1 }, new[] { found.ShortDomenAddres, found.SegmentAddres, found.NodeAddres }.Select(b => (int)b));
+            }
+        }
+
         // the device's side of one exchange: reads the request, writes what answer makes of it
         private static byte[] Exchange(SerialPort peer, Func<byte[]> ask, Func<byte[], byte[]> answer, out byte[] request)
         {
