@@ -81,12 +81,6 @@ namespace Telvanor.Tests.Management
             CustomTreeNode group = controller.AddNodes(this, segment.Guid, string.Empty, "Группа пользователей БШС-8", 1).Single();
             controller.AddNodes(this, group.Guid, string.Empty, "Пользователь БШС-8", 1).Single().Info.Name = "Иванов";
             device.Nodes.OfType<Bshes8PartitionTreeNode>().First().Info.Name = "Склад";
-            // each trail is linked to the partition it guards (a partition without one has no tile)
-            foreach (Bshes8TrailTreeNode trail in device.Nodes.OfType<Bshes8TrailTreeNode>())
-            {
-                var partition = device.Nodes.OfType<Bshes8PartitionTreeNode>().Single(p => p.Info.Number == trail.GetDeviceInfo().LocalPartition);
-                ((ILinkedInfo)partition.Info).AddChildLink(partition, trail);
-            }
             segment.Info.AdapterName = Device.Port;
             // the root user gets a digital password (as the Configurator's password editor gives it)
             var root = (HWUserTreeNode)controller.GetSysUsers(this).Single();
