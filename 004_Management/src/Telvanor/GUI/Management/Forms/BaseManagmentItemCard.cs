@@ -174,7 +174,8 @@ namespace Telvanor.GUI.Management.Forms
             }
             if (gtype.GetType() == typeof(Bshes8PartitionTreeNode))
             {
-                if (dataModel.GetModelType() == Core.tree.TreeBuilders.BuilderTypeEnum.Shs870)
+                if (dataModel.GetModelType() == Core.tree.TreeBuilders.BuilderTypeEnum.Shs870
+                    || dataModel.GetModelType() == Core.tree.TreeBuilders.BuilderTypeEnum.ArchiveBshs)
                     return typeof(Common.Visitors.Partitions.BshsSystem.DetailVisitor);
                 else if (dataModel.GetModelType() == Core.tree.TreeBuilders.BuilderTypeEnum.Shn895
                     || dataModel.GetModelType() == Core.tree.TreeBuilders.BuilderTypeEnum.MshsSystemTreeBuilder)
