@@ -176,7 +176,7 @@ namespace GarmeNex.Events
 
 			if (sEvent.IsCorrect)
 			{
-				var treeBuilderType = this.dc.GetDataModelType();
+				var treeBuilderType = this.dc.GetTreeBuilder().GetBuilderType();
 
 				CustomTreeNode sensorNode = null;
 
