@@ -3,6 +3,8 @@ using System.Linq;
 using Core.Events;
 using Engine;
 using Engine.Events;
+using System.Windows.Forms;
+using Telvanor.GUI.Management.Controls.EventPanel;
 using Telvanor.GUI.Management.Forms;
 using Xunit;
 
@@ -12,18 +14,24 @@ namespace Telvanor.Tests.Management
     {
         /// <summary>
         /// Job 21: the opened configuration's state reader polls the stand-in; a trail alarm raised
-        /// on it reaches the hardware event manager parsed, with its partition and text.
+        /// on it reaches the hardware event manager parsed, with its partition and text, and the event
+        /// panel's row shows them. The configuration is of the type the Configurator's New gives an МШС.
         /// </summary>
         [Fact]
         public void AnAlarmOnTheDeviceArrivesParsed()
         {
             using (var stand = new Stand())
             using (var form = new MainForm())
+            using (var host = new Form())
             {
+                System.IO.File.WriteAllText(stand.File, System.IO.File.ReadAllText(stand.File).Replace("<stype>GUARD<", "<stype>ArchiveBshs<"));
                 var events = new List<SegmentEvent>();
                 var hw = (HWEventManager4)ApplicationManager.Instance.GetHardwareEventManager();
                 hw.GotEvent += e => { lock (events) events.AddRange(e.OfType<SegmentEvent>()); };
                 stand.Open(form);
+                var panel = new MainEventPanel { Dock = DockStyle.Fill };
+                host.Controls.Add(panel);
+                host.Show();
                 Assert.True(ApplicationManager.Instance.GetEventStartupManager().IsStarted());
 
                 stand.Device.Type("alarm 1");
@@ -33,6 +41,8 @@ namespace Telvanor.Tests.Management
                 Assert.Equal(5, alarm.EventType);
                 Assert.Contains("Склад", alarm.PartitionDescription);
                 Assert.False(string.IsNullOrEmpty(alarm.EventDescriptionKey));
+                DataGridView grid = panel.Controls.Find("dataGridViewEvents", true).OfType<DataGridView>().Single();
+                Assert.True(Stand.Until(() => grid.Rows.Count == 1 && "Тревога шлейфа".Equals(grid.Rows[0].Cells[2].FormattedValue) && ((string)grid.Rows[0].Cells[3].FormattedValue).Contains("Склад")));
             }
         }
     }
