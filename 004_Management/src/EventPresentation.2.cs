@@ -29,7 +29,8 @@ internal static partial class EventPresentation
         if (isQuit)
             return EventColors.None;
 
-        var flags = EventCollection.Instance.GetEvent(eventCode).GetEventFlags(EventFlagsType.Partitions);
+        var description = EventCollection.Instance.GetEvent(eventCode);
+        var flags = description.GetEventFlags(EventFlagsType.Partitions) ?? description.GetEventFlags(EventFlagsType.Inputs);
         if (flags == null)
             return EventColors.None;
 
