@@ -24,7 +24,6 @@ namespace Telvanor.Tests.Management
             using (var form = new MainForm())
             using (var host = new Form())
             {
-                System.IO.File.WriteAllText(stand.File, System.IO.File.ReadAllText(stand.File).Replace("<stype>GUARD<", "<stype>ArchiveBshs<"));
                 var events = new List<SegmentEvent>();
                 var hw = (HWEventManager4)ApplicationManager.Instance.GetHardwareEventManager();
                 hw.GotEvent += e => { lock (events) events.AddRange(e.OfType<SegmentEvent>()); };

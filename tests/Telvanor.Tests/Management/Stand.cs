@@ -74,7 +74,8 @@ namespace Telvanor.Tests.Management
             manager.RegisterStartupManager(new StartupManager());
             Sweeper.Instance.RegisterInHWEventManager(hw);
 
-            model.NewProject(BuilderTypeEnum.MshsSystemTreeBuilder);
+            // the type the Configurator's New gives an МШС system
+            model.NewProject(BuilderTypeEnum.ArchiveBshs);
             model.ApplyProject();
             CustomTreeNode segment = model.GetSegments().Single();
             CustomTreeNode device = ((SegmentTreeNode)segment).GetSegmentController();
