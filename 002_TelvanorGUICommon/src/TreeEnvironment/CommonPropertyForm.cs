@@ -99,7 +99,8 @@ namespace Telvanor.GUI.Common.TreeEnvironment
         private void LocalizationChangedThreadSafe(object sender, LocalizeStringFactory.LocalizationChangedArgs e)
         {
             CommonControlVisitor visitor = GetVisitor();
-            if (visitor == null)
+            // без открытой конфигурации (корня нет) обновлять нечего
+            if (visitor == null || dataController.GetRootNode(this) == null)
             {
                 return;
             }
