@@ -25,14 +25,7 @@ namespace Telvanor.Tests.Management
             using (var form = new MainForm())
             using (var card = new ManagmentItemCard())
             {
-                stand.Open(form);
-                var segment = (SegmentTreeNode)ApplicationManager.Instance.GetDataController().GetSegments(this, Guid.Empty).Single();
-                CustomTreeNode partition = segment.GetSegmentController().Nodes.OfType<Bshes8PartitionTreeNode>().Single(p => p.Info.Number == 1);
-                stand.Device.Type("alarm 1");
-                card.SetObject(partition.Guid, partition.Info.GetManagmentInterface().IsShowAutoUpdate());
-                card.Show();
-
-                TreeViewAdv tree = Find(card).Tree;
+                TreeViewAdv tree = OpenCard(stand, form, card, "alarm 1");
                 Func<string> trailValue = () => ((Telvanor.GUI.Common.TreeEnvironment.TreeEntity)tree.AllNodes.Last().Tag).ManagmentStatus;
                 Assert.True(Stand.Until(() => trailValue() != string.Empty));
                 // the text boxes that the card's columns show
@@ -57,17 +50,11 @@ namespace Telvanor.Tests.Management
             using (var form = new MainForm())
             using (var card = new ManagmentItemCard())
             {
-                stand.Open(form);
-                var segment = (SegmentTreeNode)ApplicationManager.Instance.GetDataController().GetSegments(this, Guid.Empty).Single();
-                CustomTreeNode partition = segment.GetSegmentController().Nodes.OfType<Bshes8PartitionTreeNode>().Single(p => p.Info.Number == 1);
-                stand.Device.Type("fire 1");
-                card.SetObject(partition.Guid, partition.Info.GetManagmentInterface().IsShowAutoUpdate());
-                card.Show();
+                TreeViewAdv tree = OpenCard(stand, form, card, "fire 1");
                 CheckBox autoRefresh = card.Controls.OfType<CheckBox>().Single();
                 autoRefresh.Checked = true;
                 try
                 {
-                    TreeViewAdv tree = Find(card).Tree;
                     Func<string> trailValue = () => ((Telvanor.GUI.Common.TreeEnvironment.TreeEntity)tree.AllNodes.Last().Tag).ManagmentStatus;
                     Assert.True(Stand.Until(() => trailValue() == "Пожар"));
                     stand.Device.Type("restore 1");
@@ -78,6 +65,18 @@ namespace Telvanor.Tests.Management
                     autoRefresh.Checked = false;
                 }
             }
+        }
+
+        /// <summary>Opens the configuration, types a line into the stand-in and shows partition 1's card, as its tile's double-click does.</summary>
+        private static TreeViewAdv OpenCard(Stand stand, MainForm form, ManagmentItemCard card, string deviceLine)
+        {
+            stand.Open(form);
+            var segment = (SegmentTreeNode)ApplicationManager.Instance.GetDataController().GetSegments(null, Guid.Empty).Single();
+            CustomTreeNode partition = segment.GetSegmentController().Nodes.OfType<Bshes8PartitionTreeNode>().Single(p => p.Info.Number == 1);
+            stand.Device.Type(deviceLine);
+            card.SetObject(partition.Guid, partition.Info.GetManagmentInterface().IsShowAutoUpdate());
+            card.Show();
+            return Find(card).Tree;
         }
 
         private static TreeInfo Find(Control control)

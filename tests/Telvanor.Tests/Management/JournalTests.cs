@@ -21,9 +21,7 @@ namespace Telvanor.Tests.Management
             using (var host = new Form())
             {
                 stand.Open(form);
-                var panel = new MainEventPanel { Dock = DockStyle.Fill };
-                host.Controls.Add(panel);
-                host.Show();
+                MainEventPanel panel = ShowPanel(host);
                 DataGridView grid = Find<DataGridView>(panel);
                 stand.Device.Type("alarm 1");
                 Assert.True(Stand.Until(() => grid.Rows.Count == 1));
@@ -51,9 +49,7 @@ namespace Telvanor.Tests.Management
             using (var host = new Form())
             {
                 stand.Open(form);
-                var panel = new MainEventPanel { Dock = DockStyle.Fill };
-                host.Controls.Add(panel);
-                host.Show();
+                MainEventPanel panel = ShowPanel(host);
                 DataGridView grid = Find<DataGridView>(panel);
                 // a trail 1 alarm in partition 1 of node 1, dated now as the device packs it (one digit of the year)
                 System.DateTime now = System.DateTime.Now;
@@ -67,6 +63,15 @@ namespace Telvanor.Tests.Management
                 Assert.Contains("Склад", grid.Rows[0].Cells[3].FormattedValue as string);
                 Assert.Equal(now.ToString("d") + " " + now.ToString("T"), grid.Rows[0].Cells[1].FormattedValue as string);
             }
+        }
+
+        /// <summary>The event panel as Management docks it, shown in a window of its own.</summary>
+        internal static MainEventPanel ShowPanel(Form host)
+        {
+            var panel = new MainEventPanel { Dock = DockStyle.Fill };
+            host.Controls.Add(panel);
+            host.Show();
+            return panel;
         }
 
         private static ToolStripButton Button(EventPanel panel, string name)

@@ -28,9 +28,7 @@ namespace Telvanor.Tests.Management
                 var hw = (HWEventManager4)ApplicationManager.Instance.GetHardwareEventManager();
                 hw.GotEvent += e => { lock (events) events.AddRange(e.OfType<SegmentEvent>()); };
                 stand.Open(form);
-                var panel = new MainEventPanel { Dock = DockStyle.Fill };
-                host.Controls.Add(panel);
-                host.Show();
+                MainEventPanel panel = JournalTests.ShowPanel(host);
                 Assert.True(ApplicationManager.Instance.GetEventStartupManager().IsStarted());
 
                 stand.Device.Type("alarm 1");
