@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Text;
 using Telvanor.GUI.Common.Forms;
 using Telvanor.GUI.Common.Forms.FormManager;
@@ -14,6 +15,17 @@ namespace Telvanor.Tests
     /// </summary>
     internal static class FirstRun
     {
+        /// <summary>
+        /// The test host runs from the SDK's folder (xunit.runner.json: no app domain), so that is the
+        /// AppDomain's base folder: the folders the programs ship beside them are made there before any test.
+        /// </summary>
+        [ModuleInitializer]
+        internal static void ProgramFolders()
+        {
+            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "languages"));
+            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content", "Locale"));
+        }
+
         internal static void Settings()
         {
             var settings = Telvanor.Configuration.Configuration.Instance;
@@ -26,5 +38,14 @@ namespace Telvanor.Tests
             settings.SaveToFile();
             FormManager.Instance.ReloadLayouts();
         }
+    }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>The compiler's mark for a module initializer (.NET Framework has no such type).</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
     }
 }

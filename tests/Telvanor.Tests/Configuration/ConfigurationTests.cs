@@ -13,7 +13,6 @@ namespace Telvanor.Tests.Configuration
         {
             string home = Path.Combine(Path.GetTempPath(), "telvanor-settings-" + Guid.NewGuid());
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
-            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "languages"));
             try
             {
                 Settings settings = Settings.Instance;
