@@ -149,6 +149,29 @@ namespace Telvanor.Tests.Config
         }
 
         [Fact]
+        public void TheAddMenuOfASegmentsDeviceAddsMonitoringStationsUpToTheSegmentsCount()
+        {
+            using (var tab = new SystemPropertyForm())
+            {
+                NewConfiguration();
+                var segment = (SegmentTreeNode)model.GetSegments().Single();
+                CustomTreeNode mshs4 = segment.GetSegmentController();
+
+                // the system tree's menu (view mode 101) on the МШС4: Add > the segment counter's device types
+                IModelCounter counter = controller.GetCounter(mshs4.Guid);
+                Guid add = DevFactory.Instance.GetCommandsFromCustomInfo(counter.GetInfoType(), global::Core.Commands.CommandType.AddByType, 101).Single();
+                var command = (AddNode)DevFactory.Instance.GetCommand(add);
+                command.InfoKey = "Объектовая станция";
+                command.Count = 2;
+                Assert.True(ApplicationManager.Instance.GetProgrammer().Run(command, mshs4.Guid, command.GetParametrs()));
+
+                Assert.Equal(4, segment.Nodes.Count);
+                Assert.Equal(12, counter.GetCanAddCount(DevFactory.Instance.GetCustomInfoTypeByKey("Объектовая станция"), segment.Guid));
+                Assert.All(segment.Nodes.Cast<CustomTreeNode>(), station => Assert.True(Shows(tab, station.Guid)));
+            }
+        }
+
+        [Fact]
         public void AConfigurationUserSeesTheLanguageTabOfThePreferences()
         {
             NewConfiguration();
