@@ -1,4 +1,6 @@
 using System;
+using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
@@ -17,6 +19,7 @@ using Telvanor.GUI.Config.Controls.HWUsersForm;
 using Telvanor.GUI.Config.Controls.PropertiesForm;
 using Telvanor.GUI.Config.Forms;
 using Telvanor.GUI.Config.Forms.PreferenceForms;
+using Telvanor.Tests.S1Adapter;
 using WeifenLuo.WinFormsUI.Docking;
 using Xunit;
 
@@ -29,6 +32,7 @@ namespace Telvanor.Tests.Config
         private readonly HostForm host = new HostForm();
         private readonly DataController controller;
         private readonly DataModel model = new DataModel();
+        private readonly string file = Path.Combine(Path.GetTempPath(), "telvanor-tabs-" + Guid.NewGuid() + ".xml");
 
         public ConfigurationTabsTests()
         {
@@ -50,6 +54,7 @@ namespace Telvanor.Tests.Config
         public void Dispose()
         {
             host.Dispose();
+            File.Delete(file);
             Telvanor.Configuration.Configuration.Instance.CurrentUser = user;
             DevFactory.Instance.Dispose();
         }
@@ -60,9 +65,72 @@ namespace Telvanor.Tests.Config
             controller.ApplyProject(ApplicationType.Configurator);
         }
 
+        /// <summary>File > Save, then File > Open of the saved file</summary>
+        private DataController SaveAndOpen()
+        {
+            controller.SaveProject(file, ApplicationManager.Instance.ManagmentInfo);
+            var opened = new DataController(new DataModel());
+            Assert.True(opened.LoadProject(file, ApplicationManager.Instance.ManagmentInfo));
+            opened.ApplyProject(ApplicationType.Configurator);
+            return opened;
+        }
+
         internal static bool Shows(CommonPropertyForm tab, Guid node)
         {
             return tab.Tree.AllNodes.Select(n => n.Tag).OfType<TreeEntity>().Any(e => e.Guid == node);
+        }
+
+        [Fact]
+        public void AnAppliedConfigurationIsInTheStateOnWhichTreePanesRebuildTheirMenus()
+        {
+            DataModelStatus announced = DataModelStatus.None;
+            model.DataModelStatusChanged += (sender, e) => announced = e.Status;
+
+            NewConfiguration();
+
+            Assert.Equal(DataModelStatus.Updated, model.GetState());
+            Assert.Equal(DataModelStatus.Updated, announced);
+        }
+
+        [Fact]
+        public void ANewConfigurationHasItsRootUserWhoIsLoggedInAgainWhenItIsOpened()
+        {
+            // File > New with МШС chosen in SystemSelectDialog
+            NewConfiguration();
+
+            var root = (HWUserTreeNode)controller.GetSysUsers(this).Single();
+            Assert.Equal(2047, root.Info.Number);
+            Assert.Equal(root.Guid, Telvanor.Configuration.Configuration.Instance.CurrentUser.GetUserGuid());
+
+            Assert.Equal(root.Guid, SaveAndOpen().GetSysUsers(this).Single().Guid);
+        }
+
+        [Fact]
+        public void ThePortChosenInTheSystemsPropertiesIsItsSegmentsAdapterAfterSaveAndOpen()
+        {
+            NewConfiguration();
+            string chosen;
+            using (Line line = Line.Device())
+            using (var form = new BaseConfigurationForm())
+            {
+                // the system tab selects the system; "Настроить" shows its properties
+                var system = controller.GetSystemTreeNode();
+                controller.SelectNode(this, system.Guid, 1);
+                object shown = form.Controls.OfType<PropertyGrid>().Single().SelectedObject;
+                Assert.Same(system.Info, shown);
+
+                // the adapter's list holds the serial ports; the user picks the stand-in's
+                PropertyDescriptor adapter = TypeDescriptor.GetProperties(shown)["AdapterName"];
+                var context = new PropertyDescriptorContext(adapter, shown);
+                Assert.Contains(line.Port, adapter.Converter.GetStandardValues(context).Cast<string>());
+                chosen = line.Port;
+                adapter.SetValue(shown, adapter.Converter.ConvertFrom(context, null, chosen));
+            }
+
+            DataController opened = SaveAndOpen();
+            string port = ((global::Core.DeviceTypes.Segment)opened.GetSegments(this, Guid.Empty).Single().Info).AdapterName;
+            Assert.Equal(chosen, port);
+            Assert.Equal(port, opened.GetSystemTreeNode().Info.AdapterName);
         }
 
         [Fact]
