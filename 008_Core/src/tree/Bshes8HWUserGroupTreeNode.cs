@@ -120,6 +120,7 @@ namespace Core.tree
 
             newNode.CustomName = name;
             newNode.Info = newInfo;
+            ((HWUserTreeNode)newNode).UserInfo.GroupNumber = Info.Number;
             newNode.TypeWeight = newInfo.TypeWeight();
             newNode.ItemWeight = newInfo.ItemWeight();
 

@@ -6,6 +6,8 @@ using Core.tree.TreeBuilders;
 using DataManager;
 using Engine;
 using Telvanor.GUI.Common.TreeEnvironment.DragDrop;
+using Telvanor.GUI.Common.TreeEnvironment.DragOver;
+using Telvanor.GUI.Common.Visitors.HWUsers;
 using Xunit;
 using AdvancedView = Telvanor.GUI.Common.Visitors.PartitionGroup.AdvancedView;
 
@@ -56,6 +58,26 @@ namespace Telvanor.Tests.GUI
             CustomTreeNode segment = model.GetSegments().Single();
 
             Assert.Throws<TreeEntityCycleException>(() => Drop(segment, new AdvancedView.PartitionGroupDragDropVisitor(), segment.ParentNode));
+        }
+
+        [Fact]
+        public void AUserIsOfferedTheOtherUserGroupsButNotItsOwn()
+        {
+            // Add > Группа пользователей twice, then Add > Пользователь on the first group
+            CustomTreeNode segment = model.GetSegments().Single();
+            model.AddNode(this, segment.Guid, string.Empty, SegmentForm.BSHES8HWUserGroupKey, null);
+            model.AddNode(this, segment.Guid, string.Empty, SegmentForm.BSHES8HWUserGroupKey, null);
+            HWUserGroupTreeNode[] groups = segment.Nodes.OfType<HWUserGroupTreeNode>().ToArray();
+            model.AddNode(this, groups[0].Guid, string.Empty, "Пользователь БШС-8", null);
+            CustomTreeNode user = groups[0].Nodes.OfType<HWUserTreeNode>().Single();
+
+            Assert.Equal(new[] { false, true }, groups.Select(group =>
+            {
+                var over = new DragOverStrategy();
+                over.AddDraggedObject(user);
+                group.AcceptVisitor(over, new HWUserDragOverVisitor());
+                return over.Copy;
+            }).ToArray());
         }
     }
 }
