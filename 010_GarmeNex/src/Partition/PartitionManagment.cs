@@ -69,7 +69,6 @@ namespace GarmeNex.Partition
                     .GetCustomAttributes(typeof(DescriptionAttribute), false);
                 toolTips.Add(new Core.Controls.ToolTip { ImageKey = itemEvent.ToString(), Text = attributes.Length > 0 ? attributes[0].Description : itemEvent.ToString() });
             }
-            ToolTip = toolTips;
             return toolTips;
         }
 
