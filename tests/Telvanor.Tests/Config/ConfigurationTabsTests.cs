@@ -158,6 +158,34 @@ namespace Telvanor.Tests.Config
         }
 
         [Fact]
+        public void DeleteInTheUsersTabRemovesTheSelectedUserNotTheGroupWhoseMenuCameBefore()
+        {
+            using (var tab = new HWUserPropertyForm())
+            {
+                host.Controls.Add(tab);
+                NewConfiguration();
+                CustomTreeNode segment = model.GetSegments().Single();
+                model.AddNode(this, segment.Guid, string.Empty, SegmentForm.BSHES8HWUserGroupKey, null);
+                CustomTreeNode group = segment.Nodes.OfType<HWUserGroupTreeNode>().Single();
+                model.AddNode(this, group.Guid, string.Empty, "Пользователь БШС-8", null);
+                CustomTreeNode user = group.Nodes.OfType<HWUserTreeNode>().Single();
+
+                // the group selected (its menu built), then the user; Delete pressed and the question answered Yes
+                foreach (Guid node in new[] { group.Guid, user.Guid })
+                    tab.Tree.SelectedNode = tab.Tree.AllNodes.Single(n => (n.Tag as TreeEntity)?.Guid == node);
+                var answer = new Timer { Interval = 200 };
+                answer.Tick += (sender, e) => Application.OpenForms[Application.OpenForms.Count - 1].AcceptButton?.PerformClick();
+                answer.Start();
+                var delete = Message.Create(tab.Tree.Handle, 0x100 /* WM_KEYDOWN, as the message loop hands it on */, (IntPtr)Keys.Delete, IntPtr.Zero);
+                tab.Tree.PreProcessMessage(ref delete);
+                answer.Dispose();
+
+                Assert.Null(controller.GetNode(this, user.Guid));
+                Assert.NotNull(controller.GetNode(this, group.Guid));
+            }
+        }
+
+        [Fact]
         public void ATrailEditedInTheSystemTabLeavesTheUsersTab()
         {
             using (var system = new SystemPropertyForm())

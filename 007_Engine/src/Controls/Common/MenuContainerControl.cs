@@ -199,6 +199,9 @@ namespace Engine.Controls.Common
             }
             if (contextMenu.Items.Count > 0 && contextMenu.Items[contextMenu.Items.Count-1] is ToolStripSeparator)
                 contextMenu.Items[contextMenu.Items.Count - 1].Dispose();
+            // Mono keeps every menu item with a shortcut and fires it while its menu keeps the control it was given (replacing
+            // the menu does not clear that): the replaced menu is disposed, else its Удалить (Delete) removes its own node
+            GetContextMenuOwner().ContextMenuStrip?.Dispose();
             GetContextMenuOwner().ContextMenuStrip = contextMenu;
 
         }
