@@ -258,10 +258,16 @@ namespace DataManager
         public bool LoadProject(string fileName, BaseManagmentInfo mInfo)
         {
             string text = File.ReadAllText(fileName, Encoding.UTF8);
+            // файл, который построитель дерева не прочтёт (не XML, корень не <file> конфигурации), открытую модель не трогает
+            var doc = new XmlDocument { XmlResolver = null };
+            try { doc.LoadXml(text); }
+            catch (XmlException) { return false; }
+            if (doc.DocumentElement.Name != "file")
+                return false;
             SetState(this, DataModelStatus.Opening);
             if (BeforeLoadProject != null) BeforeLoadProject();
             Clear();
-            SetModelType(ReadSystemType(text));
+            SetModelType(ReadSystemType(doc));
             CustomTreeNode loaded;
             using (ConfigModeSingle.GetHolder())
             {
@@ -504,10 +510,8 @@ namespace DataManager
         }
 
         /// <summary>Тип системы из заголовка файла (&lt;version&gt;&lt;stype&gt;).</summary>
-        private BuilderTypeEnum ReadSystemType(string text)
+        private BuilderTypeEnum ReadSystemType(XmlDocument doc)
         {
-            var doc = new XmlDocument { XmlResolver = null };
-            doc.LoadXml(text);
             XmlNodeList types = doc.GetElementsByTagName("stype");
             BuilderTypeEnum type;
             return types.Count > 0 && Enum.TryParse(types[0].InnerText, out type) ? type : modelType;

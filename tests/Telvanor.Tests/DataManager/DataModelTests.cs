@@ -105,6 +105,27 @@ namespace Telvanor.Tests.DataManager
         }
 
         [Fact]
+        public void AFileThatIsNotAConfigurationIsNotOpenedAndTheOpenOneStays()
+        {
+            var model = new DataModel();
+            var controller = new DataController(model);
+            ApplicationManager.Instance.RegisterDataManager(model, controller);
+            ApplicationManager.Instance.RegisterNetworkAdapter(new global::S1Adapter.AdapterFactory());
+            model.NewProject(BuilderTypeEnum.MshsSystemTreeBuilder);
+            CustomTreeNode root = model.GetRootNode();
+            int count = model.GetPlanarDataModel().Count();
+
+            // File > Open of a text file and of another program's XML file (no declaration, another root)
+            foreach (string text in new[] { "not a configuration", "<settings><Language>ru</Language></settings>" })
+            {
+                File.WriteAllText(file, text);
+                Assert.False(controller.LoadProject(file, new BaseManagmentInfo()));
+                Assert.Same(root, model.GetRootNode());
+                Assert.Equal(count, model.GetPlanarDataModel().Count());
+            }
+        }
+
+        [Fact]
         public void DeletingANodeTakesItsChildren()
         {
             var model = new DataModel();
