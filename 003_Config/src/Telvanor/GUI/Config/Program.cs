@@ -50,6 +50,9 @@ namespace Telvanor.GUI.Config
         /// <summary>Создаёт и связывает менеджеры приложения в порядке, который им нужен</summary>
         internal static void Start()
         {
+            // журнал (log4net, раздел программы в App.config) в папке данных программы, рядом с её настройками
+            Core.Logger.LoggerSingleton.Configure(Path.GetDirectoryName(Telvanor.Configuration.Configuration.Instance.GetDefaultFileName()));
+            Core.Logger.LoggerSingleton.Instance.Logger.Enabled = true;
             Telvanor.Configuration.Configuration.Instance.CurrentUser =
                 new ApplicationUser(1, Environment.UserName, new byte[0], UserRights.Administrator);
 

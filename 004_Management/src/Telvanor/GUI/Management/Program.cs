@@ -44,6 +44,9 @@ namespace Telvanor.GUI.Management
         internal static void Start()
         {
             var configuration = Telvanor.Configuration.Configuration.Instance;
+            // журнал (log4net, раздел программы в App.config) в папке данных программы, рядом с её настройками
+            Core.Logger.LoggerSingleton.Configure(Path.GetDirectoryName(configuration.GetDefaultFileName()));
+            Core.Logger.LoggerSingleton.Instance.Logger.Enabled = true;
 
             LocalizeStringFactory.Instance.ReinitLocalization(DefaultLocale, new LocalizationFileLoader());
             string language = configuration.GetParameter("LastLanguage");
