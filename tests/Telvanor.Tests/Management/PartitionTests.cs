@@ -12,7 +12,8 @@ namespace Telvanor.Tests.Management
     {
         /// <summary>
         /// Job 24: the opened configuration's partitions get their managment items from the partition
-        /// sweeper, and the state the device reports (an alarm on a trail) colours the partition.
+        /// sweeper, and the state the device reports (an alarm on a trail) colours the partition;
+        /// the trail's alarm and fire events set and clear the partition's alarm and fire.
         /// </summary>
         [Fact]
         public void APartitionTakesTheStateOfItsTrail()
@@ -28,6 +29,12 @@ namespace Telvanor.Tests.Management
                 stand.Device.Type("alarm 1");
                 BaseManagment first = sweeper.GetItem(segment, 1);
                 Assert.True(Stand.Until(() => (first.ManagmentItemEvent & ManagmentItemEvent.Break) != 0));
+                // the trail's alarm and fire events change the partition's state by the scheme's partition flags
+                Assert.True(Stand.Until(() => (first.ManagmentItemEvent & ManagmentItemEvent.WarningGuard) != 0));
+                stand.Device.Type("restore 1");
+                Assert.True(Stand.Until(() => (first.ManagmentItemEvent & ManagmentItemEvent.WarningGuard) == 0));
+                stand.Device.Type("fire 2");
+                Assert.True(Stand.Until(() => (first.ManagmentItemEvent & ManagmentItemEvent.WarningFire) != 0));
             }
         }
     }
