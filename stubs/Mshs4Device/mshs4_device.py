@@ -96,12 +96,15 @@ class Device:
             on_guard = self.ram[PARTITION_VECTORS + V_ON_GUARD] >> (p - 1) & 1
             self.pbit(V_FIRE if what == 'fire' else V_GUARD_ALARM, p, what == 'fire' or on_guard)
             self.event(EV_ALARM if what == 'alarm' else EV_FIRE, True, TRAIL_ID + n, p)
-        else:  # restore / alarm reset
+        else:  # restore / alarm reset: a trail in fire reports its fire's restore (Сброс пожара)
+            fire = self.ram[TRAIL_VECTOR + 1] >> (n - 1) & 1
             for v in range(4):
                 self.bit(TRAIL_VECTOR + v, n - 1, False)
             self.pbit(V_BREAK, p, False)
             self.pbit(V_GUARD_ALARM, p, False)
-            self.event(EV_ALARM, False, TRAIL_ID + n, p)
+            if fire:
+                self.pbit(V_FIRE, p, False)
+            self.event(EV_FIRE if fire else EV_ALARM, False, TRAIL_ID + n, p)
 
     # --- commands ------------------------------------------------------------------------------
     def handle(self, cmd, p):
