@@ -322,7 +322,6 @@ namespace Telvanor.GUI.Management.Controls
                             managment.GetStatusObject());
                 }
             }
-            toolBoxPanel.Invalidate();
         }
 
         public void Event(Guid segmentGuid, int index, int sensor, int code, bool restore)
