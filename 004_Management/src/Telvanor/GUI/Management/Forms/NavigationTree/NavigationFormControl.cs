@@ -7,6 +7,7 @@ using Aga.Controls.Tree;
 using Aga.Controls.Tree.NodeControls;
 using Telvanor.GUI.Common.Properties;
 using Telvanor.GUI.Common.TreeEnvironment;
+using Telvanor.GUI.Common.Forms.FormManager;
 using Telvanor.Configuration;
 using Engine;
 using Core.tree;
@@ -271,12 +272,12 @@ namespace Telvanor.GUI.Management.Forms.NavigationTree
 
 		private void ChangeSegmentState(Guid guid, SegmentState state)
 		{
-			Tree.Invalidate();
+			FormManager.Instance.MainForm.BeginInvoke(new MethodInvoker(Tree.Invalidate));
 		}
 
 		private void ChangeSystemState()
 		{
-			Tree.Invalidate();
+			FormManager.Instance.MainForm.BeginInvoke(new MethodInvoker(Tree.Invalidate));
 		}
 	}
 }
