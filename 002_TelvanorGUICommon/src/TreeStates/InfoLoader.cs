@@ -152,11 +152,10 @@ namespace Telvanor.GUI.Common.TreeStates
                             break;
 
                         var vector = ApplicationManager.Instance.GetListenerManager().ReadObjectStatus(nodeGuid) as BaseStateVector;
-                        if (vector == null)
-                            continue;
-
-                        lock (_sync)
-                            _loaded[nodeGuid] = vector;
+                        // узел без вектора (раздел) прочитан тоже: о нём сообщается, иначе ход чтения не доходит до конца
+                        if (vector != null)
+                            lock (_sync)
+                                _loaded[nodeGuid] = vector;
 
                         var node = ApplicationManager.Instance.GetDataController().GetNode(this, nodeGuid);
                         var onLoad = OnLoad;

@@ -295,7 +295,8 @@ namespace GarmeNex.StateReaders
                         }
                     }
 
-                    manager.InitialBreakStateEvent(segmentGuid, partitionStateVector, InitialStateEventType.Partition);
+                    // копия: свипер хранит полученный массив для сравнения со следующим опросом, а ридер заполняет свой заново
+                    manager.InitialBreakStateEvent(segmentGuid, (byte[][])partitionStateVector.Clone(), InitialStateEventType.Partition);
                 }
                 catch (Exception)
                 {
