@@ -168,6 +168,7 @@ namespace GarmeNex.HexLoader
                     }
                 }
 
+                result = true;
                 EndProcess(LocString.KeyToString("@+LoaderID942")); // Смена прошивки и конфигурации завершена
             }
             catch (ThreadAbortException)

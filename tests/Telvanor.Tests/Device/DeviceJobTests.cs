@@ -240,7 +240,7 @@ namespace Telvanor.Tests.Device
                 var loader = (BaseConfigThread)Activator.CreateInstance(Stand.Plugin("GarmeNex.HexLoader.Loader"),
                     widget, (ChangeProgress)stand.Progress, System.Text.Encoding.ASCII.GetBytes(file));
 
-                stand.Run(loader);
+                Assert.True(stand.Run(loader), string.Join("\n", stand.Messages));
                 Assert.StartsWith("100 ", stand.Messages.Last());
                 Assert.Equal(code, Rom(stand, 0x10100, 32));
 
