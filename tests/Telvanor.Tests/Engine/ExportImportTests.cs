@@ -53,7 +53,11 @@ namespace Telvanor.Tests.Engine
 
             Assert.Contains("<td>" + mshs4.CustomAddres + "</td>", File.ReadAllText(html));
             Assert.Contains(mshs4.Guid.ToString(), File.ReadAllText(xml));
-            Assert.True(File.Exists(Path.Combine(folder, "devices_info.html")));
+            // the info table names the МШС4 and the station under their export keys, and no unknown type
+            string info = File.ReadAllText(Path.Combine(folder, "devices_info.html"));
+            Assert.Matches(@"<td>3</td>\s*<td>МШС4: ", info);
+            Assert.Matches(@"<td>4</td>\s*<td>ОС Стрелец-Мониторинг: ", info);
+            Assert.DoesNotContain("UnknownDeviceName", info);
         }
 
         [Fact]
