@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using Core.Events;
 using Engine;
@@ -15,7 +16,8 @@ namespace Telvanor.Tests.Management
         /// <summary>
         /// Job 21: the opened configuration's state reader polls the stand-in; a trail alarm raised
         /// on it reaches the hardware event manager parsed, with its partition and text, and the event
-        /// panel's row shows them. The configuration is of the type the Configurator's New gives an МШС.
+        /// panel's row shows them, on screen in its event colour at once with event colours on (USE_COLOR).
+        /// The configuration is of the type the Configurator's New gives an МШС.
         /// </summary>
         [Fact]
         public void AnAlarmOnTheDeviceArrivesParsed()
@@ -28,6 +30,7 @@ namespace Telvanor.Tests.Management
                 var hw = (HWEventManager4)ApplicationManager.Instance.GetHardwareEventManager();
                 hw.GotEvent += e => { lock (events) events.AddRange(e.OfType<SegmentEvent>()); };
                 stand.Open(form);
+                Telvanor.Configuration.Configuration.Instance.SetParameter("USE_COLOR", true);
                 MainEventPanel panel = JournalTests.ShowPanel(host);
                 Assert.True(ApplicationManager.Instance.GetEventStartupManager().IsStarted());
 
@@ -40,6 +43,20 @@ namespace Telvanor.Tests.Management
                 Assert.False(string.IsNullOrEmpty(alarm.EventDescriptionKey));
                 DataGridView grid = panel.Controls.Find("dataGridViewEvents", true).OfType<DataGridView>().Single();
                 Assert.True(Stand.Until(() => grid.Rows.Count == 1 && "Тревога шлейфа".Equals(grid.Rows[0].Cells[2].FormattedValue) && ((string)grid.Rows[0].Cells[3].FormattedValue).Contains("Склад")));
+                // what the screen shows inside the row's first cell, past its text
+                Rectangle cell = grid.RectangleToScreen(grid.GetCellDisplayRectangle(0, 0, false));
+                Assert.True(Stand.Until(() => ScreenPixel(cell.Right - 4, cell.Top + cell.Height / 2) == Color.Red.ToArgb()));
+                Telvanor.Configuration.Configuration.Instance.SetParameter("USE_COLOR", false);
+            }
+        }
+
+        private static int ScreenPixel(int x, int y)
+        {
+            using (var shot = new Bitmap(1, 1))
+            using (Graphics graphics = Graphics.FromImage(shot))
+            {
+                graphics.CopyFromScreen(x, y, 0, 0, new Size(1, 1));
+                return shot.GetPixel(0, 0).ToArgb();
             }
         }
     }

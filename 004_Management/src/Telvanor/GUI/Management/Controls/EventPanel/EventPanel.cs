@@ -89,6 +89,8 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
 			InitializeComponent();
 
             dataGridViewEvents.VirtualMode = true;
+            // RowPostPaint gives a row its event colour after painting it; .NET repaints a cell whose style changed, Mono's grid does not
+            dataGridViewEvents.CellStyleChanged += (s, e) => dataGridViewEvents.InvalidateCell(e.ColumnIndex, e.RowIndex);
 
             toolStripContainer.TopToolStripPanel.Controls.Add(healthStatusPanel);
             toolStripContainer.TopToolStripPanel.Controls.Add(showSoundConfig);
