@@ -1,10 +1,16 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Core;
 using Core.Common;
 using Core.tree.TreeBuilders;
 using DataManager;
 using Engine;
+using Localization;
+using Telvanor.GUI.Common.Forms.FormManager;
+using Telvanor.GUI.Config.Forms.PreferenceForms;
+using WeifenLuo.WinFormsUI.Docking;
 using Xunit;
 using Settings = Telvanor.Configuration.Configuration;
 
@@ -24,8 +30,8 @@ namespace Telvanor.Tests.Config
             if (Directory.Exists(home)) Directory.Delete(home, true);
         }
 
-        [Fact]
-        public void APreferenceOfTheConfigurationsRootUserIsReadBackAfterARestart()
+        /// <summary>A new user's settings: File > New logs in the configuration's root user (2047, no login)</summary>
+        private void NewConfiguration()
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
             FirstRun.Settings();
@@ -34,9 +40,14 @@ namespace Telvanor.Tests.Config
             var model = new DataModel();
             var controller = new DataController(model);
             ApplicationManager.Instance.RegisterDataManager(model, controller);
-
-            // File > New logs in the configuration's root user (2047, no login); the preference form saves under it
             controller.NewProject(BuilderTypeEnum.ArchiveBshs, ApplicationType.Configurator);
+        }
+
+        [Fact]
+        public void APreferenceOfTheConfigurationsRootUserIsReadBackAfterARestart()
+        {
+            // the preference form saves under the root user that File > New logs in
+            NewConfiguration();
             IApplicationUser root = Settings.Instance.CurrentUser;
             Settings.Instance.SetUserParameter("LeftGripPanelShow", true);
             Settings.Instance.SaveToFile();
@@ -46,6 +57,31 @@ namespace Telvanor.Tests.Config
             restarted.CurrentUser = root;
             restarted.LoadFromFile();
             Assert.True(restarted.GetBoolParameter("LeftGripPanelShow", false));
+        }
+
+        [Fact]
+        public void OkOfTheProgramPreferencesSavesANewUsersSettingsWithNoLanguageChosen()
+        {
+            NewConfiguration();
+            using (var host = new ConfigurationTabsTests.HostForm())
+            using (var preferences = new PreferenceForm())
+            {
+                var panel = new DockPanel();
+                host.Controls.Add(panel);
+                FormManager.Instance.Initialize(panel, host);
+                preferences.Show();
+                string language = LocString.KeyToString("Main.Args.Language");
+
+                // Сервис > Настройки программы... > OK, the Язык list showing no language
+                ((Button)preferences.Controls.Find("ok_button", true).Single()).PerformClick();
+
+                Assert.False(preferences.Visible);
+                Assert.Equal(language, LocString.KeyToString("Main.Args.Language"));
+                var restarted = (Settings)Activator.CreateInstance(typeof(Settings), true);
+                restarted.CurrentUser = Settings.Instance.CurrentUser;
+                restarted.LoadFromFile();
+                Assert.Equal("1", restarted.GetParameter("TrafficUpdateInterval"));
+            }
         }
     }
 }

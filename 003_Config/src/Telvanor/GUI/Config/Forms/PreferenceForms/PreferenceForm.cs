@@ -207,7 +207,7 @@ namespace Telvanor.GUI.Config.Forms.PreferenceForms
             Telvanor.Configuration.Configuration.Instance.SaveToFile();
 
             // Вот это надо запихнуть сюда потому что идет запись файла конфигурации
-            LocalizeStringFactory.Instance.SetCurrentLocale(Path.GetFileNameWithoutExtension(Telvanor.Configuration.Configuration.Instance.GetParameter("Language")));
+            LocalizeStringFactory.Instance.SetCurrentLocale(Path.GetFileNameWithoutExtension(Telvanor.Configuration.Configuration.Instance.GetParameter("Language") ?? String.Empty));
             FormManager.Instance.ReinitLocalization();
         }
 
