@@ -133,6 +133,8 @@ namespace WeifenLuo.WinFormsUI.Docking
             }
             _body = IsDocument ? new Rectangle(r.X + 1, r.Y, Math.Max(0, r.Width - 2), Math.Max(0, r.Height - 1)) : r;
             LayoutTabs(shown);
+            // a pane the panel has not placed yet has no room: its contents are sized and shown once it has
+            if (_body.Width <= 0 || _body.Height <= 0) return;
             foreach (DockContent c in _list)
             {
                 if (c == _active && !c.IsHidden)

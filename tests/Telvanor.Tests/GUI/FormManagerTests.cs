@@ -20,6 +20,14 @@ namespace Telvanor.Tests.GUI
         public override Guid GetFormID() { return ID; }
     }
 
+    /// <summary>A form holding a check list in columns, as Management's segments panel does.</summary>
+    public class ColumnsTestForm : RegisteredForm
+    {
+        public static readonly Guid ID = new Guid("0F9B1C7E-3D4A-4C55-8E1F-6A2B9D0C1E03");
+        public ColumnsTestForm() { Controls.Add(new System.Windows.Forms.CheckedListBox { MultiColumn = true, Dock = System.Windows.Forms.DockStyle.Fill }); }
+        public override Guid GetFormID() { return ID; }
+    }
+
     public class FormManagerTests
     {
         [Fact]
@@ -37,16 +45,21 @@ namespace Telvanor.Tests.GUI
             {
                 new DescForm { FormGuid = TreeTestForm.ID, FormType = typeof(TreeTestForm) },
                 new DescForm { FormGuid = ListTestForm.ID, FormType = typeof(ListTestForm) },
+                new DescForm { FormGuid = ColumnsTestForm.ID, FormType = typeof(ColumnsTestForm) },
             });
             using (var host = new System.Windows.Forms.Form())
             {
                 var panel = new DockPanel { Dock = System.Windows.Forms.DockStyle.Fill };
                 host.Controls.Add(panel);
+                // the window exists, as the program's main window does when it sets its layout
+                host.CreateControl();
                 manager.Initialize(panel, null);
 
                 manager.SetLayout(FormLayout.Configuration);
                 manager.ShowForm(TreeTestForm.ID, DockState.DockLeft);
                 manager.ShowForm(ListTestForm.ID, DockState.Document);
+                // the column list shows in the tree's pane, in front of it (as Management's segments panel beside its navigation)
+                manager.ShowForm(ColumnsTestForm.ID, DockState.DockLeft);
 
                 manager.SetLayout(FormLayout.ConfigurationVertical);
                 Assert.False(manager.GetFormDescriptor(TreeTestForm.ID).Visible);
@@ -56,6 +69,8 @@ namespace Telvanor.Tests.GUI
                 RegisteredForm list = manager.GetFormDescriptor(ListTestForm.ID).GetForm();
                 Assert.Equal(DockState.DockLeft, tree.DockState);
                 Assert.Equal(DockState.Document, list.DockState);
+                // restored into the tree's pane before the panel gave that pane room; Mono's column list failed on that
+                Assert.Equal(DockState.DockLeft, manager.GetFormDescriptor(ColumnsTestForm.ID).GetForm().DockState);
             }
         }
     }
