@@ -104,6 +104,8 @@ namespace Telvanor.Tests.Engine
                 }
             };
             answer.Start();
+            // Mono's dialog opens in the folder it last used, else the Desktop; a missing one gets a modal error box
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
 
             Assert.False(downloader.DownloadFile());
             answer.Dispose();
