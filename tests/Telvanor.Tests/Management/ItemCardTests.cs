@@ -33,6 +33,9 @@ namespace Telvanor.Tests.Management
                 BaseManagment second = ApplicationManager.Instance.GetManagmentSweeper(SweeperType.Partition).GetItem(Segment().Guid, 2);
                 Assert.True(Stand.Until(() => (second.ManagmentItemEvent & ManagmentItemEvent.Break) != 0));
                 stand.Device.Type("alarm 1");
+                // a later poll of the partitions' breaks reaches partition 1 too (the sweeper compares it with the first)
+                BaseManagment first = ApplicationManager.Instance.GetManagmentSweeper(SweeperType.Partition).GetItem(Segment().Guid, 1);
+                Assert.True(Stand.Until(() => (first.ManagmentItemEvent & ManagmentItemEvent.Break) != 0));
                 TreeViewAdv tree = OpenCard(card);
                 Func<string> trailValue = () => ((Telvanor.GUI.Common.TreeEnvironment.TreeEntity)tree.AllNodes.Last().Tag).ManagmentStatus;
                 Assert.True(Stand.Until(() => trailValue() == "Нарушение"));
