@@ -52,11 +52,16 @@ namespace Telvanor.Tests.Config
             Settings.Instance.SetUserParameter("LeftGripPanelShow", true);
             Settings.Instance.SaveToFile();
 
-            // the next start: fresh settings, the same user logged in again
+            Assert.True(Restart(root).GetBoolParameter("LeftGripPanelShow", false));
+        }
+
+        /// <summary>The next start: fresh settings, the same user logged in again</summary>
+        private static Settings Restart(IApplicationUser user)
+        {
             var restarted = (Settings)Activator.CreateInstance(typeof(Settings), true);
-            restarted.CurrentUser = root;
+            restarted.CurrentUser = user;
             restarted.LoadFromFile();
-            Assert.True(restarted.GetBoolParameter("LeftGripPanelShow", false));
+            return restarted;
         }
 
         [Fact]
@@ -77,10 +82,7 @@ namespace Telvanor.Tests.Config
 
                 Assert.False(preferences.Visible);
                 Assert.Equal(language, LocString.KeyToString("Main.Args.Language"));
-                var restarted = (Settings)Activator.CreateInstance(typeof(Settings), true);
-                restarted.CurrentUser = Settings.Instance.CurrentUser;
-                restarted.LoadFromFile();
-                Assert.Equal("1", restarted.GetParameter("TrafficUpdateInterval"));
+                Assert.Equal("1", Restart(Settings.Instance.CurrentUser).GetParameter("TrafficUpdateInterval"));
             }
         }
     }
