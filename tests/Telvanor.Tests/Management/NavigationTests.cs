@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Aga.Controls.Tree;
@@ -14,7 +16,8 @@ namespace Telvanor.Tests.Management
     {
         /// <summary>
         /// Job 27: the navigation tree lists the system and its segment, each row named by a text in
-        /// its first column (the one a narrow panel shows), beside its check box.
+        /// its first column (the one a narrow panel shows), beside its check box. Opening a file that is
+        /// not a configuration leaves the open one, its polling, the title and the last configuration.
         /// </summary>
         [Fact]
         public void TheNavigationTreesFirstColumnNamesEachRow()
@@ -24,6 +27,13 @@ namespace Telvanor.Tests.Management
             using (var host = new Form())
             {
                 stand.Open(form);
+                string title = form.Text, other = Path.Combine(Path.GetTempPath(), "other-" + Guid.NewGuid() + ".xml");
+                File.WriteAllText(other, "<other/>");
+                stand.Open(form, file: other);
+                File.Delete(other);
+                Assert.Equal(title, form.Text);
+                Assert.True(ApplicationManager.Instance.GetEventStartupManager().IsStarted());
+                Assert.Equal(stand.File, Telvanor.Configuration.Configuration.Instance.GetParameter("LastConfiguration"));
                 // the pane stays subscribed to the model it is built on: one of its own, read from the same file
                 var model = new DataModel();
                 ApplicationManager.Instance.RegisterDataManager(model, new DataController(model));

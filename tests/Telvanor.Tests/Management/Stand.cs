@@ -94,8 +94,8 @@ namespace Telvanor.Tests.Management
             model.SaveProject(File, new global::Core.Managment.BaseManagmentInfo());
         }
 
-        /// <summary>Opens the configuration in the main form, answering its login window with the root user and password.</summary>
-        public void Open(MainForm form, string password = "1234")
+        /// <summary>Opens the configuration (or another file) in the main form, answering its login window with the root user and password.</summary>
+        public void Open(MainForm form, string password = "1234", string file = null)
         {
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += (s, e) =>
@@ -111,7 +111,7 @@ namespace Telvanor.Tests.Management
             timer.Start();
             try
             {
-                form.OpenConfiguration(File);
+                form.OpenConfiguration(file ?? File);
             }
             finally
             {

@@ -102,10 +102,17 @@ namespace Telvanor.GUI.Management.Forms
         public void OpenConfiguration(string fileName)
         {
             var manager = ApplicationManager.Instance;
-            manager.GetEventStartupManager().Stop();
-
             var model = (DataModel)manager.GetDataModel();
-            model.LoadProject(fileName, manager.ManagmentInfo);
+            // опрос останавливается, только когда файл — конфигурация и модель очищается для него
+            Action stop = manager.GetEventStartupManager().Stop;
+            model.BeforeLoadProject += stop;
+            bool loaded = model.LoadProject(fileName, manager.ManagmentInfo);
+            model.BeforeLoadProject -= stop;
+            if (!loaded)
+            {
+                Core.MessageBox.Show(string.Format(LocString.KeyToString("MESSAGE_OPEN_FAILED"), fileName), Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
             // вход пользователя конфигурации: окно авторизации (до трёх попыток)
             var autorisation = new Autorisation();
             autorisation.ProcessCommand(new[] { new PairGuids(model.GetRootNode().Guid, Guid.Empty) }, autorisation.GetParametrs());
@@ -115,7 +122,7 @@ namespace Telvanor.GUI.Management.Forms
             model.SetState(this, DataModelStatus.Ready);
             model.RebuildTree(this);
 
-            Telvanor.Configuration.Configuration.Instance.SetUserParameter(LastConfigurationParameter, fileName);
+            Telvanor.Configuration.Configuration.Instance.SetParameter(LastConfigurationParameter, fileName);
             Text = string.Format("{0} - {1}", LocString.KeyToString("Management"), Path.GetFileName(fileName));
 
             var segments = manager.GetDataController().GetSegments(this, Guid.Empty).Select(s => s.Guid).ToList();
