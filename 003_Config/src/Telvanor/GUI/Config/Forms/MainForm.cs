@@ -74,6 +74,8 @@ namespace Telvanor.GUI.Config.Forms
             Telvanor.Configuration.Configuration.Instance.ChangeUser += (sender, e) =>
             {
                 Program.SetLanguage();
+                FormManager.Instance.ReloadLayouts();
+                FormManager.Instance.ResetLayout(FormManager.Instance.CurrentLayout);
                 RefreshGripStyle();
                 RefreshButtonsImages();
                 RefreshStateMenuLayouts();
