@@ -245,6 +245,47 @@ namespace Telvanor.Tests.Config
         }
 
         [Fact]
+        public void ANewConfigurationShowsTheWindowLayoutItsRootUserSaved()
+        {
+            var settings = Telvanor.Configuration.Configuration.Instance;
+            // user 2047 of a new configuration saved Статистика on the right (Вид > Сохранить расположение окон)
+            NewConfiguration();
+            var statistics = new Statistics();
+            FormManager.Instance.AddNewForm(statistics);
+            var saved = new DockPanel();
+            host.Controls.Add(saved);
+            statistics.Show(saved, DockState.DockRight);
+            var layout = new MemoryStream();
+            saved.SaveAsXml(layout, System.Text.Encoding.Unicode);
+            settings.SetUserParameter(FormLayout.Configuration + "_layout", Convert.ToBase64String(layout.ToArray()));
+            settings.SaveToFile();
+            // the next start: the main window under the start user, then Файл > Новая конфигурация
+            settings.CurrentUser = user;
+            // the main window makes its own Статистика (as the program's start does)
+            FormManager.Instance.RemoveForm(Statistics.ID);
+            ApplicationManager.Instance.RegisterHardwareEventManager(new HWEventManager4());
+            ApplicationManager.Instance.RegisterListenerManager(new BaseListenerManager());
+            var changeUser = typeof(Telvanor.Configuration.Configuration).GetField("ChangeUser", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            object subscribers = changeUser.GetValue(settings);
+            try
+            {
+                using (new MainForm())
+                {
+                    FormDescription shown = FormManager.Instance.GetFormDescriptor(Statistics.ID);
+                    Assert.False(shown.Visible);
+                    NewConfiguration();
+                    Assert.True(shown.Visible);
+                    Assert.Equal(DockState.DockRight, shown.GetForm().DockState);
+                }
+            }
+            finally
+            {
+                // the main window's handler of the user change goes with the window
+                changeUser.SetValue(settings, subscribers);
+            }
+        }
+
+        [Fact]
         public void TheAddMenuOfASegmentsDeviceAddsMonitoringStationsUpToTheSegmentsCount()
         {
             using (var tab = new SystemPropertyForm())
