@@ -70,6 +70,7 @@ namespace Engine.Dialogs
             Name = "ManagmentDialog";
             Text = String.Empty;
             Shown += Manager_Shown;
+            btOK.Click += btOK_Click;
             ResumeLayout(false);
             PerformLayout();
         }

@@ -6,8 +6,11 @@ using Core.Managment;
 using Core.tree;
 using Engine;
 using Engine.Commands.Managment;
+using Engine.Dialogs;
 using Engine.Sweepers;
+using System.Windows.Forms;
 using Telvanor.GUI.Management.Forms;
+using Telvanor.Tests.S1Adapter;
 using Xunit;
 
 namespace Telvanor.Tests.Management
@@ -63,6 +66,40 @@ namespace Telvanor.Tests.Management
                 Assert.Equal(1, adapter.ReadRAM(mshs4.GetDeviceInfo().Addres, 1, 0x1B).Data[0]);
                 Assert.True(Send(mshs4, adapter, group, 35, 2, 1));
                 Assert.Equal(0, adapter.ReadRAM(mshs4.GetDeviceInfo().Addres, 1, 0x1B).Data[0]);
+            }
+        }
+
+        /// <summary>
+        /// Jobs 24 and 25: a command's progress dialog on a line that no device answers ends with its
+        /// OK enabled, and OK closes it, so that the program goes on.
+        /// </summary>
+        [Fact]
+        public void OKClosesTheDialogOfACommandTheDeviceDidNotAnswer()
+        {
+            using (var stand = new Stand())
+            using (Line line = Line.Pair())
+            {
+                var adapter = new global::S1Adapter.Adapter("");
+                adapter.Open(line.Port);
+                var segment = (SegmentTreeNode)ApplicationManager.Instance.GetDataController().GetSegments(this, Guid.Empty).Single();
+                DeviceTreeNode mshs4 = segment.GetSegmentController();
+                Guid partition = mshs4.Nodes.OfType<Bshes8PartitionTreeNode>().First().Guid;
+                Guid user = Telvanor.Configuration.Configuration.Instance.CurrentUser.GetUserGuid();
+                var properties = new ManagmentCommandProperties(32, (byte)ManagmentCommandType.GuardOff, false, new[] { new PairGuids(partition) }, user, 2);
+                using (var dialog = new ManagmentDialog(mshs4, adapter, properties))
+                using (var answer = new Timer { Interval = 200 })
+                {
+                    // the error box's OK (the dialog itself has no accept button)
+                    answer.Tick += (sender, e) => Application.OpenForms[Application.OpenForms.Count - 1].AcceptButton?.PerformClick();
+                    answer.Start();
+                    dialog.Show();
+                    var ok = (Button)dialog.Controls["btOK"];
+                    // the adapter asks 30 times before it gives up
+                    Assert.True(Stand.Until(() => ok.Enabled && Application.OpenForms.Count == 1, 40));
+                    ok.PerformClick();
+                    Assert.False(dialog.Visible);
+                }
+                adapter.Close();
             }
         }
 

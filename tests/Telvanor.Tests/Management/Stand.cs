@@ -119,10 +119,10 @@ namespace Telvanor.Tests.Management
             }
         }
 
-        /// <summary>Waits up to 20 s for a condition that the program's threads make true.</summary>
-        public static bool Until(Func<bool> condition)
+        /// <summary>Waits up to 20 s (or the given seconds) for a condition that the program's threads make true.</summary>
+        public static bool Until(Func<bool> condition, int seconds = 20)
         {
-            for (int i = 0; i < 400 && !condition(); i++)
+            for (int i = 0; i < seconds * 20 && !condition(); i++)
             {
                 System.Windows.Forms.Application.DoEvents();
                 Thread.Sleep(50);
