@@ -43,11 +43,15 @@ namespace GarmeNex.segment
 			// SegmentConfigReader, берет ее себе (Clone), и контроллер читается в нее рядом с уже имеющимся
 			if (parent != null && parent.Info != null && parent.Info.Owner != null)
 				parent = parent.Info.Owner;
-			var used = new HashSet<int>(parent.Nodes.OfType<CustomTreeNode>()
-				.Where(n => n.Info != null && GetMaxCountType(n.Info.GetType()) == GetMaxCountType(type))
-				.Select(n => n.Info.Number));
+			var kin = parent.Nodes.OfType<CustomTreeNode>()
+				.Where(n => n.Info != null && GetNumberingType(n.Info.GetType()) == GetNumberingType(type)).ToList();
+			var used = new HashSet<int>(kin.Select(n => n.Info.Number));
 			int max = GetMaxCount(type);
-			for (int number = 1; number <= max; number++)
+			// приборы сегмента (контроллер и станции) делят номера его узлов; каждого типа - не больше его счётчика
+			int numbers = kin.Count(n => GetMaxCountType(n.Info.GetType()) == GetMaxCountType(type)) < max
+				? counter.Where(c => c.T.ListTypes.Any(t => GetNumberingType(t) == GetNumberingType(type))).Sum(c => c.Count.MaxCount)
+				: 0;
+			for (int number = 1; number <= numbers; number++)
 			{
 				if (!used.Contains(number))
 					return number;
@@ -59,6 +63,11 @@ namespace GarmeNex.segment
 		{
 			return new[] { typeof(SegmentController), typeof(LonCommunicator), typeof(HWUserGroup), typeof(HWUser) }
 				.FirstOrDefault(t => t.IsAssignableFrom(type));
+		}
+
+		private Type GetNumberingType(Type type)
+		{
+			return typeof(LonDevice).IsAssignableFrom(type) ? typeof(LonDevice) : GetMaxCountType(type);
 		}
 	}
 }

@@ -262,6 +262,8 @@ namespace Telvanor.Tests.Config
                 Assert.True(ApplicationManager.Instance.GetProgrammer().Run(command, mshs4.Guid, command.GetParametrs()));
 
                 Assert.Equal(4, segment.Nodes.Count);
+                // the devices of a segment share its node numbers: the new stations take 3 and 4, never the МШС4's 1
+                Assert.Equal(new[] { 1, 2, 3, 4 }, segment.Nodes.Cast<CustomTreeNode>().Select(n => n.Info.Number).OrderBy(n => n));
                 Assert.Equal(12, counter.GetCanAddCount(DevFactory.Instance.GetCustomInfoTypeByKey("Объектовая станция"), segment.Guid));
                 Assert.All(segment.Nodes.Cast<CustomTreeNode>(), station => Assert.True(Shows(tab, station.Guid)));
             }
