@@ -24,13 +24,14 @@ internal sealed class UserStatistic : SegmentStatisticElement
 
 	protected override void AddUserPasswordStatistics(IDictionary<Type, List<CustomTreeNode>> nodes)
 	{
-		if (nodes.ContainsKey(typeof(HWUserTreeNode)))
+		List<CustomTreeNode> users = nodes.Where(pair => typeof(HWUserTreeNode).IsAssignableFrom(pair.Key)).SelectMany(pair => pair.Value).ToList();
+		if (users.Count > 0)
 		{
 			Dictionary<string, int> dictionary = new Dictionary<string, int>();
 			int staticCount = 0;
 			int disabledCount = 0;
 			int timeDependentCount = 0;
-			foreach (CustomTreeNode node in nodes[typeof(HWUserTreeNode)])
+			foreach (CustomTreeNode node in users)
 			{
 				HWUserTreeNode hWUserTreeNode = (HWUserTreeNode)node;
 				if (hWUserTreeNode.UserInfo.PasswordType == PasswordType.DISABLED)

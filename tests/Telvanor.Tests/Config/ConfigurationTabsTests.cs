@@ -241,6 +241,13 @@ namespace Telvanor.Tests.Config
                 string groups = global::Localization.LocString.KeyToString("STR_SPRUT_USER_GROUPS");
                 Assert.Contains(tree.AllNodes.Select(n => n.Tag).Where(t => ((Aga.Controls.Tree.Node)t).Text == groups),
                     node => (string)node.GetType().GetProperty("Count").GetValue(node, null) == "3");
+
+                // File > Save as, then File > Open of the same file: the same blocks (the system users' 2047 among them)
+                string[] shown = tree.AllNodes.Select(n => ((Aga.Controls.Tree.Node)n.Tag).Text).ToArray();
+                controller.SaveProject(file, ApplicationManager.Instance.ManagmentInfo);
+                Assert.True(controller.LoadProject(file, ApplicationManager.Instance.ManagmentInfo));
+                controller.ApplyProject(ApplicationType.Configurator);
+                Assert.Equal(shown, tree.AllNodes.Select(n => ((Aga.Controls.Tree.Node)n.Tag).Text).ToArray());
             }
         }
 
