@@ -43,7 +43,7 @@ namespace GarmeNex.HWUsers.User
                 string text = box.Text;
                 if (text.Length == 0 || !text.All(char.IsDigit))
                 {
-                    Core.MessageBox.Show(LocString.KeyToString("@+User_InfoID528"), LocString.KeyToString("@+User_InfoID807"),
+                    Core.MessageBox.Show(LocString.KeyToString("@+User_DigitalPasswordDigitsOnly"), LocString.KeyToString("@+User_InfoID807"),
                         MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     return value;
                 }
