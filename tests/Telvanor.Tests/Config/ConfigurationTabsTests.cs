@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -272,8 +273,16 @@ namespace Telvanor.Tests.Config
             FormManager.Instance.RemoveForm(Statistics.ID);
             ApplicationManager.Instance.RegisterHardwareEventManager(new HWEventManager4());
             ApplicationManager.Instance.RegisterListenerManager(new BaseListenerManager());
-            var changeUser = typeof(Telvanor.Configuration.Configuration).GetField("ChangeUser", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            var changeUser = typeof(Telvanor.Configuration.Configuration).GetField("ChangeUser", flags);
             object subscribers = changeUser.GetValue(settings);
+            // the forms the main window registers in FormManager; each later FormManager.Initialize would make them again, on another test's model
+            var descriptions = (Dictionary<Guid, FormDescription>)typeof(FormManager).GetField("_descriptions", flags).GetValue(FormManager.Instance);
+            var types = (Dictionary<Guid, Type>)typeof(FormManager).GetField("_descriptionTypes", flags).GetValue(FormManager.Instance);
+            var unmapped = (List<Type>)typeof(FormManager).GetField("_unmappedFromTypes", flags).GetValue(FormManager.Instance);
+            var keptDescriptions = descriptions.ToList();
+            var keptTypes = types.ToList();
+            var keptUnmapped = unmapped.ToList();
             try
             {
                 using (new MainForm())
@@ -287,8 +296,14 @@ namespace Telvanor.Tests.Config
             }
             finally
             {
-                // the main window's handler of the user change goes with the window
+                // the main window's handler of the user change and its forms go with the window
                 changeUser.SetValue(settings, subscribers);
+                descriptions.Clear();
+                keptDescriptions.ForEach(pair => descriptions.Add(pair.Key, pair.Value));
+                types.Clear();
+                keptTypes.ForEach(pair => types.Add(pair.Key, pair.Value));
+                unmapped.Clear();
+                unmapped.AddRange(keptUnmapped);
             }
         }
 
