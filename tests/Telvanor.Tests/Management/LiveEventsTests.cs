@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using Core.Events;
 using Engine;
 using Engine.Events;
@@ -46,6 +47,11 @@ namespace Telvanor.Tests.Management
                 // what the screen shows inside the row's first cell, past its text
                 Rectangle cell = grid.RectangleToScreen(grid.GetCellDisplayRectangle(0, 0, false));
                 Assert.True(Stand.Until(() => ScreenPixel(cell.Right - 4, cell.Top + cell.Height / 2) == Color.Red.ToArgb()));
+                // the panel docked anew (Вид > Восстановить раскладку) makes its grid's window again: Mono makes its columns again
+                typeof(Control).GetMethod("RecreateHandle", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, null);
+                Assert.Equal(new[] { "Событие", "Раздел" }, new[] { grid.Columns[2].HeaderText, grid.Columns[3].HeaderText });
+                Assert.False(grid.Columns["EventGuid"].Visible || grid.Columns["EventColor"].Visible);
+                Assert.Equal(1, grid.Rows.Count);
                 Telvanor.Configuration.Configuration.Instance.SetParameter("USE_COLOR", false);
             }
         }

@@ -48,6 +48,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
 		private readonly int eventPacketSize = 30;
 		private readonly int maxElementsCountInGrid = 10;
         protected bool multiSegment;
+        private List<int> columnWidths;
 		private readonly Queue<CustomEventDescriptor> eventsStorage = new Queue<CustomEventDescriptor>();
 		private readonly Timer timer = new Timer();
 
@@ -98,6 +99,8 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             ApplicationManager.Instance.GetDataModel().DataNew += DataNew;
 
             InitEventsTable();
+            // Mono makes the grid's columns again when its window is made again (the form docked anew after a layout's reset)
+            dataGridViewEvents.DataBindingComplete += (s, e) => FormatColumns();
             RefreshActionsStatus();
 
             healthStatusPanel.BeginDrag += toolStrip_BeginDrag;
@@ -293,7 +296,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
         {
             multiSegment = IsMultiSegment();
 
-            List<int> columnWidths = new List<int>();
+            columnWidths = new List<int>();
 
             DataColumn dataColumn = new DataColumn
             {
@@ -367,16 +370,24 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             eventDataTable.Columns.Add(dataColumn);
             columnWidths.Add(3);
 
+            binding.DataSource = eventDataTable;
+            // Mono binds a grid anew (its columns made again) when the grid's window is made: make it first
+            IntPtr gridHandle = dataGridViewEvents.Handle;
+            dataGridViewEvents.DataSource = binding;
+            FormatColumns();
+        }
+
+        /// <summary>Подписи, ширины, фильтры и скрытые столбцы таблицы событий, пока её столбцы не оформлены.</summary>
+        private void FormatColumns()
+        {
+            if (dataGridViewEvents.Columns.Count != columnWidths.Count || !dataGridViewEvents.Columns[dataGridViewEvents.Columns.Count - 1].Visible)
+                return;
+
             int totalCount = 0;
             foreach (var columnWidth in columnWidths)
             {
                 totalCount = totalCount + columnWidth;
             }
-
-            binding.DataSource = eventDataTable;
-            // Mono binds a grid anew (its columns made again) when the grid's window is made: make it first
-            IntPtr gridHandle = dataGridViewEvents.Handle;
-            dataGridViewEvents.DataSource = binding;
 
             var width = 100 / totalCount;
 
@@ -404,6 +415,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             dataGridViewEvents.Columns[6].HeaderCell = new DataGridViewAutoFilterColumnHeaderCell(dataGridViewEvents.Columns[6].HeaderCell);
             dataGridViewEvents.Columns[dataGridViewEvents.Columns.Count - 1].Visible = false; // EventGuid
             dataGridViewEvents.Columns[dataGridViewEvents.Columns.Count - 2].Visible = false; // EventColor;
+            dataGridViewEvents.PerformLayout();
         }
 
         private void InitializeTableAndGrid(bool isMultiSegment)
