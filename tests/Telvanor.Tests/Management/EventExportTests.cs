@@ -1,7 +1,12 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Telvanor.GUI.Common.Utils.DataGridViewAutoFilter;
+using Telvanor.GUI.Management.Controls.EventPanel;
+using Telvanor.GUI.Management.Forms;
 using Xunit;
 
 namespace Telvanor.Tests.Management
@@ -39,6 +44,45 @@ namespace Telvanor.Tests.Management
                 Assert.Contains("<td>Тревога &lt;шлейф 1&gt;</td>", html);
                 Assert.DoesNotContain("EventGuid", html);
             }
+        }
+    
+
+        /// <summary>
+        /// Job 23 with a column filter on: the toolbar that the panel's row sizes to its buttons (as a
+        /// resize of the window does) makes room for the filter's labels, and the export button stays
+        /// where a click reaches it, with the filter on and after "Показать все".
+        /// </summary>
+        [Fact]
+        public void TheExportButtonStaysOnTheToolbarThroughAColumnFilter()
+        {
+            using (var stand = new Stand())
+            using (var form = new MainForm())
+            using (var host = new Form())
+            {
+                stand.Open(form);
+                MainEventPanel panel = JournalTests.ShowPanel(host);
+                DataGridView grid = panel.Controls.Find("dataGridViewEvents", true).OfType<DataGridView>().Single();
+                stand.Device.Type("alarm 1");
+                Assert.True(Stand.Until(() => grid.Rows.Count == 1));
+                host.Width += 60;
+                var toolbar = Field<ToolStrip>(panel, "healthStatusPanel");
+                var export = Field<ToolStripItem>(panel, "toolStripButton4");
+                Point place = new Point(export.Bounds.X + export.Width / 2, export.Bounds.Y + export.Height / 2);
+
+                DataGridViewCell header = grid.Columns[2].HeaderCell;
+                header.GetType().GetMethod("Select", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(header, new object[] { true, grid.Rows[0].Cells[2].Value });
+                Assert.True(Field<ToolStripItem>(panel, "lblFilterStatus").Visible);
+                Assert.Same(export, toolbar.GetItemAt(place));
+
+                Field<ToolStripItem>(panel, "lblFilterIndicator").PerformClick();
+                Assert.False(DataGridViewAutoFilterColumnHeaderCell.IsFiltered(grid));
+                Assert.Same(export, toolbar.GetItemAt(place));
+            }
+        }
+
+        private static T Field<T>(EventPanel panel, string name)
+        {
+            return (T)typeof(EventPanel).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
         }
     }
 }

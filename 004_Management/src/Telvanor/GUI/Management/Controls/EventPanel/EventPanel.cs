@@ -259,6 +259,10 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
                 lblFilterStatus.Visible = true;
                 lblFilterStatus.Text = filterStatus;
             }
+            // Mono's toolbar keeps its width when its items are shown or hidden, so the export button went to
+            // the overflow, and back from it kept the overflow's place until the toolbar's next layout
+            healthStatusPanel.Width = healthStatusPanel.GetPreferredSize(Size.Empty).Width;
+            healthStatusPanel.PerformLayout();
         }
 
 		private void toolStripButton1_Click(object sender, EventArgs e)
