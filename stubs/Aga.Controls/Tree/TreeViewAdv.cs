@@ -734,6 +734,9 @@ namespace Aga.Controls.Tree
         /// <summary>Drops a node that left the tree (and those under it) from the selection.</summary>
         private void Forget(TreeNodeAdv node, ref bool selectionLost)
         {
+            // its edit ends first: the editor's hide handlers read the tree's current node
+            if (node == editingNode)
+                EndEdit(false);
             if (node.isSelected)
             {
                 node.isSelected = false;
@@ -744,8 +747,6 @@ namespace Aga.Controls.Tree
                 currentNode = null;
             if (node == selectionAnchor)
                 selectionAnchor = null;
-            if (node == editingNode)
-                EndEdit(false);
             foreach (TreeNodeAdv child in node.children)
                 Forget(child, ref selectionLost);
         }

@@ -162,9 +162,12 @@ namespace Telvanor.Tests.Config
         public void DeleteInTheUsersTabRemovesTheSelectedUserNotTheGroupWhoseMenuCameBefore()
         {
             using (var tab = new HWUserPropertyForm())
+            using (var statistics = new Statistics())
             {
+                FormManager.Instance.AddNewForm(statistics);
                 host.Controls.Add(tab);
                 NewConfiguration();
+                ApplicationManager.Instance.GetEventManager().ConfigurationTabChangeEvent(5);
                 CustomTreeNode segment = model.GetSegments().Single();
                 model.AddNode(this, segment.Guid, string.Empty, SegmentForm.BSHES8HWUserGroupKey, null);
                 CustomTreeNode group = segment.Nodes.OfType<HWUserGroupTreeNode>().Single();
@@ -174,6 +177,10 @@ namespace Telvanor.Tests.Config
                 // the group selected (its menu built), then the user; Delete pressed and the question answered Yes
                 foreach (Guid node in new[] { group.Guid, user.Guid })
                     tab.Tree.SelectedNode = tab.Tree.AllNodes.Single(n => (n.Tag as TreeEntity)?.Guid == node);
+                // its rename box open (F2), as a click on the selected user opens it
+                var rename = Message.Create(tab.Tree.Handle, 0x100, (IntPtr)Keys.F2, IntPtr.Zero);
+                tab.Tree.WindowTarget.OnMessage(ref rename);
+                Assert.Contains(tab.Tree.Controls.Cast<Control>(), c => c is TextBox);
                 var answer = new Timer { Interval = 200 };
                 answer.Tick += (sender, e) => Application.OpenForms[Application.OpenForms.Count - 1].AcceptButton?.PerformClick();
                 answer.Start();
@@ -183,6 +190,9 @@ namespace Telvanor.Tests.Config
 
                 Assert.Null(controller.GetNode(this, user.Guid));
                 Assert.NotNull(controller.GetNode(this, group.Guid));
+                // the statistics follow at once: device users only in the system's block (2047), none in the segment's
+                string users = global::Localization.LocString.KeyToString("STR_SPRUT_HW_USERS");
+                Assert.Single(statistics.Controls.OfType<TreeViewAdv>().Single().AllNodes, n => ((Aga.Controls.Tree.Node)n.Tag).Text == users);
             }
         }
 
