@@ -29,9 +29,15 @@ namespace GarmeNex.system
 
 		public override int GetNewNumber(Type type, Guid parentGuid)
 		{
-			// сегмент в системе один (счётчик выше); номера выдаются группам пользователей
+			// сегменту - первый номер, которого нет у сегментов системы (новой конфигурации - первый); остальным - номера групп пользователей
 			if (typeof(Segment).IsAssignableFrom(type))
-				return SegmentIndex.First;
+			{
+				var numbers = ApplicationManager.Instance.GetDataController().GetSegments(this, Guid.Empty).Select(segment => segment.Info.Number).ToList();
+				int number = SegmentIndex.First;
+				while (numbers.Contains(number))
+					number++;
+				return number;
+			}
 			return GetNewUserGroup();
 		}
 

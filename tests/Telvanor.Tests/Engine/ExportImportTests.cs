@@ -90,7 +90,10 @@ namespace Telvanor.Tests.Engine
             Assert.NotNull(controller.ImportSegment(file, system, ApplicationType.Configurator, out drop));
             login.Dispose();
 
-            Assert.Equal(2, controller.GetNode(this, system).Nodes.OfType<SegmentTreeNode>().Count());
+            // it comes in as segment 2, its devices at 2.x
+            SegmentTreeNode[] segments = controller.GetNode(this, system).Nodes.OfType<SegmentTreeNode>().ToArray();
+            Assert.Equal(new[] { 1, 2 }, segments.Select(s => s.Info.Number));
+            Assert.StartsWith("2.", segments[1].GetSegmentController().CustomAddres);
         }
     }
 }
