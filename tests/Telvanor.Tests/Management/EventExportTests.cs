@@ -45,7 +45,6 @@ namespace Telvanor.Tests.Management
                 Assert.DoesNotContain("EventGuid", html);
             }
         }
-    
 
         /// <summary>
         /// Job 23 with a column filter on: the toolbar that the panel's row sizes to its buttons (as a
@@ -65,24 +64,19 @@ namespace Telvanor.Tests.Management
                 stand.Device.Type("alarm 1");
                 Assert.True(Stand.Until(() => grid.Rows.Count == 1));
                 host.Width += 60;
-                var toolbar = Field<ToolStrip>(panel, "healthStatusPanel");
-                var export = Field<ToolStripItem>(panel, "toolStripButton4");
+                var toolbar = JournalTests.Field<ToolStrip>(panel, "healthStatusPanel");
+                var export = JournalTests.Field<ToolStripItem>(panel, "toolStripButton4");
                 Point place = new Point(export.Bounds.X + export.Width / 2, export.Bounds.Y + export.Height / 2);
 
                 DataGridViewCell header = grid.Columns[2].HeaderCell;
                 header.GetType().GetMethod("Select", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(header, new object[] { true, grid.Rows[0].Cells[2].Value });
-                Assert.True(Field<ToolStripItem>(panel, "lblFilterStatus").Visible);
+                Assert.True(JournalTests.Field<ToolStripItem>(panel, "lblFilterStatus").Visible);
                 Assert.Same(export, toolbar.GetItemAt(place));
 
-                Field<ToolStripItem>(panel, "lblFilterIndicator").PerformClick();
+                JournalTests.Field<ToolStripItem>(panel, "lblFilterIndicator").PerformClick();
                 Assert.False(DataGridViewAutoFilterColumnHeaderCell.IsFiltered(grid));
                 Assert.Same(export, toolbar.GetItemAt(place));
             }
-        }
-
-        private static T Field<T>(EventPanel panel, string name)
-        {
-            return (T)typeof(EventPanel).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
         }
     }
 }

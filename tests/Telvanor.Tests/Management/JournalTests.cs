@@ -26,11 +26,11 @@ namespace Telvanor.Tests.Management
                 stand.Device.Type("alarm 1");
                 Assert.True(Stand.Until(() => grid.Rows.Count == 1));
 
-                Button(panel, "toolStripButton2").PerformClick();
+                Field<ToolStripButton>(panel, "toolStripButton2").PerformClick();
                 Assert.Equal(0, grid.Rows.Count);
 
-                Button(panel, "toolStripButton1").PerformClick();
-                var progress = (ToolStripProgressBar)typeof(EventPanel).GetField("toolStripProgressBar1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+                Field<ToolStripButton>(panel, "toolStripButton1").PerformClick();
+                var progress = Field<ToolStripProgressBar>(panel, "toolStripProgressBar1");
                 Assert.True(Stand.Until(() => !progress.Available));
                 Assert.Equal(1, grid.Rows.Count);
                 Assert.False(string.IsNullOrEmpty(grid.Rows[0].Cells[2].FormattedValue as string));
@@ -74,9 +74,10 @@ namespace Telvanor.Tests.Management
             return panel;
         }
 
-        private static ToolStripButton Button(EventPanel panel, string name)
+        /// <summary>A control or toolbar item of the event panel, by its field's name.</summary>
+        internal static T Field<T>(EventPanel panel, string name)
         {
-            return (ToolStripButton)typeof(EventPanel).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+            return (T)typeof(EventPanel).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
         }
 
         private static T Find<T>(Control control) where T : Control
