@@ -543,7 +543,7 @@ namespace GarmeNex.StateReaders
                 byte[] data = message.Data;
                 lastEvent = (ushort)((data[0] | data[1] << 8) & mask);
                 NewEvent(new InternalEvent(segmentGuid, InternalEventType.LastCriticalEvent, 
-                    DateTime.Now, ((lastEvent + mask -1) % mask).ToString()));
+                    DateTime.Now, ((lastEvent - 1) & mask).ToString()));
                 newEventsCount = 0;
             }
 
@@ -620,7 +620,7 @@ namespace GarmeNex.StateReaders
                     newEventsCount = lastIndex - lastEvent;
 
                 if (newEventsCount > 0)
-                    NewEvent(new InternalEvent(segmentGuid, InternalEventType.LastCriticalEvent, DateTime.Now, ((lastIndex + mask -1) % mask).ToString()));
+                    NewEvent(new InternalEvent(segmentGuid, InternalEventType.LastCriticalEvent, DateTime.Now, ((lastIndex - 1) & mask).ToString()));
             }
 
             if (newEventsCount > 0)
@@ -790,7 +790,7 @@ namespace GarmeNex.StateReaders
                 if (timer.Interval != fastInterval)
                     timer.Interval = fastInterval;
 
-                int start = (lastEvent + mask - 2 - eventsCount) % mask;
+                int start = (lastEvent - 2 - eventsCount) & mask;
 
                 descList = ReadDoubleEvent((ushort)start, eventMode);
 

@@ -11,10 +11,11 @@ namespace Telvanor.Tests.Management
     {
         /// <summary>
         /// Job 22: the event panel's clear button empties it; its read-journal button reads the
-        /// device's journal, which shows the one event the stand-in keeps and none of its empty records.
+        /// device's journal, which shows the two events the stand-in keeps, each once (the read wraps
+        /// below index 0 at the 15-bit index), and none of its empty records.
         /// </summary>
         [Fact]
-        public void TheJournalShowsTheKeptEventAfterTheClearedPanel()
+        public void TheJournalShowsTheKeptEventsAfterTheClearedPanel()
         {
             using (var stand = new Stand())
             using (var form = new MainForm())
@@ -24,7 +25,8 @@ namespace Telvanor.Tests.Management
                 MainEventPanel panel = ShowPanel(host);
                 DataGridView grid = Find<DataGridView>(panel);
                 stand.Device.Type("alarm 1");
-                Assert.True(Stand.Until(() => grid.Rows.Count == 1));
+                stand.Device.Type("alarm 2");
+                Assert.True(Stand.Until(() => grid.Rows.Count == 2));
 
                 Field<ToolStripButton>(panel, "toolStripButton2").PerformClick();
                 Assert.Equal(0, grid.Rows.Count);
@@ -32,7 +34,7 @@ namespace Telvanor.Tests.Management
                 Field<ToolStripButton>(panel, "toolStripButton1").PerformClick();
                 var progress = Field<ToolStripProgressBar>(panel, "toolStripProgressBar1");
                 Assert.True(Stand.Until(() => !progress.Available));
-                Assert.Equal(1, grid.Rows.Count);
+                Assert.Equal(2, grid.Rows.Count);
                 Assert.False(string.IsNullOrEmpty(grid.Rows[0].Cells[2].FormattedValue as string));
             }
         }
