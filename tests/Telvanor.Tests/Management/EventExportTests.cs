@@ -49,7 +49,7 @@ namespace Telvanor.Tests.Management
         /// <summary>
         /// Job 23 with a column filter on: the toolbar that the panel's row sizes to its buttons (as a
         /// resize of the window does) makes room for the filter's labels, and the export button stays
-        /// where a click reaches it, with the filter on and after "Показать все".
+        /// where a click reaches it, with the filter on, after a journal read and after "Показать все".
         /// </summary>
         [Fact]
         public void TheExportButtonStaysOnTheToolbarThroughAColumnFilter()
@@ -62,7 +62,8 @@ namespace Telvanor.Tests.Management
                 MainEventPanel panel = JournalTests.ShowPanel(host);
                 DataGridView grid = panel.Controls.Find("dataGridViewEvents", true).OfType<DataGridView>().Single();
                 stand.Device.Type("alarm 1");
-                Assert.True(Stand.Until(() => grid.Rows.Count == 1));
+                stand.Device.Type("restore 1");
+                Assert.True(Stand.Until(() => grid.Rows.Count == 2));
                 host.Width += 60;
                 var toolbar = JournalTests.Field<ToolStrip>(panel, "healthStatusPanel");
                 var export = JournalTests.Field<ToolStripItem>(panel, "toolStripButton4");
@@ -72,6 +73,13 @@ namespace Telvanor.Tests.Management
                 header.GetType().GetMethod("Select", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(header, new object[] { true, grid.Rows[0].Cells[2].Value });
                 Assert.True(JournalTests.Field<ToolStripItem>(panel, "lblFilterStatus").Visible);
                 Assert.Same(export, toolbar.GetItemAt(place));
+
+                // a journal read shows and hides its progress bar with the filter on: the filter's label comes
+                // back beside the buttons, not at its place in the overflow over them
+                JournalTests.Field<ToolStripItem>(panel, "toolStripButton1").PerformClick();
+                Assert.True(Stand.Until(() => !JournalTests.Field<ToolStripItem>(panel, "toolStripProgressBar1").Available));
+                Assert.Same(export, toolbar.GetItemAt(place));
+                Assert.True(JournalTests.Field<ToolStripItem>(panel, "lblFilterStatus").Bounds.Left >= export.Bounds.Right);
 
                 JournalTests.Field<ToolStripItem>(panel, "lblFilterIndicator").PerformClick();
                 Assert.False(DataGridViewAutoFilterColumnHeaderCell.IsFiltered(grid));

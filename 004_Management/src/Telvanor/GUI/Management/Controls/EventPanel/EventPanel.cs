@@ -239,7 +239,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
 			DataGridViewAutoFilterColumnHeaderCell.RemoveFilter(dataGridViewEvents);
 	    }
 
-        private void BindingCompleteEventHandler(object sender, DataGridViewBindingCompleteEventArgs dataGridViewBindingCompleteEventArgs)
+        protected void BindingCompleteEventHandler(object sender, DataGridViewBindingCompleteEventArgs dataGridViewBindingCompleteEventArgs)
         {
             var filterStatus = DataGridViewAutoFilterColumnHeaderCell.GetFilterStatus(dataGridViewEvents);
 

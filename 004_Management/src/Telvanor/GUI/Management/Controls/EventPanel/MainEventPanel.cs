@@ -86,6 +86,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             toolStripButton1.ToolTipText = LocString.KeyToString(propReadAllEvents);
             toolStripProgressBar1.Visible = false;
             itemCount.Visible = false;
+            BindingCompleteEventHandler(this, null); // the toolbar fits the shown items again
             _readingAll = false;
         }
 
@@ -344,6 +345,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
                 _eventCount = ApplicationManager.Instance.GetEventStartupManager().ReadAllEventsStart();
                 toolStripProgressBar1.Visible = true;
                 itemCount.Visible = true;
+                BindingCompleteEventHandler(this, null); // the toolbar fits the shown items again
                 toolStripProgressBar1.Minimum = 0;
                 toolStripProgressBar1.Maximum = _eventCount;
                 _readingAll = true;
