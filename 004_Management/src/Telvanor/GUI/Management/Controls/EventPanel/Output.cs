@@ -18,7 +18,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
 
         #endregion
 
-        private readonly Stream document;
+        private readonly byte[] document;
 
         public Output(Stream InputStream)
         {
@@ -26,8 +26,9 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             Text = DateTime.Now.ToString(LocString.KeyToString(@"ControlMessages.Output.Content"));
             InputStream.Position = 0;
             webBrowser.DocumentStream = InputStream;
-            // без движка браузера (Mono) DocumentStream не возвращается: сохраняется сам документ
-            document = InputStream;
+            // без движка браузера (Mono) DocumentStream не возвращается: сохраняется сам документ,
+            // копией - чтение при сохранении закрывает поток, а сохранить можно не раз
+            document = ((MemoryStream)InputStream).ToArray();
         }
 
         #region Methods
@@ -62,7 +63,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
                 {
                     using (FileStream Stream = new FileStream(dlg.FileName, FileMode.Create, FileAccess.Write))
                     {
-                        Stream source = webBrowser.DocumentStream ?? document;
+                        Stream source = webBrowser.DocumentStream ?? new MemoryStream(document);
                         source.Position = 0;
                         using (BinaryReader Reader = new BinaryReader(source))
                         {
