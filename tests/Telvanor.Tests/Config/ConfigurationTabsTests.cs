@@ -281,6 +281,51 @@ namespace Telvanor.Tests.Config
             settings.CurrentUser = user;
             // the main window makes its own Статистика (as the program's start does)
             FormManager.Instance.RemoveForm(Statistics.ID);
+            WithMainForm(form =>
+            {
+                FormDescription shown = FormManager.Instance.GetFormDescriptor(Statistics.ID);
+                Assert.False(shown.Visible);
+                NewConfiguration();
+                Assert.True(shown.Visible);
+                Assert.Equal(DockState.DockRight, shown.GetForm().DockState);
+            });
+        }
+
+        [Fact]
+        public void TheMainWindowFollowsBothPreferencesAtOk()
+        {
+            NewConfiguration();
+            // a new user's window: icons only, with the status bar
+            Telvanor.Configuration.Configuration.Instance.SetUserParameter("ShowMenuText", false);
+            Telvanor.Configuration.Configuration.Instance.SetUserParameter("StateMenuStripShow", true);
+            WithMainForm(form =>
+            {
+                form.Show();
+                var toolbar = (ToolStrip)form.Controls.Find("toolStrip", true).Single();
+                // Сервис > Настройки программы... > "Показывать подписи кнопок" > OK
+                using (var preferences = new PreferenceForm())
+                {
+                    preferences.Show();
+                    ((CheckBox)preferences.Controls.Find("cShowStatusBarCheckBox", true).Single()).Checked = true;
+                    ((Button)preferences.Controls.Find("ok_button", true).Single()).PerformClick();
+                }
+                Assert.Equal(ToolStripItemDisplayStyle.ImageAndText, toolbar.Items[0].DisplayStyle);
+                Assert.Equal(global::Localization.LocString.KeyToString("MENU_FILE_NEW"), toolbar.Items[0].Text);
+                // Сервис > Настройки конфигуратора... > "Показывать строку состояния" off > OK
+                using (var preferences = new ConfiguratorPreferenceForm())
+                {
+                    preferences.Show();
+                    ((CheckBox)preferences.Controls.Find("showStateMenuCheckBox", true).Single()).Checked = false;
+                    ((Button)preferences.Controls.Find("ok_button", true).Single()).PerformClick();
+                }
+                Assert.False(form.Controls.Find("statusStrip", true).Single().Visible);
+            });
+        }
+
+        /// <summary>The Configurator's main window (as the program's start makes it) for a job; its handler of the user change and its forms go with it.</summary>
+        private static void WithMainForm(Action<MainForm> job)
+        {
+            var settings = Telvanor.Configuration.Configuration.Instance;
             ApplicationManager.Instance.RegisterHardwareEventManager(new HWEventManager4());
             ApplicationManager.Instance.RegisterListenerManager(new BaseListenerManager());
             var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
@@ -295,14 +340,8 @@ namespace Telvanor.Tests.Config
             var keptUnmapped = unmapped.ToList();
             try
             {
-                using (new MainForm())
-                {
-                    FormDescription shown = FormManager.Instance.GetFormDescriptor(Statistics.ID);
-                    Assert.False(shown.Visible);
-                    NewConfiguration();
-                    Assert.True(shown.Visible);
-                    Assert.Equal(DockState.DockRight, shown.GetForm().DockState);
-                }
+                using (var form = new MainForm())
+                    job(form);
             }
             finally
             {

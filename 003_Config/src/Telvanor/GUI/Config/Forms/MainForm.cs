@@ -86,9 +86,9 @@ namespace Telvanor.GUI.Config.Forms
         {
             Text = LocString.KeyToString("CONFIGURATOR_TITLE") + (string.IsNullOrEmpty(fileName) ? string.Empty : " - " + Path.GetFileName(fileName));
             fileMenu.Text = LocString.KeyToString("MENU_FILE");
-            newItem.Text = newButton.ToolTipText = LocString.KeyToString("MENU_FILE_NEW");
-            openItem.Text = openButton.ToolTipText = LocString.KeyToString("MENU_FILE_OPEN");
-            saveItem.Text = saveButton.ToolTipText = LocString.KeyToString("MENU_FILE_SAVE");
+            newItem.Text = newButton.Text = newButton.ToolTipText = LocString.KeyToString("MENU_FILE_NEW");
+            openItem.Text = openButton.Text = openButton.ToolTipText = LocString.KeyToString("MENU_FILE_OPEN");
+            saveItem.Text = saveButton.Text = saveButton.ToolTipText = LocString.KeyToString("MENU_FILE_SAVE");
             saveAsItem.Text = LocString.KeyToString("MENU_FILE_SAVE_AS");
             exportHtmlItem.Text = LocString.KeyToString("MENU_FILE_EXPORT_HTML");
             exportXmlItem.Text = LocString.KeyToString("MENU_FILE_EXPORT_XML");
@@ -306,7 +306,7 @@ namespace Telvanor.GUI.Config.Forms
             Telvanor.Configuration.Configuration.Instance.Save(SettingsID, document);
         }
 
-        /// <summary>Подписи кнопок панели инструментов - по настройке "ShowMenuText"</summary>
+        /// <summary>Подписи кнопок панели инструментов - по настройке "ShowMenuText", и строка состояния</summary>
         public override void RefreshButtonsImages()
         {
             bool showText = Telvanor.Configuration.Configuration.Instance.GetBoolParameter("ShowMenuText", false);
@@ -315,6 +315,8 @@ namespace Telvanor.GUI.Config.Forms
             newButton.Image = GetIcon("New");
             openButton.Image = GetIcon("Open");
             saveButton.Image = GetIcon("Save");
+            // настройки конфигуратора пишут "StateMenuStripShow" и зовут этот метод
+            RefreshStateMenuLayouts();
         }
 
         private static Image GetIcon(string key)
@@ -328,12 +330,14 @@ namespace Telvanor.GUI.Config.Forms
             statusStrip.Visible = Telvanor.Configuration.Configuration.Instance.GetBoolParameter("StateMenuStripShow", true);
         }
 
-        /// <summary>Захваты панелей - по настройке "LeftGripPanelShow"</summary>
+        /// <summary>Захваты панелей - по настройке "LeftGripPanelShow", и подписи кнопок</summary>
         public override void RefreshGripStyle()
         {
             bool grip = Telvanor.Configuration.Configuration.Instance.GetBoolParameter("LeftGripPanelShow", false);
             toolStrip.GripStyle = grip ? ToolStripGripStyle.Visible : ToolStripGripStyle.Hidden;
             mainMenu.GripStyle = toolStrip.GripStyle;
+            // настройки программы пишут "ShowMenuText" и зовут этот метод
+            RefreshButtonsImages();
         }
 
         /// <summary>Сохранить доступно, когда в модели есть конфигурация</summary>
