@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Telvanor.GUI.Common.Utils.DataGridViewAutoFilter;
@@ -60,18 +59,19 @@ namespace Telvanor.Tests.Management
             {
                 stand.Open(form);
                 MainEventPanel panel = JournalTests.ShowPanel(host);
-                DataGridView grid = panel.Controls.Find("dataGridViewEvents", true).OfType<DataGridView>().Single();
+                DataGridView grid = JournalTests.Find<DataGridView>(panel);
                 stand.Device.Type("alarm 1");
                 stand.Device.Type("restore 1");
                 Assert.True(Stand.Until(() => grid.Rows.Count == 2));
                 host.Width += 60;
                 var toolbar = JournalTests.Field<ToolStrip>(panel, "healthStatusPanel");
                 var export = JournalTests.Field<ToolStripItem>(panel, "toolStripButton4");
+                var status = JournalTests.Field<ToolStripItem>(panel, "lblFilterStatus");
                 Point place = new Point(export.Bounds.X + export.Width / 2, export.Bounds.Y + export.Height / 2);
 
                 DataGridViewCell header = grid.Columns[2].HeaderCell;
                 header.GetType().GetMethod("Select", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(header, new object[] { true, grid.Rows[0].Cells[2].Value });
-                Assert.True(JournalTests.Field<ToolStripItem>(panel, "lblFilterStatus").Visible);
+                Assert.True(status.Visible);
                 Assert.Same(export, toolbar.GetItemAt(place));
 
                 // a journal read shows and hides its progress bar with the filter on: the filter's label comes
@@ -79,7 +79,7 @@ namespace Telvanor.Tests.Management
                 JournalTests.Field<ToolStripItem>(panel, "toolStripButton1").PerformClick();
                 Assert.True(Stand.Until(() => !JournalTests.Field<ToolStripItem>(panel, "toolStripProgressBar1").Available));
                 Assert.Same(export, toolbar.GetItemAt(place));
-                Assert.True(JournalTests.Field<ToolStripItem>(panel, "lblFilterStatus").Bounds.Left >= export.Bounds.Right);
+                Assert.True(status.Bounds.Left >= export.Bounds.Right);
 
                 JournalTests.Field<ToolStripItem>(panel, "lblFilterIndicator").PerformClick();
                 Assert.False(DataGridViewAutoFilterColumnHeaderCell.IsFiltered(grid));

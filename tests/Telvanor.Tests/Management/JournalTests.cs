@@ -82,7 +82,8 @@ namespace Telvanor.Tests.Management
             return (T)typeof(EventPanel).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
         }
 
-        private static T Find<T>(Control control) where T : Control
+        /// <summary>The first control of a type in a control and those it holds.</summary>
+        internal static T Find<T>(Control control) where T : Control
         {
             return control as T ?? control.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(c => c != null);
         }
