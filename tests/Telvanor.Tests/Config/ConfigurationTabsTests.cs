@@ -62,8 +62,8 @@ namespace Telvanor.Tests.Config
 
         private void NewConfiguration()
         {
-            controller.NewProject(global::Core.tree.TreeBuilders.BuilderTypeEnum.ArchiveBshs, ApplicationType.Configurator);
-            controller.ApplyProject(ApplicationType.Configurator);
+            ApplicationManager.Instance.GetDataController().NewProject(global::Core.tree.TreeBuilders.BuilderTypeEnum.ArchiveBshs, ApplicationType.Configurator);
+            ApplicationManager.Instance.GetDataController().ApplyProject(ApplicationType.Configurator);
         }
 
         /// <summary>File > Save, then File > Open of the saved file</summary>
@@ -277,12 +277,16 @@ namespace Telvanor.Tests.Config
             saved.SaveAsXml(layout, System.Text.Encoding.Unicode);
             settings.SetUserParameter(FormLayout.Configuration + "_layout", Convert.ToBase64String(layout.ToArray()));
             settings.SaveToFile();
-            // the next start: the main window under the start user, then Файл > Новая конфигурация
+            // the next start: no configuration, the main window under the start user, then Файл > Новая конфигурация
+            var next = new DataModel();
+            ApplicationManager.Instance.RegisterDataManager(next, new DataController(next));
             settings.CurrentUser = user;
             // the main window makes its own Статистика (as the program's start does)
             FormManager.Instance.RemoveForm(Statistics.ID);
             WithMainForm(form =>
             {
+                // nothing to save before Новая конфигурация or Открыть
+                Assert.False(((ToolStrip)form.Controls.Find("toolStrip", true).Single()).Items[2].Enabled);
                 FormDescription shown = FormManager.Instance.GetFormDescriptor(Statistics.ID);
                 Assert.False(shown.Visible);
                 NewConfiguration();

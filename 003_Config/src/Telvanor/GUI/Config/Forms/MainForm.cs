@@ -69,6 +69,7 @@ namespace Telvanor.GUI.Config.Forms
             RefreshButtonsImages();
             RefreshStateMenuLayouts();
             Localize();
+            RefreshActionsStatus();
             LocalizeStringFactory.Instance.LocalizationChanged += (sender, e) => Localize();
             // новая или открытая конфигурация входит своим пользователем: окно и язык - по его настройкам
             Telvanor.Configuration.Configuration.Instance.ChangeUser += (sender, e) =>
