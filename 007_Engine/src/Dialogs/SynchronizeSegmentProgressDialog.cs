@@ -48,7 +48,7 @@ namespace Engine.Dialogs
       this.btOK.Enabled = false;
       this.btCancel.Enabled = true;
 
-      if (ApplicationManager.Instance.ApplicationType == Core.Common.ApplicationType.Configurator)
+      if (ApplicationManager.Instance.ApplicationType == Core.Common.ApplicationType.WELSAVANConfigurator)
       {
         DebugRead();
       }
