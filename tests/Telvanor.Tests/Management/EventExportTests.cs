@@ -62,7 +62,8 @@ namespace Telvanor.Tests.Management
                 DataGridView grid = JournalTests.Find<DataGridView>(panel);
                 stand.Device.Type("alarm 1");
                 stand.Device.Type("restore 1");
-                Assert.True(Stand.Until(() => grid.Rows.Count == 2));
+                stand.Device.Type("restore 1");
+                Assert.True(Stand.Until(() => grid.Rows.Count == 3));
                 host.Width += 60;
                 var toolbar = JournalTests.Field<ToolStrip>(panel, "healthStatusPanel");
                 var export = JournalTests.Field<ToolStripItem>(panel, "toolStripButton4");
@@ -74,8 +75,8 @@ namespace Telvanor.Tests.Management
                 Assert.True(status.Visible);
                 Assert.Same(export, toolbar.GetItemAt(place));
 
-                // a journal read shows and hides its progress bar with the filter on: the filter's label comes
-                // back beside the buttons, not at its place in the overflow over them
+                // a journal read shows and hides its progress bar with the filter on (which hides the newest two
+                // events): the filter's label comes back beside the buttons, not at its place in the overflow over them
                 JournalTests.Field<ToolStripItem>(panel, "toolStripButton1").PerformClick();
                 Assert.True(Stand.Until(() => !JournalTests.Field<ToolStripItem>(panel, "toolStripProgressBar1").Available));
                 Assert.Same(export, toolbar.GetItemAt(place));

@@ -216,7 +216,8 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
                     catch (Exception) { }
                 }
 
-                dataGridViewEvents.Rows[newPosition].Selected = true;
+                if (dataGridViewEvents.Rows.Count > 0)
+                    dataGridViewEvents.Rows[newPosition].Selected = true;
 
                 if (eDesc != null && eDesc.EventMode == EventMode.Journal)
                 {
