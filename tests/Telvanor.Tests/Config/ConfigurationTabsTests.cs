@@ -162,10 +162,12 @@ namespace Telvanor.Tests.Config
         public void DeleteInTheUsersTabRemovesTheSelectedUserNotTheGroupWhoseMenuCameBefore()
         {
             using (var tab = new HWUserPropertyForm())
+            using (var system = new SystemPropertyForm())
             using (var statistics = new Statistics())
             {
                 FormManager.Instance.AddNewForm(statistics);
                 host.Controls.Add(tab);
+                host.Controls.Add(system);
                 NewConfiguration();
                 ApplicationManager.Instance.GetEventManager().ConfigurationTabChangeEvent(5);
                 CustomTreeNode segment = model.GetSegments().Single();
@@ -184,6 +186,12 @@ namespace Telvanor.Tests.Config
                 var answer = new Timer { Interval = 200 };
                 answer.Tick += (sender, e) => Application.OpenForms[Application.OpenForms.Count - 1].AcceptButton?.PerformClick();
                 answer.Start();
+                // Delete on the Система tab, its station (which has no delete command) selected, leaves the user
+                CustomTreeNode station = segment.Nodes.OfType<DeviceTreeNode>().Single(n => n != ((SegmentTreeNode)segment).GetSegmentController());
+                system.Tree.SelectedNode = system.Tree.AllNodes.Single(n => (n.Tag as TreeEntity)?.Guid == station.Guid);
+                var elsewhere = Message.Create(system.Tree.Handle, 0x100, (IntPtr)Keys.Delete, IntPtr.Zero);
+                system.Tree.PreProcessMessage(ref elsewhere);
+                Assert.NotNull(controller.GetNode(this, user.Guid));
                 var delete = Message.Create(tab.Tree.Handle, 0x100 /* WM_KEYDOWN, as the message loop hands it on */, (IntPtr)Keys.Delete, IntPtr.Zero);
                 tab.Tree.PreProcessMessage(ref delete);
                 answer.Dispose();

@@ -87,6 +87,21 @@ namespace Engine.Controls.Menu
 		{
 		}
 
+		/// <summary>
+		/// Windows Forms lets a context menu's shortcut act only while its control (or one inside it) has the focus; Mono
+		/// fires the items of every menu of the form, so a hidden tab's Удалить (Delete) removed that tab's node
+		/// </summary>
+		protected override bool ProcessCmdKey(ref Message m, Keys keyData)
+		{
+			ToolStripItem top = this;
+			while (top.OwnerItem != null)
+				top = top.OwnerItem;
+			Control focused = Control.FromHandle(m.HWnd);
+			while (top.Owner is ContextMenuStrip && focused != null && focused.ContextMenuStrip != top.Owner)
+				focused = focused.Parent;
+			return (focused != null || !(top.Owner is ContextMenuStrip)) && base.ProcessCmdKey(ref m, keyData);
+		}
+
 		protected override ToolStripDropDown CreateDefaultDropDown()
 		{
 			return new ContextMenuStripAdv();
