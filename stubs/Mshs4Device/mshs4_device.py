@@ -1,6 +1,10 @@
 #!/usr/bin/env python3
 """Stand-in for an МШС4 controller (node 1) on an S1 serial line (57600 8N1).
 
+On the same line it answers as an ОС Стрелец-Мониторинг at node 2 (and at the nodes --stations names):
+type byte 0x3B (27 | 1 << 5) and firmware 0 at RAM 0, RAM and ROM of its own (the station's
+programmer keeps its table in ROM from 0).
+
 It stands in for the device hardware that 011_S1Adapter (PsAPI.cs, Adapter.cs) talks to. It starts
     socat -d -d pty,raw,echo=0,link=<tmp>/mshs4 pty,raw,echo=0,link=<--link>
 opens the first end and answers the S1 frames that arrive on the second (the port the user picks in
@@ -16,7 +20,6 @@ restore <trail> | event <code> [address] [partition] | state | help
 """
 import argparse, ctypes, datetime, os, select, shutil, signal, subprocess, sys, tempfile, threading, time
 
-TYPE_BYTE, FIRMWARE = 0x96, 0x01          # МШС4: type 22 | subtype 4 << 5, firmware 1
 TRAILS, PARTITIONS, RELAY_GROUPS = 4, 8, 2
 TRAIL_VECTOR, CLOCK, EVENT_INDEX, RELAYS = 3, 13, 0x0B, 0x1B   # RAM offsets the programs read
 BYPASS, TESTING = 7, 8                    # the stand-in's own bits: bypassed / testing trails
@@ -43,11 +46,13 @@ def crc16(data):
 
 
 class Device:
+    TYPE_BYTE, FIRMWARE = 0x96, 0x01      # МШС4: type 22 | subtype 4 << 5, firmware 1
+
     def __init__(self, node, skew):
         self.node, self.offset = node, datetime.timedelta(seconds=skew)
         self.ram = bytearray(1 << 23)
         self.rom = bytearray(b'\xff') * (1 << 23)
-        self.ram[0:2] = bytes([TYPE_BYTE, FIRMWARE])
+        self.ram[0:2] = bytes([self.TYPE_BYTE, self.FIRMWARE])
         self.ram[JOURNAL:JOURNAL + 4096] = b'\xff' * 4096
         self.trail_partition = {}
         self.lock = threading.Lock()
@@ -79,7 +84,7 @@ class Device:
         r[0:4] = [mo | (yy % 10) << 4, (hh & 0x1F) >> 2 | (dd & 0x1F) << 3, mi & 0x3F | (hh & 3) << 6, ss]
         r[3] |= 0x80 if new else 0
         p = max(partition, 1) - 1
-        r[4:10] = [code, (address >> 8) & 0x0F, address & 0xFF, self.node << 1 | (p >> 8 & 1), p & 0xFF, TYPE_BYTE]
+        r[4:10] = [code, (address >> 8) & 0x0F, address & 0xFF, self.node << 1 | (p >> 8 & 1), p & 0xFF, self.TYPE_BYTE]
         r[10:10 + len(extra)] = extra
         self.add_event(r)
 
@@ -216,11 +221,16 @@ class Device:
                 log(__doc__.split('Standard input')[1].strip())
 
 
+class Station(Device):
+    """An ОС Стрелец-Мониторинг on the same line: memory of its own, its table in ROM from 0."""
+    TYPE_BYTE, FIRMWARE = 0x3B, 0x00      # type 27 | subtype 1 << 5, firmware 0
+
+
 def log(text):
     print('[mshs4] ' + text, file=sys.stderr, flush=True)
 
 
-def serve(dev, fd, verbose, socat):
+def serve(devs, fd, verbose, socat):
     buf, last = bytearray(), time.time()
     while socat.poll() is None:
         if select.select([fd], [], [], 0.5)[0]:
@@ -245,7 +255,8 @@ def serve(dev, fd, verbose, socat):
                 del buf[:1]
                 continue
             del buf[:n + 2]
-            if frame[4] & 0x80 or frame[1] != dev.node:    # a reply (echo) or another node's request
+            dev = devs.get(frame[1])
+            if frame[4] & 0x80 or not dev:                  # a reply (echo) or a node nobody is
                 continue
             try:
                 data = dev.handle(frame[3], frame[5:n])
@@ -264,6 +275,7 @@ def main():
     ap = argparse.ArgumentParser(description=__doc__.split('\n')[0])
     ap.add_argument('--link', default='/dev/ttyS40', help='port name the programs open (default /dev/ttyS40)')
     ap.add_argument('--node', type=int, default=1, help='node address (default 1)')
+    ap.add_argument('--stations', default='2', help='nodes of ОС Стрелец-Мониторинг stations (default 2)')
     ap.add_argument('--skew', type=float, default=0, help='clock offset from the host clock, in seconds')
     ap.add_argument('--verbose', '-v', action='store_true', help='log every frame')
     args = ap.parse_args()
@@ -296,7 +308,10 @@ def main():
         stop()
     fd = os.open(own, os.O_RDWR | os.O_NOCTTY)
     dev = Device(args.node, args.skew)
-    log('МШС4 at node %d on %s (-> %s)' % (args.node, args.link, os.path.realpath(args.link)))
+    devs = {n: Station(n, args.skew) for n in map(int, filter(None, args.stations.split(',')))}
+    devs[args.node] = dev
+    log('МШС4 at node %d, stations at %s on %s (-> %s)' % (
+        args.node, sorted(set(devs) - {args.node}), args.link, os.path.realpath(args.link)))
 
     def console():
         for line in sys.stdin:
@@ -306,7 +321,7 @@ def main():
                 except ValueError:
                     log('numbers expected')
     threading.Thread(target=console, daemon=True).start()
-    serve(dev, fd, args.verbose, socat)
+    serve(devs, fd, args.verbose, socat)
     log('socat ended')
     stop()
 
