@@ -70,12 +70,13 @@ namespace GarmeNex.segment
         }
 
         /// <summary>
-        /// Добавить пользователей, прочитанных из прибора node
+        /// Прибор node прочитан (или не ответил): он остается в сегменте; добавить пользователей, прочитанных из него
         /// </summary>
         public override bool SynchronizeConfig(DeviceTreeNode ksNode, DeviceTreeNode node)
         {
             if (node == null || node.GetDeviceInfo() == null)
                 return false;
+            Keep(node);
             var prog = node.GetDeviceInfo().Programmer as BaseProg;
             if (prog == null)
                 return false;

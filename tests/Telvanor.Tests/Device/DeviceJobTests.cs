@@ -129,7 +129,6 @@ namespace Telvanor.Tests.Device
         {
             using (var stand = new Stand())
             {
-                stand.Controller.DeleteNode(stand, Devices(stand.Segment).Single(n => n != stand.Mshs4).Guid);
                 Assert.True(stand.Run(ConfigLoader(stand)), string.Join("\n", stand.Messages));
                 List<string> programmed = Items(stand.Segment);
                 CustomTreeNode trail = stand.Mshs4.Nodes.Cast<CustomTreeNode>().First(n => n.Info.GetType().FullName == "GarmeNex.Trail.Info");

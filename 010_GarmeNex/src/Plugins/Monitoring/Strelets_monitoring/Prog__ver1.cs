@@ -10,7 +10,7 @@ namespace GarmeNex.Plugins.Monitoring.Strelets_monitoring
     [XmlRoot(Namespace = @"Monitoring.Strelets_monitoring")]
     public class Prog__ver1 : BaseProgMonitoring
     {
-        public static string Version = @"ОС Стрелец-Мониторинг_version0";
+        public static string Version = @"Объектовая станция_version0";
 
         private TableParams__ver1 mainTable;
 
