@@ -65,9 +65,7 @@ namespace Telvanor.GUI.Config.Forms
             eventsStatus.RegisterInHWEventManager(ApplicationManager.Instance.GetHardwareEventManager());
 
             LoadConfiguration(Telvanor.Configuration.Configuration.Instance.Load(SettingsID));
-            RefreshGripStyle();
-            RefreshButtonsImages();
-            RefreshStateMenuLayouts();
+            RefreshGripStyle();     // и подписи кнопок, и строка состояния
             Localize();
             RefreshActionsStatus();
             LocalizeStringFactory.Instance.LocalizationChanged += (sender, e) => Localize();
@@ -78,8 +76,6 @@ namespace Telvanor.GUI.Config.Forms
                 FormManager.Instance.ReloadLayouts();
                 FormManager.Instance.ResetLayout(FormManager.Instance.CurrentLayout);
                 RefreshGripStyle();
-                RefreshButtonsImages();
-                RefreshStateMenuLayouts();
             };
         }
 
