@@ -96,10 +96,11 @@ namespace Engine.Controls.Menu
 			ToolStripItem top = this;
 			while (top.OwnerItem != null)
 				top = top.OwnerItem;
+			var menu = top.Owner as ContextMenuStrip;
 			Control focused = Control.FromHandle(m.HWnd);
-			while (top.Owner is ContextMenuStrip && focused != null && focused.ContextMenuStrip != top.Owner)
+			while (menu != null && focused != null && focused.ContextMenuStrip != menu)
 				focused = focused.Parent;
-			return (focused != null || !(top.Owner is ContextMenuStrip)) && base.ProcessCmdKey(ref m, keyData);
+			return (menu == null || focused != null) && base.ProcessCmdKey(ref m, keyData);
 		}
 
 		protected override ToolStripDropDown CreateDefaultDropDown()
