@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Core;
+using Core.ConfigCreation;
 using Core.Programmers;
 using Core.tree;
 using GarmeNex.TableParams;
@@ -145,7 +146,14 @@ namespace GarmeNex.segment
                 var group = FindGroup(user.GroupNumber);
                 var found = group == null ? null : group.Nodes.OfType<HWUserTreeNode>().FirstOrDefault(u => u.Info.Number == user.Number);
                 if (found != null)
+                {
                     found.NeedToSync = false;
+                    using (ConfigModeSingle.GetHolder())
+                    {
+                        found.UserInfo.Password = user.Password;
+                        found.UserInfo.PasswordType = user.PasswordType;
+                    }
+                }
                 else if (group != null)
                     dc.AddNode(this, group.Guid, user.Name, user);
             }

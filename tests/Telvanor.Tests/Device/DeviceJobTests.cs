@@ -129,10 +129,13 @@ namespace Telvanor.Tests.Device
         {
             using (var stand = new Stand())
             {
+                List<CustomTreeNode> users = stand.Controller.GetUsers(stand, stand.Segment.Guid).ToList();
+                users.ForEach(user => Set(user, "Password", new byte[] { 1, 1, 1, 1, 255, 255 }));
                 Assert.True(stand.Run(ConfigLoader(stand)), string.Join("\n", stand.Messages));
                 List<string> programmed = Items(stand.Segment);
                 CustomTreeNode trail = stand.Mshs4.Nodes.Cast<CustomTreeNode>().First(n => n.Info.GetType().FullName == "GarmeNex.Trail.Info");
                 Set(trail, "TrailType", (byte)1);
+                Set(users[0], "Password", new byte[] { 5, 5, 5, 5, 255, 255 });
                 Assert.NotEqual(programmed, Items(stand.Segment));
 
                 // as SynchronizeSegment runs it: inside the data controller's transaction
