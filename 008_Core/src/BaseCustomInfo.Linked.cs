@@ -9,8 +9,8 @@ namespace Core
     /// </summary>
     public partial class BaseCustomInfo
     {
-        /// <summary>Локальный режим объекта (от него зависит набор видимых свойств).</summary>
-        protected int localMode;
+        /// <summary>Локальный режим объекта (от него зависит набор видимых свойств): 1 - объект настраивается в конфигурации.</summary>
+        protected int localMode = 1;
 
         /// <summary>Глубина вложенности смены имени.</summary>
         [NonSerialized]

@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
+using Core.Attributes;
 using Core.Controls;
 using Core.tree;
 using DataManager.Events;
@@ -23,12 +27,16 @@ namespace Telvanor.GUI.Common.Forms
 
         private CustomTreeNode _node;
 
+        private DynamicProperties _properties;
+
         public BaseConfigurationForm()
         {
             ShowInMenu = false;
             Controls.Add(_propertyGrid);
             _propertyGrid.PropertyValueChanged += PropertyGrid_PropertyValueChanged;
             ApplicationManager.Instance.GetDataModel().NodeSelect += DataModel_NodeSelect;
+            // тот же узел, выбранный на другой вкладке, показывает строки её режима просмотра
+            ApplicationManager.Instance.GetDataModel().NodeChangeView += (sender, e) => ShowProperties();
         }
 
         /// <summary>Свойства выбранного узла (узел без сведений - пустая таблица)</summary>
@@ -36,7 +44,7 @@ namespace Telvanor.GUI.Common.Forms
         {
             RemoveConfiguratorControl();
             _node = ApplicationManager.Instance.GetDataController().GetSelectedNode();
-            _propertyGrid.SelectedObject = _node == null ? null : _node.Info;
+            ShowProperties();
             _propertyGrid.Visible = true;
             Text = TabText = _node == null ? string.Empty : _node.CustomKey;
         }
@@ -44,7 +52,22 @@ namespace Telvanor.GUI.Common.Forms
         private void PropertyGrid_PropertyValueChanged(object s, PropertyValueChangedEventArgs e)
         {
             if (_node != null)
+            {
                 ApplicationManager.Instance.GetDataController().NodeEdited(this, _node.Guid);
+                // строки, зависящие от изменённого свойства, показываются заново
+                ShowProperties();
+            }
+        }
+
+        /// <summary>Показывает свойства узла через DynamicProperties (снимая их с прежнего узла)</summary>
+        private void ShowProperties()
+        {
+            if (_properties != null)
+                TypeDescriptor.RemoveProvider(_properties, _properties.Info);
+            _properties = _node == null ? null : new DynamicProperties(_node.Info);
+            if (_properties != null)
+                TypeDescriptor.AddProvider(_properties, _node.Info);
+            _propertyGrid.SelectedObjects = _node == null ? new object[0] : new object[] { _node.Info };
         }
 
         public override Guid GetFormID()
@@ -101,6 +124,66 @@ namespace Telvanor.GUI.Common.Forms
                 control.Dispose();
             }
             _propertyGrid.Visible = true;
+        }
+
+        /// <summary>
+        /// Свойства узла для таблицы: без свойств, которые DynamicPropertyFilter / DynamicPropertyByViewmode
+        /// скрывают при текущих значениях, и только для чтения там, где так велит DynamicReadonlyPropertyFilter
+        /// </summary>
+        private sealed class DynamicProperties : TypeDescriptionProvider
+        {
+            public readonly object Info;
+
+            public DynamicProperties(object info) : base(TypeDescriptor.GetProvider(info))
+            {
+                Info = info;
+            }
+
+            public override ICustomTypeDescriptor GetTypeDescriptor(Type objectType, object instance)
+            {
+                return new DynamicPropertiesDescriptor(base.GetTypeDescriptor(objectType, instance), instance);
+            }
+        }
+
+        private sealed class DynamicPropertiesDescriptor : CustomTypeDescriptor
+        {
+            private readonly object _info;
+
+            public DynamicPropertiesDescriptor(ICustomTypeDescriptor parent, object info) : base(parent)
+            {
+                _info = info;
+            }
+
+            public override PropertyDescriptorCollection GetProperties()
+            {
+                return GetProperties(null);
+            }
+
+            public override PropertyDescriptorCollection GetProperties(Attribute[] attributes)
+            {
+                var shown = new List<PropertyDescriptor>();
+                foreach (PropertyDescriptor property in base.GetProperties(attributes))
+                {
+                    var filter = (DynamicPropertyFilterAttribute)property.Attributes[typeof(DynamicPropertyFilterAttribute)];
+                    var byViewmode = (DynamicPropertyByViewmodeAttribute)property.Attributes[typeof(DynamicPropertyByViewmodeAttribute)];
+                    var readOnly = (DynamicReadonlyPropertyFilterAttribute)property.Attributes[typeof(DynamicReadonlyPropertyFilterAttribute)];
+                    if ((filter != null && !Holds(filter.PropertyName, filter.ShowOn)) || (byViewmode != null && !Holds(byViewmode.PropertyName, byViewmode.ShowOn)))
+                        continue;
+                    shown.Add(readOnly != null && Holds(readOnly.PropertyName, readOnly.ReadOnlyOn)
+                        ? TypeDescriptor.CreateProperty(property.ComponentType, property, ReadOnlyAttribute.Yes)
+                        : property);
+                }
+                return new PropertyDescriptorCollection(shown.ToArray());
+            }
+
+            /// <summary>Значение свойства name (для "ViewMode" - режим просмотра вкладки) - одно из values через запятую</summary>
+            private bool Holds(string name, string values)
+            {
+                object value = name == "ViewMode"
+                    ? ApplicationManager.Instance.GetDataController().GetLastSelectedViewMode()
+                    : base.GetProperties()[name].GetValue(_info);
+                return values.Split(',').Contains(Convert.ToString(value));
+            }
         }
     }
 }

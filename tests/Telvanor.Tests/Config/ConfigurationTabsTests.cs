@@ -135,6 +135,45 @@ namespace Telvanor.Tests.Config
         }
 
         [Fact]
+        public void ThePropertiesShowTheRowsTheirDynamicAttributesLeaveForTheValuesAndTheTab()
+        {
+            NewConfiguration();
+            CustomTreeNode segment = model.GetSegments().Single();
+            model.AddNode(this, segment.Guid, string.Empty, SegmentForm.BSHES8HWUserGroupKey, null);
+            CustomTreeNode user = segment.Nodes.OfType<HWUserGroupTreeNode>().Single();
+            model.AddNode(this, user.Guid, string.Empty, "Пользователь БШС-8", null);
+            user = user.Nodes.OfType<HWUserTreeNode>().Single();
+            using (var form = new BaseConfigurationForm())
+            {
+                // "Настроить" on a tab selects the node with the tab's view mode; the panel shows its rows
+                Func<CustomTreeNode, int, PropertyDescriptorCollection> rows = (node, tab) =>
+                {
+                    controller.SelectNode(this, node.Guid, tab);
+                    return TypeDescriptor.GetProperties(form.Controls.OfType<PropertyGrid>().Single().SelectedObject);
+                };
+
+                // the root user 2047: the reserve password type and the digital password; an ordinary user its own type
+                PropertyDescriptorCollection root = rows(controller.GetSysUsers(this).Single(), 5);
+                Assert.Equal(new[] { "PasswordTypeRoot", "DigitalKey" }, new[] { "PasswordType", "PasswordTypeRoot", "DigitalKey", "ProximityKey" }.Where(n => root[n] != null));
+                PropertyDescriptorCollection ordinary = rows(user, 5);
+                Assert.Equal(new[] { "PasswordType" }, new[] { "PasswordType", "PasswordTypeRoot", "DigitalKey", "ProximityKey" }.Where(n => ordinary[n] != null));
+                // the password row follows the type chosen
+                ordinary["PasswordType"].SetValue(user.Info, (byte)1);
+                Assert.NotNull(rows(user, 5)["ProximityKey"]);
+
+                // the system's adapter is set on the Система tab only
+                Assert.NotNull(rows(controller.GetSystemTreeNode(), 1)["AdapterName"]);
+                Assert.Null(rows(controller.GetSystemTreeNode(), 4)["AdapterName"]);
+
+                // a group of the system users in local mode 0 has its rights read-only
+                CustomTreeNode group = controller.GetSysUserGroups(this).Single();
+                Assert.False(rows(group, 5)["ConfigEnable"].IsReadOnly);
+                group.Info.LocalMode = 0;
+                Assert.True(rows(group, 5)["ConfigEnable"].IsReadOnly);
+            }
+        }
+
+        [Fact]
         public void AUserGroupRemovedFromItsMenuLeavesTheUsersTab()
         {
             using (var tab = new HWUserPropertyForm())
