@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using Core.Commands;
+using Core.Common;
 using Core.Managment;
 using Engine;
 using Engine.Sweepers;
@@ -13,7 +15,8 @@ namespace Telvanor.Tests.Management
         /// <summary>
         /// Job 24: the opened configuration's partitions get their managment items from the partition
         /// sweeper, and the state the device reports (an alarm on a trail) colours the partition;
-        /// the trail's alarm and fire events set and clear the partition's alarm and fire.
+        /// the trail's alarm and fire events set and clear the partition's alarm and fire; the plug-in's
+        /// reset of fire and fault reaches the device for a partition in fire, whose break is set.
         /// </summary>
         [Fact]
         public void APartitionTakesTheStateOfItsTrail()
@@ -35,6 +38,11 @@ namespace Telvanor.Tests.Management
                 Assert.True(Stand.Until(() => (first.ManagmentItemEvent & ManagmentItemEvent.WarningGuard) == 0));
                 stand.Device.Type("fire 2");
                 Assert.True(Stand.Until(() => (first.ManagmentItemEvent & ManagmentItemEvent.WarningFire) != 0));
+                // a partition in fire is in break while its trail is: its fire's reset is sent all the same
+                Assert.True(Stand.Until(() => (first.ManagmentItemEvent & ManagmentItemEvent.Break) != 0));
+                BaseCommand reset = Device.Stand.Command(first.Info.GetType(), CommandType.Management, 6, "ManagmentResetFireAndBreakCommand");
+                reset.ProcessCommand(new[] { new PairGuids(first.NodeId) }, reset.GetParametrs());
+                Assert.True(Stand.Until(() => (first.ManagmentItemEvent & ManagmentItemEvent.WarningFire) == 0));
             }
         }
     }

@@ -89,7 +89,7 @@ namespace GarmeNex.Commands.Partition
                         {
                             unknownNodeGuids.Add(node);
                         }
-                        else if (cfbResult == CheckForBreakResult.BreakAndAutomaticCheck || cfbResult == CheckForBreakResult.NoBreak)
+                        else
                         {
                             chk2Nodes.Add(item);
                         }
