@@ -82,6 +82,12 @@ namespace GarmeNex.Partition
             return true;
         }
 
+        /// <summary>Раздел с автоматическим контролем (свойство раздела): команда ему в нарушении - после вопроса</summary>
+        public override bool IsAutomaticCheck()
+        {
+            return ((Info)Info).AutomaticCheck;
+        }
+
         /// <summary>Отдельного вектора состояния у раздела нет: его состояние - биты векторов прибора</summary>
         public override Type StateVectorType()
         {
