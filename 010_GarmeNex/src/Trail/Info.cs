@@ -166,6 +166,7 @@ namespace GarmeNex.Trail
 			}
 		}
 
+		[Browsable(true)]
 		[DynamicPropertyFilter("TrailType", "0,1,2,3,4,5,6,7,10")]
 		[PropertyOrder(210)]
 		[ReadOnly(false)]

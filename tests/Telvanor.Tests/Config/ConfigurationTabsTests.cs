@@ -161,6 +161,9 @@ namespace Telvanor.Tests.Config
                 ordinary["PasswordType"].SetValue(user.Info, (byte)1);
                 Assert.NotNull(rows(user, 5)["ProximityKey"]);
 
+                // a trail of a guard type is put into a partition of its МШС4
+                Assert.True(rows(((SegmentTreeNode)segment).GetSegmentController().Nodes.OfType<Bshes8TrailTreeNode>().First(), 1)["LocalPartition"].IsBrowsable);
+
                 // the system's adapter is set on the Система tab only
                 Assert.NotNull(rows(controller.GetSystemTreeNode(), 1)["AdapterName"]);
                 Assert.Null(rows(controller.GetSystemTreeNode(), 4)["AdapterName"]);
