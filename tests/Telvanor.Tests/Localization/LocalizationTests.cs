@@ -1,6 +1,12 @@
 using System;
+using System.ComponentModel;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
 using Localization;
+using Localization.Attributes;
+using Telvanor.Tests.GarmeNex;
 using Xunit;
 
 namespace Telvanor.Tests.Localization
@@ -34,6 +40,24 @@ namespace Telvanor.Tests.Localization
             LocalizeStringFactory.Instance.SetCurrentLocale("EN-en");
             Assert.Equal("EN-en", changedTo);
             Assert.Equal("Hello", LocString.KeyToString("idHello"));
+        }
+
+        [Fact]
+        public void NoCategoryOfAPanelReadsAsTheLabelOfOneOfItsRows()
+        {
+            // Mono's property grid files such a category under the row, where it is never drawn
+            string bin = Path.GetDirectoryName(typeof(LocalizationTests).Assembly.Location);
+            var texts = XDocument.Load(Path.Combine(bin, "..", "..", "..", "..", "003_Config", "Content", "Locale", "RU.xml")).Root.Elements()
+                .GroupBy(e => (string)e.Attribute("Key")).ToDictionary(g => g.Key, g => g.First().Value);
+            Func<string, string> text = key => texts.ContainsKey(key) ? texts[key] : key;
+            foreach (Type info in Assembly.LoadFrom(Path.Combine(GarmeNexPlugin.Folder, "GarmeNex.dll")).GetTypes()
+                .Where(t => !t.IsAbstract && typeof(global::Core.BaseCustomInfo).IsAssignableFrom(t)))
+            {
+                var rows = TypeDescriptor.GetProperties(info).Cast<PropertyDescriptor>().Where(p => p.IsBrowsable).ToList();
+                var labels = rows.SelectMany(p => p.Attributes.OfType<DisplayNameLocAttribute>()).Select(a => text(a.Key));
+                var categories = rows.SelectMany(p => p.Attributes.OfType<CategoryLocAttribute>()).Select(a => text(a.Key));
+                Assert.Empty(categories.Intersect(labels).Select(c => info.FullName + ": " + c));
+            }
         }
 
         [Fact]
