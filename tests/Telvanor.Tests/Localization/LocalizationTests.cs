@@ -58,6 +58,9 @@ namespace Telvanor.Tests.Localization
                 var categories = rows.SelectMany(p => p.Attributes.OfType<CategoryLocAttribute>()).Select(a => text(a.Key));
                 Assert.Empty(categories.Intersect(labels).Select(c => info.FullName + ": " + c));
             }
+            // the partitions editors of a relay and of a user group title their lists in words
+            Assert.All(new[] { "@+Relays_InfoID119-", "@+BaseRelayID118-", "@+Relays_InfoID122-", "@+IntegralUserGroupID115-", "@+AllowPartitions" },
+                key => Assert.True(texts.ContainsKey(key), key));
         }
 
         [Fact]
