@@ -37,6 +37,12 @@ namespace Telvanor.GUI.Common.Forms
             ApplicationManager.Instance.GetDataModel().NodeSelect += DataModel_NodeSelect;
             // тот же узел, выбранный на другой вкладке, показывает строки её режима просмотра
             ApplicationManager.Instance.GetDataModel().NodeChangeView += (sender, e) => ShowProperties();
+            // Сохранить и Сохранить как пишут и то, что показывает ещё не убранный редактор
+            ApplicationManager.Instance.GetDataModel().BeforeSaveProject += (sender, e) =>
+            {
+                if (_configuratorControl != null)
+                    _configuratorControl.SaveData();
+            };
         }
 
         /// <summary>Свойства выбранного узла (узел без сведений - пустая таблица)</summary>

@@ -177,6 +177,30 @@ namespace Telvanor.Tests.Config
         }
 
         [Fact]
+        public void SaveWritesThePartitionsAnEditorStillShownMovedToAUserGroup()
+        {
+            NewConfiguration();
+            CustomTreeNode segment = model.GetSegments().Single();
+            model.AddNode(this, segment.Guid, string.Empty, SegmentForm.BSHES8HWUserGroupKey, null);
+            CustomTreeNode group = segment.Nodes.OfType<HWUserGroupTreeNode>().Single();
+            using (var form = new BaseConfigurationForm())
+            {
+                // the "..." of the group's Разделы row shows its editor; a partition is moved to Разрешённые разделы
+                var editor = new global::Engine.Controls.BaseAllowDenyConfigurationControl();
+                form.InsertControl(editor, group.Info);
+                form.Show();
+                var all = (global::Engine.Controls.Common.TreeContainerControl)editor.Controls.Find("allListTreeContainer", true).Single();
+                all.Tree.SelectedNode = all.Tree.AllNodes.First(n => n.Tag is IContainCustomTreeNode);
+                Guid moved = ((IContainCustomTreeNode)all.Tree.SelectedNode.Tag).GetCustomTreeNode().Guid;
+                ((Button)editor.Controls.Find("button1", true).Single()).PerformClick();
+
+                // File > Save with the editor still shown
+                var saved = (IAllowDenyInfo)SaveAndOpen().GetNode(this, group.Guid).Info;
+                Assert.Contains(new IndicatedItem(moved), saved.GetAllowList());
+            }
+        }
+
+        [Fact]
         public void AUserGroupRemovedFromItsMenuLeavesTheUsersTab()
         {
             using (var tab = new HWUserPropertyForm())
