@@ -490,6 +490,7 @@ namespace Telvanor.Configuration
 			{
 				if (user.Equals(value)) return;
 				user = value;
+				storage.Clear();
 
 				Instance.LoadFromFile();
 				LocalizeStringFactory.Instance.SetCurrentLocale(Path.GetFileNameWithoutExtension(Instance.GetParameter("LastLanguage")));
