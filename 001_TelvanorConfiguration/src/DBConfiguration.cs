@@ -51,7 +51,7 @@ namespace Telvanor.Configuration
                 foreach (XmlNode xmlNode in xmlNodeParams.ChildNodes)
                 {
                     node = xmlNode;
-                    SetParameter(node.Name, node.InnerXml);
+                    SetParameter(node.Name, node.InnerText);
                 }
             }
         }
