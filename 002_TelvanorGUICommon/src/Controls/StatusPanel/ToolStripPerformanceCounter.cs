@@ -207,37 +207,51 @@ namespace Telvanor.GUI.Common.Controls.StatusPanel
 
         private void DrawChart()
         {
-            Graphics graphics = Graphics.FromImage(base.Image);
-            Rectangle bounds = new Rectangle(0, 0, base.Image.Width, base.Image.Height);
-            graphics.FillRectangle(new LinearGradientBrush(bounds, base.Enabled ? _chartStyle.BackColorStart : SystemColors.Control, base.Enabled ? _chartStyle.BackColorEnd : SystemColors.Control, _chartStyle.BackColorGradientAngle), bounds);
-            for (int i = 0; i < base.Image.Width; i += 3)
+            using (Graphics graphics = Graphics.FromImage(base.Image))
             {
-                graphics.DrawLine(new Pen(new SolidBrush(base.Enabled ? _chartStyle.GridColor : Color.LightGray), 1f), i, 0, i, base.Image.Height);
-                graphics.DrawLine(new Pen(new SolidBrush(base.Enabled ? _chartStyle.GridColor : Color.LightGray), 1f), 0, i, base.Image.Width, i);
-            }
-            try
-            {
-                if (base.Enabled)
+                Rectangle bounds = new Rectangle(0, 0, base.Image.Width, base.Image.Height);
+                using (LinearGradientBrush backBrush = new LinearGradientBrush(bounds, base.Enabled ? _chartStyle.BackColorStart : SystemColors.Control, base.Enabled ? _chartStyle.BackColorEnd : SystemColors.Control, _chartStyle.BackColorGradientAngle))
                 {
-                    int count = bounds.Width - 2;
-                    List<Point> points = new List<Point>(count);
-                    for (int i = 0; i < count; i++)
+                    graphics.FillRectangle(backBrush, bounds);
+                }
+                using (Pen gridPen = new Pen(base.Enabled ? _chartStyle.GridColor : Color.LightGray, 1f))
+                {
+                    for (int i = 0; i < base.Image.Width; i += 3)
                     {
-                        if (_points[i] >= 0)
-                        {
-                            points.Add(new Point(bounds.Width - i - 2, _points[i]));
-                        }
-                    }
-                    if (points.Count > 1)
-                    {
-                        graphics.DrawLines(new Pen(new SolidBrush(_chartStyle.LineColor), 1f), points.ToArray());
+                        graphics.DrawLine(gridPen, i, 0, i, base.Image.Height);
+                        graphics.DrawLine(gridPen, 0, i, base.Image.Width, i);
                     }
                 }
+                try
+                {
+                    if (base.Enabled)
+                    {
+                        int count = bounds.Width - 2;
+                        List<Point> points = new List<Point>(count);
+                        for (int i = 0; i < count; i++)
+                        {
+                            if (_points[i] >= 0)
+                            {
+                                points.Add(new Point(bounds.Width - i - 2, _points[i]));
+                            }
+                        }
+                        if (points.Count > 1)
+                        {
+                            using (Pen linePen = new Pen(_chartStyle.LineColor, 1f))
+                            {
+                                graphics.DrawLines(linePen, points.ToArray());
+                            }
+                        }
+                    }
+                }
+                catch
+                {
+                }
+                using (Pen borderPen = new Pen(base.Enabled ? _chartStyle.BorderColor : Color.DarkGray, 1f))
+                {
+                    graphics.DrawRectangle(borderPen, new Rectangle(bounds.Location, new Size(bounds.Width - 1, bounds.Height - 1)));
+                }
             }
-            catch
-            {
-            }
-            graphics.DrawRectangle(new Pen(base.Enabled ? _chartStyle.BorderColor : Color.DarkGray, 1f), new Rectangle(bounds.Location, new Size(bounds.Width - 1, bounds.Height - 1)));
         }
 
         private void PushValue(object value)
@@ -248,13 +262,13 @@ namespace Telvanor.GUI.Common.Controls.StatusPanel
                 {
                     _value = (float)value * _factor;
                     int y;
-                    if (_value < 0f)
+                    if (_value < _minimum)
                     {
                         y = base.Image.Height;
                     }
                     else if (!(_value > _maximum))
                     {
-                        y = (int)((base.Image.Height - 3) / _maximum * (_maximum - _value)) + 1;
+                        y = (int)((base.Image.Height - 3) / (_maximum - _minimum) * (_maximum - _value)) + 1;
                     }
                     else
                     {
