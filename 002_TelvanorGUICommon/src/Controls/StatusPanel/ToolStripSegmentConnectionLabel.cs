@@ -54,6 +54,9 @@ namespace Telvanor.GUI.Common.Controls.StatusPanel
 			InitializeComponent();
 			SetDefaultImage();
 			InitializeNewImages();
+			_activityTimer.Tick += new EventHandler(ShowAvailableEvent);
+			_activityTimer.Interval = 1000;
+			_activityTimer.Start();
 		}
 
 		void SetDefaultImage()
