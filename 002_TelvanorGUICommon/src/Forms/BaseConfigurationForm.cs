@@ -70,10 +70,10 @@ namespace Telvanor.GUI.Common.Forms
         {
             if (_properties != null)
                 TypeDescriptor.RemoveProvider(_properties, _properties.Info);
-            _properties = _node == null ? null : new DynamicProperties(_node.Info);
+            _properties = _node == null || _node.Info == null ? null : new DynamicProperties(_node.Info);
             if (_properties != null)
                 TypeDescriptor.AddProvider(_properties, _node.Info);
-            _propertyGrid.SelectedObjects = _node == null ? new object[0] : new object[] { _node.Info };
+            _propertyGrid.SelectedObjects = _properties == null ? new object[0] : new object[] { _node.Info };
         }
 
         public override Guid GetFormID()
