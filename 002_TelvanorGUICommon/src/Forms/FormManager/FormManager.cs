@@ -110,7 +110,11 @@ namespace Telvanor.GUI.Common.Forms.FormManager
 
         public IConfiguratorForm GetConfiguratorForm()
         {
-            var item = GetFormDescriptor(BaseConfigurationForm.ID).GetForm();
+            var descriptor = GetFormDescriptor(BaseConfigurationForm.ID);
+            if (descriptor == null)
+                return null;
+
+            var item = descriptor.GetForm();
             if (item == null)
                 return null;
 
