@@ -59,8 +59,8 @@ namespace Telvanor.GUI.Common.TreeEnvironment
                 {
                     Guid pguid = (parent.Parent as TreeEntity).ParentGuid;
 
-					if (nodes.ContainsNode(parent.Guid, pguid))
-                       	parentEntity = nodes.GetNode(parent.Guid, pguid);
+					if (nodes.ContainsNode((parent.Parent as TreeEntity).Guid, pguid))
+                       	parentEntity = nodes.GetNode((parent.Parent as TreeEntity).Guid, pguid);
                 }
             return AddNewNode(parentEntity, newNode);
         }
