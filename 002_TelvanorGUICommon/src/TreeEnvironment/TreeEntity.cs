@@ -58,6 +58,10 @@ namespace Telvanor.GUI.Common.TreeEnvironment {
 		}
 
 		public void SetTextDecor(CustomTreeNode node) {
+			if (textDecorator == null) {
+				base.Text = node.CustomName;
+				return;
+			}
 			textDecorator.Number = node.CustomAddres;
 			textDecorator.TypeTitle = node.CustomKey;
 			textDecorator.Description = node.CustomName;
@@ -76,12 +80,13 @@ namespace Telvanor.GUI.Common.TreeEnvironment {
 		/// </summary>
 		public override string Text {
 			get {
+				if (textDecorator == null) return base.Text;
 				return EditMode ? textDecorator.Description : textDecorator.ToString();
 			}
 			set {
-				textDecorator.Description = value;
+				if (textDecorator == null) base.Text = value; else textDecorator.Description = value;
 				if (CustomNode != null) {
-					customTreeNode.CustomName = textDecorator.Description;
+					customTreeNode.CustomName = textDecorator != null ? textDecorator.Description : value;
 				}
 				EditMode = false;
 			}
