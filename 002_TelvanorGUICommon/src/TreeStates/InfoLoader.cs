@@ -170,7 +170,11 @@ namespace Telvanor.GUI.Common.TreeStates
             }
             finally
             {
-                _running = false;
+                lock (_sync)
+                {
+                    if (_thread == Thread.CurrentThread)
+                        _running = false;
+                }
                 var onStop = OnStop;
                 if (onStop != null)
                     onStop();
