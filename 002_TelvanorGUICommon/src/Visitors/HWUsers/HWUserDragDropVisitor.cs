@@ -133,15 +133,34 @@ namespace Telvanor.GUI.Common.Visitors.HWUsers
     private void DelayedMove(IEnumerable<KeyValuePair<HWUserTreeNode, HWUserGroupTreeNode>> groups, SegmentTreeNode newSegment)
     {
       List<HWUserGroupTreeNode> updateModel = new List<HWUserGroupTreeNode>();
+      List<KeyValuePair<HWUserTreeNode, HWUserGroupTreeNode>> pairs = groups.ToList();
       this.dataController.AddNode(
         this,
         newSegment.Guid,
         string.Empty,
-        "MarkTimer",
+        SegmentForm.BSHES8HWUserGroupKey,
         item =>
         {
-          updateModel.Add((HWUserGroupTreeNode)item);
-          return false;
+          HWUserGroupTreeNode newGroup = (HWUserGroupTreeNode)item;
+          updateModel.Add(newGroup);
+          foreach (KeyValuePair<HWUserTreeNode, HWUserGroupTreeNode> pair in pairs)
+          {
+            HWUserTreeNode user = pair.Key;
+            if (pair.Value != null)
+            {
+              pair.Value.Nodes.Remove(user);
+              this.dataController.NodeLinksChange(this, pair.Value.Guid, null);
+            }
+
+            newGroup.Nodes.Add(user);
+            user.ParentNode = newGroup;
+            user.ParentGuid = newGroup.Guid;
+            user.UserInfo.GroupNumber = newGroup.Info.Number;
+            user.DropProgrammed();
+          }
+
+          this.dataController.NodeLinksChange(this, newGroup.Guid, pairs.Select(p => p.Key.Guid));
+          return true;
         });
 
       try
