@@ -14,7 +14,9 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.AdvancedView
 			
 			dataController.AddNode(this, segment.Guid, string.Empty, SegmentForm.LonPartitionGroupKey, c =>
 			{
-				(c as LonPartitionGroupTreeNode).Info.Number = partitionGroupNumber;
+				var partitionGroup = c as LonPartitionGroupTreeNode;
+				partitionGroup.Info.Number = partitionGroupNumber;
+				AddPartitions(partitions, partitionGroup, from);
 				return true;
 			});
 		}
