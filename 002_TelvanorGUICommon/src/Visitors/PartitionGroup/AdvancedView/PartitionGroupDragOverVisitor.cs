@@ -10,14 +10,14 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.AdvancedView
 		{
 			base.Visit(context, node);
 			context.Copy = context.TypeExists(typeof(LonPartitionTreeNode));
-			context.Copy = context.Copy && context.GetDragedNodes().Aggregate(false, (b, n) => b = b || n == node);
+			context.Copy = context.Copy && !context.GetDragedNodes().Aggregate(false, (b, n) => b = b || n == node);
 		}
 
 		public override void Visit(DragOverStrategy context, LonPartitionGroupTreeNode node)
 		{
 			base.Visit(context, node);
 			context.Copy = context.TypeExists(typeof(LonPartitionTreeNode));
-			context.Copy = context.Copy && context.GetDragedNodes().Aggregate(false, (b, n) => b = b || n == node);
+			context.Copy = context.Copy && !context.GetDragedNodes().Aggregate(false, (b, n) => b = b || n == node);
 		}
 	}
 }
