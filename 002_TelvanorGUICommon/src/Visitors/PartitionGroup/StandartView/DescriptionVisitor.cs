@@ -180,7 +180,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
             // Сформировать первый параметр
             string str = string.Format(
                 // Кл
-                "{0} {1}. {2} {3}",
+                "{0} {1}. {2}",
                 // Родительский ключ
                 pnode.CustomKey,
                 // Родительский адрес
@@ -214,7 +214,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
             // Сформировать первый параметр
             string str = string.Format(
                 // Кл
-                "{0} {1}. {2} {3}",
+                "{0} {1}. {2}",
                 // Родительский ключ
                 pnode.CustomKey,
                 // Родительский адрес
