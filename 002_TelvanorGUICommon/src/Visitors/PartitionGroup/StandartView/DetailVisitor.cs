@@ -74,10 +74,19 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
                 // Найти узел раздела
                 var partition = controller.GetNode(this, partitionId);
 
+                // Если это не узел - пропустить
+                if (partition == null)
+                    continue;
+
                 // Обойти все узлы раздела
                 foreach (var childId in partition.Info.GetRelatedElementsDown())
                 {
                     var child = controller.GetNode(this, childId);
+
+                    // Если это не узел - пропустить
+                    if (child == null)
+                        continue;
+
                     child.AcceptVisitor<TreeEntity>(newContext, this);
                 }
             }
