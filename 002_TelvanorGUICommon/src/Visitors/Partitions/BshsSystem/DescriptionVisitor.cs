@@ -38,7 +38,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions.BshsSystem
                     var bshes8 = streletc.Parent as CustomTreeNode;
                     if (bshes8 == null)
                         return;
-                    string someText = String.Format("{0}.{1}.{2} - {3}.{4} - {5}",
+                    string someText = String.Format("{0}.{1}.{2} - {3}.{4} - {5}.{6}",
                      int.Parse(node.CustomAddres), bshes8.CustomAddres, bshes8.CustomKey, streletc.CustomKey, streletc.CustomAddres, streletcPartition.CustomKey, int.Parse((streletcPartition.CustomAddres)));
 
                     context.NodeText = new TextGenerators.OnlyKeyDecorator(someText, node.CustomName);
