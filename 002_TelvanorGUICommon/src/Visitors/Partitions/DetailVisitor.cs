@@ -162,10 +162,10 @@ namespace Telvanor.GUI.Common.Visitors.Partitions
 
             foreach (CustomTreeNode n in node.ParentNode.Nodes)
             {
-                if (!(n is BR3PartitionTreeNode))
+                if (n is BR3PartitionTreeNode)
                     continue;
 
-                if (n.Info.Number == node.Info.Number)
+                if (n.Info is DeviceCustomInfo && ((DeviceCustomInfo)n.Info).LocalPartition == node.Info.Number)
                 {
                     AddNewNode(context, n);
                 }
