@@ -37,7 +37,7 @@ namespace Telvanor.GUI.Common.Visitors.Partitions.MshsSystem
                     CustomTreeNode krp = expand.Parent as CustomTreeNode;
                     if (krp == null)
                         return;
-                    string key = string.Format("ЛАУ ЧР6 №{0} {1} [Стрелка {2} {3}]",
+                    string key = string.Format("ЛАУ ЧР6 №{0} {1} {2} [{3} {4}, Стрелка {5} {6}]",
                                                int.Parse(node.CustomAddres),
                                                krp.CustomAddres, 
                                                krp.CustomKey, 
