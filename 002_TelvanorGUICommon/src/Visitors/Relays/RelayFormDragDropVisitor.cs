@@ -209,7 +209,7 @@ namespace Telvanor.GUI.Common.Visitors.Relays
             var relaysList = new List<RelayOutputNode>();
             try
             {
-                if (selectGroupType == OutputGroupTypeDialog.GroupType.GroupOutput)
+                if (selectGroupType == OutputGroupTypeDialog.GroupType.ZoneAlert)
                 {
                     foreach (var node in selectRelays)
                     {
@@ -723,10 +723,10 @@ namespace Telvanor.GUI.Common.Visitors.Relays
         {
             if (ExtinguisherAssingnmentByStartRelay(zoneGroup))
             {
-                dragDropStrategy.RemoveIf(
-                    x => x is StartRelayNode);
                 foreach (var node in dragDropStrategy.GetObjects().OfType<StartRelayNode>())
                     ((Relay)node.GetRelayInfo()).AddInLogic();
+                dragDropStrategy.RemoveIf(
+                    x => x is StartRelayNode);
             }
             IsMoreThanOne = dragDropStrategy.DragCount > 1;
             base.Visit(dragDropStrategy, zoneGroup);
