@@ -43,7 +43,7 @@ namespace Telvanor.GUI.Common.Visitors.Relays
             context.Copy |= context.Satisfies<CustomTreeNode, StreletcExpanderTreeNode>(node, startRelaySatis);
             context.Copy |= context.Satisfies<CustomTreeNode, StartRelayNode>(node, (e, startRelay) =>
                                                                                         {
-                                                                                            var sameRelay = ((CustomTreeNode) startRelay.ParentNode).Nodes.OfType<StartRelayNode>().FirstOrDefault(relay => relay.IntegrationID == startRelay.IntegrationID);
+                                                                                            var sameRelay = e.Nodes.OfType<StartRelayNode>().FirstOrDefault(relay => relay.IntegrationID == startRelay.IntegrationID);
                                                                                             return sameRelay == null;
                                                                                         });
             context.Copy = context.Copy && context.GetDragedNodes().Aggregate(false, (current, item) => current || (item is BR3RelayNode || item is Bshes8TrailTreeNode));
