@@ -912,10 +912,10 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
                         {
                             return;
                         }
-                        events = eventLoader.GetEvents(deviceGuid, eventPacketSize, ++pageIndex);
+                        events = eventLoader.GetEvents(deviceGuid, eventPacketSize, pageIndex++);
                     } else 
                     {
-                        events = eventLoader.GetEvents(eventPacketSize, ++pageIndex);
+                        events = eventLoader.GetEvents(eventPacketSize, pageIndex++);
                     }
                     if (!events.Any())
                     {
