@@ -63,6 +63,7 @@ namespace Telvanor.GUI.Management.Forms.NavigationTree
 
 		private void Instance_ChangeLayout(object sender, EventArgs e)
 		{
+			this.Instance_ChangeLayout();
 		}
 
 		
