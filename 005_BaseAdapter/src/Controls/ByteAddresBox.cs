@@ -60,7 +60,7 @@ namespace BaseAdapter.Controls
             if (string.IsNullOrEmpty(Text))
                 return new byte[0];
 
-            var Numbs = Text.Split(':');
+            var Numbs = (_isSplit ? Text : Regex.Replace(Text, "(..)(?!$)", "$1:")).Split(':');
             var Addr = new byte[Numbs.Length];
 
             for (int i = 0; i < Math.Min(Numbs.Length, base.MaxLength); i++)
