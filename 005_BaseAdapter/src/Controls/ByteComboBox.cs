@@ -38,7 +38,7 @@ namespace BaseAdapter.Controls
             var Numbs = Text.Split(':');
             var Addr = new byte[Numbs.Length];
 
-            for (int i = 0; i < Math.Min(Numbs.Length, MaxLength); i++)
+            for (int i = 0; i < (MaxLength > 0 ? Math.Min(Numbs.Length, MaxLength) : Numbs.Length); i++)
                 Addr[i] = Convert.ToByte(Numbs[i], 16);
 
             return Addr;
