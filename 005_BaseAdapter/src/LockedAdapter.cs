@@ -175,6 +175,7 @@ namespace BaseAdapter
                 catch (Exception ex)
                 {
                     needToConnect = false;
+                    throw;
                 }
                 finally
                 {
