@@ -74,11 +74,15 @@ namespace DataManager
         }
         public static bool operator ==(Version ver1, Version ver2)
         {
+            if (ReferenceEquals(ver1, ver2))
+                return true;
+            if (ReferenceEquals(ver1, null) || ReferenceEquals(ver2, null))
+                return false;
             return Comparison(ver1, ver2) == 0;
         }
         public static bool operator !=(Version ver1, Version ver2)
         {
-            return !(Comparison(ver1, ver2) == 0);
+            return !(ver1 == ver2);
         }
 
         public static int Comparison(Version ver1, Version ver2)
