@@ -229,8 +229,8 @@ namespace DataManager
 				var info = node.Info as DeviceCustomInfo;
 				if (info == null) continue;
 
-				if (info.LocalPartition == part.Info.Number)
-					node.GetDeviceInfo().PartitionNumber = partitionNumber;
+				if (info.LocalPartition != part.Info.Number) continue;
+				node.GetDeviceInfo().PartitionNumber = partitionNumber;
 				SetLonPartNumberForRelay(node, partitionNumber);		 
 			}
 		}
@@ -561,7 +561,7 @@ namespace DataManager
 					var children = node.GetChildEntities().ToArray();
 					foreach (var child in children)
 					{
-						if (!nodeCollector.ContainsKey(child)) return;
+						if (!nodeCollector.ContainsKey(child)) continue;
 						var childNode = nodeCollector[child];
 						var deviceInfo = childNode.Info as DeviceCustomInfo;
 						if (deviceInfo != null)
@@ -651,7 +651,7 @@ namespace DataManager
 					dataModel.RemoveGlobalGroupIfLast(node);
 					foreach (var child in node.GetChildEntities())
 					{
-						if (!nodeCollector.ContainsKey(child)) return;
+						if (!nodeCollector.ContainsKey(child)) continue;
 						var childNode = nodeCollector[child];
 						var info = childNode.Info as CustomPartition;
 						if (info != null)
@@ -693,7 +693,7 @@ namespace DataManager
 					var childrens = node.GetChildEntities();
 					foreach (var child in childrens)
 					{
-						if (!nodeCollector.ContainsKey(child)) return;
+						if (!nodeCollector.ContainsKey(child)) continue;
 						var childNode = nodeCollector[child];
 						var relay = childNode.Info as Relay;
 						if (relay != null)
@@ -727,7 +727,7 @@ namespace DataManager
 					var childrens = node.GetChildEntities();
 					foreach (var child in childrens)
 					{
-						if (!nodeCollector.ContainsKey(child)) return;
+						if (!nodeCollector.ContainsKey(child)) continue;
 						var childNode = nodeCollector[child];
 						var alert = childNode.Info as Alert;
 						if (alert != null)
@@ -1106,7 +1106,7 @@ namespace DataManager
 					var childrens = node.GetChildEntities();
 					foreach (var child in childrens)
 					{
-						if (!nodeCollector.ContainsKey(child)) return;
+						if (!nodeCollector.ContainsKey(child)) continue;
 						var childNode = nodeCollector[child];
 						var relay = childNode.Info as Relay;
 						if (relay != null)
