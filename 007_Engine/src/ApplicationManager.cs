@@ -324,6 +324,7 @@ namespace Engine
 								node);
 			if (!name.Contains("LocalSLot") && adapter.GetVersion() < 3)
 			{ 	//старые прошивки мы не поддерживаем
+				networkAdapter.CloseAdapter(adapter);
 				throw new BaseAdapterException(String.Format(LocString.KeyToString(LocalizationStrings.LocStrings.ERR_NOT_SUPPORTED_FIRMWARE),
 													 BaseAdapterException.GetName(name)));
 			}
@@ -334,8 +335,11 @@ namespace Engine
 			}
 			IAddres id = adapter.GetAdapterNid();
 			if (id == null)
+			{
+				networkAdapter.CloseAdapter(adapter);
 				throw new BaseAdapterException(String.Format(LocString.KeyToString(LocalizationStrings.LocStrings.ERR_NOT_POSIBLE_GET_SUBNET),
 													 name));
+			}
 			string nid = Arrays.ArrayToString(id.GetNID());
 			//для серий east
 			if (item.Type == (int)LonDeviceType.dtLonDeviceTypeDevice)
@@ -353,6 +357,7 @@ namespace Engine
 				string nidFromItem = Arrays.ArrayToString(item.Addres.GetNID());
 				if (nidFromItem != nid)
 				{
+					networkAdapter.CloseAdapter(adapter);
 					throw new BaseAdapterException(LocString.KeyToString(LocalizationStrings.LocStrings.ERR_ADDRES_DOUBLE));
 				}
 				dataController.DeleteNid(this, nidFromItem);
