@@ -114,7 +114,7 @@ namespace Engine
 		}
 		public bool IsStarted()
 		{
-			return this.thread.ThreadState == System.Threading.ThreadState.Running;
+			return this.thread.IsAlive;
 		}
 		public ChangeProgress OnChange
 		{
@@ -1291,7 +1291,7 @@ namespace Engine
 			else
 			{
 				array = new byte[size];
-				int num = size / 32;
+				int num = (size + 31) / 32;
 				for (int i = 0; i < num; i++)
 				{
 					if (this.stop)
@@ -1299,10 +1299,11 @@ namespace Engine
 						throw new StopConfigThreadException();
 					}
 					int index = i * 32 + offset;
-					baseMessage = this.ReadBlock(info.Addres, 32, index, memType);
+					int len = Math.Min(32, size - i * 32);
+					baseMessage = this.ReadBlock(info.Addres, len, index, memType);
 					if (baseMessage != null && baseMessage.Data != null)
 					{
-						Array.Copy(baseMessage.Data, 0, array, i * 32, 32);
+						Array.Copy(baseMessage.Data, 0, array, i * 32, len);
 					}
 					else
 					{
