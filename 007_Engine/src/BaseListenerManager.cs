@@ -372,17 +372,20 @@ namespace Engine
 
                     if (segment.Value.IsStarted && segment.Value.ConnectionWarning)
                     {
-                        if (readingSegments[connectedSegments.First()].IsStarted)
+                        if (readingSegments[connectedSegments.First()].IsStarted && !readingSegments[connectedSegments.First()].ConnectionError)
                         {
-                            connectedSegments.Clear();
+                            if (!readingSegments[connectedSegments.First()].ConnectionWarning)
+                            {
+                                connectedSegments.Clear();
+                            }
+                            connectedSegments.Add(segment.Key);
                         }
-                        connectedSegments.Add(segment.Key);
                         continue;
                     }
 
                     // если сегмент активен и предыдущий сегмент активен, добавляем
                     // т.е. данные сегменты имеют статус success и мы их добавляем 
-                    if (segment.Value.IsStarted && readingSegments[connectedSegments.First()].IsStarted)
+                    if (segment.Value.IsStarted && readingSegments[connectedSegments.First()].IsStarted && !readingSegments[connectedSegments.First()].ConnectionError && !readingSegments[connectedSegments.First()].ConnectionWarning)
                     {
                         connectedSegments.Add(segment.Key);
                         continue;
