@@ -49,7 +49,8 @@ namespace Engine.Commands.AddressManager
       var newAddressInstance = ApplicationManager.Instance.GetNetworkAdapter().CreateAddres(((DeviceCustomInfo)this.currInfo),
         ((DeviceCustomInfo)this.currInfo).Addres.GetNID());
       
-      this.UpdateAddressInfo(newAddressInstance, newAddress, this.CurrNode);
+      if (!this.UpdateAddressInfo(newAddressInstance, newAddress, this.CurrNode))
+        return;
       log.Debug("Reset command sent");
 
       if (!this.Adapter.Reset(newAddressInstance))
@@ -69,8 +70,6 @@ namespace Engine.Commands.AddressManager
     {
       if (address == null)
         return true;
-      if (((DeviceCustomInfo)this.currInfo).Addres.GetNID() != null)
-        this.dc.DeleteNid(this, Utils.Arrays.ArrayToString(((DeviceCustomInfo)this.currInfo).Addres.GetNID()));
       if (!this.Adapter.UpdateDomain(address, info))
       {
         this.log.Error(Localization.Strings.bg119 + node.Text);
@@ -81,6 +80,8 @@ namespace Engine.Commands.AddressManager
         this.log.Error(Localization.Strings.bg120 + node.Text);
         return false;
       }
+      if (((DeviceCustomInfo)this.currInfo).Addres.GetNID() != null)
+        this.dc.DeleteNid(this, Utils.Arrays.ArrayToString(((DeviceCustomInfo)this.currInfo).Addres.GetNID()));
       info.SetNID(address.GetNID());
       this.dc.SetNid(this, Utils.Arrays.ArrayToString(address.GetNID()), this.CurrNode);
       return true;
