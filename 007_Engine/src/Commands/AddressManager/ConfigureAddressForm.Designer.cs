@@ -44,6 +44,22 @@ namespace Engine.Commands.AddressManager
     }
 
     /// <summary>
+    /// Проверка введённых значений перед закрытием по OK
+    /// </summary>
+    private void ConfigureAddressForm_FormClosing(object sender, FormClosingEventArgs e)
+    {
+      int value;
+      if (this.DialogResult == DialogResult.OK &&
+          !(Int32.TryParse(this.textBoxDom.Text, System.Globalization.NumberStyles.AllowHexSpecifier, null, out value)
+            && Int32.TryParse(this.textBox2.Text, out value)
+            && Int32.TryParse(this.textBoxnet.Text, out value)))
+      {
+        MessageBox.Show(this, "Введите корректные числовые значения", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        e.Cancel = true;
+      }
+    }
+
+    /// <summary>
     /// Освобождение ресурсов
     /// </summary>
     protected override void Dispose(bool disposing)
@@ -150,6 +166,7 @@ namespace Engine.Commands.AddressManager
       this.ShowInTaskbar = false;
       this.StartPosition = FormStartPosition.CenterScreen;
       this.Text = "Конфигурация адреса";
+      this.FormClosing += new FormClosingEventHandler(this.ConfigureAddressForm_FormClosing);
       this.ResumeLayout(false);
       this.PerformLayout();
 
