@@ -185,7 +185,7 @@ namespace Engine.Commands
                         string adapterType = ((Core.DeviceTypes.Segment)((CustomTreeNode)segNode.Segment).Info).AdapterType;
 
                         if (adapterType == "bss")
-                            nf.CloseAdapter(Adapter);
+                            nf.CloseAdapter(ApplicationManager.Instance.GetAdapter(g));
                     }
 
                 }
