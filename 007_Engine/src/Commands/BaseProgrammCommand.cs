@@ -83,6 +83,10 @@ namespace Engine.Commands
         /// Показывать или нет всплывающие окна в команде
         /// </summary>
         private bool showMessageWindows = false;
+        /// <summary>
+        /// Идет повторная проверка домена по найденному адресу
+        /// </summary>
+        private bool queryDomainRetried = false;
 
         protected BaseProgrammCommand()
         {
@@ -447,7 +451,7 @@ namespace Engine.Commands
             IAddres addres = this.Adapter.QueryDomain(tempAddres, 0);
             if (addres == null)
             {
-                if (mAddr != null)
+                if (mAddr != null && !this.queryDomainRetried)
                 {
                     int foundNodeAddress = this.FindSegmentController();
                     if (foundNodeAddress == -1)
@@ -455,7 +459,15 @@ namespace Engine.Commands
                         throw new FoundKsgException();
                     }
                     mAddr.SetCurrentAddresesNumber(foundNodeAddress);
-                    this.QueryDomain(info);
+                    this.queryDomainRetried = true;
+                    try
+                    {
+                        this.QueryDomain(info);
+                    }
+                    finally
+                    {
+                        this.queryDomainRetried = false;
+                    }
                     return;
                 }
                 throw new FoundKsgException();
@@ -645,6 +657,7 @@ namespace Engine.Commands
                 {
                     log.Info("Операция отменена");
                 }
+                else
                 resultAddress = idDialog.Address;
 
             }
