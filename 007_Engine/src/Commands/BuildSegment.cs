@@ -182,6 +182,15 @@ namespace Engine.Commands
                         if (!form1.Result)
                         {
                             this.dc.RollbackTransaction(this);
+                            if (needSetAdress)
+                            {
+                                using (ConfigModeSingle.GetHolder())
+                                {
+                                    this.currNode.ParentNode.Info.Number = (byte)oldDomen;
+                                    this.currNode.Info.Number = (byte)oldSegment;
+                                }
+                            }
+
                             return;
                         }
 
