@@ -29,15 +29,15 @@ namespace Engine.Commands.Managment.Partition
                 if (checkBreak)
                 {
                     var res = ManagmentCommandUtils.CheckForBreak(node);
-                    if (res == CheckForBreakResult.BreakAndCancel)
-                    {
-                        //выполнять не нужно
-                        notExecuted.Add(node);
-                    }
-                    else if (res == CheckForBreakResult.NoBreak || res == CheckForBreakResult.BreakAndAutomaticCheck)
+                    if (res == CheckForBreakResult.NoBreak || res == CheckForBreakResult.BreakAndAutomaticCheck)
                     {
                         // надо выполнить
                         resultNodes.Add(pg);
+                    }
+                    else
+                    {
+                        //выполнять не нужно
+                        notExecuted.Add(node);
                     }
                 }
                 else
