@@ -35,7 +35,8 @@ namespace Engine.Commands
       newDeviceAddres = ShortReinitialize(CurrNode);
       if (newDeviceAddres == null)
         return;
-      UpdateDomain(newDeviceAddres, currInfo.Addres, CurrNode);
+      if (!UpdateDomain(newDeviceAddres, currInfo.Addres, CurrNode))
+        return;
       log.Debug("Команда сброса!");
       if (!Adapter.Reset(newDeviceAddres))
       {
@@ -48,8 +49,6 @@ namespace Engine.Commands
     {
       if (newAddres == null)
         return true;
-      if (currInfo.Addres.GetNID() != null)
-        dc.DeleteNid(this, Arrays.ArrayToString(currInfo.Addres.GetNID()));
       if (!Adapter.UpdateDomain(newAddres, currAddres))
       {
         log.Error("Устройство не поменяло домен " + node.Text);
@@ -60,6 +59,8 @@ namespace Engine.Commands
         log.Error("Устройство не поменяло адрес " + node.Text);
         return false;
       }
+      if (currInfo.Addres.GetNID() != null)
+        dc.DeleteNid(this, Arrays.ArrayToString(currInfo.Addres.GetNID()));
       currAddres.SetNID(newAddres.GetNID());
       dc.SetNid(this, Arrays.ArrayToString(newAddres.GetNID()), CurrNode);
       return true;
