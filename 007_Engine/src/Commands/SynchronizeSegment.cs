@@ -251,6 +251,7 @@ namespace Engine.Commands
             catch (Exception)
             {
                 dc.RollbackTransaction(this);
+                throw;
             }
 
             dc.CommitTransaction(this);
