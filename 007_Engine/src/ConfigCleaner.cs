@@ -57,7 +57,7 @@ using System.Windows.Forms;
 
                 if (this.currentDeviceInfo.Addres.GetCryptoKey() != null)
                 {
-                    if (this.newAddress.GetCryptoKey() != null)
+                    if (this.newAddress == null || this.newAddress.GetCryptoKey() != null)
                     {
                         this.ChangeGlobalProcess(5, LocString.KeyToString("configProcessState_SetKeyClear"));
                         if (this.SwitchEncript(this.currentDeviceInfo, this.currNode, null) == false)
@@ -70,7 +70,10 @@ using System.Windows.Forms;
                         this.currentDeviceInfo.Addres.SetCryptoKey(null);
                     }
 
-                    this.newAddress.SetCryptoKey(null);
+                    if (this.newAddress != null)
+                    {
+                        this.newAddress.SetCryptoKey(null);
+                    }
                 }
 
                 this.SetAdapterAddress();
