@@ -121,7 +121,8 @@ namespace Engine {
                                 String.Format(Localization.LocString.KeyToString(v.A(1571060108)), ksNode.Text));
                             return;
                         }
-                        cryptoChanged = netInterfaceChanged = true;
+                        cryptoChanged = true;
+                        netInterfaceChanged = adapterNode != null;
                     }
                     ChangeGlobalProcess(25,
                         String.Format(Localization.LocString.KeyToString(v.A(1571060114)), ksNode.Text));
@@ -310,7 +311,7 @@ namespace Engine {
             return true;
         }
         private bool IsAdapterCurrent() {
-            return adapterNode.Guid == currNode.Guid;
+            return adapterNode != null && adapterNode.Guid == currNode.Guid;
         }
         private bool NeedsProgrammingMode(Core.DeviceCustomInfo device) {
             switch (device.Type) {
@@ -349,7 +350,8 @@ namespace Engine {
             }
             if (programmed) {
                 for (int i = 0; i < 4; i++) {
-                    if (adapter.ReadFfROM(deviceInfo.Addres, 2, 0).Data != null) {
+                    var ffMessage = adapter.ReadFfROM(deviceInfo.Addres, 2, 0);
+                    if (ffMessage != null && ffMessage.Data != null) {
                         if (
                             adapter.SetCommand(device.Addres, 47, new byte[] { 8 },
                                 1) != null)
