@@ -486,6 +486,9 @@ namespace Engine.Controls
 				// Обработка группы
 				foreach (var treeNode in treeNodes)
 				{
+					if (!Equals(treeNode.Segment, segmentNode))
+						continue;
+
 					// Создание участков в guid листе если он не существует
 					if (!allListDictionary.ContainsKey(treeNode.SegmentGuid))
 					{
@@ -727,7 +730,7 @@ namespace Engine.Controls
 
 		private void deny_Add(object sender, EventArgs e)
 		{
-			Move(allListTreeContainer, denyTreeContainer, denyDictionary, allowDenyInfo.GetBlockedItems(), PrepareItemsToAllow, maxDenyListCount, decorator);
+			Move(allListTreeContainer, denyTreeContainer, denyDictionary, allowDenyInfo.GetBlockedItems(), PrepareItemsToDeny, maxDenyListCount, decorator);
 		}
 
 		private void allList_Add(object sender, EventArgs e)
@@ -799,7 +802,7 @@ namespace Engine.Controls
 
 		private void deny_DragDrop(object sender, DragEventArgs e)
 		{
-			var newArgs = PrepareDragEventArgs(e, GetGuidList(denyTreeContainer.Tree).Count, maxAllowListCount);
+			var newArgs = PrepareDragEventArgs(e, GetGuidList(denyTreeContainer.Tree).Count, maxDenyListCount);
 			dragRecursionProcessing(newArgs, PrepareItemsToDeny);
 			dragNDropFunc(sender, newArgs, denyDictionary);
 		}
@@ -1046,8 +1049,11 @@ namespace Engine.Controls
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
+			{
+				dataModel.NodeEdit -= OnEditObject;
 				if (components != null)
 					components.Dispose();
+			}
 			
 			base.Dispose(disposing);
 		}
