@@ -167,7 +167,7 @@ namespace Engine.Controls.Common
                                     if (dropDownItem.DropDownItems.Count > 0)
                                     {
                                         var toolstrip = toolStripsManager.GetToolStrip(item.Name != string.Empty ? item.Name : item.Text);
-                                        foreach (var subItem in dropDownItem.DropDownItems)
+                                        foreach (var subItem in dropDownItem.DropDownItems.OfType<ToolStripDropDownItem>())
                                         {
                                             var toolButton = ToolStripTools.CreateToolStripButton((ToolStripDropDownItem) subItem);
                                             toolstrip.Items.Add(toolButton);
