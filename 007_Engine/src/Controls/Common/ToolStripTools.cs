@@ -19,7 +19,7 @@ namespace Engine.Controls.Common
 				DisplayStyle = item.Image != null ? ToolStripItemDisplayStyle.Image : ToolStripItemDisplayStyle.Text,
 				ToolTipText = string.IsNullOrEmpty(item.ToolTipText) ? item.Text : item.ToolTipText,
 				Enabled = item.Enabled,
-				Visible = item.Visible
+				Visible = item.Available
 			};
 			button.Click += (sender, e) => item.PerformClick();
 			item.EnabledChanged += (sender, e) => button.Enabled = item.Enabled;
