@@ -449,7 +449,7 @@ namespace Engine.Controls.Common
             dataModel.SetState(this, DataModelStatus.Busy);
             try
             {
-                if (tmpfind != tstFind.Text || !(mainTreeView.AllNodes.Any(n => (n.Index <= num))))
+                if (tmpfind != tstFind.Text || !(num <= mainTreeView.AllNodes.Count()))
                 {
                     num = mainTreeView.AllNodes.Count();
                 }
