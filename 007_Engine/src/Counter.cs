@@ -147,7 +147,10 @@ namespace Engine
         }
         public int GetCount(CustomTreeNode rootNode, Type type)
         {
-            return GetCount(rootNode, FindCounter(type).T.ListTypes);
+            var counts = FindCounter(type);
+            if (counts == null)
+                return 0;
+            return GetCount(rootNode, counts.T.ListTypes);
         }
         /// <summary>
         /// Возвращает количество элементов,которое можно еще добавить
