@@ -554,7 +554,11 @@ namespace Engine.Dialogs
     }
     private void tOkButton_Click(object _, EventArgs e)
     {
-      tOkButton.Enabled = false;
+      _adapter.DeleteDelegate(SetText);
+    }
+    private void btTestPid_Click(object _, EventArgs e)
+    {
+      btTestPid.Enabled = false;
 
       _adapter.DeleteDelegate(SetText);
 
@@ -563,11 +567,7 @@ namespace Engine.Dialogs
       System.Threading.Thread.Sleep(1000);
       _adapter.SetDelegate(SetText);
 
-      tOkButton.Enabled = true;
-    }
-    private void btTestPid_Click(object _, EventArgs e)
-    {
-      _adapter.DeleteDelegate(SetText);
+      btTestPid.Enabled = true;
     }
 
     private bool AssignFreeAdapterAddress()
@@ -670,6 +670,7 @@ namespace Engine.Dialogs
       this.lbIncorrectLayout.Text = "Incorrect keyboard layout!";
       this.lbIncorrectLayout.Visible = false;
       this.tOkButton.Anchor =  ( (AnchorStyles) ( (AnchorStyles.Top | AnchorStyles.Right)));
+      this.tOkButton.DialogResult = DialogResult.OK;
       this.tOkButton.Location = new System.Drawing.Point(253, 48);
       this.tOkButton.Name = "tOkButton";
       this.tOkButton.Size = new System.Drawing.Size( 75, 23);
@@ -678,7 +679,6 @@ namespace Engine.Dialogs
       this.tOkButton.UseVisualStyleBackColor = true;
       this.tOkButton.Click +=  tOkButton_Click;
       this.btTestPid.Anchor =  ( (AnchorStyles) ( (AnchorStyles.Top | AnchorStyles.Right)));
-      this.btTestPid.DialogResult = DialogResult.OK;
       this.btTestPid.Location = new System.Drawing.Point(172, 48);
       this.btTestPid.Name = "btTestPid";
       this.btTestPid.Size = new System.Drawing.Size( 75, 23);
