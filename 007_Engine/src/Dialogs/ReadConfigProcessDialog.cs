@@ -211,6 +211,11 @@ namespace Engine.Dialogs
 
         private void btStart_Click(object sender, EventArgs e)
         {
+            int startAddr;
+            if (!Int32.TryParse(tbAddress.Text, NumberStyles.HexNumber, CultureInfo.CurrentCulture, out startAddr))
+            {
+                return;
+            }
             btStop.Visible = true;
             btStart.Visible = false;
             btOK.Enabled = false;
@@ -219,7 +224,6 @@ namespace Engine.Dialogs
 
             configReader = new ConfigReader(deviceInfo, deviceAdapter, ChangeProgress);
 
-            int startAddr = Int32.Parse(tbAddress.Text, NumberStyles.HexNumber);
             startAddr += (int)nudExtraCharacters.Value * (int)nudCopyCount.Value;
             pbStatus.Minimum = 0;
             pbStatus.Maximum = configReader.GetMaximumOperations(dataMapType, startAddr,
