@@ -80,6 +80,11 @@ namespace Engine.Dialogs
         /// </summary>
         private void ReadDescriptorsProgressDialog_Shown(object sender, EventArgs e)
         {
+            if (thread == null)
+            {
+                Close();
+                return;
+            }
             log.Info("Starting reading settings thread");
             thread.Start();
         }
