@@ -60,7 +60,10 @@ namespace Engine.Dialogs
 
     protected virtual void BuildSegmentProgressDialog_Shown(object sender, System.EventArgs e)
     {
-      this.ReadingProcess();
+      if (ApplicationManager.Instance.ApplicationType != Core.Common.ApplicationType.WELSAVANConfigurator)
+      {
+        this.ReadingProcess();
+      }
     }
 
     #endregion
