@@ -68,7 +68,11 @@ namespace Engine.Dialogs
     private void btWrite_Click(object sender, EventArgs e)
     {
       byte[] writeData = this.bytesToWrite.GetAddres();
-      int mem = Int32.Parse(this.bytesAddres.Text, System.Globalization.NumberStyles.HexNumber);
+      int mem;
+      if (!Int32.TryParse(this.bytesAddres.Text, System.Globalization.NumberStyles.HexNumber, null, out mem))
+      {
+        return;
+      }
 
       switch (currOperation)
       {
