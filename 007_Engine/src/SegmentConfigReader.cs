@@ -109,6 +109,7 @@ namespace Engine
 					}
 
 				//Начало транзакции
+				bool rolledBack = false;
 				dc.StartTransaction( this, TransactionType.Add );
 				try
 				{
@@ -160,7 +161,8 @@ namespace Engine
 									else
 										{
 										log.Error( LocString.KeyToString( Data.A( 1865628461 ) ), true, cn.Text, deviceInfo.Addres );
-										continue;
+										AddNotReplayNode( cn );
+										break;
 										}
 									}
 								}
@@ -187,6 +189,8 @@ namespace Engine
 								deviceInfo.IsNeedSetAddress = false;
 								}
 							}
+						if( deviceInfo.Programmer == null )
+							continue;
 						}
 					else
 						{
@@ -248,7 +252,10 @@ namespace Engine
 						}
 					List<Core.Programmers.DataMap> readMaps = deviceInfo.Programmer.GetReadDataMaps( cn as DeviceTreeNode, true );
 					if( !ReadDataMaps( deviceInfo, readMaps ) )
-						break;
+						{
+						AddNotReplayNode( cn );
+						continue;
+						}
 					foreach( Core.Programmers.DataMap map in readMaps )
 						deviceInfo.Programmer.MapToObj( deviceInfo, map );
 					}
@@ -315,12 +322,14 @@ namespace Engine
 				catch( Exception exc )
 					{
 					dc.RollbackTransaction(this);
+					rolledBack = true;
 					throw exc;
 					}
 				finally
 					{
 					//Окончание транзакции
-					dc.CommitTransaction(this);
+					if( !rolledBack )
+						dc.CommitTransaction(this);
 					}
 				dc.ReSelectNode(this, segmentNode.Guid, segmentNode.Info.ViewMode);
 				if (notReplayNodes.Count == 0)
@@ -387,7 +396,7 @@ namespace Engine
 							string msg = string.Format( LocString.KeyToString( Data.A( 1865631994 ) ), cn.Text );
 							log.Error( msg );
 							EndProcessWithError( msg );
-							return;
+							throw new StopConfigThreadException();
 							}
 						}
 
