@@ -22,6 +22,7 @@ namespace Engine
         private readonly DeviceCustomInfo ksInfo;
         private bool isNeedSetNetInterfaceAddress;
         private FoundKsgException ksgException;
+        private bool keyAssignFailed;
 
         public SegmentConfigSynchronizer(CustomTreeNode node, IAdapter adapter, CustomTreeNode adapterNode,
                                          ChangeProgress changeProgress, bool itIsImport)
@@ -118,6 +119,10 @@ namespace Engine
                         string.Format(Localization.LocString.KeyToString("keyMayBeKSG"), TextDecorator.Run(ksInfo.Owner),ksgException.descr.Name)
                         : Localization.LocString.KeyToString("keyErrorAccessCCDPP");
                     log.Error("Ошибка синхронизации. Программистор не доступен, {0}", false, ksInfo.Addres);
+                    if (adapterInfo != null)
+                    {
+                        SetNetInterfaceAddres(adapterInfo.Addres, segmentInfo.Number);
+                    }
                     EndProcessWithError(strongMayBeKsg);
                     return;
                 }
@@ -215,7 +220,7 @@ namespace Engine
                                         }
                                         else
                                         {
-                                            if (oldNID != Arrays.ArrayToString(nodeAddress.GetNID()))
+                                            if (oldNID != string.Empty && oldNID != Arrays.ArrayToString(nodeAddress.GetNID()))
                                             {
                                                 multi.GetAddres(i).SetNID(null);
                                                 multi.GetAddres(i).SetPID(null);
@@ -330,10 +335,17 @@ namespace Engine
                                     #endregion
                                 }
 
+                                if (lonInfo.Programmer == null)
+                                {
+                                    AddNotReplayNode(node);
+                                    continue;
+                                }
+
                                 maps = lonInfo.Programmer.GetReadDataMaps(node as DeviceTreeNode, true);
                                 if (!ReadDataMaps(lonInfo, maps))
                                 {
-                                    break;
+                                    AddNotReplayNode(node);
+                                    continue;
                                 }
 
                                 foreach (DataMap map in maps)
@@ -446,6 +458,11 @@ namespace Engine
                         using (ConfigModeSingle.GetHolder())
                         {
                             SetKey();
+                        }
+
+                        if (keyAssignFailed)
+                        {
+                            return;
                         }
                     }
 
@@ -578,6 +595,7 @@ namespace Engine
                             string descr = string.Format(Localization.LocString.KeyToString("keyErrorSetKey"), ((TreeNode)tree).Text);
                                 log.Error(descr);
                                 this.EndProcessWithError(descr);
+                                keyAssignFailed = true;
                             return;
                             }
                         }
