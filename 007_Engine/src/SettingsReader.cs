@@ -218,7 +218,7 @@ namespace Engine
                             string message = string.Format(LocString.KeyToString("COMP_ENG_SR_GroupProgrammingError"), deviceNode.Text);
                             this.log.Error(message);
                             this.EndProcessWithError(message);
-                            return;
+                            throw new StopConfigThreadException();
                         }
                     }
 
