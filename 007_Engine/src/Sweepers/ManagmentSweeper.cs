@@ -131,7 +131,10 @@ namespace Engine.Sweepers
             //Для событий изменения дерева объектов используем эту модель
             model.DataNew += delegate
             {
-                FillData();
+                if (!isDisposed)
+                {
+                    FillData();
+                }
             };
             Sweeper.Instance.InitialStateEvent += initialStateEvent;
             Sweeper.Instance.InitialBreakStateEvent += initialBreakStateEvent;
@@ -151,6 +154,10 @@ namespace Engine.Sweepers
         //Вызов события выключения
         protected virtual void finalizeStateEvent(Guid segmentGuid)
         {
+            if (isDisposed)
+            {
+                return;
+            }
             if (model.GetState() != DataModelStatus.Inactived && model.GetState() != DataModelStatus.Opening)
             {
                 IEnumerable<BaseManagment> items = dictionary.
@@ -565,6 +572,15 @@ namespace Engine.Sweepers
                 isDisposed = true;
                 if (disposing)
                 {
+                    Sweeper.Instance.InitialStateEvent -= initialStateEvent;
+                    Sweeper.Instance.InitialBreakStateEvent -= initialBreakStateEvent;
+                    Sweeper.Instance.FinalizeStateEvent -= finalizeStateEvent;
+                    model.NodeAdd -= AddNode;
+                    model.AfterNodeDelete -= AffectNode;
+                    model.NodeEdit -= AffectNode;
+                    model.NodeChange -= AffectNode;
+                    model.NodeLinksChanged -= model_NodeLinksChanged;
+
                     model = null;
                     controller = null;
                     supportedTypes.Clear();
