@@ -251,7 +251,14 @@ namespace Engine.Sweepers
                 {
                     hwEvent = customEventDescriptor;
                     if (hwEvent is TrafficEvent) continue;
-                    NewEvent(hwEvent);
+                    try
+                    {
+                        NewEvent(hwEvent);
+                    }
+                    catch (Exception ex)
+                    {
+                        ApplicationManager.Instance.GetLogger().Error(string.Format(@"{0} ошибка при разборе новых событий", this.GetType().Name), ex);
+                    }
                 }
 			}
 			catch (Exception ex)
