@@ -152,9 +152,9 @@ using MessageBox = global::Core.MessageBox;
 					responseStream.Close();
 				}            
 			}// End try
-			catch(WebException e)
+			catch(Exception)
 			{
-				throw new WebException(string.Empty, e);			
+				// fall through and signal completion
 			}                   
 			allDone.Set();
 		}
