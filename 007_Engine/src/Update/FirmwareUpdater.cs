@@ -188,6 +188,7 @@ namespace Engine.Update
                 }
 
                 this.firmsMD5Code = str;
+                this.COFFCharacteristics.Clear();
             }
 
             Stream fileStream;
