@@ -212,9 +212,11 @@ namespace Engine.Utils
                     return;
 
                 if (devInfo.LocalPartition == Part.Info.Number)
+                {
                     ((Bshes8TrailTreeNode)node).GetDeviceInfo().PartitionNumber = PartitionNumber;
 
-                SetLonPartNumberForRelay((Bshes8TrailTreeNode)node, PartitionNumber);
+                    SetLonPartNumberForRelay((Bshes8TrailTreeNode)node, PartitionNumber);
+                }
             }
         }
 
@@ -246,10 +248,12 @@ namespace Engine.Utils
 
                 // Если раздел соответствует нужному
                 if (devInfo.LocalPartition == part.Info.Number)
+                {
                     ((StartSigLineDevTreeNode)line).GetDeviceInfo().PartitionNumber = partitionNumber;
 
-                // Задаем номер лон-раздела для принадлежащих устройству реле
-                SetLonPartNumberForRelay((StartSigLineDevTreeNode)line, partitionNumber);
+                    // Задаем номер лон-раздела для принадлежащих устройству реле
+                    SetLonPartNumberForRelay((StartSigLineDevTreeNode)line, partitionNumber);
+                }
             }
         }
 
@@ -276,9 +280,11 @@ namespace Engine.Utils
                     return;
 
                 if (devInfo.LocalPartition == Part.Info.Number)
+                {
                     ((BSLChildTreeNode)node).GetDeviceInfo().PartitionNumber = PartitionNumber;
 
-                SetLonPartNumberForRelay((BSLChildTreeNode)node, PartitionNumber);
+                    SetLonPartNumberForRelay((BSLChildTreeNode)node, PartitionNumber);
+                }
             }
         }
 
@@ -305,9 +311,11 @@ namespace Engine.Utils
                     continue;
 
                 if (devInfo.LocalPartition == Part.Info.Number)
+                {
                     trailNode.GetDeviceInfo().PartitionNumber = PartitionNumber;
 
-                SetLonPartNumberForRelay(trailNode, PartitionNumber);
+                    SetLonPartNumberForRelay(trailNode, PartitionNumber);
+                }
             }
         }
     }
