@@ -312,7 +312,7 @@ namespace Engine.Utils.TextGenerators
                 return;
             }
 
-            name = String.Format("{0:d2}-{1:d2}.{2}  {3}", segment.Info.Number, segment.CustomKey, node.CustomAddres, node.CustomKey, node.CustomName);
+            name = String.Format("{0:d2}-{1:d2}.{2}  {4}", segment.Info.Number, segment.CustomKey, node.CustomAddres, node.CustomKey, node.CustomName);
         }
 
         public virtual void Visit(string context, RropTrailTreeNode node)
@@ -325,7 +325,7 @@ namespace Engine.Utils.TextGenerators
                 return;
             }
 
-            name = String.Format("{0:d2}-{1:d2}.{2}:{3}  {4}", pptrail.Info.Number, pptrail.CustomKey, ptrail.CustomAddres, Int32.Parse(node.CustomAddres), node.CustomKey, node.CustomName);
+            name = String.Format("{0:d2}-{1:d2}.{2}:{3}  {5}", pptrail.Info.Number, pptrail.CustomKey, ptrail.CustomAddres, Int32.Parse(node.CustomAddres), node.CustomKey, node.CustomName);
         }
 
         public virtual void Visit(string context, StreletcRouterTreeNode node)
@@ -337,7 +337,7 @@ namespace Engine.Utils.TextGenerators
                 return;
             }
 
-            name = String.Format("{0:d2}-{1:d2}.{2}  {3}", segment.Info.Number, segment.CustomKey, node.CustomAddres, node.CustomKey, node.CustomName);
+            name = String.Format("{0:d2}-{1:d2}.{2}  {4}", segment.Info.Number, segment.CustomKey, node.CustomAddres, node.CustomKey, node.CustomName);
         }
 
         public virtual void Visit(string context, RelayGroupTreeNode node)
