@@ -127,7 +127,8 @@ namespace Core
 			else
 			{
 				addr = CreateAddres(info);
-				addr.SetCryptoKey(info.Addres.GetCryptoKey());
+				if (info.Addres != null)
+					addr.SetCryptoKey(info.Addres.GetCryptoKey());
 			}
 			addr.SetNumber(0);
 			addr.SetNID(nid);
@@ -142,9 +143,12 @@ namespace Core
 			if (mInfo == null)
 				return null;
 			IAddres addres = CreateAddres(info, index);
+			if (addres == null)
+				return null;
 			addres.SetNumber(0);
 			addres.SetNID(nid);
-			addres.SetCryptoKey(mInfo.GetAddres(index).GetCryptoKey());
+			if (mInfo.GetAddres(index) != null)
+				addres.SetCryptoKey(mInfo.GetAddres(index).GetCryptoKey());
 			return addres.ToIAddres();
 		}
 
