@@ -105,7 +105,7 @@ namespace Core
                 if (ConfigModeSingle.GetMode() != Mode.NormalWork)
                     return base.Name;
 
-                CustomTreeNode parentNode = Owner.ParentNode;
+                CustomTreeNode parentNode = Owner?.ParentNode;
                 if (parentNode == null)
                     return base.Name;
 
