@@ -94,10 +94,15 @@ namespace Core.Common
                 throw new NoDefaultEditor(this.propertyName);
             }
             PropertyDescriptorContext context = new PropertyDescriptorContext(this.propert, this.info);
-            editor.EditValue(            
+            object newValue = editor.EditValue(            
                 context,
                 new EventServiceProvider(),
                 value);
+            if (!object.Equals(newValue, value))
+            {
+                this.propert.SetValue(this.info, newValue);
+                value = newValue;
+            }
         }
 
         /// <summary>Show editor's form to user. This method needn't try-catch instruction, it's shows all exceptions.</summary>
