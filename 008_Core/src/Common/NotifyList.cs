@@ -146,12 +146,22 @@ namespace Core.Common
             }
 
             this.innerList.Insert(index, item);
+            if (this.OnAdd != null)
+            {
+                this.OnAdd.Invoke(this, new NotifyListEventArgs<T>(item));
+            }
         }
 
         /// <summary>Удаляет элемент по указанному индексу</summary>
         /// <param name="index">Индекс</param>
         public void RemoveAt(int index)
         {
+            T item = this.innerList[index];
+            if (this.OnRemove != null)
+            {
+                this.OnRemove.Invoke(this, new NotifyListEventArgs<T>(item));
+            }
+
             this.innerList.RemoveAt(index);
         }
 
