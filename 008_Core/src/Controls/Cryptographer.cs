@@ -126,10 +126,19 @@ namespace Core.Controls
 			rijndaelManaged.Mode = CipherMode.CBC;
 			ICryptoTransform transform = rijndaelManaged.CreateDecryptor(bytes3, bytes);
 			byte[] result;
-			using (CryptoStream cryptoStream = new CryptoStream(stream, transform, CryptoStreamMode.Read))
+			MemoryStream source = new MemoryStream();
+			stream.CopyTo(source);
+			source.Position = 0L;
+			using (CryptoStream cryptoStream = new CryptoStream(source, transform, CryptoStreamMode.Read))
 			{
 				result = new byte[stream.Length];
-				cryptoStream.Read(result, 0, result.Length);
+				int total = 0;
+				int read;
+				while ((read = cryptoStream.Read(result, total, result.Length - total)) > 0)
+				{
+					total += read;
+				}
+				Array.Resize(ref result, total);
 			}
 
 			return result;
