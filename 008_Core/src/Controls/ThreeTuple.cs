@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 
 namespace Core.Controls
 {
@@ -52,6 +53,15 @@ namespace Core.Controls
 	[Serializable]
 	public class ThreeDictionary<T, I, K> : Dictionary<T, Pair<I, K>>
 	{
+		public ThreeDictionary()
+		{
+		}
+
+		protected ThreeDictionary(SerializationInfo info, StreamingContext context)
+			: base(info, context)
+		{
+		}
+
 		public void Add(T t, I i, K k)
 		{
 			Pair<I, K> pair = new Pair<I, K> { First = i, Second = k };
