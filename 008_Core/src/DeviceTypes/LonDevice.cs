@@ -56,7 +56,7 @@ namespace Core.DeviceTypes
         public string OldSerialazableAddresType
         {
             get { return OldAddres == null ? null : OldAddres.GetType().AssemblyQualifiedName; }
-            set { if(value != null) OldAddres = new IAddres(); }
+            set { if(value != null) OldAddres = (IAddres)Activator.CreateInstance(global::System.Type.GetType(value)); }
         }
         [Browsable(false)]
         public string OldSerialazableAddres
