@@ -154,7 +154,7 @@ namespace Core.Events
                 case DTConverterType.FromEvent:
                     dateArray = new byte[4];
                     dateArray[0] = (byte)(date.Month - 1);
-                    dateArray[0] |= (byte)((date.Year & 0xF) << 4);
+                    dateArray[0] |= (byte)((date.Year % 10) << 4);
                     dateArray[1] = (byte)((date.Hour & 0x1F) >> 2);
                     dateArray[1] |= (byte)(((date.Day - 1 & 0x1F) << 3));
                     dateArray[2] = (byte)(date.Minute & 0x3F);
