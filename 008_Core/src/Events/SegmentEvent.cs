@@ -286,6 +286,7 @@ namespace Core.Events
             clone.EventMode = this.EventMode;
             clone.IsCorrect = this.IsCorrect;
             clone.ParserName = this.ParserName;
+            clone.IsSaveOnlyEvent = this.IsSaveOnlyEvent;
             return clone;
         }
     }
