@@ -215,6 +215,7 @@ namespace Core
             set
             {
                 var bytes = value;
+                if (bytes == null) { password = null; return; }
                 password = new byte[bytes.Length];
                 Array.Copy(bytes, password, bytes.Length);
             }
