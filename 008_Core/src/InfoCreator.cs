@@ -23,7 +23,7 @@ namespace Core
             }
             else if (doc.FirstChild.Attributes["info_key"] != null)
             {
-                string key = doc.FirstChild.Attributes["type"].Value;
+                string key = doc.FirstChild.Attributes["info_key"].Value;
                 BaseCustomInfo obj = DevFactory.Instance.GetCustomInfoByKey(key);
                 if (obj == null)
                     obj = DevFactory.Instance.GetCustomInfoByKey("ResourceInfo");
