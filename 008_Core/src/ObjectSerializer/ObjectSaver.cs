@@ -64,7 +64,10 @@ namespace Core.ObjectSerializer
 
 
             // Get private fields
-            FieldInfo[] privateFields = classTemplate.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
+            var privateList = new List<FieldInfo>();
+            for (Type type = classTemplate.GetType(); type != null; type = type.BaseType)
+                privateList.AddRange(type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
+            FieldInfo[] privateFields = privateList.ToArray();
             FieldInfo[] publicFields = classTemplate.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy);
             var fields = new List<FieldInfo>();
             fields.AddRange(privateFields);
