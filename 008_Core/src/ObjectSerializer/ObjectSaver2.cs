@@ -52,6 +52,8 @@ namespace Core.ObjectSerializer
                         var valueArr = Array.CreateInstance(fieldType, fieldNodes.Length);
                         for(int i = 0; i < fieldNodes.Length; i++)
                         {
+                            if (fieldNodes[i] == null)
+                                continue;
                             fieldNodes[i] = Convert.ChangeType(fieldNodes[i], fieldType);
                             valueArr.SetValue(fieldNodes[i], i);
                         }
@@ -63,10 +65,11 @@ namespace Core.ObjectSerializer
                     if (fieldNode.ChildNodes[0] != null)
                     {
                         var fieldNodes = LoadArray(fieldNode.ChildNodes[0].OuterXml);
-                        var valueList = Array.CreateInstance(field.FieldType.GetElementType(), fieldNodes.Length);
+                        var valueList = (IList)Activator.CreateInstance(field.FieldType);
+                        var itemType = field.FieldType.GetGenericArguments()[0];
                         for (int i = 0; i < fieldNodes.Length; i++)
                         {
-                            valueList.SetValue(fieldNodes[i], i);
+                            valueList.Add(fieldNodes[i] is string ? Convert.ChangeType(fieldNodes[i], itemType) : fieldNodes[i]);
                         }
                         field.SetValue(obj, valueList);
                     }
@@ -120,6 +123,7 @@ namespace Core.ObjectSerializer
                 return false;
 
             var objFields = objFieldsNodes[0];
+            var loaded = true;
             foreach(var field in fields)
             {
                 foreach (XmlNode fieldNode in objFields.ChildNodes)
@@ -156,10 +160,11 @@ namespace Core.ObjectSerializer
                         if (fieldNode.ChildNodes[0] == null)
                             break;
                         var fieldNodes = LoadArray(fieldNode.ChildNodes[0].OuterXml);
-                        var valueList = Array.CreateInstance(field.FieldType.GetElementType(), fieldNodes.Length);
+                        var valueList = (IList)Activator.CreateInstance(field.FieldType);
+                        var itemType = field.FieldType.GetGenericArguments()[0];
                         for (int i = 0; i < fieldNodes.Length; i++)
                         {
-                            valueList.SetValue(fieldNodes[i], i);
+                            valueList.Add(fieldNodes[i] is string ? Convert.ChangeType(fieldNodes[i], itemType) : fieldNodes[i]);
                         }
                         field.SetValue(obj, valueList);
                         break;
@@ -172,6 +177,8 @@ namespace Core.ObjectSerializer
                         field.SetValue(obj, value);
                         break;
                     }
+                    if (fieldValueType == an.A(774968021))
+                        break;
                     try
                     {
                         var valuestr = fieldNode.Attributes[an.A(774965832)].InnerText;
@@ -181,11 +188,12 @@ namespace Core.ObjectSerializer
                     }
                     catch (Exception)
                     {
+                        loaded = false;
                         break;
                     }
                 }
             }
-            return true;
+            return loaded;
         }
 
         static private bool IsObjectSerializable(FieldInfo fi)
@@ -299,17 +307,18 @@ namespace Core.ObjectSerializer
             writer.WriteAttributeString(an.A(774967726), an.A(774968021));
             writer.WriteStartElement(an.A(774967736)); // Array element
             var list = (IDictionary)fi.GetValue(o);
-            writer.WriteAttributeString(an.A(774968036), list.Count.ToString());
-            foreach(DictionaryEntry map in (IDictionary)fi.GetValue(o))
+            if (list != null)
+                writer.WriteAttributeString(an.A(774968036), list.Count.ToString());
+            foreach(DictionaryEntry map in list ?? new Hashtable())
             {
                 writer.WriteStartElement(an.A(774963440));
                 if(GetObjectType(map.Key.GetType()) == ObjectType.Simple)
                     writer.WriteAttributeString(an.A(774963369), map.Key.ToString());
                 else
                     writer.WriteRaw(new ObjectSaver2().SaveObject(map.Key));
-                if (GetObjectType(map.Value.GetType()) == ObjectType.Simple)
+                if (map.Value != null && GetObjectType(map.Value.GetType()) == ObjectType.Simple)
                     writer.WriteAttributeString(an.A(774965832), map.Value.ToString());
-                else
+                else if (map.Value != null)
                     writer.WriteRaw(new ObjectSaver2().SaveObject(map.Value));
                 writer.WriteEndElement();
             }
@@ -353,9 +362,9 @@ namespace Core.ObjectSerializer
                 writer.WriteStartElement(an.A(774963440)); // Array part of element
                 writer.WriteAttributeString(an.A(774968059), count.ToString());
                 writer.WriteStartElement(an.A(774967951)); // Value part of element
-                if (GetObjectType(el.GetType()) == ObjectType.Simple)
+                if (el != null && GetObjectType(el.GetType()) == ObjectType.Simple)
                     writer.WriteAttributeString(an.A(774965832), el.ToString());
-                else
+                else if (el != null)
                     writer.WriteRaw(new ObjectSaver2().SaveObject(el));
                 writer.WriteEndElement();
                 writer.WriteEndElement();
@@ -408,12 +417,14 @@ namespace Core.ObjectSerializer
             if (nodeArray.Count != 1)
                 return null;
             var arrayNode = nodeArray[0];
-            var count = Convert.ToInt32(arrayNode.Attributes[an.A(774968036)].InnerText);
+            var countAttr = arrayNode.Attributes[an.A(774968036)];
+            var count = countAttr == null ? 0 : Convert.ToInt32(countAttr.InnerText);
             var arr = new object[count];
-            var itemParts = arrayNode.ChildNodes[0];
+            var itemParts = arrayNode.ChildNodes;
             var i = 0;
-            foreach (XmlNode itemPart in itemParts)
+            foreach (XmlNode item in itemParts)
             {
+                var itemPart = item.ChildNodes[0];
                 if (itemPart.Attributes.Count == 1) //regular object
                     arr[i] = itemPart.Attributes[an.A(774965832)].InnerText;
                 else
