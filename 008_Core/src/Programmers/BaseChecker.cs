@@ -54,6 +54,9 @@ namespace Core.Programmers
             if (this.offset < map.Offset + map.Size && this.offset + this.size >= map.Offset + map.Size)
                 return true;
 
+            if (map.Offset <= this.offset && map.Offset + map.Size >= this.offset + this.size)
+                return true;
+
             return false;
         }
     }
