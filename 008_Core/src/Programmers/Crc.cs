@@ -56,6 +56,12 @@ namespace Core.Programmers
             {
                 Array.Copy(mapData, this.offset - map.Offset, data, 0, Math.Min(mapData.Length, mapData.Length - (this.offset - map.Offset)));
             }
+            // map  |оффсет|________|___________|___________|_________|
+            //          |оффсет|______|______|  this
+            if (map.Offset < this.offset && map.Offset + map.Size > this.offset + this.size)
+            {
+                Array.Copy(mapData, this.offset - map.Offset, data, 0, data.Length);
+            }
         }
 
         public byte[] GetData()
