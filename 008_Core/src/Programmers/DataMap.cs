@@ -295,7 +295,7 @@ namespace Core.Programmers
         public DataMapItem(DataMap parent, int value, int addres, int size)
           : base(parent.MapType, 1, size)
         {
-            this.offset = addres;
+            this.address = addres;
             this.size = size * 8;
             this.data = new byte[4];
             this.data[0] = (byte)((uint)value & (uint)byte.MaxValue);
@@ -565,7 +565,7 @@ namespace Core.Programmers
 
         public void SetItem(int currentIndex, DataMapItem item)
         {
-            ((DataMap)this.rowHeader[currentIndex]).set(item);
+            this.set(item);
         }
 
         public void SetOffset(int currentOffset)
