@@ -330,6 +330,10 @@ namespace Core.Programmers
                     row.SetMap(row.Data);
                 }
             }
+            else
+            {
+                return false;
+            }
             return true;
         }
 
