@@ -537,6 +537,20 @@ namespace Core
                     DenyPartitionGroups.Add(item);
                 }
             }
+            foreach (IndicatedItem item in source.AllowPartitions)
+            {
+                if (!AllowPartitions.Contains(item))
+                {
+                    AllowPartitions.Add(item);
+                }
+            }
+            foreach (IndicatedItem item in source.DenyPartitions)
+            {
+                if (!DenyPartitions.Contains(item))
+                {
+                    DenyPartitions.Add(item);
+                }
+            }
             if (source.RawData != null)
             {
                 RawData = new byte[source.RawData.Length];
