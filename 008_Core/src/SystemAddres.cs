@@ -68,6 +68,7 @@ namespace Core
             {
                 this.key = new byte[key.Length];
                 Array.Copy(key, this.key, key.Length);
+                isCryptoEnable = true;
             }
         }
 
