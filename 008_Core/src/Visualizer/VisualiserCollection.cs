@@ -15,8 +15,8 @@ namespace Core.Visualizer
                 vim = null;
                 foreach (KeyValuePair<Type, Dictionary<VisualiserTypeEnum, Type>> pair in visualisers)
                 {
-                    if (pair.Key.BaseType == customInfo)
-                        vim = visualisers[pair.Key][type];
+                    if (pair.Key.BaseType == customInfo && pair.Value.ContainsKey(type))
+                        vim = pair.Value[type];
                 }
                 if (vim == null)
                     return null;
