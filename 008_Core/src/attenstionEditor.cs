@@ -60,7 +60,8 @@ namespace Core
 					{
 						string delay;
 						delays.TryGetValue(item.Value, out delay);
-						grid.Rows.Add(group, item.Key, delay);
+						int rowIndex = grid.Rows.Add(group, item.Key, delay);
+						grid.Rows[rowIndex].Tag = rows.Count;
 						rows.Add(new KeyValuePair<int, Guid>(group, item.Key));
 					}
 				}
@@ -91,7 +92,7 @@ namespace Core
 				grid.EndEdit();
 				for (int i = 0; i < rows.Count; i++)
 				{
-					var text = grid.Rows[i].Cells[2].Value as string;
+					var text = grid.Rows.Cast<DataGridViewRow>().First(r => (int)r.Tag == i).Cells[2].Value as string;
 					if (text == null)
 						continue;
 					int delay = delays.First(d => d.Value == text).Key;
