@@ -793,6 +793,10 @@ namespace Core.tree
 			{
 				return 1;
 			}
+			if (m_info.Number == otherNode.m_info.Number)
+			{
+				return 0;
+			}
 			return -1;
 		}
 
