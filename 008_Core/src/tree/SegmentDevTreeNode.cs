@@ -188,6 +188,7 @@ namespace Core.tree
 				{
 					case "Bshes828":
 						target = new Bshes8TrailTreeNode();
+						target.Info = newInfo;
 						break;
 					case "S2xxx.Monocontact.MulticontactS2":
 						{
