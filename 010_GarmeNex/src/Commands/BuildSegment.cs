@@ -61,12 +61,13 @@ namespace GarmeNex.Commands
             }
 
             FoundKSG(nodeGuid);
-            if (string.IsNullOrEmpty(segment.Info.AdapterName))
+            if (segment == null || string.IsNullOrEmpty(segment.Info.AdapterName))
             {
                 currNode = dc.GetNode(this, nodeGuid) as DeviceTreeNode;
                 if (currNode == null)
                 {
                     log.Error(LocString.KeyToString("@+BaseProgrammCommandID100"), ShowMessageWindows);
+                    if (wasStarted) statrupManager.Start(segment.Guid);
                     return;
                 }
 
@@ -74,11 +75,13 @@ namespace GarmeNex.Commands
                 if (segmentTreeNode == null)
                 {
                     log.Error(LocString.KeyToString("@+BuildSegmentID668"), ShowMessageWindows);
+                    if (wasStarted) statrupManager.Start(segment.Guid);
                     return;
                 }
 
                 if (!SelectNetInterface())
                 {
+                    if (wasStarted) statrupManager.Start(segment.Guid);
                     return;
                 }
             }
@@ -86,6 +89,7 @@ namespace GarmeNex.Commands
             if(!GetAdapter())
             {
                 log.Error(LocString.KeyToString("@+ProgrammID629"), true);
+                if (wasStarted) statrupManager.Start(segment.Guid);
                 return;
             }
 
