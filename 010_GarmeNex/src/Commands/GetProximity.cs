@@ -65,6 +65,11 @@ namespace GarmeNex.Commands
             }
 
             var msg = Adapter.ReadRAM(KsNode.GetDeviceInfo().Addres, size, offset);
+            if (msg == null || msg.Data == null)
+            {
+                MessageBox.Show(LocStrings.Localization.FoundDeviceDialogID237.LocKey(), LocStrings.Localization.GetProgrammVersionID806.LocKey(), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
             result = new ProximityVector(msg.Data);
         }
 
