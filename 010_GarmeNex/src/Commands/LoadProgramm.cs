@@ -44,7 +44,10 @@ namespace GarmeNex.Commands
             foreach (var pair in nodesGuid)
             {
                 if (!PreCommandCheck(pair.NodeGuid, true, false).IsOk)
+                {
                     errnodes.Add(string.Format(LocString.KeyToString("@+Обобщенная неисправность"), Engine.Utils.TextGenerators.TextDecorator.Run(currNode)));
+                    continue;
+                }
                 SingleProcessCommand(pair.NodeGuid, parameters);
                 if (!(result is OkResult))
                     errnodes.Add(string.Format("{0}", Engine.Utils.TextGenerators.TextDecorator.Run(currNode)));
