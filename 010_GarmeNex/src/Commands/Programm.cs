@@ -105,6 +105,7 @@ public class Programm : Engine.Commands.BaseProgramm
             if (segAdres == 0 && nAdres == 0)
             {
                 newDeviceAddres = tryNewDevice;
+                res.newDeviceAddres = newDeviceAddres;
                 needResetCurrentInfo = true;
             }
         }
