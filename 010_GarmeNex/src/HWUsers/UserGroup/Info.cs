@@ -296,7 +296,8 @@ namespace GarmeNex.HWUsers.UserGroup
             var badRelays = new List<Guid>();
             foreach (var relay in AccessZones)
             {
-                if (relays_num_guid.ContainsKey(dataController.GetNode(this, relay).Info.Number) == false) badRelays.Add(relay);
+                var relayNode = dataController.GetNode(this, relay);
+                if (relayNode == null || relays_num_guid.ContainsKey(relayNode.Info.Number) == false) badRelays.Add(relay);
             }
 
             foreach (var badRelay in badRelays)
@@ -494,8 +495,9 @@ namespace GarmeNex.HWUsers.UserGroup
             byte writeData = 0;
             foreach (var zone in info.AccessZones)
             {
-                var relay = this.dc.GetNode(this, zone).Info as global::GarmeNex.Relays.Info;
-                if (relay.LocalRelayType == 12)
+                var relayNode = this.dc.GetNode(this, zone);
+                var relay = relayNode == null ? null : relayNode.Info as global::GarmeNex.Relays.Info;
+                if (relay != null && relay.LocalRelayType == 12)
                 {
                     writeData |= (byte)(1 << (relay.Number - 1));
                 }
