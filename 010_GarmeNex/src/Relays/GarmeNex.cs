@@ -164,7 +164,7 @@ namespace GarmeNex.Relays
 					}
 					return false;
 				}
-				return this.LocalMode == 1;
+				return false;
 			}
 		}
 
