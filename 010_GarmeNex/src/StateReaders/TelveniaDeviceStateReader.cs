@@ -771,10 +771,10 @@ namespace GarmeNex.StateReaders
                 throw new ReadAddapterException();
 
             byte[] data = message.Data;
-            lastIndex = (ushort)(data[0] | data[1] << 8);
+            lastIndex = (ushort)((data[0] | data[1] << 8) & mask);
             EventMode = lastEventMode;
             if (lastIndex < lastEvent)
-                newEventsCount = (lastIndex + 4096) - lastEvent;
+                newEventsCount = (lastIndex + mask + 1) - lastEvent;
             else
                 newEventsCount = lastIndex - lastEvent;
         }
