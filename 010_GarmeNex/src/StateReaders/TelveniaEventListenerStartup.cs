@@ -55,7 +55,7 @@ namespace GarmeNex.StateReaders
 						ApplicationManager.Instance.CloseAdapter(adapterNode);
 				}
 
-				return rec;
+				return rec ?? new StateReaderStartResult(false, string.Empty);
 			}
 
 			return rec;
