@@ -225,6 +225,8 @@ namespace GarmeNex.TableParams
             lincCardAndRelay1 = (byte)row.GetItem(90);
             isSetLincCard1 = (bool)row.GetItem(91);
             redMode1 = (byte)row.GetItem(92);
+            userGroups = (byte[])row.GetItem(99);
+            users = (byte[])row.GetItem(100);
         }
 
 
