@@ -244,7 +244,7 @@ namespace GarmeNex.Trail
         {
             get
             {
-                if (ConfigModeSingle.GetMode() == Mode.Config)
+                if (ConfigModeSingle.GetMode() == Mode.Config && Owner != null && Owner.ParentNode != null)
                 {
                     var partitionNodesNew =
                          from part in Owner.ParentNode.Nodes.OfType<Bshes8PartitionTreeNode>() where part.Info.Number == localPartition select part;
