@@ -282,6 +282,8 @@ namespace GarmeNex.segment
         {
             var autoResetEvent = (AutoResetEvent)stateInfo;
             autoResetEvent.Reset();
+            try
+            {
             using (var form = new OpenAdapterForm(false))
             {
                 form.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
@@ -300,7 +302,14 @@ namespace GarmeNex.segment
                 DeviceList = ApplicationManager.Instance.GetDeviceList(address, Owner.SegmentGuid);
                 form.Hide();
             }
-            autoResetEvent.Set();
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                autoResetEvent.Set();
+            }
         }
 
         private Timer timer;
