@@ -18,7 +18,7 @@ namespace GarmeNex.segment
         {
             modes.Clear();
             modes.Add(Guid.Empty, LocString.KeyToString("@+segment_CustomInfoID627"));
-            var ownerNode = info.Owner;
+            var ownerNode = info != null ? info.Owner : null;
             if (!(ownerNode is SegmentTreeNode)) return;
             var node = (SegmentTreeNode) ownerNode;
             foreach (var item in node.Nodes)
