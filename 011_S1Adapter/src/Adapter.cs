@@ -20,7 +20,8 @@ namespace S1Adapter {
 
         public void Dispose()
         {
-            _serialCom.Close();
+            if (_serialCom != null)
+                _serialCom.Close();
         }
 
         public List<string> EnumDevice()
