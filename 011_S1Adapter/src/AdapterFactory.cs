@@ -131,6 +131,7 @@ namespace S1Adapter {
                 if (adapter.IsOpen()) {
                     return adapter;
                 }
+                _openedAdapters[url].Remove(name);
             }
 
             GetDeviceList(url);
