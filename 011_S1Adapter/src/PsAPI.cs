@@ -183,7 +183,8 @@ namespace S1Adapter
 
             //Send the data
             bool success = false;
-            byte[] recData = SendCommand(buf);
+            sPort.Write(buf, 0, buf.Length);
+            byte[] recData = ReadReply();
             if (recData != null)
             {
                 int count = recData[1]; ;
@@ -256,8 +257,10 @@ namespace S1Adapter
                 int total = 0;
 
                 //First read the header information
-                int readed = sPort.Read(rxData, total, 4);
+                int readed = ReadFully(rxData, total, 4);
                 total += readed;
+                if (total < 4)
+                    return null;
                 int len = rxData[1];
 
                 if (len + 4 > rxData.Length)
@@ -268,7 +271,10 @@ namespace S1Adapter
                 {
                     //Calculate the remaining bytes and read them from the buffer            
                     int remain = (len + 4) - total;
-                    readed = sPort.Read(rxData, total, remain);
+                    readed = ReadFully(rxData, total, remain);
+                    total += readed;
+                    if (total < len + 4)
+                        return null;
                 }
 
                 if (total == 4 && rxData[0] == 0x9D && rxData[1] == 0x00 && rxData[2] == 0x02 && rxData[3] == 0x9F)
@@ -374,7 +380,8 @@ namespace S1Adapter
 
         byte[] TransieveData(byte[] command)
         {
-            return SendCommand(command);
+            sPort.Write(command, 0, command.Length);
+            return ReadReply();
         }
 
 
@@ -429,6 +436,7 @@ namespace S1Adapter
                         break;
                     }
 
+                    if (total >= len + 5)
                     switch (lastError)
                     {
                         case 0:
@@ -468,6 +476,36 @@ namespace S1Adapter
         public void ClearBuff()
         {
             sPort.Purge();
+        }
+
+        private int ReadFully(byte[] buffer, int offset, int count)
+        {
+            int got = 0;
+            while (got < count)
+            {
+                int n = sPort.Read(buffer, offset + got, count - got);
+                if (n <= 0)
+                    break;
+                got += n;
+            }
+            return got;
+        }
+
+        private byte[] ReadReply()
+        {
+            byte[] rxData = new byte[100];
+            int total = ReadFully(rxData, 0, 4);
+            if (total < 4)
+                return null;
+            int len = rxData[1];
+            if (len + 4 > rxData.Length)
+                return null;
+            if (len > 0)
+                total += ReadFully(rxData, total, len);
+            if (total < len + 4)
+                return null;
+            Array.Resize<byte>(ref rxData, total);
+            return rxData;
         }
 
         private static byte Calcbcc(byte[] byteTab, int tabLength)
