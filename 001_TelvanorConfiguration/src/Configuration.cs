@@ -272,7 +272,7 @@ namespace Telvanor.Configuration
 					{
 						foreach (XmlNode setting in settings.ChildNodes)
 						{
-							SetUserParameter(setting.Name, setting.InnerXml);
+							SetUserParameter(setting.Name, setting.InnerText);
 						}
 					}
 				}
@@ -284,7 +284,7 @@ namespace Telvanor.Configuration
 			{
 				foreach (XmlNode staticSetting in staticSettings.ChildNodes)
 				{
-					SetParameter(staticSetting.Name, staticSetting.InnerXml);
+					SetParameter(staticSetting.Name, staticSetting.InnerText);
 				}
 			}
 		}
