@@ -101,7 +101,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.AdvancedView
 			{
 				if (n is BR3PartitionTreeNode) continue;
 
-				if (n.Info.Number == node.Info.Number)
+				if (n.Info is DeviceCustomInfo && ((DeviceCustomInfo)n.Info).LocalPartition == node.Info.Number)
 					AddNewNode(context, n);
 			}
 		}
