@@ -45,5 +45,29 @@ namespace Telvanor.Tests.Configuration
                 if (Directory.Exists(home)) Directory.Delete(home, true);
             }
         }
+
+        [Fact]
+        public void ASettingWithAnAmpersandReadsBackAsSaved()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "telvanor-settings-" + Guid.NewGuid());
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+            try
+            {
+                var settings = (Settings)Activator.CreateInstance(typeof(Settings), true);
+                settings.SetParameter("Firmware.url", "http://127.0.0.1:18093/index.xml?product=1&lang=ru");
+                settings.SetUserParameter("LastFile", "/home/me/R&D <new>.xml");
+                settings.SaveToFile();
+
+                var fresh = (Settings)Activator.CreateInstance(typeof(Settings), true);
+                Assert.Equal("http://127.0.0.1:18093/index.xml?product=1&lang=ru", fresh.GetParameter("Firmware.url"));
+                Assert.Equal("/home/me/R&D <new>.xml", fresh.GetParameter("LastFile"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+                if (Directory.Exists(home)) Directory.Delete(home, true);
+            }
+        }
+
     }
 }
