@@ -69,5 +69,29 @@ namespace Telvanor.Tests.Configuration
             }
         }
 
+        [Fact]
+        public void AnotherUserDoesNotGetTheModuleSettingsOfThePreviousUser()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "telvanor-settings-" + Guid.NewGuid());
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+            Settings settings = Settings.Instance;
+            global::Core.IApplicationUser user = settings.CurrentUser;
+            try
+            {
+                Guid module = Guid.NewGuid();
+                var layout = new XmlDocument();
+                layout.LoadXml("<Layout><Panel Name=\"Tree\" Dock=\"Left\" /></Layout>");
+                settings.Save(module, layout);
+
+                settings.CurrentUser = new global::Telvanor.Configuration.ApplicationUser(5, "operator", new byte[0], global::Core.UserRights.ReadOnly);
+                Assert.Null(settings.Load(module));
+            }
+            finally
+            {
+                settings.CurrentUser = user;
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+                if (Directory.Exists(home)) Directory.Delete(home, true);
+            }
+        }
     }
 }
