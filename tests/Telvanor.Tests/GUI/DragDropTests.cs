@@ -53,6 +53,18 @@ namespace Telvanor.Tests.GUI
         }
 
         [Fact]
+        public void APartitionDraggedOverAPartitionGroupMayBeDropped()
+        {
+            var group = new LonPartitionGroupTreeNode { Info = new CustomPartitionGroup() };
+            var over = new DragOverStrategy();
+            over.AddDraggedObject(new LonPartitionTreeNode { Info = new CustomPartitionGroup() });
+
+            group.AcceptVisitor(over, new AdvancedView.PartitionGroupDragOverVisitor());
+
+            Assert.True(over.Copy);
+        }
+
+        [Fact]
         public void ANodeDroppedOnItsOwnChildIsRefusedAsACycle()
         {
             CustomTreeNode segment = model.GetSegments().Single();
