@@ -195,6 +195,15 @@ namespace Engine.Commands
                     if (!dlg.Result)
                     {
                         dc.RollbackTransaction(this);
+                        if (isNew)
+                        {
+                            using (ConfigModeSingle.GetHolder())
+                            {
+                                currNode.ParentNode.Info.Number = (byte)oldDomain;
+                                currNode.Info.Number = (byte)oldSeg;
+                            }
+                        }
+
                         return;
                     }
 
