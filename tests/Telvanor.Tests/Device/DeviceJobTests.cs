@@ -165,6 +165,21 @@ namespace Telvanor.Tests.Device
         }
 
         [Fact]
+        public void ReadingMemoryInRowsOfFortyBytesBringsBackEachRowWhole()
+        {
+            using (var stand = new Stand())
+            {
+                Assert.True(stand.Run(ConfigLoader(stand)), string.Join("\n", stand.Messages));
+
+                // as ReadMemory's dialog reads the ROM from the trails' table: its copy count (the row's size) set to 40
+                var reader = new ConfigReader(stand.Mshs4.GetDeviceInfo(), stand.Adapter, stand.Progress);
+                reader.GetMaximumOperations(DataMapType.IntROM, 0x80, 2, 40);
+                stand.Run(reader);
+                Assert.Equal(Rom(stand, 0x80, 80), reader.DataTable.GetMap());
+            }
+        }
+
+        [Fact]
         public void ClearingWritesTheProgrammersClearMaps()
         {
             using (var stand = new Stand())
