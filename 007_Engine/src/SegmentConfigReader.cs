@@ -176,7 +176,7 @@ namespace Engine
 								}
 							else
 								{
-								if( (i != 1 || segmentAsString != Engine.Utils.Arrays.ArrayToString(multipleAddress.GetAddres( 0 ).GetNID())) && segmentAsString != Engine.Utils.Arrays.ArrayToString(address.GetNID()) )
+								if( segmentAsString != string.Empty && (i != 1 || segmentAsString != Engine.Utils.Arrays.ArrayToString(multipleAddress.GetAddres( 0 ).GetNID())) && segmentAsString != Engine.Utils.Arrays.ArrayToString(address.GetNID()) )
 									{
 									multipleAddress.GetAddres( i ).SetNID( null );
 									multipleAddress.GetAddres( i ).SetPID( null );
