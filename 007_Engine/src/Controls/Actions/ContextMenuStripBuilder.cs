@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using Engine.Controls.Menu;
 
@@ -11,7 +12,7 @@ namespace Engine.Controls.Actions
 
         static void _addChildToItems(ToolStripDropDownItem node, ToolStripDropDownItem item)
         {
-            foreach (ToolStripDropDownItem child in node.DropDownItems)
+            foreach (ToolStripDropDownItem child in node.DropDownItems.OfType<ToolStripDropDownItem>())
             {
                 if (!(node is IContextMenuStripItem))
                     continue;
