@@ -44,5 +44,28 @@ namespace Telvanor.Tests.Engine
             Assert.Equal(5, newVersion);
             Assert.False(updater.UpdateAvailable(0, 22, 5, out newVersion));
         }
+
+        [Fact]
+        public void ANewerBundleSavedOverTheOldOneGivesItsNewVersion()
+        {
+            Directory.CreateDirectory(folder);
+            string bundle = Path.Combine(folder, "FIRMS.015");
+            using (var zip = new ZipArchive(File.Create(bundle), ZipArchiveMode.Create))
+            using (var writer = new StreamWriter(zip.CreateEntry("Mshs4.hex").Open()))
+                writer.Write(":020000809603E5\n:00000001FF\n");
+            Telvanor.Configuration.Configuration.Instance.SetParameter("firwares", bundle);
+            var updater = new FirmwareUpdater();
+            int newVersion;
+            Assert.True(updater.UpdateAvailable(1, 22, 4, out newVersion));
+            Assert.Equal(3, newVersion);
+
+            // a newer bundle (МШС4 version 4) is copied over the old one while the program runs
+            using (var zip = new ZipArchive(new FileStream(bundle, FileMode.Create, FileAccess.Write, FileShare.ReadWrite), ZipArchiveMode.Create))
+            using (var writer = new StreamWriter(zip.CreateEntry("Mshs4.hex").Open()))
+                writer.Write(":020000809604E4\n:00000001FF\n");
+            for (int i = 0; i < 100 && !(updater.UpdateAvailable(1, 22, 4, out newVersion) && newVersion != 3); i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.Equal(4, newVersion);
+        }
     }
 }
