@@ -31,7 +31,7 @@ namespace Core.Controls
 
 		protected override void OnTextChanged(EventArgs e)
 		{
-			Text = System.Text.RegularExpressions.Regex.Replace(Text, @"(?:com\d.|lpt\d.|nuL.|con.|prn.|aux.|[\&<>""])+", String.Empty);
+			Text = System.Text.RegularExpressions.Regex.Replace(Text, @"(?:com\d\.|lpt\d\.|nuL\.|con\.|prn\.|aux\.|[\&<>""])+", String.Empty);
 			base.OnTextChanged(e);
 		}
 	}
