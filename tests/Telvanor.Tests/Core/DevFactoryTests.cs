@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
 using Core;
@@ -27,6 +29,25 @@ namespace Telvanor.Tests.Core
     {
         protected DerivedDeviceInfo()
         {
+        }
+    }
+
+    [Serializable]
+    public class NotedDeviceInfo : TestDeviceInfo
+    {
+        protected NotedDeviceInfo()
+        {
+        }
+
+        [Editor(typeof(NoteEditor), typeof(UITypeEditor))]
+        public string Note { get; set; }
+    }
+
+    public class NoteEditor : UITypeEditor
+    {
+        public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+        {
+            return value + " 2";
         }
     }
 
@@ -124,6 +145,18 @@ namespace Telvanor.Tests.Core
             Assert.Equal(7, copy.Number);
             Assert.Equal("Вход 7", copy.Name);
             Assert.True(copy.CanRun);
+        }
+
+        [Fact]
+        public void TheDefaultEditorsValueIsWrittenToTheProperty()
+        {
+            registry.RegisterCustomInfo<NotedDeviceInfo>("Noted device");
+            var info = (NotedDeviceInfo)DevFactory.Instance.GetCustomInfoByKey("Noted device");
+            info.Note = "Вход";
+
+            DefaultEditorShower.Show(info, "Note");
+
+            Assert.Equal("Вход 2", info.Note);
         }
     }
 }
