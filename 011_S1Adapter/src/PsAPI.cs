@@ -313,8 +313,10 @@ namespace S1Adapter
                 int total = 0;
 
                 //First read the header information
-                int readed = sPort.Read(rxData, total, 4);
+                int readed = ReadFully(rxData, total, 4);
                 total += readed;
+                if (total < 4)
+                    return null;
                 int len = rxData[1];
 
                 if (len + 4 > rxData.Length)
@@ -325,7 +327,10 @@ namespace S1Adapter
                 {
                     //Calculate the remaining bytes and read them from the buffer            
                     int remain = (len + 4) - total;
-                    readed = sPort.Read(rxData, total, remain);
+                    readed = ReadFully(rxData, total, remain);
+                    total += readed;
+                    if (total < len + 4)
+                        return null;
                 }
 
                 if (total == 4 && rxData[0] == 0x9D && rxData[1] == 0x00 && rxData[2] == 0x02 && rxData[3] == 0x9F)
