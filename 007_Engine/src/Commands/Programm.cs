@@ -108,6 +108,7 @@ namespace Engine.Commands
                 if ((segmentAddres == 0) && (nodeAddres1 == 0))
                 {
                     newDeviceAddres = currAddres;
+                    result_params.newDeviceAddres = newDeviceAddres;
                     needResetCurrentInfo = true;
                 }
             }
