@@ -38,6 +38,19 @@ namespace Telvanor.Tests.S1Adapter
         }
 
         [Fact]
+        public void AKeptAdapterThatWasClosedIsOpenedAgain()
+        {
+            using (Line device = Line.Device())
+            using (var factory = new AdapterFactory())
+            {
+                factory.GetAdapter("", device.Port, null).Close();
+                IAdapter adapter = factory.GetAdapter("", device.Port, null);
+                Assert.True(adapter.IsOpen());
+                Assert.Equal(new byte[] { 0x96, 0x01 }, adapter.ReadRAM(Node1(), 2, 0).Data);
+            }
+        }
+
+        [Fact]
         public void ADeviceGivenOnlyByItsIdIsReachedAtTheAddressTheIdHolds()
         {
             using (Line device = Line.Device())
