@@ -134,5 +134,31 @@ namespace Telvanor.Tests.S1Adapter
                 peer.Close();
             }
         }
+
+        [Fact]
+        public void AReplyThatArrivesInTwoPartsIsReadWhole()
+        {
+            using (Line line = Line.Pair())
+            {
+                var psApi = new PsAPI(line.Port);
+                var peer = new SerialPort(line.Peer, 57600, Parity.None, 8, StopBits.One) { ReadTimeout = 3000 };
+                psApi.Open();
+                peer.Open();
+                byte[] command = { 0x01, 0x6A, 0x09, 0x04, 0x00, 0x00, 0x00, 0x01 };   // ReadRAM(2, 0) at node 1, seq 1
+                byte[] request;
+
+                // the device pauses past the port's read timeout (500 ms) after the first 8 bytes of its reply
+                Func<byte[], byte[]> slow = r =>
+                {
+                    byte[] f = Reply(r, 1, 0, 0, 0, 1, 0x96, 0x01);
+                    peer.Write(f, 0, 8);
+                    System.Threading.Thread.Sleep(700);
+                    return f.Skip(8).ToArray();
+                };
+                Assert.Equal(new byte[] { 0, 0, 0, 1, 0x96, 0x01 }, Exchange(peer, () => psApi.SendQueryAndGetReply(command), slow, out request));
+                psApi.Close();
+                peer.Close();
+            }
+        }
     }
 }
