@@ -5,7 +5,7 @@ On the same line it answers as an ОС Стрелец-Мониторинг at no
 type byte 0x3B (27 | 1 << 5) and firmware 0 at RAM 0, RAM and ROM of its own (the station's
 programmer keeps its table in ROM from 0).
 
-It stands in for the device hardware that 011_S1Adapter (PsAPI.cs, Adapter.cs) talks to. It starts
+It stands in for the device hardware that S1Adapter (PsAPI.cs, Adapter.cs) talks to. It starts
     socat -d -d pty,raw,echo=0,link=<tmp>/mshs4 pty,raw,echo=0,link=<--link>
 opens the first end and answers the S1 frames that arrive on the second (the port the user picks in
 the programs, e.g. /dev/ttyS40, which Mono's SerialPort.GetPortNames lists).
@@ -13,7 +13,7 @@ the programs, e.g. /dev/ttyS40, which Mono's SerialPort.GetPortNames lists).
 Frames: request [2A][dest][src|seq<<6][cmd][len][payload][CRC hi][CRC lo]
         reply   [2A][src|seq<<6][node|seq<<6][cmd][80|len][data][CRC hi][CRC lo]
 CRC-16/CCITT-FALSE (poly 0x1021, init 0xFFFF) over the frame from the 2A start byte, high byte first
-(011_S1Adapter/src/Ports/CCITT_16.cs). RAM, ROM/EEPROM and the event journal live in memory.
+(S1Adapter/src/Ports/CCITT_16.cs). RAM, ROM/EEPROM and the event journal live in memory.
 
 Standard input (one command a line): alarm <trail> [partition] | fire <trail> [partition] |
 restore <trail> | event <code> [address] [partition] | state | help
@@ -30,7 +30,7 @@ PARTITION_VECTORS, JOURNAL = 0xE0, 4096
 # 7 on guard, 8 short, 9 panic, 10 delay, 11 re-guard, 12 break (the reader polls it every 4 s)
 V_GUARD_ALARM, V_FIRE, V_FIRE_ATTENTION, V_ON_GUARD, V_BREAK = 0, 2, 3, 7, 12
 TRAIL_ID = 127                            # table ID of trail n is 127 + n (of relay n: 131 + n)
-# event codes (010_GarmeNex parser ranges): trails 0-23, partitions 24-30, relays 72-78
+# event codes (GarmeNex parser ranges): trails 0-23, partitions 24-30, relays 72-78
 EV_ALARM, EV_FIRE, EV_BYPASS, EV_TESTING = 5, 8, 16, 17
 EV_GUARD = {0: 27, 1: 28, 2: 29, 3: 30, 4: 28}   # guard on, off, reset fire/break, re-guard, forced off
 EV_RELAY = 74

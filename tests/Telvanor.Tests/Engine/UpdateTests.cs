@@ -84,7 +84,7 @@ namespace Telvanor.Tests.Engine
             string saved = Path.Combine(folder, "FIRMS.015");
             // the save dialog's filter is the Configurator's locale string
             string bin = Path.GetDirectoryName(typeof(UpdateTests).Assembly.Location);
-            File.Copy(Path.Combine(bin, "..", "..", "..", "..", "003_Config", "bin", "Debug", "Content", "Locale", "RU.xml"),
+            File.Copy(Path.Combine(bin, "..", "..", "..", "..", "Config", "bin", "Debug", "Content", "Locale", "RU.xml"),
                 Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content", "Locale", "Configurator.xml"), true);
             global::Localization.LocalizeStringFactory.Instance.ReinitLocalization("Configurator", new global::Localization.LocalizationFileLoader());
 

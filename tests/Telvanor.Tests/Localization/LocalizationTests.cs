@@ -47,7 +47,7 @@ namespace Telvanor.Tests.Localization
         {
             // Mono's property grid files such a category under the row, where it is never drawn
             string bin = Path.GetDirectoryName(typeof(LocalizationTests).Assembly.Location);
-            var texts = XDocument.Load(Path.Combine(bin, "..", "..", "..", "..", "003_Config", "Content", "Locale", "RU.xml")).Root.Elements()
+            var texts = XDocument.Load(Path.Combine(bin, "..", "..", "..", "..", "Config", "Content", "Locale", "RU.xml")).Root.Elements()
                 .GroupBy(e => (string)e.Attribute("Key")).ToDictionary(g => g.Key, g => g.First().Value);
             Func<string, string> text = key => texts.ContainsKey(key) ? texts[key] : key;
             foreach (Type info in Assembly.LoadFrom(Path.Combine(GarmeNexPlugin.Folder, "GarmeNex.dll")).GetTypes()

@@ -41,7 +41,7 @@ namespace Telvanor.Tests.Management
             string name = "Management-" + Guid.NewGuid(), locale = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content", "Locale", name + ".xml");
             Directory.CreateDirectory(Path.GetDirectoryName(locale));
             System.IO.File.Copy(Path.Combine(Path.GetDirectoryName(typeof(Stand).Assembly.Location), "..", "..", "..", "..",
-                "004_Management", "bin", "Debug", "Content", "Locale", "RU.xml"), locale);
+                "Management", "bin", "Debug", "Content", "Locale", "RU.xml"), locale);
             global::Localization.LocalizeStringFactory.Instance.ReinitLocalization(name, new global::Localization.LocalizationFileLoader());
             System.IO.File.Delete(locale);
             ApplicationManager manager = ApplicationManager.Instance;
