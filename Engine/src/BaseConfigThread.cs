@@ -505,8 +505,8 @@ namespace Engine
 		}
 		protected bool IsOnline(DeviceCustomInfo info)
 		{
-			int num;
-			for (num = 0; num < ((info.Type == 23 && info.SubType == 3) ? 10 : 4); num++)
+			int attempt;
+			for (attempt = 0; attempt < ((info.Type == 23 && info.SubType == 3) ? 10 : 4); attempt++)
 			{
 				BaseMessage baseMessage = this.adapter.ReadRAM(info.Addres, 2, 0);
 				if (baseMessage != null && baseMessage.Data != null)
@@ -515,7 +515,7 @@ namespace Engine
 				}
 				Thread.Sleep(500);
 			}
-			if (num >= (int)((info.Type == 23 && info.SubType == 3) ? 10 : 4))
+			if (attempt >= (int)((info.Type == 23 && info.SubType == 3) ? 10 : 4))
 			{
 				return false;
 			}
@@ -914,32 +914,32 @@ namespace Engine
 			{
 				int offset = current.Offset;
 				int size = current.Size;
-				int num = 0;
-				int num2 = size / 32;
-				if (num2 * 32 < size)
+				int bytesRead = 0;
+				int blockCount = size / 32;
+				if (blockCount * 32 < size)
 				{
-					num2++;
+					blockCount++;
 				}
-				double num3 = 100.0 / (double)num2;
-				double num4 = 0.0;
+				double percentStep = 100.0 / (double)blockCount;
+				double percent = 0.0;
 				byte[] array = new byte[size];
-				while (num != size)
+				while (bytesRead != size)
 				{
 					if (this.stop)
 					{
 						throw new StopConfigThreadException();
 					}
-					num4 += num3;
-					this.ChangeCurrentProcess((int)num4, LocString.KeyToString(v.A(1571052074)));
-					int num5 = Math.Min(32, size - num);
-					BaseMessage baseMessage = this.ReadBlock(myself ? null : info.Addres, num5, offset + num, current.MapType);
+					percent += percentStep;
+					this.ChangeCurrentProcess((int)percent, LocString.KeyToString(v.A(1571052074)));
+					int blockSize = Math.Min(32, size - bytesRead);
+					BaseMessage baseMessage = this.ReadBlock(myself ? null : info.Addres, blockSize, offset + bytesRead, current.MapType);
 					if (baseMessage == null || baseMessage.Data == null)
 					{
 						return false;
 					}
 					byte[] data = baseMessage.Data;
-					Array.Copy(data, 0, array, num, num5);
-					num += num5;
+					Array.Copy(data, 0, array, bytesRead, blockSize);
+					bytesRead += blockSize;
 				}
 				current.SetMap(array);
 			}
@@ -952,19 +952,19 @@ namespace Engine
 		protected bool WriteDataMapsLinearly(IAddres addres, List<DataMap> maplist, int start, int end)
 		{
 			byte[] array = new byte[32];
-			int num = 0;
-			int num2 = 0;
+			int bufferLength = 0;
+			int bufferOffset = 0;
 			DataMapType dataMapType = DataMapType.NoSet;
-			DataMapType b = DataMapType.NoSet;
-			int num3 = 0;
+			DataMapType lastMapType = DataMapType.NoSet;
+			int nextOffset = 0;
 			List<DataMap> list = new List<DataMap>();
-			int num4 = 0;
-			int num5 = 0;
-			int num6 = 0;
-			double num7 = (double)(end - start) / (double)maplist.Count;
-			double num8 = (double)start;
-			int num9 = 0;
-			int num10 = 0;
+			int chunkSize = 0;
+			int mapOffset = 0;
+			int chunkCount = 0;
+			double globalPercentStep = (double)(end - start) / (double)maplist.Count;
+			double globalPercent = (double)start;
+			int totalBytes = 0;
+			int writtenBytes = 0;
 			foreach (DataMap current in maplist)
 			{
 				if (current.MemSetter)
@@ -973,18 +973,18 @@ namespace Engine
 				}
 				else
 				{
-					num9 += current.Data.Length;
+					totalBytes += current.Data.Length;
 				}
 			}
 			foreach (DataMap current in list)
 			{
-				if (num7 > 0.0)
+				if (globalPercentStep > 0.0)
 				{
 					if (this.MaySetProgressBySelf)
 					{
-						this.ChangeGlobalProcess((int)num8);
+						this.ChangeGlobalProcess((int)globalPercent);
 					}
-					num8 += num7;
+					globalPercent += globalPercentStep;
 				}
 				if (!this.MemSetDataMap(addres, current))
 				{
@@ -996,103 +996,103 @@ namespace Engine
 			{
 				if (!current.MemSetter)
 				{
-					if (num7 > 0.0)
+					if (globalPercentStep > 0.0)
 					{
 						if (this.MaySetProgressBySelf)
 						{
-							this.ChangeGlobalProcess((int)num8);
+							this.ChangeGlobalProcess((int)globalPercent);
 						}
-						num8 += num7;
+						globalPercent += globalPercentStep;
 					}
 					byte[] map = current.GetMap();
-					int num11 = 32 - num;
-					int num12 = map.Length;
-					if (num != 0)
+					int bufferFree = 32 - bufferLength;
+					int mapLength = map.Length;
+					if (bufferLength != 0)
 					{
-						if (b != current.MapType || num3 != current.Offset || num12 > num11)
+						if (lastMapType != current.MapType || nextOffset != current.Offset || mapLength > bufferFree)
 						{
-							if (!this.WriteBlock(addres, array, num, num2, dataMapType, true))
+							if (!this.WriteBlock(addres, array, bufferLength, bufferOffset, dataMapType, true))
 							{
 								return false;
 							}
-							num10 += num;
-							this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
-							num = 0;
+							writtenBytes += bufferLength;
+							this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / (double)totalBytes));
+							bufferLength = 0;
 							dataMapType = DataMapType.NoSet;
-							num11 = 32;
+							bufferFree = 32;
 						}
 					}
-					if (num12 > num11)
+					if (mapLength > bufferFree)
 					{
-						num5 = 0;
-						num4 = Math.Min(num12, 32);
-						num6 = map.Length / num4;
-						if (num6 * 32 < num12)
+						mapOffset = 0;
+						chunkSize = Math.Min(mapLength, 32);
+						chunkCount = map.Length / chunkSize;
+						if (chunkCount * 32 < mapLength)
 						{
-							num6++;
+							chunkCount++;
 						}
-						for (int i = 0; i < num6; i++)
+						for (int i = 0; i < chunkCount; i++)
 						{
-							num4 = Math.Min(num12 - num5, num4);
-							byte[] data = new byte[num4];
-							Array.Copy(map, num5, data, 0, num4);
-							if (!this.WriteBlock(addres, data, num4, current.Offset + num5, current.MapType, true))
+							chunkSize = Math.Min(mapLength - mapOffset, chunkSize);
+							byte[] data = new byte[chunkSize];
+							Array.Copy(map, mapOffset, data, 0, chunkSize);
+							if (!this.WriteBlock(addres, data, chunkSize, current.Offset + mapOffset, current.MapType, true))
 							{
 								return false;
 							}
-							num10 += num4;
-							this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
-							num5 += num4;
+							writtenBytes += chunkSize;
+							this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / (double)totalBytes));
+							mapOffset += chunkSize;
 						}
 					}
 					else
 					{
-						if (num == 0)
+						if (bufferLength == 0)
 						{
-							num2 = current.Offset;
+							bufferOffset = current.Offset;
 							dataMapType = current.MapType;
 						}
-						num5 = 0;
-						num4 = Math.Min(num12, num11);
-						num6 = num12 / num4;
-						for (int i = 0; i < num6; i++)
+						mapOffset = 0;
+						chunkSize = Math.Min(mapLength, bufferFree);
+						chunkCount = mapLength / chunkSize;
+						for (int i = 0; i < chunkCount; i++)
 						{
-							Array.Copy(map, num5, array, num, num4);
-							num += num4;
-							num5 += num4;
-							num3 = current.Offset + num5;
+							Array.Copy(map, mapOffset, array, bufferLength, chunkSize);
+							bufferLength += chunkSize;
+							mapOffset += chunkSize;
+							nextOffset = current.Offset + mapOffset;
 						}
-						b = current.MapType;
+						lastMapType = current.MapType;
 					}
 				}
 			}
-			if (num != 0)
+			if (bufferLength != 0)
 			{
-				if (!this.WriteBlock(addres, array, num, num2, dataMapType, true))
+				if (!this.WriteBlock(addres, array, bufferLength, bufferOffset, dataMapType, true))
 				{
 					return false;
 				}
-				num10 += num;
-				this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
+				writtenBytes += bufferLength;
+				this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / (double)totalBytes));
 			}
 			return true;
 		}
 		protected bool WriteDataMaps(IAddres addres, List<DataMap> maplist, int start, int end)
 		{
 			byte[] array = new byte[32];
-			int num = 0;
-			int num2 = 0;
+			int bufferLength = 0;
+			int bufferOffset = 0;
 			DataMapType dataMapType = DataMapType.NoSet;
-			DataMapType b = DataMapType.NoSet;
-			int num3 = 0;
+			DataMapType lastMapType = DataMapType.NoSet;
+			int nextOffset = 0;
 			List<DataMap> list = new List<DataMap>();
-			int num4 = 0;
-			int num5 = 0;
-			int num6 = 0;
-			double num7 = (double)(end - start) / (double)maplist.Count;
-			double num8 = (double)start;
-			int num9 = 0;
-			int num10 = 0;
+			int chunkSize = 0;
+			int mapOffset = 0;
+			int chunkCount = 0;
+			double globalPercentStep = (double)(end - start) / (double)maplist.Count;
+			double globalPercent = (double)start;
+			int totalBytes = 0;
+			int writtenBytes = 0;
 			foreach (DataMap current in maplist)
 			{
 				if (current.MemSetter)
@@ -1101,18 +1101,18 @@ namespace Engine
 				}
 				else
 				{
-					num9 += current.Data.Length;
+					totalBytes += current.Data.Length;
 				}
 			}
 			foreach (DataMap current in list)
 			{
-				if (num7 > 0.0)
+				if (globalPercentStep > 0.0)
 				{
 					if (this.MaySetProgressBySelf)
 					{
-						this.ChangeGlobalProcess((int)num8);
+						this.ChangeGlobalProcess((int)globalPercent);
 					}
-					num8 += num7;
+					globalPercent += globalPercentStep;
 				}
 				if (!this.MemSetDataMap(addres, current))
 				{
@@ -1124,98 +1124,98 @@ namespace Engine
 			{
 				if (!current.MemSetter)
 				{
-					if (num7 > 0.0)
+					if (globalPercentStep > 0.0)
 					{
 						if (this.MaySetProgressBySelf)
 						{
-							this.ChangeGlobalProcess((int)num8);
+							this.ChangeGlobalProcess((int)globalPercent);
 						}
-						num8 += num7;
+						globalPercent += globalPercentStep;
 					}
 					byte[] map = current.GetMap();
-					int num11 = 32 - num;
-					int num12 = map.Length;
-					if (num != 0)
+					int bufferFree = 32 - bufferLength;
+					int mapLength = map.Length;
+					if (bufferLength != 0)
 					{
-						if (b != current.MapType || num3 != current.Offset || num12 > num11)
+						if (lastMapType != current.MapType || nextOffset != current.Offset || mapLength > bufferFree)
 						{
-							if (!this.WriteBlock(addres, array, num, num2, dataMapType, false))
+							if (!this.WriteBlock(addres, array, bufferLength, bufferOffset, dataMapType, false))
 							{
 								return false;
 							}
-							num10 += num;
-							this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
-							num = 0;
+							writtenBytes += bufferLength;
+							this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / (double)totalBytes));
+							bufferLength = 0;
 							dataMapType = DataMapType.NoSet;
-							num11 = 32;
+							bufferFree = 32;
 						}
 					}
-					int num13 = num2 / 64;
-					int num14 = (num3 + num12 - 1) / 64;
-					if (num != 0 && num13 != num14)
+					int firstPage = bufferOffset / 64;
+					int lastPage = (nextOffset + mapLength - 1) / 64;
+					if (bufferLength != 0 && firstPage != lastPage)
 					{
-						if (!this.WriteBlock(addres, array, num, num2, dataMapType, false))
+						if (!this.WriteBlock(addres, array, bufferLength, bufferOffset, dataMapType, false))
 						{
 							return false;
 						}
-						num10 += num;
-						this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
-						num = 0;
+						writtenBytes += bufferLength;
+						this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / (double)totalBytes));
+						bufferLength = 0;
 						dataMapType = DataMapType.NoSet;
-						num11 = 32;
+						bufferFree = 32;
 					}
-					if (num12 > num11)
+					if (mapLength > bufferFree)
 					{
-						num5 = 0;
-						num4 = Math.Min(num12, 32);
-						num6 = map.Length / num4;
-						if (num6 * 32 < num12)
+						mapOffset = 0;
+						chunkSize = Math.Min(mapLength, 32);
+						chunkCount = map.Length / chunkSize;
+						if (chunkCount * 32 < mapLength)
 						{
-							num6++;
+							chunkCount++;
 						}
-						for (int i = 0; i < num6; i++)
+						for (int i = 0; i < chunkCount; i++)
 						{
-							num4 = Math.Min(num12 - num5, num4);
-							byte[] data = new byte[num4];
-							Array.Copy(map, num5, data, 0, num4);
-							if (!this.WriteBlock(addres, data, num4, current.Offset + num5, current.MapType, false))
+							chunkSize = Math.Min(mapLength - mapOffset, chunkSize);
+							byte[] data = new byte[chunkSize];
+							Array.Copy(map, mapOffset, data, 0, chunkSize);
+							if (!this.WriteBlock(addres, data, chunkSize, current.Offset + mapOffset, current.MapType, false))
 							{
 								return false;
 							}
-							num10 += num4;
-							this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
-							num5 += num4;
+							writtenBytes += chunkSize;
+							this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / (double)totalBytes));
+							mapOffset += chunkSize;
 						}
 					}
 					else
 					{
-						if (num == 0)
+						if (bufferLength == 0)
 						{
-							num2 = current.Offset;
+							bufferOffset = current.Offset;
 							dataMapType = current.MapType;
 						}
-						num5 = 0;
-						num4 = Math.Min(num12, num11);
-						num6 = num12 / num4;
-						for (int i = 0; i < num6; i++)
+						mapOffset = 0;
+						chunkSize = Math.Min(mapLength, bufferFree);
+						chunkCount = mapLength / chunkSize;
+						for (int i = 0; i < chunkCount; i++)
 						{
-							Array.Copy(map, num5, array, num, num4);
-							num += num4;
-							num5 += num4;
-							num3 = current.Offset + num5;
+							Array.Copy(map, mapOffset, array, bufferLength, chunkSize);
+							bufferLength += chunkSize;
+							mapOffset += chunkSize;
+							nextOffset = current.Offset + mapOffset;
 						}
-						b = current.MapType;
+						lastMapType = current.MapType;
 					}
 				}
 			}
-			if (num != 0)
+			if (bufferLength != 0)
 			{
-				if (!this.WriteBlock(addres, array, num, num2, dataMapType, false))
+				if (!this.WriteBlock(addres, array, bufferLength, bufferOffset, dataMapType, false))
 				{
 					return false;
 				}
-				num10 += num;
-				this.ChangeCurrentProcess((int)((double)(num10 * 100) / (double)num9));
+				writtenBytes += bufferLength;
+				this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / (double)totalBytes));
 			}
 			return true;
 		}
@@ -1223,47 +1223,47 @@ namespace Engine
 		{
 			try
 			{
-				int num = dataMap.Offset;
-				int num2 = dataMap.Size;
+				int offset = dataMap.Offset;
+				int size = dataMap.Size;
 				byte mask = dataMap.Mask;
-				int num3 = 0;
-				int num4 = 1;
-				int num5 = 1;
-				if (num2 > 4096)
+				int doneBytes = 0;
+				int blockNumber = 1;
+				int blockCount = 1;
+				if (size > 4096)
 				{
-					num5 = num2 / 4096;
-					if (num5 * 4096 < num2)
+					blockCount = size / 4096;
+					if (blockCount * 4096 < size)
 					{
-						num5++;
+						blockCount++;
 					}
 				}
-				double num6 = 100.0 / (double)num5;
-				double num7 = 0.0;
-				this.ChangeCurrentProcess((int)num7, LocString.KeyToString(v.A(1571052056)));
-				while (num3 != num2)
+				double percentStep = 100.0 / (double)blockCount;
+				double percent = 0.0;
+				this.ChangeCurrentProcess((int)percent, LocString.KeyToString(v.A(1571052056)));
+				while (doneBytes != size)
 				{
 					if (this.stop)
 					{
 						throw new StopConfigThreadException();
 					}
-					num7 += num6;
-					this.ChangeCurrentProcess((int)num7, string.Format(LocString.KeyToString(v.A(1571052026)), num4, num5));
-					int num8 = Math.Min(4096, num2 - num3);
-					int num9 = 0;
-					while (num9 < 4)
+					percent += percentStep;
+					this.ChangeCurrentProcess((int)percent, string.Format(LocString.KeyToString(v.A(1571052026)), blockNumber, blockCount));
+					int blockSize = Math.Min(4096, size - doneBytes);
+					int attempt = 0;
+					while (attempt < 4)
 					{
-						if (!this.adapter.MemSet(addres, num + num3, (short)(num8 - 1), mask))
+						if (!this.adapter.MemSet(addres, offset + doneBytes, (short)(blockSize - 1), mask))
 						{
-							num9++;
+							attempt++;
 						}
 						else
 						{
-							num3 += num8;
-							num4++;
+							doneBytes += blockSize;
+							blockNumber++;
 							break;
 						}
 					}
-					if (num9 >= 4)
+					if (attempt >= 4)
 					{
 						return false;
 					}
@@ -1291,8 +1291,8 @@ namespace Engine
 			else
 			{
 				array = new byte[size];
-				int num = (size + 31) / 32;
-				for (int i = 0; i < num; i++)
+				int blockCount = (size + 31) / 32;
+				for (int i = 0; i < blockCount; i++)
 				{
 					if (this.stop)
 					{
@@ -1343,21 +1343,21 @@ namespace Engine
 			try
 			{
 				bool flag = false;
-				int num = offset / 64;
-				int num2 = (offset + size - 1) / 64;
-				if (!linearly && num != num2)
+				int firstPage = offset / 64;
+				int lastPage = (offset + size - 1) / 64;
+				if (!linearly && firstPage != lastPage)
 				{
-					int num3 = num2 * 64 - offset;
-					byte[] array = new byte[num3];
-					Array.Copy(data, 0, array, 0, num3);
+					int firstPartSize = lastPage * 64 - offset;
+					byte[] array = new byte[firstPartSize];
+					Array.Copy(data, 0, array, 0, firstPartSize);
 					switch (mapType)
 					{
 					case DataMapType.IntROM:
-						flag = this.adapter.WriteROM(addres, array, num3, offset);
+						flag = this.adapter.WriteROM(addres, array, firstPartSize, offset);
 						this.writed_readed++;
 						break;
 					case DataMapType.ExtROM:
-						flag = this.adapter.WriteExtROM(addres, array, num3, offset);
+						flag = this.adapter.WriteExtROM(addres, array, firstPartSize, offset);
 						this.writed_readed++;
 						break;
 					}
@@ -1366,17 +1366,17 @@ namespace Engine
 						result = false;
 						return result;
 					}
-					int num4 = size - num3;
-					array = new byte[num4];
-					Array.Copy(data, num3, array, 0, num4);
+					int secondPartSize = size - firstPartSize;
+					array = new byte[secondPartSize];
+					Array.Copy(data, firstPartSize, array, 0, secondPartSize);
 					switch (mapType)
 					{
 					case DataMapType.IntROM:
-						flag = this.adapter.WriteROM(addres, array, num4, offset + num3);
+						flag = this.adapter.WriteROM(addres, array, secondPartSize, offset + firstPartSize);
 						this.writed_readed++;
 						break;
 					case DataMapType.ExtROM:
-						flag = this.adapter.WriteExtROM(addres, array, num4, offset + num3);
+						flag = this.adapter.WriteExtROM(addres, array, secondPartSize, offset + firstPartSize);
 						this.writed_readed++;
 						break;
 					}
@@ -1456,12 +1456,12 @@ namespace Engine
 			array[5] = (byte)(info.Number >> 8);
 			array[6] = (byte)info.Number;
 			array[7] = (byte)(info.Number << 1);
-			int num = info.PartitionNumber - 1;
-			if ((num & 256) > 0)
+			int partitionIndex = info.PartitionNumber - 1;
+			if ((partitionIndex & 256) > 0)
 			{
 				array[7] |= 1;
 			}
-			array[8] = (byte)num;
+			array[8] = (byte)partitionIndex;
 			array[9] = info.Type;
 			array[9] = (byte)((int)array[9] | (int)(info.SubType << 5));
 			return array;
