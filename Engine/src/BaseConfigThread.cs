@@ -694,28 +694,28 @@ namespace Engine
 			{
 				return string.Empty;
 			}
-			byte b;
-			byte b2;
+			byte deviceType;
+			byte deviceSubType;
 			if (info is NetworkAdapter && info.SubType != 0)
 			{
-				b = info.Type;
-				b2 = info.SubType;
+				deviceType = info.Type;
+				deviceSubType = info.SubType;
 				info.FirmwareVersion = 0;
 			}
 			else
 			{
 				if (this.adapterNode != null && this.adapterNode.Guid == info.OwnerGUID)
 				{
-					b = info.Type;
-					b2 = info.SubType;
+					deviceType = info.Type;
+					deviceSubType = info.SubType;
 					info.FirmwareVersion = (int)this.adapter.GetVersion();
 				}
 				else
 				{
 					if (info.Addres.IsEqual(this.adapter.GetAddress()))
 					{
-						b = info.Type;
-						b2 = info.SubType;
+						deviceType = info.Type;
+						deviceSubType = info.SubType;
 						info.FirmwareVersion = (int)this.adapter.GetVersion();
 					}
 					else
@@ -745,14 +745,14 @@ namespace Engine
 						{
 							return null;
 						}
-						b = (byte)((int)baseMessage.Data[0] & 31);
-						b2 = (byte)((int)(baseMessage.Data[0] >> 5 & 7));
+						deviceType = (byte)((int)baseMessage.Data[0] & 31);
+						deviceSubType = (byte)((int)(baseMessage.Data[0] >> 5 & 7));
 						info.FirmwareVersion = (int)baseMessage.Data[1];
 					}
 				}
 			}
-			Core.DeviceTypes.DeviceDescription deviceDescription = ApplicationManager.Instance.GetDevicesCollection().GetDeviceDescription((int)b, (int)b2);
-			if (b != info.Type || b2 != info.SubType)
+			Core.DeviceTypes.DeviceDescription deviceDescription = ApplicationManager.Instance.GetDevicesCollection().GetDeviceDescription((int)deviceType, (int)deviceSubType);
+			if (deviceType != info.Type || deviceSubType != info.SubType)
 			{
 				string message = string.Format(LocString.KeyToString(v.A(1571052236)), TextDecorator.Run(info.Owner), deviceDescription.Name);
 				throw new FoundKsgException(message, deviceDescription);
