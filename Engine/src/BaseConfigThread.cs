@@ -641,8 +641,8 @@ namespace Engine
 					return false;
 				}
 			}
-			List<DataMap> list2 = deviceInfo.CheckerCRC.FilterDataMaps(allDataMaplist);
-			if (!this.WriteDataMaps(deviceInfo.Addres, list2))
+			List<DataMap> filteredMaps = deviceInfo.CheckerCRC.FilterDataMaps(allDataMaplist);
+			if (!this.WriteDataMaps(deviceInfo.Addres, filteredMaps))
 			{
 				this.log.Error(v.A(1571052493), new object[]{
 					node.Text
@@ -1445,12 +1445,12 @@ namespace Engine
 			{
 				return null;
 			}
-			byte[] array2 = Core.Events.DateTimeConverter.CreateDateTimeArray(baseMessage.Data);
-			if (array2 == null)
+			byte[] dateTime = Core.Events.DateTimeConverter.CreateDateTimeArray(baseMessage.Data);
+			if (dateTime == null)
 			{
 				return null;
 			}
-			Array.Copy(array2, array, array2.Length);
+			Array.Copy(dateTime, array, dateTime.Length);
 			array[3] |= 128;
 			array[4] = 57;
 			array[5] = (byte)(info.Number >> 8);

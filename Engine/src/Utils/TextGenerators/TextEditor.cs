@@ -138,25 +138,25 @@ namespace Engine.Utils.TextGenerators
             {
                 if (node != null)
                 {
-                    string str2 = string.Format("{0} {1}", node.CustomKey, node.CustomAddres);
+                    string nodeText = string.Format("{0} {1}", node.CustomKey, node.CustomAddres);
                     
                     LonPartitionGroupTreeNode _lpgtn = node as LonPartitionGroupTreeNode;
                     if (_lpgtn != null)
                     {
-                        str2 = string.Format(LocString.KeyToString("RelationTask_Step_4_WARN_6"), _lpgtn.PartitionGroupInfo.GlobalNumber);
+                        nodeText = string.Format(LocString.KeyToString("RelationTask_Step_4_WARN_6"), _lpgtn.PartitionGroupInfo.GlobalNumber);
                     }
 
 
-                    if (!string.IsNullOrEmpty(str2))
+                    if (!string.IsNullOrEmpty(nodeText))
                     {
                         // textOverflow - последний элемент после второго выводим на новую строку
                         if (count < 2)
                         {
-                            builder.Append(string.Format("{0}, ", str2));
+                            builder.Append(string.Format("{0}, ", nodeText));
                         }
                         else
                         {
-                            third = string.Format("\n{0}, ", str2);
+                            third = string.Format("\n{0}, ", nodeText);
                         }
                     }
                     count++;
