@@ -475,7 +475,7 @@ namespace Engine
 				{
 					if (baseMessage.Data != null)
 					{
-						int num = (int)(baseMessage.Data[10] & 31);
+						int num = baseMessage.Data[10] & 31;
 						if (num == 20)
 						{
 							break;
@@ -515,7 +515,7 @@ namespace Engine
 				}
 				Thread.Sleep(500);
 			}
-			if (attempt >= (int)((info.Type == 23 && info.SubType == 3) ? 10 : 4))
+			if (attempt >= ((info.Type == 23 && info.SubType == 3) ? 10 : 4))
 			{
 				return false;
 			}
@@ -708,7 +708,7 @@ namespace Engine
 				{
 					deviceType = info.Type;
 					deviceSubType = info.SubType;
-					info.FirmwareVersion = (int)this.adapter.GetVersion();
+					info.FirmwareVersion = this.adapter.GetVersion();
 				}
 				else
 				{
@@ -716,7 +716,7 @@ namespace Engine
 					{
 						deviceType = info.Type;
 						deviceSubType = info.SubType;
-						info.FirmwareVersion = (int)this.adapter.GetVersion();
+						info.FirmwareVersion = this.adapter.GetVersion();
 					}
 					else
 					{
@@ -745,13 +745,13 @@ namespace Engine
 						{
 							return null;
 						}
-						deviceType = (byte)((int)baseMessage.Data[0] & 31);
-						deviceSubType = (byte)((int)(baseMessage.Data[0] >> 5 & 7));
-						info.FirmwareVersion = (int)baseMessage.Data[1];
+						deviceType = (byte)(baseMessage.Data[0] & 31);
+						deviceSubType = (byte)(baseMessage.Data[0] >> 5 & 7);
+						info.FirmwareVersion = baseMessage.Data[1];
 					}
 				}
 			}
-			Core.DeviceTypes.DeviceDescription deviceDescription = ApplicationManager.Instance.GetDevicesCollection().GetDeviceDescription((int)deviceType, (int)deviceSubType);
+			Core.DeviceTypes.DeviceDescription deviceDescription = ApplicationManager.Instance.GetDevicesCollection().GetDeviceDescription(deviceType, deviceSubType);
 			if (deviceType != info.Type || deviceSubType != info.SubType)
 			{
 				string message = string.Format(LocString.KeyToString(v.A(1571052236)), TextDecorator.Run(info.Owner), deviceDescription.Name);
@@ -771,7 +771,7 @@ namespace Engine
 			{
 				return false;
 			}
-			if ((int)address.SegmentAddres != segmentNumber)
+			if (address.SegmentAddres != segmentNumber)
 			{
 				address.SegmentAddres = (byte)segmentNumber;
 				for (byte b = 1; b < 127; b += 1)
@@ -920,7 +920,7 @@ namespace Engine
 				{
 					blockCount++;
 				}
-				double percentStep = 100.0 / (double)blockCount;
+				double percentStep = 100.0 / blockCount;
 				double percent = 0.0;
 				byte[] array = new byte[size];
 				while (bytesRead != size)
@@ -961,8 +961,8 @@ namespace Engine
 			int chunkSize = 0;
 			int mapOffset = 0;
 			int chunkCount = 0;
-			double globalPercentStep = (double)(end - start) / (double)maplist.Count;
-			double globalPercent = (double)start;
+			double globalPercentStep = (double)(end - start) / maplist.Count;
+			double globalPercent = start;
 			int totalBytes = 0;
 			int writtenBytes = 0;
 			foreach (DataMap current in maplist)
@@ -1016,7 +1016,7 @@ namespace Engine
 								return false;
 							}
 							writtenBytes += bufferLength;
-							this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / (double)totalBytes));
+							this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / totalBytes));
 							bufferLength = 0;
 							dataMapType = DataMapType.NoSet;
 							bufferFree = 32;
@@ -1041,7 +1041,7 @@ namespace Engine
 								return false;
 							}
 							writtenBytes += chunkSize;
-							this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / (double)totalBytes));
+							this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / totalBytes));
 							mapOffset += chunkSize;
 						}
 					}
@@ -1073,7 +1073,7 @@ namespace Engine
 					return false;
 				}
 				writtenBytes += bufferLength;
-				this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / (double)totalBytes));
+				this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / totalBytes));
 			}
 			return true;
 		}
@@ -1089,8 +1089,8 @@ namespace Engine
 			int chunkSize = 0;
 			int mapOffset = 0;
 			int chunkCount = 0;
-			double globalPercentStep = (double)(end - start) / (double)maplist.Count;
-			double globalPercent = (double)start;
+			double globalPercentStep = (double)(end - start) / maplist.Count;
+			double globalPercent = start;
 			int totalBytes = 0;
 			int writtenBytes = 0;
 			foreach (DataMap current in maplist)
@@ -1144,7 +1144,7 @@ namespace Engine
 								return false;
 							}
 							writtenBytes += bufferLength;
-							this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / (double)totalBytes));
+							this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / totalBytes));
 							bufferLength = 0;
 							dataMapType = DataMapType.NoSet;
 							bufferFree = 32;
@@ -1159,7 +1159,7 @@ namespace Engine
 							return false;
 						}
 						writtenBytes += bufferLength;
-						this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / (double)totalBytes));
+						this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / totalBytes));
 						bufferLength = 0;
 						dataMapType = DataMapType.NoSet;
 						bufferFree = 32;
@@ -1183,7 +1183,7 @@ namespace Engine
 								return false;
 							}
 							writtenBytes += chunkSize;
-							this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / (double)totalBytes));
+							this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / totalBytes));
 							mapOffset += chunkSize;
 						}
 					}
@@ -1215,7 +1215,7 @@ namespace Engine
 					return false;
 				}
 				writtenBytes += bufferLength;
-				this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / (double)totalBytes));
+				this.ChangeCurrentProcess((int)((double)(writtenBytes * 100) / totalBytes));
 			}
 			return true;
 		}
@@ -1237,7 +1237,7 @@ namespace Engine
 						blockCount++;
 					}
 				}
-				double percentStep = 100.0 / (double)blockCount;
+				double percentStep = 100.0 / blockCount;
 				double percent = 0.0;
 				this.ChangeCurrentProcess((int)percent, LocString.KeyToString(v.A(1571052056)));
 				while (doneBytes != size)
@@ -1463,7 +1463,7 @@ namespace Engine
 			}
 			array[8] = (byte)partitionIndex;
 			array[9] = info.Type;
-			array[9] = (byte)((int)array[9] | (int)(info.SubType << 5));
+			array[9] = (byte)(array[9] | info.SubType << 5);
 			return array;
 		}
 	}
