@@ -661,9 +661,8 @@ namespace Engine
 				}
 			}
 			deviceInfo.CheckerCRC.ApplyCurrentCRC();
-			List<DataMap> list3 = new List<DataMap>();
-			list3.Add(deviceInfo.CheckerCRC.GetMainCrcMap());
-			list = list3;
+			list = new List<DataMap>();
+			list.Add(deviceInfo.CheckerCRC.GetMainCrcMap());
 			if (!this.WriteDataMaps(deviceInfo.Addres, list))
 			{
 				this.log.Error(v.A(1571052345), new object[]{
