@@ -65,7 +65,7 @@ namespace Engine
                 {
                     StringBuilder builder = new StringBuilder();
                     foreach ( CustomTreeNode empty in nodesWithBreaks )
-                        builder.AppendLine( string.Format( LocString.KeyToString( "UI_ChildrenIn" ), (object)empty.Info.Number ) );
+                        builder.AppendLine( string.Format( LocString.KeyToString( "UI_ChildrenIn" ), empty.Info.Number ) );
                     MessageBox.Show(
                         string.Format( LocString.KeyToString( "UI_GroupContainsZonesWithBreaksTooltip" ), group.Info.Number,
                             builder ), LocString.KeyToString( "UI_Warning" ), MessageBoxButtons.OK, MessageBoxIcon.Hand );
@@ -75,7 +75,7 @@ namespace Engine
                 {
                     StringBuilder builder = new StringBuilder();
                     foreach ( CustomTreeNode custom in programedParts )
-                        builder.AppendLine( string.Format( LocString.KeyToString( "UI_ChildrenIn" ), (object)custom.Info.Number ) );
+                        builder.AppendLine( string.Format( LocString.KeyToString( "UI_ChildrenIn" ), custom.Info.Number ) );
                     MessageBox.Show(
                         string.Format( LocString.KeyToString( "UI_ProgramingSectionNotEmpty" ), group.Info.Number, builder ),
                         LocString.KeyToString( "UI_Warning" ), MessageBoxButtons.OK, MessageBoxIcon.Hand );
@@ -91,7 +91,7 @@ namespace Engine
             {
                 StringBuilder builder = new StringBuilder();
                 foreach ( CustomTreeNode custom in nodesWithProgram )
-                    builder.AppendLine( string.Format( LocString.KeyToString( "UI_ChildrenIn" ), (object)custom.Info.Number ) );
+                    builder.AppendLine( string.Format( LocString.KeyToString( "UI_ChildrenIn" ), custom.Info.Number ) );
                 MessageBox.Show( string.Format( LocString.KeyToString( "UI_ProgramingSectionNotEmpty1" ), builder ),
                     LocString.KeyToString( "UI_Warning" ), MessageBoxButtons.OK, MessageBoxIcon.Hand );
             }

@@ -17,9 +17,9 @@ namespace Engine.Utils.TextGenerators
       string text = v.A(1571078706);
       if (prefs == EventTextDecorator.VisitorPrefs.CustomKeyFirst)
         text = v.A(1571078660);
-      this.name = string.Format(text, (object) address, (object) key);
+      this.name = string.Format(text, address, key);
       if (!string.IsNullOrEmpty(customName))
-        this.name = string.Format(v.A(1571078678), (object) this.name, (object) customName);
+        this.name = string.Format(v.A(1571078678), this.name, customName);
     }
 
     private void SetName(CustomTreeNode node, EventTextDecorator.VisitorPrefs prefs)
@@ -45,17 +45,17 @@ namespace Engine.Utils.TextGenerators
       int number = ((CustomTreeNode) node).Info.Number;
       if (((CustomTreeNode) node).Info.Number > 5 && ((CustomTreeNode) node).Info.Number <= 8)
         number = ((CustomTreeNode) node).Info.Number - 5;
-      this.name = EventTextDecorator.AppendCustomName(string.Format(v.A(1571078660), (object) ((CustomTreeNode) node).CustomKey, (object) number), (CustomTreeNode) node);
+      this.name = EventTextDecorator.AppendCustomName(string.Format(v.A(1571078660), ((CustomTreeNode) node).CustomKey, number), (CustomTreeNode) node);
     }
 
     public override void Visit(string context, StartTrailTreeNode node)
     {
       if (((CustomTreeNode) node).Info.Number <= 10)
-        this.name = string.Format(v.A(1571078706), (object) (((CustomTreeNode) node).Info.Number - 8), (object) ((CustomTreeNode) node).CustomKey);
+        this.name = string.Format(v.A(1571078706), ((CustomTreeNode) node).Info.Number - 8, ((CustomTreeNode) node).CustomKey);
       else
         this.name = ((CustomTreeNode) node).CustomKey;
       if (!string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
-        this.name = string.Format(v.A(1571078678), (object) this.name, (object) ((CustomTreeNode) node).CustomName);
+        this.name = string.Format(v.A(1571078678), this.name, ((CustomTreeNode) node).CustomName);
     }
 
     public override void Visit(string context, BSLChildTreeNode node)
@@ -97,7 +97,7 @@ namespace Engine.Utils.TextGenerators
     {
       if (string.IsNullOrEmpty(node.CustomName))
         return text;
-      return string.Format(v.A(1571078678), (object) text, (object) node.CustomName);
+      return string.Format(v.A(1571078678), text, node.CustomName);
     }
 
     private enum VisitorPrefs

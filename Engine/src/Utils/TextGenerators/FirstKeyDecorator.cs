@@ -20,8 +20,8 @@ namespace Engine.Utils.TextGenerators
     public override string Text()
     {
       if (string.IsNullOrEmpty(this.Description))
-        return string.Format(v.A(1571078706), (object) this.TypeTitle, (object) this.Number);
-      return string.Format(v.A(1571078694), (object) this.TypeTitle, (object) this.Number, (object) this.Description);
+        return string.Format(v.A(1571078706), this.TypeTitle, this.Number);
+      return string.Format(v.A(1571078694), this.TypeTitle, this.Number, this.Description);
     }
   }
 }

@@ -18,8 +18,8 @@ namespace Engine.Utils.TextGenerators
     public override string Text()
     {
       if (string.IsNullOrEmpty(this.Description))
-        return string.Format(v.A(1571078575), (object) this.TypeTitle);
-      return string.Format(v.A(1571078678), (object) this.TypeTitle, (object) this.Description);
+        return string.Format(v.A(1571078575), this.TypeTitle);
+      return string.Format(v.A(1571078678), this.TypeTitle, this.Description);
     }
 
     public OnlyKeyDecorator(string Key, string Description)

@@ -20,22 +20,22 @@ namespace Engine.Utils.TextGenerators
       {
         this.name = string.Format(v.A(1571078565), new object[5]
         {
-          (object) grandParent.Info.Number,
-          (object) grandParent.CustomKey,
-          (object) parent.CustomAddres,
-          (object) int.Parse(((CustomTreeNode) node).CustomAddres),
-          (object) ((CustomTreeNode) node).CustomKey
+          grandParent.Info.Number,
+          grandParent.CustomKey,
+          parent.CustomAddres,
+          int.Parse(((CustomTreeNode) node).CustomAddres),
+          ((CustomTreeNode) node).CustomKey
         });
         return;
       }
       this.name = string.Format(v.A(1571078533), new object[6]
       {
-        (object) grandParent.Info.Number,
-        (object) grandParent.CustomKey,
-        (object) parent.CustomAddres,
-        (object) int.Parse(((CustomTreeNode) node).CustomAddres),
-        (object) ((CustomTreeNode) node).CustomKey,
-        (object) ((CustomTreeNode) node).CustomName
+        grandParent.Info.Number,
+        grandParent.CustomKey,
+        parent.CustomAddres,
+        int.Parse(((CustomTreeNode) node).CustomAddres),
+        ((CustomTreeNode) node).CustomKey,
+        ((CustomTreeNode) node).CustomName
       });
     }
 
@@ -48,26 +48,26 @@ namespace Engine.Utils.TextGenerators
       {
         this.name = string.Format(v.A(1571078527), new object[7]
         {
-          (object) greatGrandParent.Info.Number,
-          (object) greatGrandParent.CustomKey,
-          (object) grandParent.CustomAddres,
-          (object) int.Parse(parent.CustomAddres),
-          (object) parent.CustomKey,
-          (object) Localization.LocString.KeyToString(v.A(1571078485)),
-          (object) ((CustomTreeNode) node).CustomAddres
+          greatGrandParent.Info.Number,
+          greatGrandParent.CustomKey,
+          grandParent.CustomAddres,
+          int.Parse(parent.CustomAddres),
+          parent.CustomKey,
+          Localization.LocString.KeyToString(v.A(1571078485)),
+          ((CustomTreeNode) node).CustomAddres
         });
         return;
       }
       this.name = string.Format(v.A(1571078458), new object[8]
       {
-        (object) greatGrandParent.Info.Number,
-        (object) greatGrandParent.CustomKey,
-        (object) grandParent.CustomAddres,
-        (object) int.Parse(parent.CustomAddres),
-        (object) parent.CustomKey,
-        (object) Localization.LocString.KeyToString(v.A(1571078485)),
-        (object) ((CustomTreeNode) node).CustomAddres,
-        (object) ((CustomTreeNode) node).CustomName
+        greatGrandParent.Info.Number,
+        greatGrandParent.CustomKey,
+        grandParent.CustomAddres,
+        int.Parse(parent.CustomAddres),
+        parent.CustomKey,
+        Localization.LocString.KeyToString(v.A(1571078485)),
+        ((CustomTreeNode) node).CustomAddres,
+        ((CustomTreeNode) node).CustomName
       });
     }
 
@@ -78,20 +78,20 @@ namespace Engine.Utils.TextGenerators
       {
         this.name = string.Format(v.A(1571078378), new object[4]
         {
-          (object) parent.Info.Number,
-          (object) parent.CustomKey,
-          (object) ((CustomTreeNode) node).CustomAddres,
-          (object) ((CustomTreeNode) node).CustomKey
+          parent.Info.Number,
+          parent.CustomKey,
+          ((CustomTreeNode) node).CustomAddres,
+          ((CustomTreeNode) node).CustomKey
         });
         return;
       }
       this.name = string.Format(v.A(1571078384), new object[5]
       {
-        (object) parent.Info.Number,
-        (object) parent.CustomKey,
-        (object) ((CustomTreeNode) node).CustomAddres,
-        (object) ((CustomTreeNode) node).CustomKey,
-        (object) ((CustomTreeNode) node).CustomName
+        parent.Info.Number,
+        parent.CustomKey,
+        ((CustomTreeNode) node).CustomAddres,
+        ((CustomTreeNode) node).CustomKey,
+        ((CustomTreeNode) node).CustomName
       });
     }
 
@@ -102,20 +102,20 @@ namespace Engine.Utils.TextGenerators
       {
         this.name = string.Format(v.A(1571078378), new object[4]
         {
-          (object) parent.Info.Number,
-          (object) parent.CustomKey,
-          (object) ((CustomTreeNode) node).CustomAddres,
-          (object) ((CustomTreeNode) node).CustomKey
+          parent.Info.Number,
+          parent.CustomKey,
+          ((CustomTreeNode) node).CustomAddres,
+          ((CustomTreeNode) node).CustomKey
         });
         return;
       }
       this.name = string.Format(v.A(1571078384), new object[5]
       {
-        (object) parent.Info.Number,
-        (object) parent.CustomKey,
-        (object) ((CustomTreeNode) node).CustomAddres,
-        (object) ((CustomTreeNode) node).CustomKey,
-        (object) ((CustomTreeNode) node).CustomName
+        parent.Info.Number,
+        parent.CustomKey,
+        ((CustomTreeNode) node).CustomAddres,
+        ((CustomTreeNode) node).CustomKey,
+        ((CustomTreeNode) node).CustomName
       });
     }
 
@@ -126,20 +126,20 @@ namespace Engine.Utils.TextGenerators
       {
         this.name = string.Format(v.A(1571078378), new object[4]
         {
-          (object) parent.Info.Number,
-          (object) parent.CustomKey,
-          (object) ((CustomTreeNode) node).CustomAddres,
-          (object) ((CustomTreeNode) node).CustomKey
+          parent.Info.Number,
+          parent.CustomKey,
+          ((CustomTreeNode) node).CustomAddres,
+          ((CustomTreeNode) node).CustomKey
         });
         return;
       }
       this.name = string.Format(v.A(1571078384), new object[5]
       {
-        (object) parent.Info.Number,
-        (object) parent.CustomKey,
-        (object) ((CustomTreeNode) node).CustomAddres,
-        (object) ((CustomTreeNode) node).CustomKey,
-        (object) ((CustomTreeNode) node).CustomName
+        parent.Info.Number,
+        parent.CustomKey,
+        ((CustomTreeNode) node).CustomAddres,
+        ((CustomTreeNode) node).CustomKey,
+        ((CustomTreeNode) node).CustomName
       });
     }
 
@@ -150,20 +150,20 @@ namespace Engine.Utils.TextGenerators
       {
         this.name = string.Format(v.A(1571078352), new object[4]
         {
-          (object) parent.Info.Number,
-          (object) parent.CustomKey,
-          (object) ((CustomTreeNode) node).CustomAddres,
-          (object) ((CustomTreeNode) node).CustomKey
+          parent.Info.Number,
+          parent.CustomKey,
+          ((CustomTreeNode) node).CustomAddres,
+          ((CustomTreeNode) node).CustomKey
         });
         return;
       }
       this.name = string.Format(v.A(1571078327), new object[5]
       {
-        (object) parent.Info.Number,
-        (object) parent.CustomKey,
-        (object) ((CustomTreeNode) node).CustomAddres,
-        (object) ((CustomTreeNode) node).CustomKey,
-        (object) ((CustomTreeNode) node).CustomName
+        parent.Info.Number,
+        parent.CustomKey,
+        ((CustomTreeNode) node).CustomAddres,
+        ((CustomTreeNode) node).CustomKey,
+        ((CustomTreeNode) node).CustomName
       });
     }
 
@@ -174,20 +174,20 @@ namespace Engine.Utils.TextGenerators
       {
         this.name = string.Format(v.A(1571078352), new object[4]
         {
-          (object) parent.Info.Number,
-          (object) parent.CustomKey,
-          (object) ((CustomTreeNode) node).CustomAddres,
-          (object) ((CustomTreeNode) node).CustomKey
+          parent.Info.Number,
+          parent.CustomKey,
+          ((CustomTreeNode) node).CustomAddres,
+          ((CustomTreeNode) node).CustomKey
         });
         return;
       }
       this.name = string.Format(v.A(1571078327), new object[5]
       {
-        (object) parent.Info.Number,
-        (object) parent.CustomKey,
-        (object) ((CustomTreeNode) node).CustomAddres,
-        (object) ((CustomTreeNode) node).CustomKey,
-        (object) ((CustomTreeNode) node).CustomName
+        parent.Info.Number,
+        parent.CustomKey,
+        ((CustomTreeNode) node).CustomAddres,
+        ((CustomTreeNode) node).CustomKey,
+        ((CustomTreeNode) node).CustomName
       });
     }
 
@@ -199,22 +199,22 @@ namespace Engine.Utils.TextGenerators
       {
         this.name = string.Format(v.A(1571078296), new object[5]
         {
-          (object) grandParent.Info.Number,
-          (object) grandParent.CustomKey,
-          (object) parent.CustomAddres,
-          (object) int.Parse(((CustomTreeNode) node).CustomAddres),
-          (object) ((CustomTreeNode) node).CustomKey
+          grandParent.Info.Number,
+          grandParent.CustomKey,
+          parent.CustomAddres,
+          int.Parse(((CustomTreeNode) node).CustomAddres),
+          ((CustomTreeNode) node).CustomKey
         });
         return;
       }
       this.name = string.Format(v.A(1571078270), new object[6]
       {
-        (object) grandParent.Info.Number,
-        (object) grandParent.CustomKey,
-        (object) parent.CustomAddres,
-        (object) int.Parse(((CustomTreeNode) node).CustomAddres),
-        (object) ((CustomTreeNode) node).CustomKey,
-        (object) ((CustomTreeNode) node).CustomName
+        grandParent.Info.Number,
+        grandParent.CustomKey,
+        parent.CustomAddres,
+        int.Parse(((CustomTreeNode) node).CustomAddres),
+        ((CustomTreeNode) node).CustomKey,
+        ((CustomTreeNode) node).CustomName
       });
     }
 
@@ -225,20 +225,20 @@ namespace Engine.Utils.TextGenerators
       {
         this.name = string.Format(v.A(1571078378), new object[4]
         {
-          (object) parent.Info.Number,
-          (object) parent.CustomKey,
-          (object) ((CustomTreeNode) node).CustomAddres,
-          (object) ((CustomTreeNode) node).CustomKey
+          parent.Info.Number,
+          parent.CustomKey,
+          ((CustomTreeNode) node).CustomAddres,
+          ((CustomTreeNode) node).CustomKey
         });
         return;
       }
       this.name = string.Format(v.A(1571078384), new object[5]
       {
-        (object) parent.Info.Number,
-        (object) parent.CustomKey,
-        (object) ((CustomTreeNode) node).CustomAddres,
-        (object) ((CustomTreeNode) node).CustomKey,
-        (object) ((CustomTreeNode) node).CustomName
+        parent.Info.Number,
+        parent.CustomKey,
+        ((CustomTreeNode) node).CustomAddres,
+        ((CustomTreeNode) node).CustomKey,
+        ((CustomTreeNode) node).CustomName
       });
     }
   }
