@@ -375,9 +375,9 @@ namespace Engine.Events {
         }
 
         private void CalcPackets(StatisticsDescription lastDescription) {
-            double num1 = (double)(this.l2Received - lastDescription.Layer2_received & ushort.MaxValue);
+            double receivedPackets = (double)(this.l2Received - lastDescription.Layer2_received & ushort.MaxValue);
             double totalSeconds = (this.dt - lastDescription.Time).TotalSeconds;
-            this.packsPerSecond = num1 / totalSeconds;
+            this.packsPerSecond = receivedPackets / totalSeconds;
             this.packs = 100.0 * this.Packets / 225.0;
             if (this.mid == -1)
                 this.mid = this.Packets;
