@@ -78,7 +78,7 @@ namespace Engine
 		}
 		private void OnSpeedTimerElapsed(object sender, System.Timers.ElapsedEventArgs e)
 		{
-			this.ShowSpeed(string.Format(v.A(1571050121), this.writed_readed));
+			this.ShowSpeed(string.Format(StringTable.Get(1571050121), this.writed_readed));
 			this.writed_readed = 0;
 		}
 		private void ThreadEntry()
@@ -130,11 +130,11 @@ namespace Engine
 			{
 				return null;
 			}
-			string text = string.Format(v.A(1571050108), ksInfo.Programmer.GetVersion());
+			string text = string.Format(StringTable.Get(1571050108), ksInfo.Programmer.GetVersion());
 			Core.Programmers.BaseProgrammer result = Core.DevFactory.Instance.GetProgrammer(segment.GetType(), text);
 			if (result == null)
 			{
-				this.log.Error(v.A(1571050051), new object[]{
+				this.log.Error(StringTable.Get(1571050051), new object[]{
 					text
 				});
 			}
@@ -152,13 +152,13 @@ namespace Engine
 				string text = this.GetVersion(info);
 				if (string.IsNullOrEmpty(text))
 				{
-					this.log.Error(v.A(1571050008), new object[]{
+					this.log.Error(StringTable.Get(1571050008), new object[]{
 						info.Owner.Text,
 						info.Addres
 					});
 					if (showError)
 					{
-						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571049825)), info.Owner.Text));
+						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571049825)), info.Owner.Text));
 					}
 					return null;
 				}
@@ -166,14 +166,14 @@ namespace Engine
 				{
 					if (showError)
 					{
-						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571049799)), info.Owner.Text));
+						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571049799)), info.Owner.Text));
 					}
 					return null;
 				}
 				Core.Programmers.BaseProgrammer programmer = Core.DevFactory.Instance.GetProgrammer(info.GetType(), text);
 				if (programmer == null)
 				{
-					this.log.Error(v.A(1571049780), new object[]{
+					this.log.Error(StringTable.Get(1571049780), new object[]{
 						info.GetType(),
 						text
 					});
@@ -184,7 +184,7 @@ namespace Engine
 			{
 				if (showError)
 				{
-					this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571049825)), info.Owner.Text));
+					this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571049825)), info.Owner.Text));
 				}
 				result = null;
 			}
@@ -211,26 +211,26 @@ namespace Engine
 			}
 			if (!this.adapter.UpdateDomain(newNidAddres, addres))
 			{
-				this.log.Error(v.A(1571049637), new object[]{
+				this.log.Error(StringTable.Get(1571049637), new object[]{
 					node.Text,
 					addres,
 					newNidAddres
 				});
-				this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571049496)), node.Text));
+				this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571049496)), node.Text));
 				return false;
 			}
 			if (!this.adapter.UpdateAddress(newNidAddres, node.Guid == this.ksNode.Guid))
 			{
-				this.log.Error(v.A(1571051514), new object[]{
+				this.log.Error(StringTable.Get(1571051514), new object[]{
 					node.Text,
 					newNidAddres
 				});
-				this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051377)), node.Text));
+				this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571051377)), node.Text));
 				return false;
 			}
 			if (!this.ResetTransiver(newNidAddres, node))
 			{
-				this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051347)), node.Text));
+				this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571051347)), node.Text));
 				return false;
 			}
 			if (addres.GetNID() != null)
@@ -268,21 +268,21 @@ namespace Engine
 					}
 					if (!this.adapter.UpdateDomain(foundAddres, addres))
 					{
-						this.log.Error(v.A(1571049637), new object[]{
+						this.log.Error(StringTable.Get(1571049637), new object[]{
 							node.Text,
 							addres,
 							foundAddres
 						});
-						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571049496)), node.Text));
+						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571049496)), node.Text));
 						return false;
 					}
 					if (!this.adapter.UpdateAddress(foundAddres, node.Guid == this.ksNode.Guid))
 					{
-						this.log.Error(v.A(1571051514), new object[]{
+						this.log.Error(StringTable.Get(1571051514), new object[]{
 							node.Text,
 							foundAddres
 						});
-						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051377)), node.Text));
+						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571051377)), node.Text));
 						return false;
 					}
 					((LonDevice)info).IsNeedReset = true;
@@ -356,38 +356,38 @@ namespace Engine
 						IAddres nid = this.GetNid(node, addres);
 						if (nid == null)
 						{
-							this.log.Error(v.A(1571051317), new object[]{
+							this.log.Error(StringTable.Get(1571051317), new object[]{
 								node.Text,
 								addres
 							});
-							this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051230)), node.Text, addres));
+							this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571051230)), node.Text, addres));
 							return false;
 						}
 						addres.SetPID(nid.GetPID());
 						if (addres.GetPID()[6] < 3 || (info.Type == 22 && info.SubType == 0 && info.FirmwareVersion < 3))
 						{
-							this.log.Error(v.A(1571051168), new object[]{
+							this.log.Error(StringTable.Get(1571051168), new object[]{
 								addres.GetPID()[6],
 								info.FirmwareVersion
 							});
-							this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051069)), node.Text));
+							this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571051069)), node.Text));
 							return false;
 						}
 						bool flag = info.Type == 26 && (info.SubType == 2 || info.SubType == 3);
 						if (!this.adapter.SwitchEncript(addres, cryptoKey, !flag, false))
 						{
-							this.log.Error(v.A(1571051008), new object[]{
+							this.log.Error(StringTable.Get(1571051008), new object[]{
 								node.Text,
 								addres
 							});
-							this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571050891)), node.Text));
+							this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571050891)), node.Text));
 							return false;
 						}
 					}
 				}
 				if (!this.adapter.Reset(info.Addres))
 				{
-					this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571050861)), this.currNode.Text));
+					this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571050861)), this.currNode.Text));
 					return false;
 				}
 				for (int i = 0; i < multipleAddress.GetCount(); i++)
@@ -398,7 +398,7 @@ namespace Engine
 						addres.SetCryptoKey(cryptoKey);
 						if (!this.IsOnline(addres))
 						{
-							this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571050891)), node.Text));
+							this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571050891)), node.Text));
 							return false;
 						}
 					}
@@ -409,11 +409,11 @@ namespace Engine
 				IAddres nid = this.GetNid(node, info.Addres);
 				if (nid == null)
 				{
-					this.log.Error(v.A(1571051317), new object[]{
+					this.log.Error(StringTable.Get(1571051317), new object[]{
 						node.Text,
 						info.Addres
 					});
-					this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571050831)), node.Text));
+					this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571050831)), node.Text));
 					return false;
 				}
 				bool flag = info.Type == 26 && (info.SubType == 2 || info.SubType == 3);
@@ -422,11 +422,11 @@ namespace Engine
 				{
 					if (info.Addres.GetPID()[6] < 3 || (info.Type == 22 && info.SubType == 0 && info.FirmwareVersion < 3))
 					{
-						this.log.Error(v.A(1571051168), new object[]{
+						this.log.Error(StringTable.Get(1571051168), new object[]{
 							info.Addres.GetPID()[6],
 							info.FirmwareVersion
 						});
-						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051069)), node.Text));
+						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571051069)), node.Text));
 						return false;
 					}
 				}
@@ -434,11 +434,11 @@ namespace Engine
 				{
 					if (!this.adapter.SwitchEncript(info.Addres, cryptoKey, true, true))
 					{
-						this.log.Error(v.A(1571051008), new object[]{
+						this.log.Error(StringTable.Get(1571051008), new object[]{
 							node.Text,
 							info.Addres
 						});
-						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571050891)), node.Text));
+						this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571050891)), node.Text));
 						return false;
 					}
 				}
@@ -454,19 +454,19 @@ namespace Engine
 		{
 			if (!this.adapter.ClearStatus(addres))
 			{
-				this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051347)), node.Text));
+				this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571051347)), node.Text));
 				return false;
 			}
 			for (int i = 0; i <= 4; i++)
 			{
 				if (i == 4)
 				{
-					this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051347)), node.Text));
+					this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571051347)), node.Text));
 					return false;
 				}
 				if (!this.adapter.SetNodeMode(addres, 2, 0))
 				{
-					this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(v.A(1571051347)), node.Text));
+					this.EndProcessWithError(string.Format(Localization.LocString.KeyToString(StringTable.Get(1571051347)), node.Text));
 					return false;
 				}
 				Thread.Sleep(330);
@@ -557,7 +557,7 @@ namespace Engine
 			};
 			if (!this.ReadDataMaps(deviceInfo, list))
 			{
-				this.EndProcessWithError(this.log.Error(v.A(1571050798), new object[]{
+				this.EndProcessWithError(this.log.Error(StringTable.Get(1571050798), new object[]{
 					node.Text
 				}));
 				return false;
@@ -569,7 +569,7 @@ namespace Engine
 			list = checkerCRC.GetLoadDataMaps();
 			if (!this.ReadDataMaps(deviceInfo, list))
 			{
-				this.log.Error(v.A(1571050751), new object[]{
+				this.log.Error(StringTable.Get(1571050751), new object[]{
 					node.Text
 				});
 				return false;
@@ -581,10 +581,10 @@ namespace Engine
 					return true;
 				}
 			}
-			this.ChangeGlobalProcess(30, LocString.KeyToString(v.A(1571050680)));
+			this.ChangeGlobalProcess(30, LocString.KeyToString(StringTable.Get(1571050680)));
 			if (!programmer.Clear(node))
 			{
-				string text = string.Format(LocString.KeyToString(v.A(1571050653)), node.Text);
+				string text = string.Format(LocString.KeyToString(StringTable.Get(1571050653)), node.Text);
 				this.log.Error(text, new object[0]);
 				this.EndProcessWithError(text);
 				return false;
@@ -594,15 +594,15 @@ namespace Engine
 			{
 				this.adapter.SetCommand(deviceInfo.Addres, 11, new byte[1], 1);
 			}
-			this.ChangeGlobalProcess(40, LocString.KeyToString(v.A(1571050594)));
+			this.ChangeGlobalProcess(40, LocString.KeyToString(StringTable.Get(1571050594)));
 			if (!this.WriteDataMaps(deviceInfo.Addres, clearDataMaps))
 			{
-				this.log.Error(v.A(1571050567), new object[]
+				this.log.Error(StringTable.Get(1571050567), new object[]
 				{
 					this.currNode.Text,
 					deviceInfo.Addres
 				});
-				this.EndProcessWithError(LocString.KeyToString(v.A(1571052520)));
+				this.EndProcessWithError(LocString.KeyToString(StringTable.Get(1571052520)));
 				return false;
 			}
 			return true;
@@ -624,7 +624,7 @@ namespace Engine
 			};
 			if (!this.ReadDataMaps(deviceInfo, list))
 			{
-				this.log.Error(v.A(1571050798), new object[]{
+				this.log.Error(StringTable.Get(1571050798), new object[]{
 					node.Text
 				});
 				return false;
@@ -635,7 +635,7 @@ namespace Engine
 				list = deviceInfo.CheckerCRC.GetLoadDataMaps();
 				if (!this.ReadDataMaps(deviceInfo, list))
 				{
-					this.log.Error(v.A(1571050751), new object[]{
+					this.log.Error(StringTable.Get(1571050751), new object[]{
 						node.Text
 					});
 					return false;
@@ -644,7 +644,7 @@ namespace Engine
 			List<DataMap> filteredMaps = deviceInfo.CheckerCRC.FilterDataMaps(allDataMaplist);
 			if (!this.WriteDataMaps(deviceInfo.Addres, filteredMaps))
 			{
-				this.log.Error(v.A(1571052493), new object[]{
+				this.log.Error(StringTable.Get(1571052493), new object[]{
 					node.Text
 				});
 				return false;
@@ -654,7 +654,7 @@ namespace Engine
 				list = deviceInfo.CheckerCRC.GetDiffCrcDataMaps();
 				if (!this.WriteDataMaps(deviceInfo.Addres, list))
 				{
-					this.log.Error(v.A(1571052434), new object[]{
+					this.log.Error(StringTable.Get(1571052434), new object[]{
 						node.Text
 					});
 					return false;
@@ -665,7 +665,7 @@ namespace Engine
 			list.Add(deviceInfo.CheckerCRC.GetMainCrcMap());
 			if (!this.WriteDataMaps(deviceInfo.Addres, list))
 			{
-				this.log.Error(v.A(1571052345), new object[]{
+				this.log.Error(StringTable.Get(1571052345), new object[]{
 					node.Text
 				});
 				return false;
@@ -753,10 +753,10 @@ namespace Engine
 			Core.DeviceTypes.DeviceDescription deviceDescription = ApplicationManager.Instance.GetDevicesCollection().GetDeviceDescription(deviceType, deviceSubType);
 			if (deviceType != info.Type || deviceSubType != info.SubType)
 			{
-				string message = string.Format(LocString.KeyToString(v.A(1571052236)), TextDecorator.Run(info.Owner), deviceDescription.Name);
+				string message = string.Format(LocString.KeyToString(StringTable.Get(1571052236)), TextDecorator.Run(info.Owner), deviceDescription.Name);
 				throw new FoundKsgException(message, deviceDescription);
 			}
-			return string.Format(v.A(1571052207), deviceDescription.Key, info.FirmwareVersion);
+			return string.Format(StringTable.Get(1571052207), deviceDescription.Key, info.FirmwareVersion);
 		}
 		protected void SetNetInterfaceAddres(IAddres addres, int segmentNumber)
 		{
@@ -833,7 +833,7 @@ namespace Engine
 			{
 				throw new StopConfigThreadException();
 			}
-			this.log.Info(string.Format(v.A(1571052218), str, process));
+			this.log.Info(string.Format(StringTable.Get(1571052218), str, process));
 			this.globalProgress = process;
 			this.currentProgress = 0;
 			if (this.OnChange != null)
@@ -854,7 +854,7 @@ namespace Engine
 			{
 				throw new StopConfigThreadException();
 			}
-			this.log.Info(string.Format(v.A(1571052145), str));
+			this.log.Info(string.Format(StringTable.Get(1571052145), str));
 			this.currentProgress = process;
 			if (this.OnChange != null)
 			{
@@ -867,7 +867,7 @@ namespace Engine
 		}
 		protected void ChangeGlobalDescription(string str)
 		{
-			this.log.Info(string.Format(v.A(1571052145), str));
+			this.log.Info(string.Format(StringTable.Get(1571052145), str));
 			if (this.OnChange != null)
 			{
 				this.OnChange(this.globalProgress, str, this.currentProgress, string.Empty);
@@ -879,7 +879,7 @@ namespace Engine
 			{
 				throw new StopConfigThreadException();
 			}
-			this.log.Info(string.Format(v.A(1571052145), str));
+			this.log.Info(string.Format(StringTable.Get(1571052145), str));
 			if (this.OnChange != null)
 			{
 				this.OnChange(this.globalProgress, string.Empty, this.currentProgress, str);
@@ -929,7 +929,7 @@ namespace Engine
 						throw new StopConfigThreadException();
 					}
 					percent += percentStep;
-					this.ChangeCurrentProcess((int)percent, LocString.KeyToString(v.A(1571052074)));
+					this.ChangeCurrentProcess((int)percent, LocString.KeyToString(StringTable.Get(1571052074)));
 					int blockSize = Math.Min(32, size - bytesRead);
 					BaseMessage baseMessage = this.ReadBlock(myself ? null : info.Addres, blockSize, offset + bytesRead, current.MapType);
 					if (baseMessage == null || baseMessage.Data == null)
@@ -990,7 +990,7 @@ namespace Engine
 					return false;
 				}
 			}
-			this.ChangeCurrentDescription(LocString.KeyToString(v.A(1571052044)));
+			this.ChangeCurrentDescription(LocString.KeyToString(StringTable.Get(1571052044)));
 			foreach (DataMap current in maplist)
 			{
 				if (!current.MemSetter)
@@ -1118,7 +1118,7 @@ namespace Engine
 					return false;
 				}
 			}
-			this.ChangeCurrentDescription(LocString.KeyToString(v.A(1571052044)));
+			this.ChangeCurrentDescription(LocString.KeyToString(StringTable.Get(1571052044)));
 			foreach (DataMap current in maplist)
 			{
 				if (!current.MemSetter)
@@ -1238,7 +1238,7 @@ namespace Engine
 				}
 				double percentStep = 100.0 / blockCount;
 				double percent = 0.0;
-				this.ChangeCurrentProcess((int)percent, LocString.KeyToString(v.A(1571052056)));
+				this.ChangeCurrentProcess((int)percent, LocString.KeyToString(StringTable.Get(1571052056)));
 				while (doneBytes != size)
 				{
 					if (this.stop)
@@ -1246,7 +1246,7 @@ namespace Engine
 						throw new StopConfigThreadException();
 					}
 					percent += percentStep;
-					this.ChangeCurrentProcess((int)percent, string.Format(LocString.KeyToString(v.A(1571052026)), blockNumber, blockCount));
+					this.ChangeCurrentProcess((int)percent, string.Format(LocString.KeyToString(StringTable.Get(1571052026)), blockNumber, blockCount));
 					int blockSize = Math.Min(4096, size - doneBytes);
 					int attempt = 0;
 					while (attempt < 4)
@@ -1267,7 +1267,7 @@ namespace Engine
 						return false;
 					}
 				}
-				this.ChangeCurrentProcess(100, LocString.KeyToString(v.A(1571052056)));
+				this.ChangeCurrentProcess(100, LocString.KeyToString(StringTable.Get(1571052056)));
 			}
 			catch
 			{

@@ -13,7 +13,7 @@ namespace Engine {
         private bool netInterfaceChanged;
         public ConfigLoader(Core.tree.DeviceTreeNode ksNode, Core.tree.CustomTreeNode node, Core.IAdapter adapter, ChangeProgress changeProgress, ShowSpeed showSpeed, Core.IAddres newKsAddres, Core.IAddres newDeviceAddres) : base(ksNode, node, adapter, changeProgress, showSpeed) {
             readGuids = new System.Collections.Generic.List<System.Guid>();
-            log.Info(v.A(1571059255), node.Text);
+            log.Info(StringTable.Get(1571059255), node.Text);
             Core.DeviceTypes.LonDevice lonDevice = node.Info as Core.DeviceTypes.LonDevice;
             ksInfo = ksNode.Info as Core.DeviceTypes.LonDevice;
             this.newKsAddres = newKsAddres;
@@ -35,30 +35,30 @@ namespace Engine {
             System.Collections.Generic.List<Core.Common.PairGuids> pairs = null;
             Core.IMultipleAddress multipleAddress;
             try {
-                log.Info(v.A(1571060609));
-                StartProcess(Localization.LocString.KeyToString(v.A(1571060564)));
+                log.Info(StringTable.Get(1571060609));
+                StartProcess(Localization.LocString.KeyToString(StringTable.Get(1571060564)));
                 if (adapterNode != null && ((ksInfo.Addres.GetNID() == null || (adapterNode.State & Core.tree.TreeNodeState.WasProgrammed) != Core.tree.TreeNodeState.WasProgrammed || IsNeedSwitchEncript(ksInfo)) || newKsAddres != null)) {
                     netInterfaceChanged = true;
                     SetNetInterfaceAddres(adapterInfo.Addres, 255);
                 }
                 checkCrc = (!ksInfo.WasImported && newKsAddres == null);
-                ChangeGlobalProcess(5, String.Format(Localization.LocString.KeyToString(v.A(1571060538)), ksNode.Text));
+                ChangeGlobalProcess(5, String.Format(Localization.LocString.KeyToString(StringTable.Get(1571060538)), ksNode.Text));
                 if (!UpdateAddres(newKsAddres, ksInfo, ksNode))
                     return;
-                ChangeGlobalProcess(10, String.Format(Localization.LocString.KeyToString(v.A(1571060480)), ksNode.Text));
+                ChangeGlobalProcess(10, String.Format(Localization.LocString.KeyToString(StringTable.Get(1571060480)), ksNode.Text));
                 segmentInfo.Programmer = GetProgrammer(segmentInfo, ksInfo);
                 if (segmentInfo.Programmer == null)
                     return;
                 if (currNode.Guid != ksNode.Guid) {
                     if (deviceInfo.GetRequiredKsgFirmwareVersion() > ksInfo.FirmwareVersion) {
-                        message = String.Format(Localization.LocString.KeyToString(v.A(1571060454)), currNode.Text, deviceInfo.GetRequiredKsgFirmwareVersion());
+                        message = String.Format(Localization.LocString.KeyToString(StringTable.Get(1571060454)), currNode.Text, deviceInfo.GetRequiredKsgFirmwareVersion());
                         EndProcessWithError(message);
                         return;
                     }
-                    ChangeGlobalProcess(15, String.Format(Localization.LocString.KeyToString(v.A(1571060538)), currNode.Text));
+                    ChangeGlobalProcess(15, String.Format(Localization.LocString.KeyToString(StringTable.Get(1571060538)), currNode.Text));
                     if (!UpdateAddres(newDeviceAddres, deviceInfo, currNode))
                         return;
-                    ChangeGlobalProcess(20, String.Format(Localization.LocString.KeyToString(v.A(1571060480)), currNode.Text));
+                    ChangeGlobalProcess(20, String.Format(Localization.LocString.KeyToString(StringTable.Get(1571060480)), currNode.Text));
                     deviceInfo.Programmer = GetProgrammer(deviceInfo);
                     if (deviceInfo.Programmer == null)
                         return;
@@ -81,26 +81,26 @@ namespace Engine {
                 if (startupManager != null) {
                     if (checkCrc && !startupManager.IsCRCCorrect(ksNode.SegmentGuid)) {
                         if (Core.MessageBox.Show(
-                                Localization.LocString.KeyToString(v.A(1571060428)),
-                                Localization.LocString.KeyToString(v.A(1571060435)), MessageBoxButtons.YesNo,
+                                Localization.LocString.KeyToString(StringTable.Get(1571060428)),
+                                Localization.LocString.KeyToString(StringTable.Get(1571060435)), MessageBoxButtons.YesNo,
                                 MessageBoxIcon.Exclamation) != DialogResult.Yes) {
-                            log.Error(v.A(1571060409));
-                            EndProcessWithError(Localization.LocString.KeyToString(v.A(1571060228)));
+                            log.Error(StringTable.Get(1571060409));
+                            EndProcessWithError(Localization.LocString.KeyToString(StringTable.Get(1571060228)));
                             return;
                         }
                     }
                 }
-                ChangeGlobalProcess(30, Localization.LocString.KeyToString(v.A(1571060202)));
+                ChangeGlobalProcess(30, Localization.LocString.KeyToString(StringTable.Get(1571060202)));
                 if (!ksInfo.Programmer.Programm(ksNode)) {
-                    message = String.Format(Localization.LocString.KeyToString(v.A(1571050653)), currNode.Text);
+                    message = String.Format(Localization.LocString.KeyToString(StringTable.Get(1571050653)), currNode.Text);
                     log.Error(message);
                     EndProcessWithError(message);
                     return;
                 }
                 if (ksNode.Guid != currNode.Guid) {
-                    ChangeGlobalProcess(50, Localization.LocString.KeyToString(v.A(1571060202)));
+                    ChangeGlobalProcess(50, Localization.LocString.KeyToString(StringTable.Get(1571060202)));
                     if (!deviceInfo.Programmer.Programm(currNode)) {
-                        message = String.Format(Localization.LocString.KeyToString(v.A(1571050653)), currNode.Text);
+                        message = String.Format(Localization.LocString.KeyToString(StringTable.Get(1571050653)), currNode.Text);
                         log.Error(message);
                         EndProcessWithError(message);
                         return;
@@ -110,28 +110,28 @@ namespace Engine {
                     if (ApplicationManager.Instance.GetProgrammer().CommandExecutor != null) {
                         pairs = new System.Collections.Generic.List<Core.Common.PairGuids>();
                         pairs.Add(new Core.Common.PairGuids(ksNode.Guid));
-                        ApplicationManager.Instance.GetProgrammer().CommandExecutor.ExecuteCommand(new Guid(v.A(1571060208)), pairs, new Core.Commands.Params.BaseParams());
+                        ApplicationManager.Instance.GetProgrammer().CommandExecutor.ExecuteCommand(new Guid(StringTable.Get(1571060208)), pairs, new Core.Commands.Params.BaseParams());
                     }
                     multipleAddress = ksInfo as Core.IMultipleAddress;
                     if (multipleAddress.GetAddres(0).IsCryptoEnable() != systemInfo.IsCryptoEnable) {
                         System.Collections.Generic.List<Core.Programmers.DataMap> clearMap = ((Core.Programmers.SubSystemProgrammer)ksInfo.Programmer).GetClearDeviceMap();
-                        ChangeGlobalProcess(21, Localization.LocString.KeyToString(v.A(1571060133)));
+                        ChangeGlobalProcess(21, Localization.LocString.KeyToString(StringTable.Get(1571060133)));
                         if (!ProcessCrc(ksNode, ksInfo.Programmer as Core.Programmers.ICheckCRC, clearMap, false)) {
                             EndProcessWithError(
-                                String.Format(Localization.LocString.KeyToString(v.A(1571060108)), ksNode.Text));
+                                String.Format(Localization.LocString.KeyToString(StringTable.Get(1571060108)), ksNode.Text));
                             return;
                         }
                         cryptoChanged = true;
                         netInterfaceChanged = adapterNode != null;
                     }
                     ChangeGlobalProcess(25,
-                        String.Format(Localization.LocString.KeyToString(v.A(1571060114)), ksNode.Text));
+                        String.Format(Localization.LocString.KeyToString(StringTable.Get(1571060114)), ksNode.Text));
                     if (!SwitchEncript(ksInfo, ksNode, systemInfo.CryptoKey))
                         return;
                 }
                 if (IsNeedSwitchEncript(deviceInfo)) {
                     ChangeGlobalProcess(30,
-                        String.Format(Localization.LocString.KeyToString(v.A(1571060114)), currNode.Text));
+                        String.Format(Localization.LocString.KeyToString(StringTable.Get(1571060114)), currNode.Text));
                     if (!SwitchEncript(deviceInfo, currNode, systemInfo.CryptoKey))
                         return;
                 }
@@ -148,26 +148,26 @@ namespace Engine {
                         try {
                             if (dataMaps.Count > 0 && NeedsProgrammingMode(deviceInfo) &&
                                 adapter.SetCommand(IsAdapterCurrent() ? null : deviceInfo.Addres, 11, new byte[] {0}, 1) == null) {
-                                EndProcessWithError(log.Error(Localization.LocString.KeyToString(v.A(1571060088)),
+                                EndProcessWithError(log.Error(Localization.LocString.KeyToString(StringTable.Get(1571060088)),
                                     currNode.Text));
                                 return;
                             }
                             if (deviceInfo.Programmer is Core.Programmers.ICheckCRC) {
                                 ChangeGlobalProcess(60,
-                                    Localization.LocString.KeyToString(v.A(1571060133)));
+                                    Localization.LocString.KeyToString(StringTable.Get(1571060133)));
                                 if (!ProcessCrc(currNode, deviceInfo.Programmer as Core.Programmers.ICheckCRC, dataMaps,
                                         true)) {
                                     EndProcessWithError(String.Format(
-                                        Localization.LocString.KeyToString(v.A(1571060108)),
+                                        Localization.LocString.KeyToString(StringTable.Get(1571060108)),
                                         currNode.Text));
                                     return;
                                 }
                             } else {
-                                ChangeGlobalProcess(60, Localization.LocString.KeyToString(v.A(1571060133)));
+                                ChangeGlobalProcess(60, Localization.LocString.KeyToString(StringTable.Get(1571060133)));
                                 if (!WriteDataMaps(IsAdapterCurrent() ? null : deviceInfo.Addres, dataMaps, 60, 80)) {
-                                    log.Error(v.A(1571060063), currNode.Text, deviceInfo.Addres);
+                                    log.Error(StringTable.Get(1571060063), currNode.Text, deviceInfo.Addres);
                                     EndProcessWithError(
-                                        String.Format(Localization.LocString.KeyToString(v.A(1571060108)),
+                                        String.Format(Localization.LocString.KeyToString(StringTable.Get(1571060108)),
                                             currNode.Text));
                                     return;
                                 }
@@ -180,33 +180,33 @@ namespace Engine {
                         }
                     }
                 } else {
-                    ChangeGlobalProcess(60, Localization.LocString.KeyToString(v.A(1571060133)));
+                    ChangeGlobalProcess(60, Localization.LocString.KeyToString(StringTable.Get(1571060133)));
                     if (dataMaps.Count > 0 && NeedsProgrammingMode(deviceInfo) &&
                         adapter.SetCommand(deviceInfo.Addres, 11, new byte[] {0}, 1) == null) {
-                        EndProcessWithError(log.Error(Localization.LocString.KeyToString(v.A(1571060088)),
+                        EndProcessWithError(log.Error(Localization.LocString.KeyToString(StringTable.Get(1571060088)),
                             currNode.Text));
                         return;
                     }
                     try {
                         if (!WriteDataMaps(deviceInfo.Addres, dataMaps, 60, 80)) {
-                            log.Error(v.A(1571060063), currNode.Text, deviceInfo.Addres);
+                            log.Error(StringTable.Get(1571060063), currNode.Text, deviceInfo.Addres);
                             EndProcessWithError(
-                                String.Format(Localization.LocString.KeyToString(v.A(1571060108)), currNode.Text));
+                                String.Format(Localization.LocString.KeyToString(StringTable.Get(1571060108)), currNode.Text));
                             return;
                         }
-                        ChangeGlobalProcess(80, Localization.LocString.KeyToString(v.A(1571060133)));
+                        ChangeGlobalProcess(80, Localization.LocString.KeyToString(StringTable.Get(1571060133)));
                         if (!WriteDataMaps(ksInfo.Addres, ksDataMaps, 80, 95)) {
-                            log.Error(v.A(1571060063), ksNode.Text, ksInfo.Addres);
+                            log.Error(StringTable.Get(1571060063), ksNode.Text, ksInfo.Addres);
                             EndProcessWithError(
-                                String.Format(Localization.LocString.KeyToString(v.A(1571060108)), ksNode.Text));
+                                String.Format(Localization.LocString.KeyToString(StringTable.Get(1571060108)), ksNode.Text));
                             return;
                         }
                     } finally {
                         if (dataMaps.Count > 0 && NeedsProgrammingMode(deviceInfo))
                             adapter.SetCommand(deviceInfo.Addres, 11, new byte[] {1}, 1);
                     }
-                    if (Telvanor.Configuration.Configuration.Instance.GetBoolParameter(v.A(1571059918), true) && !SyncDescriptors()) {
-                        EndProcessWithError(Localization.LocString.KeyToString(v.A(1571059922)));
+                    if (Telvanor.Configuration.Configuration.Instance.GetBoolParameter(StringTable.Get(1571059918), true) && !SyncDescriptors()) {
+                        EndProcessWithError(Localization.LocString.KeyToString(StringTable.Get(1571059922)));
                         return;
                     }
                 }
@@ -218,12 +218,12 @@ namespace Engine {
                             if (tn != null) {
                                 if (!adapter.UpdateAddressByIndex(deviceInfo.Addres, 1, tn.Info.Number)) {
                                     EndProcessWithError(String.Format(
-                                        Localization.LocString.KeyToString(v.A(1571059896)), currNode.Text));
+                                        Localization.LocString.KeyToString(StringTable.Get(1571059896)), currNode.Text));
                                     return;
                                 }
                                 if (!ResetTransiver(deviceInfo.Addres, currNode)) {
                                     EndProcessWithError(String.Format(
-                                        Localization.LocString.KeyToString(v.A(1571051347)), currNode.Text));
+                                        Localization.LocString.KeyToString(StringTable.Get(1571051347)), currNode.Text));
                                     return;
                                 }
                             }
@@ -250,37 +250,37 @@ namespace Engine {
                     dc.WasProgrammedKsg(this, ksNode.Guid);
                 }
                 if (!SendProgrammCompleted(deviceInfo, newDeviceAddres != null)) {
-                    log.Error(v.A(1571059870), currNode.Text);
-                    EndProcessWithError(Localization.LocString.KeyToString(v.A(1571059735)));
+                    log.Error(StringTable.Get(1571059870), currNode.Text);
+                    EndProcessWithError(Localization.LocString.KeyToString(StringTable.Get(1571059735)));
                     return;
                 }
                 if (!ResetVirtualPartitions(deviceInfo)) {
-                    log.Error(v.A(1571061757), currNode.Text);
-                    EndProcessWithError(Localization.LocString.KeyToString(v.A(1571061656)));
+                    log.Error(StringTable.Get(1571061757), currNode.Text);
+                    EndProcessWithError(Localization.LocString.KeyToString(StringTable.Get(1571061656)));
                     return;
                 }
-                ChangeGlobalProcess(98, Localization.LocString.KeyToString(v.A(1571061630)));
+                ChangeGlobalProcess(98, Localization.LocString.KeyToString(StringTable.Get(1571061630)));
                 if (!ResetOrWink()) {
-                    log.Error(v.A(1571061572), currNode.Text);
-                    EndProcessWithError(Localization.LocString.KeyToString(v.A(1571058797)));
+                    log.Error(StringTable.Get(1571061572), currNode.Text);
+                    EndProcessWithError(Localization.LocString.KeyToString(StringTable.Get(1571058797)));
                     return;
                 }
                 currNode.RenameNode(currNode.Info.Name, false);
                 result = true;
-                EndProcess(String.Format(Localization.LocString.KeyToString(v.A(1571061529)), currNode.Text));
+                EndProcess(String.Format(Localization.LocString.KeyToString(StringTable.Get(1571061529)), currNode.Text));
             } catch (BaseAdapter.Exceptions.ChangeEncryptionException ex) {
                 log.Error(ex.Message);
-                EndProcessWithError(Localization.LocString.KeyToString(v.A(1571061503)));
+                EndProcessWithError(Localization.LocString.KeyToString(StringTable.Get(1571061503)));
             } catch (System.Threading.ThreadAbortException) {
-                log.Error(v.A(1571061445));
+                log.Error(StringTable.Get(1571061445));
             } catch (Exceptions.StopConfigThreadException) {
-                log.Error(v.A(1571061445));
+                log.Error(StringTable.Get(1571061445));
             } catch (Exceptions.IncorrectUserException ex) {
                 log.Error(ex.Message);
                 EndProcessWithError(ex.Message);
             } catch (Exception ex) {
-                log.Error(v.A(1571061358), ex);
-                EndProcessWithError(Localization.LocString.KeyToString(v.A(1571061503)));
+                log.Error(StringTable.Get(1571061358), ex);
+                EndProcessWithError(Localization.LocString.KeyToString(StringTable.Get(1571061503)));
             } finally {
                 if (netInterfaceChanged) {
                     adapterInfo.Addres.SetCryptoKey(systemInfo.CryptoKey);
@@ -290,18 +290,18 @@ namespace Engine {
             }
         }
         private bool ProgramKsDataMaps(System.Collections.Generic.List<Core.Programmers.DataMap> maps) {
-            ChangeGlobalProcess(80, Localization.LocString.KeyToString(v.A(1571060133)));
+            ChangeGlobalProcess(80, Localization.LocString.KeyToString(StringTable.Get(1571060133)));
             try {
                 if (maps.Count > 0 && NeedsProgrammingMode(ksInfo) && adapter.SetCommand(ksInfo.Addres, 11, new byte[] {0}, 1) == null) {
                     EndProcessWithError(
-                        String.Format(Localization.LocString.KeyToString(v.A(1571060108)), ksNode.Text));
+                        String.Format(Localization.LocString.KeyToString(StringTable.Get(1571060108)), ksNode.Text));
                     return false;
                 }
-                ChangeGlobalProcess(80, Localization.LocString.KeyToString(v.A(1571060133)));
+                ChangeGlobalProcess(80, Localization.LocString.KeyToString(StringTable.Get(1571060133)));
                 if (!ProcessCrc(ksNode, ksInfo.Programmer as Core.Programmers.ICheckCRC, maps,
                         ksNode.Guid == currNode.Guid)) {
                     EndProcessWithError(
-                        String.Format(Localization.LocString.KeyToString(v.A(1571060108)), ksNode.Text));
+                        String.Format(Localization.LocString.KeyToString(StringTable.Get(1571060108)), ksNode.Text));
                     return false;
                 }
             } finally {
@@ -370,7 +370,7 @@ namespace Engine {
             bool currNodeIsSystem = ksNode.Guid == currNode.Guid;
             if (currNodeIsSystem) {
                 if (newKsAddres != null || newDeviceAddres != null || ksInfo.IsNeedReset == true) {
-                    ChangeCurrentDescription(String.Format(Localization.LocString.KeyToString(v.A(1571061253)),
+                    ChangeCurrentDescription(String.Format(Localization.LocString.KeyToString(StringTable.Get(1571061253)),
                         ksNode.Text));
                     if (!adapter.Reset(ksInfo.Addres))
                         return false;
@@ -386,7 +386,7 @@ namespace Engine {
                 return true;
             if (newDeviceAddres != null || deviceInfo.IsNeedReset == true) {
                 ChangeCurrentDescription(
-                    String.Format(Localization.LocString.KeyToString(v.A(1571061253)), currNode.Text));
+                    String.Format(Localization.LocString.KeyToString(StringTable.Get(1571061253)), currNode.Text));
                 if (!adapter.Reset(deviceInfo.Addres))
                     return false;
                 deviceInfo.IsNeedReset = false;
@@ -402,26 +402,26 @@ namespace Engine {
             readGuids.Clear();
             Core.Programmers.AbstractSegmentProg abstractSegmentProg = segmentInfo.Programmer as Core.Programmers.AbstractSegmentProg;
             if (abstractSegmentProg == null) {
-                log.Error(Localization.LocString.KeyToString(v.A(1571061227)), true);
+                log.Error(Localization.LocString.KeyToString(StringTable.Get(1571061227)), true);
                 return false;
             }
-            ChangeGlobalProcess(15, Localization.LocString.KeyToString(v.A(1571061194)));
+            ChangeGlobalProcess(15, Localization.LocString.KeyToString(StringTable.Get(1571061194)));
             System.Collections.Generic.Dictionary<Core.tree.CustomTreeNode, Core.Programmers.DataMap> dict =
                 abstractSegmentProg.GetDevicesDescriptors(segmentNode, ksNode);
             ProcessDescriptors(abstractSegmentProg, dict);
-            ChangeGlobalProcess(30, Localization.LocString.KeyToString(v.A(1571061201)));
+            ChangeGlobalProcess(30, Localization.LocString.KeyToString(StringTable.Get(1571061201)));
             dict = abstractSegmentProg.GetPartitionsDescriptors(segmentNode, ksNode);
             ProcessDescriptors(abstractSegmentProg, dict);
-            ChangeGlobalProcess(45, Localization.LocString.KeyToString(v.A(1571061176)));
+            ChangeGlobalProcess(45, Localization.LocString.KeyToString(StringTable.Get(1571061176)));
             dict = abstractSegmentProg.GetPartitionGroupsDescriptors(segmentNode, ksNode);
             ProcessDescriptors(abstractSegmentProg, dict);
-            ChangeGlobalProcess(60, Localization.LocString.KeyToString(v.A(1571061151)));
+            ChangeGlobalProcess(60, Localization.LocString.KeyToString(StringTable.Get(1571061151)));
             dict = abstractSegmentProg.GetRelayGroupsDescriptors(segmentNode, ksNode);
             ProcessDescriptors(abstractSegmentProg, dict);
-            ChangeGlobalProcess(75, Localization.LocString.KeyToString(v.A(1571061094)));
+            ChangeGlobalProcess(75, Localization.LocString.KeyToString(StringTable.Get(1571061094)));
             dict = abstractSegmentProg.GetUsersDescriptors(segmentNode, ksNode);
             ProcessDescriptors(abstractSegmentProg, dict);
-            ChangeGlobalProcess(90, Localization.LocString.KeyToString(v.A(1571061069)));
+            ChangeGlobalProcess(90, Localization.LocString.KeyToString(StringTable.Get(1571061069)));
             dict = abstractSegmentProg.GetUserGroupsDescriptors(segmentNode, ksNode);
             ProcessDescriptors(abstractSegmentProg, dict);
             return true;

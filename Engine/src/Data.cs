@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Engine
 {
 	/// <summary>
-	/// Таблица строк, на которые ссылается SegmentConfigReader через Data.A(id).
+	/// Таблица строк, на которые ссылается SegmentConfigReader через Data.Get(id).
 	/// Значения выбраны по месту использования (по образцу SegmentConfigSynchronizer, который делает то же
 	/// с явными строками): строка формата с местами подстановки под аргументы вызова; ключ локализации —
 	/// читаемое сообщение (LocString.KeyToString при отсутствии перевода возвращает сам ключ); ключ типа узла.
@@ -52,7 +52,7 @@ namespace Engine
 			{ 1865666220, "Чтение описателей групп пользователей" }, // SegmentConfigReader.cs: ключ, без арг.
 		};
 
-		public static string A(int id)
+		public static string Get(int id)
 		{
 			string value;
 			if (strings.TryGetValue(id, out value))

@@ -49,7 +49,7 @@ namespace Engine
 
 			segmentClone = segmentNode.Clone() as DeviceTreeNode;
 			isImport = itIsImport;
-			controllerNode = segmentClone.AddNode( string.Empty, Data.A( 1865626083 ) ) as DeviceTreeNode;
+			controllerNode = segmentClone.AddNode( string.Empty, Data.Get( 1865626083 ) ) as DeviceTreeNode;
 			controllerInfo = controllerNode.GetDeviceInfo();
 			controllerInfo.Addres = nf.CreateAddres( controllerInfo );
 			controllerNode.ParentGuid = segmentNode.Guid;
@@ -91,19 +91,19 @@ namespace Engine
 			{
 			try
 				{
-				log.Info( Data.A( 1865694133 ) );
-				ChangeGlobalProcess( 10, LocString.KeyToString( Data.A( 1865694216 ) ) );
+				log.Info( Data.Get( 1865694133 ) );
+				ChangeGlobalProcess( 10, LocString.KeyToString( Data.Get( 1865694216 ) ) );
 				if( needSetInterfaceAddress && !SetNetInterfaceAddres( 255 ) )
 					{
-					EndProcessWithError( LocString.KeyToString( Data.A( 1865694267 ) ) );
+					EndProcessWithError( LocString.KeyToString( Data.Get( 1865694267 ) ) );
 					return;
 					}
 
 				segmentInfo.Programmer = GetProgrammer( segmentInfo, controllerInfo );
 				if( segmentInfo.Programmer == null )
 					{
-					string msg = foundKsgException != null ? string.Format( LocString.KeyToString( Data.A( 1865694295 ) ), TextDecorator.Run( controllerInfo.Owner ), foundKsgException.descr.Name ) : LocString.KeyToString( Data.A( 1865694328 ) );
-					log.Error( Data.A( 1865694332 ), false, controllerInfo.Addres );
+					string msg = foundKsgException != null ? string.Format( LocString.KeyToString( Data.Get( 1865694295 ) ), TextDecorator.Run( controllerInfo.Owner ), foundKsgException.descr.Name ) : LocString.KeyToString( Data.Get( 1865694328 ) );
+					log.Error( Data.Get( 1865694332 ), false, controllerInfo.Addres );
 					EndProcessWithError( msg );
 					return;
 					}
@@ -114,8 +114,8 @@ namespace Engine
 				try
 				{
 
-				log.Info( Data.A( 1865694379 ) );
-				ChangeGlobalProcess( 20, LocString.KeyToString( Data.A( 1865694416 ) ) );
+				log.Info( Data.Get( 1865694379 ) );
+				ChangeGlobalProcess( 20, LocString.KeyToString( Data.Get( 1865694416 ) ) );
 				do
 					{
 					List<DataMap> maps = controllerInfo.Programmer.GetReadDataMaps( controllerNode, true );
@@ -123,7 +123,7 @@ namespace Engine
 						throw new Exception();
 					} while( controllerInfo.Programmer.ReadConfig( controllerNode ) );
 
-				ChangeGlobalProcess( 40, LocString.KeyToString( Data.A( 1865694493 ) ) );
+				ChangeGlobalProcess( 40, LocString.KeyToString( Data.Get( 1865694493 ) ) );
 				if( !((AbstractSegmentProg)segmentInfo.Programmer).SynchronizeSegment( controllerNode, isImport ) )
 					{
 					throw new ApplicationException();
@@ -131,7 +131,7 @@ namespace Engine
  
 				string segmentAsString = null;
 				List<DeviceTreeNode> restartNodes = new List<DeviceTreeNode>();
-				ChangeGlobalProcess( 60, LocString.KeyToString( Data.A( 1865694568 ) ) );
+				ChangeGlobalProcess( 60, LocString.KeyToString( Data.Get( 1865694568 ) ) );
 				foreach( CustomTreeNode cn in segmentNode.Nodes )
 					{
 					if( cn is DeviceTreeNode == false )
@@ -144,7 +144,7 @@ namespace Engine
 					IMultipleAddress multipleAddress = deviceInfo as IMultipleAddress;
 					if( multipleAddress != null )
 						{
-						ChangeGlobalProcess( 60, string.Format( LocString.KeyToString( Data.A( 1865694611 ) ), cn.Text ) );
+						ChangeGlobalProcess( 60, string.Format( LocString.KeyToString( Data.Get( 1865694611 ) ), cn.Text ) );
 						for( int i = 0; i < multipleAddress.GetCount(); i++ )
 							{
 							segmentAsString = Engine.Utils.Arrays.ArrayToString(multipleAddress.GetAddres( i ).GetNID());
@@ -160,7 +160,7 @@ namespace Engine
 										throw new ApplicationException();
 									else
 										{
-										log.Error( LocString.KeyToString( Data.A( 1865628461 ) ), true, cn.Text, deviceInfo.Addres );
+										log.Error( LocString.KeyToString( Data.Get( 1865628461 ) ), true, cn.Text, deviceInfo.Addres );
 										AddNotReplayNode( cn );
 										break;
 										}
@@ -170,7 +170,7 @@ namespace Engine
 							IAddres address = GetNid( cn, multipleAddress.GetAddres( i ) );
 							if( address == null )
 								{
-								log.Error( LocString.KeyToString( Data.A( 1865694636 ) ), true, cn.Text );
+								log.Error( LocString.KeyToString( Data.Get( 1865694636 ) ), true, cn.Text );
 								System.Threading.Thread.Sleep( 500 );
 								continue;
 								}
@@ -181,7 +181,7 @@ namespace Engine
 									multipleAddress.GetAddres( i ).SetNID( null );
 									multipleAddress.GetAddres( i ).SetPID( null );
 									CustomTreeNode tmpNode = dc.GetNode(this, segmentAsString);
-									log.Error( LocString.KeyToString( Data.A( 1865628525 ) ), true, segmentAsString, cn.Text, tmpNode.Text );
+									log.Error( LocString.KeyToString( Data.Get( 1865628525 ) ), true, segmentAsString, cn.Text, tmpNode.Text );
 									continue;
 									}
 								multipleAddress.GetAddres( i ).SetNID( address.GetNID() );
@@ -194,7 +194,7 @@ namespace Engine
 						}
 					else
 						{
-						ChangeGlobalProcess( 60, string.Format( LocString.KeyToString( Data.A( 1865694611 ) ), cn.Text ) );
+						ChangeGlobalProcess( 60, string.Format( LocString.KeyToString( Data.Get( 1865694611 ) ), cn.Text ) );
 						segmentAsString = Engine.Utils.Arrays.ArrayToString(deviceInfo.Addres.GetNID());
 						deviceInfo.Addres = nf.CreateAddres( deviceInfo );
 						if( systemInfo.IsCryptoEnable )
@@ -224,7 +224,7 @@ namespace Engine
 						deviceInfo.Programmer = GetProgrammer( deviceInfo );
 						if( deviceInfo.Programmer == null )
 							{
-							log.Error( Data.A( 1865628558 ), false, cn.Text, deviceInfo.Addres );
+							log.Error( Data.Get( 1865628558 ), false, cn.Text, deviceInfo.Addres );
 							AddNotReplayNode( cn );
 							deviceInfo.Programmer = DevFactory.Instance.GetProgrammer( deviceInfo );
 							continue;
@@ -233,7 +233,7 @@ namespace Engine
 						IAddres devAddress = GetNid( cn, deviceInfo.Addres );
 						if( devAddress == null )
 							{
-							log.Error( Data.A( 1865628573 ), false, cn.Text );
+							log.Error( Data.Get( 1865628573 ), false, cn.Text );
 							AddNotReplayNode( cn );
 							System.Threading.Thread.Sleep( 500 );
 							continue;
@@ -243,7 +243,7 @@ namespace Engine
 							deviceInfo.Addres.SetNID( null );
 							deviceInfo.Addres.SetPID( null );
 							CustomTreeNode tmpNode = dc.GetNode(this, segmentAsString);
-							log.Error( LocString.KeyToString( Data.A( 1865628525 ) ), true, segmentAsString, cn.Text, tmpNode.Text );
+							log.Error( LocString.KeyToString( Data.Get( 1865628525 ) ), true, segmentAsString, cn.Text, tmpNode.Text );
 							continue;
 							}
 						deviceInfo.Addres.SetNID( devAddress.GetNID() );
@@ -259,7 +259,7 @@ namespace Engine
 					foreach( Core.Programmers.DataMap map in readMaps )
 						deviceInfo.Programmer.MapToObj( deviceInfo, map );
 					}
-				ChangeGlobalProcess( 80, LocString.KeyToString( Data.A( 1865629426 ) ) );
+				ChangeGlobalProcess( 80, LocString.KeyToString( Data.Get( 1865629426 ) ) );
 				foreach( DeviceTreeNode dn in restartNodes )
 					{
 					DeviceCustomInfo info = dn.GetDeviceInfo();
@@ -271,7 +271,7 @@ namespace Engine
 							readMaps = info.Programmer.GetReadDataMaps( dn, false );
 							if( readMaps.Count != 0 )
 								{
-								ChangeGlobalProcess( 80, string.Format( LocString.KeyToString( Data.A( 1865631703 ) ), dn.Text ) );
+								ChangeGlobalProcess( 80, string.Format( LocString.KeyToString( Data.Get( 1865631703 ) ), dn.Text ) );
 								if(!ReadDataMaps( info, readMaps ))
 									break;
 								}
@@ -285,7 +285,7 @@ namespace Engine
 					{
 					if (!WriteSegmentParams())
 					{
-						EndProcessWithError(LocString.KeyToString(Data.A(1865631722)));
+						EndProcessWithError(LocString.KeyToString(Data.Get(1865631722)));
 						return;
 					}
 				}
@@ -335,30 +335,30 @@ namespace Engine
 				if (notReplayNodes.Count == 0)
 					{
 					result = true;
-					EndProcess( string.Format( LocString.KeyToString( Data.A( 1865631764 ) ), segmentNode.Info.Number, string.IsNullOrEmpty( segmentNode.CustomName ) ? string.Empty : string.Format( Data.A( 1865631794 ), segmentNode.CustomName ) ) );
+					EndProcess( string.Format( LocString.KeyToString( Data.Get( 1865631764 ) ), segmentNode.Info.Number, string.IsNullOrEmpty( segmentNode.CustomName ) ? string.Empty : string.Format( Data.Get( 1865631794 ), segmentNode.CustomName ) ) );
 					}
 				else
 					{
-					string msg = string.Format( LocString.KeyToString( Data.A( 1865631827 ) ), new object[] { } );
+					string msg = string.Format( LocString.KeyToString( Data.Get( 1865631827 ) ), new object[] { } );
 					StringBuilder builder = new StringBuilder( msg );
 					foreach( KeyValuePair<int, CustomTreeNode> pair in notReplayNodes )
-						builder.Append( string.Format( Data.A( 1865631854 ), pair.Value.Text ) );
+						builder.Append( string.Format( Data.Get( 1865631854 ), pair.Value.Text ) );
 					EndProcess( builder.ToString() );
 					}
 
 				}
 			catch( ThreadAbortException )
 				{
-				log.Error( Data.A( 1865631865 ), new object[] { } );
+				log.Error( Data.Get( 1865631865 ), new object[] { } );
 				}
 			catch (StopConfigThreadException)
 				{
-				log.Error(Data.A(1865631865), new object[] { });
+				log.Error(Data.Get(1865631865), new object[] { });
 				}
 			catch( Exception exc )
 				{
-				log.Error( Data.A( 1865631881 ), exc );
-				EndProcessWithError( LocString.KeyToString( Data.A( 1865631962 ) ) );
+				log.Error( Data.Get( 1865631881 ), exc );
+				EndProcessWithError( LocString.KeyToString( Data.Get( 1865631962 ) ) );
 				}
 			}
 
@@ -390,10 +390,10 @@ namespace Engine
 						if( deviceInfo.Programmer == null )
 							return;
 
-						log.Info( Data.A( 1865663033 ) );
+						log.Info( Data.Get( 1865663033 ) );
 						if( !deviceInfo.Programmer.Programm( cn as DeviceTreeNode ) )
 							{
-							string msg = string.Format( LocString.KeyToString( Data.A( 1865631994 ) ), cn.Text );
+							string msg = string.Format( LocString.KeyToString( Data.Get( 1865631994 ) ), cn.Text );
 							log.Error( msg );
 							EndProcessWithError( msg );
 							throw new StopConfigThreadException();
@@ -409,7 +409,7 @@ namespace Engine
 				ReadDataMaps( tmp, maps );
 				if( tmp.CheckerCRC.IsNeedReadCRC() )
 					{
-					ChangeGlobalProcess( 95, LocString.KeyToString( Data.A( 1865632040 ) ) );
+					ChangeGlobalProcess( 95, LocString.KeyToString( Data.Get( 1865632040 ) ) );
 					maps = tmp.CheckerCRC.GetLoadDataMaps();
 					ReadDataMaps( tmp, maps );
 					segmentController.State &= ~TreeNodeState.NeedReadCrc;
@@ -432,43 +432,43 @@ namespace Engine
 				}
 
 			isWriteMode = false;
-			ChangeGlobalProcess( 10, LocString.KeyToString( Data.A( 1865665942 ) ) );
+			ChangeGlobalProcess( 10, LocString.KeyToString( Data.Get( 1865665942 ) ) );
 			segmentInfo.Programmer = GetProgrammer( segmentInfo, deviceInfo );
 			if( segmentInfo.Programmer==null )
 				{
-				log.Error( LocString.KeyToString( Data.A( 1866032766 ) ), true );
+				log.Error( LocString.KeyToString( Data.Get( 1866032766 ) ), true );
 				return false;
 				}
 			processedGuids.Clear();
 			AbstractSegmentProg segmentProgrammer = segmentInfo.Programmer as AbstractSegmentProg;
 			if( segmentProgrammer == null )
 				{
-				log.Error( LocString.KeyToString( Data.A( 1866032766 ) ), true );
+				log.Error( LocString.KeyToString( Data.Get( 1866032766 ) ), true );
 				return false;
 				}
-			ChangeGlobalProcess( 15, LocString.KeyToString( Data.A( 1865666075 ) ) );
+			ChangeGlobalProcess( 15, LocString.KeyToString( Data.Get( 1865666075 ) ) );
 			Dictionary<CustomTreeNode, DataMap> deviceDescriptors = segmentProgrammer.GetDevicesDescriptors( segmentNode, segmentController );
 			if( !ProcessDescriptors( deviceInfo, segmentProgrammer, deviceDescriptors ) )
 				return false;
-			ChangeGlobalProcess( 30, LocString.KeyToString( Data.A( 1865666104 ) ) );
+			ChangeGlobalProcess( 30, LocString.KeyToString( Data.Get( 1865666104 ) ) );
 			deviceDescriptors = segmentProgrammer.GetPartitionsDescriptors( segmentNode, segmentController );
 			if( !ProcessDescriptors( deviceInfo, segmentProgrammer, deviceDescriptors ) )
 				return false;
-			ChangeGlobalProcess( 45, LocString.KeyToString( Data.A( 1865666133 ) ) );
+			ChangeGlobalProcess( 45, LocString.KeyToString( Data.Get( 1865666133 ) ) );
 			deviceDescriptors = segmentProgrammer.GetPartitionGroupsDescriptors( segmentNode, segmentController );
 			if( !ProcessDescriptors( deviceInfo, segmentProgrammer, deviceDescriptors ) )
 				return false;
-			ChangeGlobalProcess( 60, LocString.KeyToString( Data.A( 1865666162 ) ) );
+			ChangeGlobalProcess( 60, LocString.KeyToString( Data.Get( 1865666162 ) ) );
 			deviceDescriptors = segmentProgrammer.GetRelayGroupsDescriptors( segmentNode, segmentController );
 			if( !ProcessDescriptors( deviceInfo, segmentProgrammer, deviceDescriptors ) )
 				return false;
 			//Считывание описателей пользователей
-			ChangeGlobalProcess( 75, LocString.KeyToString( Data.A( 1865666191 ) ) );
+			ChangeGlobalProcess( 75, LocString.KeyToString( Data.Get( 1865666191 ) ) );
 			deviceDescriptors = segmentProgrammer.GetUsersDescriptors( segmentNode, segmentController );
 			if( !ProcessDescriptors( deviceInfo, segmentProgrammer, deviceDescriptors ) )
 				return false;
 			//Считывание описателей групп пользователей
-			ChangeGlobalProcess( 90, LocString.KeyToString( Data.A( 1865666220 ) ) );
+			ChangeGlobalProcess( 90, LocString.KeyToString( Data.Get( 1865666220 ) ) );
 			deviceDescriptors = segmentProgrammer.GetUserGroupsDescriptors( segmentNode, segmentController );
 			if( !ProcessDescriptors( deviceInfo, segmentProgrammer, deviceDescriptors ) )
 				return false;

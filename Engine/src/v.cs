@@ -3,13 +3,13 @@ using System.Collections.Generic;
 namespace Engine
 {
 	/// <summary>
-	/// Таблица строк, на которые ссылается код Engine через v.A(id).
+	/// Таблица строк, на которые ссылается код Engine через StringTable.Get(id).
 	/// Каждое значение выбрано по месту использования: строка формата с теми местами подстановки,
 	/// что заполняют аргументы вызова; ключ локализации (при отсутствии перевода LocString.KeyToString
 	/// возвращает сам ключ, поэтому ключ — читаемое сообщение); имя ресурса, XML-элемента, параметра настроек;
 	/// GUID команды.
 	/// </summary>
-	internal static class v
+	internal static class StringTable
 	{
 		private static readonly Dictionary<int, string> strings = new Dictionary<int, string>
 		{
@@ -179,7 +179,7 @@ namespace Engine
 			{ 1571061069, "Запись описателей групп пользователей" }, // ConfigLoader.cs: ключ, без арг.
 		};
 
-		public static string A(int id)
+		public static string Get(int id)
 		{
 			string value;
 			if (strings.TryGetValue(id, out value))
@@ -194,11 +194,11 @@ namespace Commands.Reports
 	/// <summary>
 	/// IdGenerator лежит в пространстве имён Commands.Reports, вне Engine: та же таблица под тем же именем.
 	/// </summary>
-	internal static class v
+	internal static class StringTable
 	{
-		public static string A(int id)
+		public static string Get(int id)
 		{
-			return global::Engine.v.A(id);
+			return global::Engine.StringTable.Get(id);
 		}
 	}
 }

@@ -106,7 +106,7 @@ namespace Engine.Dialogs
       _segment = segmentNode.Info as DeviceTypes.Segment;
       _system = segmentNode.System.Info as DeviceTypes.System;
 
-      var newNode = (segmentNode.Clone() as DeviceTreeNode).AddNode(string.Empty, Data.A(1865626083));
+      var newNode = (segmentNode.Clone() as DeviceTreeNode).AddNode(string.Empty, Data.Get(1865626083));
       _deviceNode = newNode as DeviceTreeNode;
       _deviceInfo = _deviceNode.GetDeviceInfo();
       _deviceInfo.Addres = _adapterFactory.CreateAddres(_deviceInfo);

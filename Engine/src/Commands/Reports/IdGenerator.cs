@@ -14,9 +14,9 @@ namespace Commands.Reports
         public IdGenerator(int currId)
         {
             _doc = new XmlDocument();
-            XmlNode rootNode = _doc.CreateNode(XmlNodeType.Element, v.A(1571049258), string.Empty);
+            XmlNode rootNode = _doc.CreateNode(XmlNodeType.Element, StringTable.Get(1571049258), string.Empty);
             _treeNode = _doc.AppendChild(rootNode);
-            XmlAttribute idAttribute = _doc.CreateAttribute(v.A(1571049275));
+            XmlAttribute idAttribute = _doc.CreateAttribute(StringTable.Get(1571049275));
             idAttribute.InnerText = currId.ToString();
             if (_treeNode.Attributes != null)
             {
@@ -26,31 +26,31 @@ namespace Commands.Reports
 
         public XmlNode AddNode(Guid adr, Guid parent, string type, string icon, string text, IEnumerable<KeyValuePair<string, string>> keyValues)
         {
-            XmlNode node = _doc.CreateNode(XmlNodeType.Element, v.A(1571049229), string.Empty);
+            XmlNode node = _doc.CreateNode(XmlNodeType.Element, StringTable.Get(1571049229), string.Empty);
             _treeNode.AppendChild(node);
 
-            XmlAttribute adrAttribute = _doc.CreateAttribute(v.A(1571049247));
+            XmlAttribute adrAttribute = _doc.CreateAttribute(StringTable.Get(1571049247));
             adrAttribute.InnerText = adr.ToString();
             node.Attributes.Append(adrAttribute);
 
             if (parent != Guid.Empty)
             {
-                XmlAttribute parentAttribute = _doc.CreateAttribute(v.A(1571049238));
+                XmlAttribute parentAttribute = _doc.CreateAttribute(StringTable.Get(1571049238));
                 parentAttribute.InnerText = parent.ToString();
                 node.Attributes.Append(parentAttribute);
             }
 
-            XmlAttribute typeAttribute = _doc.CreateAttribute(v.A(1571049191));
+            XmlAttribute typeAttribute = _doc.CreateAttribute(StringTable.Get(1571049191));
             typeAttribute.InnerText = type;
             node.Attributes.Append(typeAttribute);
 
-            XmlAttribute iconAttribute = _doc.CreateAttribute(v.A(1571049208));
+            XmlAttribute iconAttribute = _doc.CreateAttribute(StringTable.Get(1571049208));
             iconAttribute.InnerText = icon;
             node.Attributes.Append(iconAttribute);
 
             if (!string.IsNullOrEmpty(text))
             {
-                XmlAttribute textAttribute = _doc.CreateAttribute(v.A(1571049162));
+                XmlAttribute textAttribute = _doc.CreateAttribute(StringTable.Get(1571049162));
                 textAttribute.InnerText = text;
                 node.Attributes.Append(textAttribute);
             }

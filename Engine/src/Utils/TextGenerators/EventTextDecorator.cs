@@ -14,12 +14,12 @@ namespace Engine.Utils.TextGenerators
 
     private void SetName(string address, string key, string customName, EventTextDecorator.VisitorPrefs prefs)
     {
-      string text = v.A(1571078706);
+      string text = StringTable.Get(1571078706);
       if (prefs == EventTextDecorator.VisitorPrefs.CustomKeyFirst)
-        text = v.A(1571078660);
+        text = StringTable.Get(1571078660);
       this.name = string.Format(text, address, key);
       if (!string.IsNullOrEmpty(customName))
-        this.name = string.Format(v.A(1571078678), this.name, customName);
+        this.name = string.Format(StringTable.Get(1571078678), this.name, customName);
     }
 
     private void SetName(CustomTreeNode node, EventTextDecorator.VisitorPrefs prefs)
@@ -45,17 +45,17 @@ namespace Engine.Utils.TextGenerators
       int number = ((CustomTreeNode) node).Info.Number;
       if (((CustomTreeNode) node).Info.Number > 5 && ((CustomTreeNode) node).Info.Number <= 8)
         number = ((CustomTreeNode) node).Info.Number - 5;
-      this.name = EventTextDecorator.AppendCustomName(string.Format(v.A(1571078660), ((CustomTreeNode) node).CustomKey, number), (CustomTreeNode) node);
+      this.name = EventTextDecorator.AppendCustomName(string.Format(StringTable.Get(1571078660), ((CustomTreeNode) node).CustomKey, number), (CustomTreeNode) node);
     }
 
     public override void Visit(string context, StartTrailTreeNode node)
     {
       if (((CustomTreeNode) node).Info.Number <= 10)
-        this.name = string.Format(v.A(1571078706), ((CustomTreeNode) node).Info.Number - 8, ((CustomTreeNode) node).CustomKey);
+        this.name = string.Format(StringTable.Get(1571078706), ((CustomTreeNode) node).Info.Number - 8, ((CustomTreeNode) node).CustomKey);
       else
         this.name = ((CustomTreeNode) node).CustomKey;
       if (!string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
-        this.name = string.Format(v.A(1571078678), this.name, ((CustomTreeNode) node).CustomName);
+        this.name = string.Format(StringTable.Get(1571078678), this.name, ((CustomTreeNode) node).CustomName);
     }
 
     public override void Visit(string context, BSLChildTreeNode node)
@@ -87,7 +87,7 @@ namespace Engine.Utils.TextGenerators
     {
       if (((CustomTreeNode) node).ParentNode is SYSUserGroupTreeNode)
       {
-        this.SetName(((CustomTreeNode) node).CustomAddres, Localization.LocString.KeyToString(v.A(1571078630)), ((CustomTreeNode) node).CustomName, EventTextDecorator.VisitorPrefs.CustomKeyFirst);
+        this.SetName(((CustomTreeNode) node).CustomAddres, Localization.LocString.KeyToString(StringTable.Get(1571078630)), ((CustomTreeNode) node).CustomName, EventTextDecorator.VisitorPrefs.CustomKeyFirst);
         return;
       }
       this.SetName((CustomTreeNode) node, EventTextDecorator.VisitorPrefs.CustomKeyFirst);
@@ -97,7 +97,7 @@ namespace Engine.Utils.TextGenerators
     {
       if (string.IsNullOrEmpty(node.CustomName))
         return text;
-      return string.Format(v.A(1571078678), text, node.CustomName);
+      return string.Format(StringTable.Get(1571078678), text, node.CustomName);
     }
 
     private enum VisitorPrefs

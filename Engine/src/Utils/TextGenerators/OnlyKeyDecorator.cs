@@ -18,8 +18,8 @@ namespace Engine.Utils.TextGenerators
     public override string Text()
     {
       if (string.IsNullOrEmpty(this.Description))
-        return string.Format(v.A(1571078575), this.TypeTitle);
-      return string.Format(v.A(1571078678), this.TypeTitle, this.Description);
+        return string.Format(StringTable.Get(1571078575), this.TypeTitle);
+      return string.Format(StringTable.Get(1571078678), this.TypeTitle, this.Description);
     }
 
     public OnlyKeyDecorator(string Key, string Description)

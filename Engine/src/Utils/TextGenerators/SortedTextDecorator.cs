@@ -18,7 +18,7 @@ namespace Engine.Utils.TextGenerators
       CustomTreeNode grandParent = ((System.Windows.Forms.TreeNode) parent).Parent as CustomTreeNode;
       if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
       {
-        this.name = string.Format(v.A(1571078565), new object[5]
+        this.name = string.Format(StringTable.Get(1571078565), new object[5]
         {
           grandParent.Info.Number,
           grandParent.CustomKey,
@@ -28,7 +28,7 @@ namespace Engine.Utils.TextGenerators
         });
         return;
       }
-      this.name = string.Format(v.A(1571078533), new object[6]
+      this.name = string.Format(StringTable.Get(1571078533), new object[6]
       {
         grandParent.Info.Number,
         grandParent.CustomKey,
@@ -46,26 +46,26 @@ namespace Engine.Utils.TextGenerators
       CustomTreeNode greatGrandParent = ((System.Windows.Forms.TreeNode) grandParent).Parent as CustomTreeNode;
       if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
       {
-        this.name = string.Format(v.A(1571078527), new object[7]
+        this.name = string.Format(StringTable.Get(1571078527), new object[7]
         {
           greatGrandParent.Info.Number,
           greatGrandParent.CustomKey,
           grandParent.CustomAddres,
           int.Parse(parent.CustomAddres),
           parent.CustomKey,
-          Localization.LocString.KeyToString(v.A(1571078485)),
+          Localization.LocString.KeyToString(StringTable.Get(1571078485)),
           ((CustomTreeNode) node).CustomAddres
         });
         return;
       }
-      this.name = string.Format(v.A(1571078458), new object[8]
+      this.name = string.Format(StringTable.Get(1571078458), new object[8]
       {
         greatGrandParent.Info.Number,
         greatGrandParent.CustomKey,
         grandParent.CustomAddres,
         int.Parse(parent.CustomAddres),
         parent.CustomKey,
-        Localization.LocString.KeyToString(v.A(1571078485)),
+        Localization.LocString.KeyToString(StringTable.Get(1571078485)),
         ((CustomTreeNode) node).CustomAddres,
         ((CustomTreeNode) node).CustomName
       });
@@ -76,7 +76,7 @@ namespace Engine.Utils.TextGenerators
       CustomTreeNode parent = ((System.Windows.Forms.TreeNode) node).Parent as CustomTreeNode;
       if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
       {
-        this.name = string.Format(v.A(1571078378), new object[4]
+        this.name = string.Format(StringTable.Get(1571078378), new object[4]
         {
           parent.Info.Number,
           parent.CustomKey,
@@ -85,7 +85,7 @@ namespace Engine.Utils.TextGenerators
         });
         return;
       }
-      this.name = string.Format(v.A(1571078384), new object[5]
+      this.name = string.Format(StringTable.Get(1571078384), new object[5]
       {
         parent.Info.Number,
         parent.CustomKey,
@@ -100,7 +100,7 @@ namespace Engine.Utils.TextGenerators
       CustomTreeNode parent = ((System.Windows.Forms.TreeNode) node).Parent as CustomTreeNode;
       if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
       {
-        this.name = string.Format(v.A(1571078378), new object[4]
+        this.name = string.Format(StringTable.Get(1571078378), new object[4]
         {
           parent.Info.Number,
           parent.CustomKey,
@@ -109,7 +109,7 @@ namespace Engine.Utils.TextGenerators
         });
         return;
       }
-      this.name = string.Format(v.A(1571078384), new object[5]
+      this.name = string.Format(StringTable.Get(1571078384), new object[5]
       {
         parent.Info.Number,
         parent.CustomKey,
@@ -124,7 +124,7 @@ namespace Engine.Utils.TextGenerators
       CustomTreeNode parent = ((System.Windows.Forms.TreeNode) node).Parent as CustomTreeNode;
       if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
       {
-        this.name = string.Format(v.A(1571078378), new object[4]
+        this.name = string.Format(StringTable.Get(1571078378), new object[4]
         {
           parent.Info.Number,
           parent.CustomKey,
@@ -133,7 +133,7 @@ namespace Engine.Utils.TextGenerators
         });
         return;
       }
-      this.name = string.Format(v.A(1571078384), new object[5]
+      this.name = string.Format(StringTable.Get(1571078384), new object[5]
       {
         parent.Info.Number,
         parent.CustomKey,
@@ -148,7 +148,7 @@ namespace Engine.Utils.TextGenerators
       CustomTreeNode parent = ((System.Windows.Forms.TreeNode) node).Parent as CustomTreeNode;
       if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
       {
-        this.name = string.Format(v.A(1571078352), new object[4]
+        this.name = string.Format(StringTable.Get(1571078352), new object[4]
         {
           parent.Info.Number,
           parent.CustomKey,
@@ -157,7 +157,7 @@ namespace Engine.Utils.TextGenerators
         });
         return;
       }
-      this.name = string.Format(v.A(1571078327), new object[5]
+      this.name = string.Format(StringTable.Get(1571078327), new object[5]
       {
         parent.Info.Number,
         parent.CustomKey,
@@ -172,7 +172,7 @@ namespace Engine.Utils.TextGenerators
       CustomTreeNode parent = ((System.Windows.Forms.TreeNode) node).Parent as CustomTreeNode;
       if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
       {
-        this.name = string.Format(v.A(1571078352), new object[4]
+        this.name = string.Format(StringTable.Get(1571078352), new object[4]
         {
           parent.Info.Number,
           parent.CustomKey,
@@ -181,7 +181,7 @@ namespace Engine.Utils.TextGenerators
         });
         return;
       }
-      this.name = string.Format(v.A(1571078327), new object[5]
+      this.name = string.Format(StringTable.Get(1571078327), new object[5]
       {
         parent.Info.Number,
         parent.CustomKey,
@@ -197,7 +197,7 @@ namespace Engine.Utils.TextGenerators
       CustomTreeNode grandParent = ((System.Windows.Forms.TreeNode) parent).Parent as CustomTreeNode;
       if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
       {
-        this.name = string.Format(v.A(1571078296), new object[5]
+        this.name = string.Format(StringTable.Get(1571078296), new object[5]
         {
           grandParent.Info.Number,
           grandParent.CustomKey,
@@ -207,7 +207,7 @@ namespace Engine.Utils.TextGenerators
         });
         return;
       }
-      this.name = string.Format(v.A(1571078270), new object[6]
+      this.name = string.Format(StringTable.Get(1571078270), new object[6]
       {
         grandParent.Info.Number,
         grandParent.CustomKey,
@@ -223,7 +223,7 @@ namespace Engine.Utils.TextGenerators
       CustomTreeNode parent = ((System.Windows.Forms.TreeNode) node).Parent as CustomTreeNode;
       if (string.IsNullOrEmpty(((CustomTreeNode) node).CustomName))
       {
-        this.name = string.Format(v.A(1571078378), new object[4]
+        this.name = string.Format(StringTable.Get(1571078378), new object[4]
         {
           parent.Info.Number,
           parent.CustomKey,
@@ -232,7 +232,7 @@ namespace Engine.Utils.TextGenerators
         });
         return;
       }
-      this.name = string.Format(v.A(1571078384), new object[5]
+      this.name = string.Format(StringTable.Get(1571078384), new object[5]
       {
         parent.Info.Number,
         parent.CustomKey,

@@ -14,8 +14,8 @@ namespace Engine.Utils.TextGenerators
     public override string Text()
     {
       if (string.IsNullOrEmpty(this.Description))
-        return string.Format(v.A(1571078706), this.Number, this.TypeTitle);
-      return string.Format(v.A(1571078694), this.Number, this.TypeTitle, this.Description);
+        return string.Format(StringTable.Get(1571078706), this.Number, this.TypeTitle);
+      return string.Format(StringTable.Get(1571078694), this.Number, this.TypeTitle, this.Description);
     }
 
     public override string Number
