@@ -489,7 +489,7 @@ namespace DataManager
                 return;
             CustomTreeNode user = treeBuilder.AddNode(group, string.Empty, userKey);
             user.Info.Number = RootUserNumber;
-            ((HWUser)user.Info).PasswordType = 0; // корневой пользователь - с цифровым паролем (HWUser.PasswordTypeRoot)
+            ((HWUser)user.Info).PasswordType = PasswordType.STATIC; // корневой пользователь - с цифровым паролем (HWUser.PasswordTypeRoot)
             user.RenameNode(user.CustomName, false);
             group.Nodes.Add(user);
             AddNode(this, group);

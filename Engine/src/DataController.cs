@@ -2315,7 +2315,7 @@ namespace Engine
                     {
                         ApplicationManager.Instance.GetProgrammer().Run(new Guid("199040c5-72bd-4132-ae01-c0d0f84d98bd"),
                             group.Guid, new AddParams("",1));
-                        user = GetUsers(this, segment.Guid).First(x => x.State == TreeNodeState.None && ((HWUserTreeNode)x).UserInfo.PasswordType == 2) as HWUserTreeNode;
+                        user = GetUsers(this, segment.Guid).First(x => x.State == TreeNodeState.None && ((HWUserTreeNode)x).UserInfo.PasswordType == PasswordType.DISABLED) as HWUserTreeNode;
                         (group.Info as HWUserGroup).ConfigEnable = true;
 
                     }
