@@ -274,12 +274,12 @@ namespace Engine.Controls.Menu
                 Graphics g = e.Graphics;
                 DrawMenuItemBackground(renderer, new ToolStripItemRenderEventArgs(g, this));
                 Color textColor = SystemColors.MenuText;
-                bool flag = this.RightToLeft == RightToLeft.Yes;
+                bool rightToLeft = this.RightToLeft == RightToLeft.Yes;
                 if ((this.DisplayStyle & ToolStripItemDisplayStyle.Text) == ToolStripItemDisplayStyle.Text)
                 {
                     Rectangle rect = new Rectangle(0, 0, this.Width, this.Height);
                     renderer.DrawItemText(new ToolStripItemTextRenderEventArgs(g, this, this.Text, rect,
-                        textColor, this.Font, flag ? ContentAlignment.MiddleRight : ContentAlignment.MiddleLeft));
+                        textColor, this.Font, rightToLeft ? ContentAlignment.MiddleRight : ContentAlignment.MiddleLeft));
                 }
             }
         }
