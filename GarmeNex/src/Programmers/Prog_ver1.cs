@@ -443,17 +443,17 @@ namespace GarmeNex.Programmers
                         break;
                     case 9:
                         type = 0x09;
-                        byte b = 0;
+                        byte partitionMask = 0;
                         foreach (var allowPart in trail.Value.AllowPartitions)
                         {
                             var pNode = dc.GetNode(this, allowPart.Guid);
                             if (pNode != null)
-                                b |= (byte)(1 << pNode.Info.Number - 1);
+                                partitionMask |= (byte)(1 << pNode.Info.Number - 1);
                         }
-                        byte[] arr10 = new byte[5];
-                        arr10[0] = b;
-                        arr10[1] = trail.Value.Action;
-                        mainTable.SetTrailState(num, arr10);
+                        byte[] trailState = new byte[5];
+                        trailState[0] = partitionMask;
+                        trailState[1] = trail.Value.Action;
+                        mainTable.SetTrailState(num, trailState);
                         break;
                     case 10:
                         type = 0x0a;
@@ -832,16 +832,16 @@ namespace GarmeNex.Programmers
                                 break;
                             case 0x09:
                                 trail.Value.TrailType = 9;
-                                byte[] arr7 = mainTable.GetTrailState(num);
-                                byte flag1 = arr7[0];
+                                byte[] trailState = mainTable.GetTrailState(num);
+                                byte partitionMask = trailState[0];
                                 for (int i2 = 0; i2 < 8; i2++)
                                 {
-                                    if ((flag1 & (1 << i2)) > 0 && partitions.ContainsKey(i2 + 1))
+                                    if ((partitionMask & (1 << i2)) > 0 && partitions.ContainsKey(i2 + 1))
                                     {
                                         trail.Value.AllowPartitions.Add(new IndicatedItem(partitions[i2 + 1].Owner.Guid));
                                     }
                                 }
-                                trail.Value.Action = arr7[1];
+                                trail.Value.Action = trailState[1];
 
                                 break;
                             case 0x0a:
