@@ -114,16 +114,16 @@ namespace GarmeNex.Events
 								(sensorNode.ParentNode.Info.GetType().IsSubclassOf(typeof(BaseStreletcInfo))))
 					{
 						var nodeParentInfo = (BaseStreletcInfo)sensorNode.ParentNode.Info;
-						var num5 = sensorNode.Info.Number;
+						var number = sensorNode.Info.Number;
 
 						if (sensorNode is AlertTreeNode)
 						{
-							num5 = nodeParentInfo.Number;
+							number = nodeParentInfo.Number;
 						}
 
-						var num6 = nodeParentInfo.ExpNum;
+						var expNum = nodeParentInfo.ExpNum;
 
-						str += string.Format("{0}.{1} {2}", num6, num5, sensorNode.CustomKey);
+						str += string.Format("{0}.{1} {2}", expNum, number, sensorNode.CustomKey);
 					}
 					else
 					{
