@@ -972,7 +972,7 @@ namespace GarmeNex
             {
                 case 1:
                     return string.Format("{0}: {1} - {2}", title, (LocString.KeyToString("@+KS_InfoID150-")), (IndicationModeRED1 == (byte)SwitchRedMode.atBoardWithTraits) 
-                        ? (string)LocString.KeyToString("@+Шлейфы для индикации") : (string)LocString.KeyToString("@+KS_InfoID970"));
+                        ? LocString.KeyToString("@+Шлейфы для индикации") : LocString.KeyToString("@+KS_InfoID970"));
                 case 2:
                     return title;
                 case 3:

@@ -307,7 +307,7 @@ namespace GarmeNex.Programmers
                 mainTable.SetRelayGroup(relay.Key, (byte)(relay.Value.LocalRelayGroup - 1));
                 
                 byte filter = 0;
-                switch ((byte)relay.Value.LocalRelayType)
+                switch (relay.Value.LocalRelayType)
                 {
                     case (byte)RelayTypes.Relay_Sirena_1:
                         filter |= 1; // 'Взятие/снятие'
@@ -505,7 +505,7 @@ namespace GarmeNex.Programmers
             mainTable.IsSetLincCard1 = false;
             if (info.Access1 > 0)
             {
-                var linkedRelay = relays[(int)info.Access1];
+                var linkedRelay = relays[info.Access1];
                 if (linkedRelay.LocalRelayType == (byte)RelayTypes.Relay_rowDisrepairRestart_12)
                 {
                     mainTable.LincCardAndRelay1 = (byte)(info.Access1 - 1);
