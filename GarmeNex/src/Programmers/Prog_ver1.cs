@@ -361,14 +361,14 @@ namespace GarmeNex.Programmers
             }
 
             // цикл обработки РАЗДЕЛОВ
-            var parts6 = new TablePartitions_ver1();
+            var partitionsTable = new TablePartitions_ver1();
             var prog = new global::GarmeNex.Partition.Prog_ver1();
             foreach (var part in partitions)
             {
                 int num = part.Key - 1;
                 mainTable.SetPartitionLinc(num, num);
 
-                var map = prog.ObjToMap(parts6, part.Value);
+                var map = prog.ObjToMap(partitionsTable, part.Value);
                 mainTable.SetPartitionParams(num, map.Data);
             }
 
@@ -377,10 +377,10 @@ namespace GarmeNex.Programmers
             {
                 trail.Value.TableID = trail.Key + 127;
 
-                var seg1 = trail.Value.Owner.Segment as SegmentTreeNode;
-                if (seg1 != null)
+                var segmentNode = trail.Value.Owner.Segment as SegmentTreeNode;
+                if (segmentNode != null)
                 {
-                    seg1.SetGuidFromID(trail.Value.TableID, trail.Value.Owner);
+                    segmentNode.SetGuidFromID(trail.Value.TableID, trail.Value.Owner);
                 }
 
                 int num = trail.Key - 1;
@@ -790,10 +790,10 @@ namespace GarmeNex.Programmers
                     trail.Value.TableID = trail.Key + 0x7f;
 
                     var num = trail.Key - 1;
-                    var seg1 = trail.Value.Owner.Segment as SegmentTreeNode;
-                    if (seg1 != null)
+                    var segmentNode = trail.Value.Owner.Segment as SegmentTreeNode;
+                    if (segmentNode != null)
                     {
-                        seg1.SetGuidFromID(trail.Value.TableID, trail.Value.Owner);
+                        segmentNode.SetGuidFromID(trail.Value.TableID, trail.Value.Owner);
                     }
                     trail.Value.LocalPartition = mainTable.GetTrailPartition(num);
                     if (trail.Value.LocalPartition == 15)
@@ -870,10 +870,10 @@ namespace GarmeNex.Programmers
                 // цикл обработки групп пользователей
                 var ugProg = new global::GarmeNex.HWUsers.UserGroup.Prog_ver1();
 
-                var pairingPartitions2 = node.Nodes.OfType<Bshes8PartitionTreeNode>()
+                var pairingPartitions = node.Nodes.OfType<Bshes8PartitionTreeNode>()
                     .ToDictionary(partition => partition.Info.Number, partition => partition as CustomTreeNode);
 
-                var pairingOutput2 = node.Nodes.OfType<RelayOutputNode>()
+                var pairingOutput = node.Nodes.OfType<RelayOutputNode>()
                     .ToDictionary(relay => relay.Info.Number, relay => relay as CustomTreeNode);
 
                 var userGroups = node.ParentNode.Nodes.OfType<Bshes8HWUserGroupTreeNode>()
@@ -891,7 +891,7 @@ namespace GarmeNex.Programmers
                             
                             var userGroup = userGroups[ug.Index + 1];
 
-                            ugProg.MapToObj(ug, userGroup, pairingPartitions2, pairingOutput2);
+                            ugProg.MapToObj(ug, userGroup, pairingPartitions, pairingOutput);
                             if (userGroup != null)
                             {
                                 userGroup.Programmed();
@@ -899,10 +899,10 @@ namespace GarmeNex.Programmers
                         }
                     }
                 }
-                var insp1 = new TreeInspector(node.ParentNode);
-                while (insp1.GetNext())
+                var inspector = new TreeInspector(node.ParentNode);
+                while (inspector.GetNext())
                 {
-                    var user = insp1.Current as Bshes8HWUserTreeNode;
+                    var user = inspector.Current as Bshes8HWUserTreeNode;
                     if (user != null)
                     {
                         if (user.UserInfo.Password != null && user.UserInfo.Password.Aggregate(false, (current, elem) => (current || elem != 0)))
@@ -913,20 +913,20 @@ namespace GarmeNex.Programmers
                 }
                 
                 // Чтение фильтра событий
-                var events1 = new bool[mainTable.EventFilter.Count];
-                mainTable.EventFilter.CopyTo(events1, 0);
+                var eventFilter = new bool[mainTable.EventFilter.Count];
+                mainTable.EventFilter.CopyTo(eventFilter, 0);
 
-                info.FilterGuardUnguard = events1[0];
-                info.FilterSbros = events1[1];
-                info.FilterAlarm = events1[2];
-                info.FilterGuardDelay = events1[3];
-                info.FilterFireAlarm = events1[4];
-                info.FilterTechnofaults = events1[5];
-                info.FilterMalfunction = events1[6];
-                info.FilterProgramming = events1[7];
-                info.FilterSwitchOn = events1[8];
-                info.FilterOutputActive = events1[9];
-                info.FilterHacks = events1[10];
+                info.FilterGuardUnguard = eventFilter[0];
+                info.FilterSbros = eventFilter[1];
+                info.FilterAlarm = eventFilter[2];
+                info.FilterGuardDelay = eventFilter[3];
+                info.FilterFireAlarm = eventFilter[4];
+                info.FilterTechnofaults = eventFilter[5];
+                info.FilterMalfunction = eventFilter[6];
+                info.FilterProgramming = eventFilter[7];
+                info.FilterSwitchOn = eventFilter[8];
+                info.FilterOutputActive = eventFilter[9];
+                info.FilterHacks = eventFilter[10];
 
                 // Чтение битовой маски разделов
                 byte flags = mainTable.EventFilterByPartition;
