@@ -28,19 +28,19 @@ namespace GarmeNex.Events
 				return "";
 			}
 
-			var node1 = Engine.ApplicationManager.Instance.GetDataController().GetNode(this, ((SegmentEvent)desc).PartitionGuid);
+			var partitionNode = Engine.ApplicationManager.Instance.GetDataController().GetNode(this, ((SegmentEvent)desc).PartitionGuid);
 
-			if (node1 == null)
+			if (partitionNode == null)
 			{
 				return "";
 			}
 
-			if (!string.IsNullOrEmpty(node1.CustomName))
+			if (!string.IsNullOrEmpty(partitionNode.CustomName))
 			{
-				return string.Format("{0} {1} ({2})", node1.CustomKey, node1.CustomAddres, node1.CustomName);
+				return string.Format("{0} {1} ({2})", partitionNode.CustomKey, partitionNode.CustomAddres, partitionNode.CustomName);
 			}
 
-			return string.Format("{0} {1}", node1.CustomKey, node1.CustomAddres);
+			return string.Format("{0} {1}", partitionNode.CustomKey, partitionNode.CustomAddres);
 		}
 
 		public override Guid GetPartitionGuid(CustomEventDescriptor desc, CustomTreeNode node, CustomTreeNode sensorNode)
@@ -230,19 +230,19 @@ namespace GarmeNex.Events
 
 		public override string GetPartitionDescription(CustomEventDescriptor desc, CustomTreeNode node, CustomTreeNode sensorNode)
 		{
-			var node1 = Engine.ApplicationManager.Instance.GetDataController().GetNode(this, ((SegmentEvent)desc).PartitionGuid);
+			var partitionNode = Engine.ApplicationManager.Instance.GetDataController().GetNode(this, ((SegmentEvent)desc).PartitionGuid);
 
-			if (node1 == null)
+			if (partitionNode == null)
 			{
 				return "";
 			}
 
-			if (!string.IsNullOrEmpty(node1.CustomName))
+			if (!string.IsNullOrEmpty(partitionNode.CustomName))
 			{
-				return string.Format("{0} {1} ({2})", node1.CustomKey, node1.CustomAddres, node1.CustomName);
+				return string.Format("{0} {1} ({2})", partitionNode.CustomKey, partitionNode.CustomAddres, partitionNode.CustomName);
 			}
 
-			return string.Format("{0} {1}", node1.CustomKey, node1.CustomAddres);
+			return string.Format("{0} {1}", partitionNode.CustomKey, partitionNode.CustomAddres);
 		}
 
 		public override Guid GetPartitionGuid(CustomEventDescriptor desc, CustomTreeNode node, CustomTreeNode sensorNode)
