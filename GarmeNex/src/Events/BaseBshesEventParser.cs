@@ -198,8 +198,8 @@ namespace GarmeNex.Events
 				}
 				else
 				{
-					var deviceDescription1 = Engine.ApplicationManager.Instance.GetDevicesCollection().GetDeviceDescription(deviceType, deviceSubtype);
-					str = string.Format("{0}.{1} {2}", num8, segmentNumber, deviceDescription1.Name);
+					var deviceDescription = Engine.ApplicationManager.Instance.GetDevicesCollection().GetDeviceDescription(deviceType, deviceSubtype);
+					str = string.Format("{0}.{1} {2}", num8, segmentNumber, deviceDescription.Name);
 					if ((deviceType != 4) || (deviceSubtype != 0))
 					{
 						str = string.Format(LocString.KeyToString("@+DelaysEventParserID70"), str, num10);

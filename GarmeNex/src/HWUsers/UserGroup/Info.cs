@@ -506,16 +506,16 @@ namespace GarmeNex.HWUsers.UserGroup
             row.SimpleAction = info.SimpleAction;
             row.DoubleAction = info.DoubleAction;
 
-            byte writeData1 = 0;
+            byte partitionMask = 0;
             foreach (var allowPartition in info.AllowPartitions)
             {
                 int num = this.dc.GetNode(this, allowPartition.Guid).Info.Number;
                 if (allPartitions.ContainsKey(num))
                 {
-                    writeData1 |= (byte)(1 << (num - 1));
+                    partitionMask |= (byte)(1 << (num - 1));
                 }
             }
-            row.PartitionList = writeData1;
+            row.PartitionList = partitionMask;
             if (row.RelayList > 0)
             {
                 row.AccessZone = true;
