@@ -140,8 +140,7 @@ namespace GarmeNex.StateReaders
 			if (node != null)
 			{
 				// Начинаем его мониторить.
-				var tmpRes = Start(node.Guid, readers);
-				results.Add(node.Guid, tmpRes);
+				results.Add(node.Guid, Start(node.Guid, readers));
 			}
 			else
 			{
