@@ -671,13 +671,13 @@ namespace GarmeNex.StateReaders
             for (int i = 0; i < count; i++)
             {
                 BaseMessage message = Read(GetAddres(), 16, 
-                    16 * ((index + i) % 256) + 4096, DataMapType._word);
+                    16 * ((index + i) % maxEvents) + 4096, DataMapType._word);
                 if (message == null ||
                     message.Data == null ||
                     message.Data.Length != 16)
                 {
                     ApplicationManager.Instance.GetLogger().Error("Ошибка чтения события {0}", false,
-                        (index + i) % 256);
+                        (index + i) % maxEvents);
                     throw new ReadAddapterException();
                 }
                 SegmentEvent segEvent = GetHWEventParser().GetEvent(segmentGuid,
@@ -699,7 +699,7 @@ namespace GarmeNex.StateReaders
             List<CustomEventDescriptor> list = new List<CustomEventDescriptor>();
 
             // Если читается последнее событие, считывается с новым индексом
-            if (index % 256 == 255)
+            if (index % maxEvents == 255)
             {
                 // Если читается регистронакопитель
                 if (mode == EventMode.Journal)
@@ -713,14 +713,14 @@ namespace GarmeNex.StateReaders
                 return list;
             }
 
-            BaseMessage message = Read(GetAddres(), 32, 16 * (index % 256) + 4096,
+            BaseMessage message = Read(GetAddres(), 32, 16 * (index % maxEvents) + 4096,
                 DataMapType._word);
             if (message == null ||
                     message.Data == null ||
                     message.Data.Length != 32)
             {
                 ApplicationManager.Instance.GetLogger().Error("Ошибка чтения события {0}", false,
-                    index % 256);
+                    index % maxEvents);
                 throw new ReadAddapterException();
             }
 
