@@ -326,7 +326,7 @@ namespace GarmeNex.HexLoader
         {
         }
 
-        private bool Reset(IAddres nidAddres, byte t)
+        private bool Reset(IAddres nidAddres, byte mode)
         {
             int resetCount;
             for (resetCount = 0; resetCount < 5; resetCount++)
@@ -338,7 +338,7 @@ namespace GarmeNex.HexLoader
                     continue;
                 Thread.Sleep(500);
 
-                if (!adapter.SetNodeMode(nidAddres, t, 0x0))
+                if (!adapter.SetNodeMode(nidAddres, mode, 0x0))
                     continue;
                 Thread.Sleep(500);
 
