@@ -5,7 +5,7 @@ namespace Core
     /// <summary>
     /// Таблица строк Core (строки, вынесенные обфускатором): идентификатор - строка.
     /// </summary>
-    internal static class an
+    internal static class StringTable
     {
         private static readonly Dictionary<int, string> strings = new Dictionary<int, string>
         {
