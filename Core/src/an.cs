@@ -47,7 +47,7 @@ namespace Core
             { 774967936, "mscorlib.dll" },
         };
 
-        public static string A(int id)
+        public static string Get(int id)
         {
             return strings[id];
         }

@@ -17,7 +17,7 @@ namespace Core.ObjectSerializer
             var memoryStream = new MemoryStream();
             xmlSerializer.Serialize(memoryStream, o);
             var xml = Encoding.UTF8.GetString(memoryStream.ToArray());
-            return xml.Replace(StringTable.A(774967789), string.Empty);
+            return xml.Replace(StringTable.Get(774967789), string.Empty);
         }
 
         // Копирует данные из data в dst
@@ -96,7 +96,7 @@ namespace Core.ObjectSerializer
                 var xml = new XmlDocument();
                 xml.LoadXml(data);
 
-                if (xml.FirstChild.Attributes[StringTable.A(774970574)] != null)
+                if (xml.FirstChild.Attributes[StringTable.Get(774970574)] != null)
                     return false;
 
                 // Получаем поля класса, выявляем NotifyList и загружаем каждый по ID
@@ -130,7 +130,7 @@ namespace Core.ObjectSerializer
                         var xs = new XmlSerializer(typeof(NotifyList<IndicatedItem>), fieldList.NamespaceURI);
                         var memoryStream = new MemoryStream();
                         xs.Serialize(memoryStream, list);
-                        var xml2 = Encoding.UTF8.GetString(memoryStream.ToArray()).Replace(StringTable.A(774967789), string.Empty);
+                        var xml2 = Encoding.UTF8.GetString(memoryStream.ToArray()).Replace(StringTable.Get(774967789), string.Empty);
                         var x2 = new XmlDocument();
                         x2.LoadXml(xml2);
                         // Почистить узлы

@@ -16,14 +16,14 @@ namespace Core.ObjectSerializer
             var xml = new XmlDocument();
             xml.LoadXml(text);
 
-            var classNodes = xml.GetElementsByTagName(StringTable.A(774967793));
+            var classNodes = xml.GetElementsByTagName(StringTable.Get(774967793));
             if (classNodes.Count == 0)
                 return null;
-            var fullClassName = classNodes[0].Attributes[StringTable.A(774967690)].InnerText;
+            var fullClassName = classNodes[0].Attributes[StringTable.Get(774967690)].InnerText;
             var classType = Type.GetType(fullClassName);
             var obj = classType.GetConstructor(new Type[] { }).Invoke(new object[] { });
 
-            var objFieldsNodes = xml.GetElementsByTagName(StringTable.A(774965664));
+            var objFieldsNodes = xml.GetElementsByTagName(StringTable.Get(774965664));
             if (objFieldsNodes.Count == 0)
                 return false;
 
@@ -31,8 +31,8 @@ namespace Core.ObjectSerializer
 
             foreach (XmlNode fieldNode in objFields.ChildNodes)
             {
-                var fieldName = fieldNode.Attributes[StringTable.A(774965687)].InnerText;
-                var fieldValueType = fieldNode.Attributes[StringTable.A(774967726)].InnerText;
+                var fieldName = fieldNode.Attributes[StringTable.Get(774965687)].InnerText;
+                var fieldValueType = fieldNode.Attributes[StringTable.Get(774967726)].InnerText;
                 var field = obj.GetType().GetField(fieldName, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.FlattenHierarchy);
 
                 if (field == null)
@@ -43,7 +43,7 @@ namespace Core.ObjectSerializer
                         continue;
                     }
                 }
-                if (fieldValueType == StringTable.A(774967736)) 
+                if (fieldValueType == StringTable.Get(774967736)) 
                 {
                     if (fieldNode.ChildNodes[0] != null)
                     {
@@ -60,7 +60,7 @@ namespace Core.ObjectSerializer
                         field.SetValue(obj, valueArr);
                     }
                 }
-                else if (fieldValueType == StringTable.A(774967884))
+                else if (fieldValueType == StringTable.Get(774967884))
                 {
                     if (fieldNode.ChildNodes[0] != null)
                     {
@@ -74,7 +74,7 @@ namespace Core.ObjectSerializer
                         field.SetValue(obj, valueList);
                     }
                 }
-                else if (fieldValueType == StringTable.A(774967873))
+                else if (fieldValueType == StringTable.Get(774967873))
                 {
                     // loading object
                     var value = new ObjectSaver2().LoadObject(fieldNode.ChildNodes[0].OuterXml);
@@ -85,7 +85,7 @@ namespace Core.ObjectSerializer
                 {
                     try
                     {
-                        var valuestr = fieldNode.Attributes[StringTable.A(774965832)].InnerText;
+                        var valuestr = fieldNode.Attributes[StringTable.Get(774965832)].InnerText;
                         var valueobj = Convert.ChangeType(valuestr, field.FieldType);
                         field.SetValue(obj, valueobj);
                     }
@@ -112,13 +112,13 @@ namespace Core.ObjectSerializer
             var xml = new XmlDocument();
             xml.LoadXml(text);
 
-            var classNodes = xml.GetElementsByTagName(StringTable.A(774967793));
+            var classNodes = xml.GetElementsByTagName(StringTable.Get(774967793));
             if (classNodes.Count == 0)
                 return false;
 
             var fields = GetObjectFieldsInfo(obj);           
 
-            var objFieldsNodes = xml.GetElementsByTagName(StringTable.A(774965664));
+            var objFieldsNodes = xml.GetElementsByTagName(StringTable.Get(774965664));
             if (objFieldsNodes.Count == 0)
                 return false;
 
@@ -128,16 +128,16 @@ namespace Core.ObjectSerializer
             {
                 foreach (XmlNode fieldNode in objFields.ChildNodes)
                 {
-                    var fieldName = fieldNode.Attributes[StringTable.A(774965687)].InnerText;
+                    var fieldName = fieldNode.Attributes[StringTable.Get(774965687)].InnerText;
                     if (fieldName != field.Name)
                         continue;
-                    if (fieldNode.Attributes[StringTable.A(774967726)] == null)
+                    if (fieldNode.Attributes[StringTable.Get(774967726)] == null)
                     {
                         return false;
                     }
-                    var fieldValueType = fieldNode.Attributes[StringTable.A(774967726)].InnerText;
+                    var fieldValueType = fieldNode.Attributes[StringTable.Get(774967726)].InnerText;
 
-                    if (fieldValueType == StringTable.A(774967736))
+                    if (fieldValueType == StringTable.Get(774967736))
                     {
                         if (fieldNode.ChildNodes[0] == null)
                             break;
@@ -155,7 +155,7 @@ namespace Core.ObjectSerializer
                         field.SetValue(obj, valueArr);
                         break;
                     }
-                    if (fieldValueType == StringTable.A(774967884))
+                    if (fieldValueType == StringTable.Get(774967884))
                     {
                         if (fieldNode.ChildNodes[0] == null)
                             break;
@@ -169,7 +169,7 @@ namespace Core.ObjectSerializer
                         field.SetValue(obj, valueList);
                         break;
                     }
-                    if (fieldValueType == StringTable.A(774967873))
+                    if (fieldValueType == StringTable.Get(774967873))
                     {
                         // loading object
                         var value = new ObjectSaver2().LoadObject(fieldNode.ChildNodes[0].OuterXml);
@@ -177,11 +177,11 @@ namespace Core.ObjectSerializer
                         field.SetValue(obj, value);
                         break;
                     }
-                    if (fieldValueType == StringTable.A(774968021))
+                    if (fieldValueType == StringTable.Get(774968021))
                         break;
                     try
                     {
-                        var valuestr = fieldNode.Attributes[StringTable.A(774965832)].InnerText;
+                        var valuestr = fieldNode.Attributes[StringTable.Get(774965832)].InnerText;
                         var valueobj = Convert.ChangeType(valuestr, field.FieldType);
                         field.SetValue(obj, valueobj);
                         break;
@@ -206,10 +206,10 @@ namespace Core.ObjectSerializer
             var stringBuilder = new System.Text.StringBuilder();
             var stringWriter = new StringWriter(stringBuilder);
             var writer = new XmlTextWriter(stringWriter);
-            writer.WriteStartElement(StringTable.A(774967793));
-            writer.WriteAttributeString(StringTable.A(774964253), o.GetType().ToString());
-            writer.WriteAttributeString(StringTable.A(774967690), o.GetType().AssemblyQualifiedName);
-            writer.WriteStartElement(StringTable.A(774965664));
+            writer.WriteStartElement(StringTable.Get(774967793));
+            writer.WriteAttributeString(StringTable.Get(774964253), o.GetType().ToString());
+            writer.WriteAttributeString(StringTable.Get(774967690), o.GetType().AssemblyQualifiedName);
+            writer.WriteStartElement(StringTable.Get(774965664));
             var fields = GetObjectFieldsInfo(o);
             foreach (FieldInfo fi in fields)
             {
@@ -233,9 +233,9 @@ namespace Core.ObjectSerializer
                 return ObjectType.Array;
             else if (t.IsGenericType)
             {
-                if (t.ToString().Contains(StringTable.A(774967893)))
+                if (t.ToString().Contains(StringTable.Get(774967893)))
                     return ObjectType.List;
-                else if (t.ToString().Contains(StringTable.A(774967923)))
+                else if (t.ToString().Contains(StringTable.Get(774967923)))
                     return ObjectType.Dictionary;
             }
             if (t.IsClass || t.IsInterface)
@@ -249,15 +249,15 @@ namespace Core.ObjectSerializer
             var stringBuilder = new System.Text.StringBuilder();
             var stringWriter = new StringWriter(stringBuilder);
             var writer = new XmlTextWriter(stringWriter);
-            writer.WriteStartElement(StringTable.A(774967847));
-            writer.WriteAttributeString(StringTable.A(774965687), fi.Name);
-            writer.WriteAttributeString(StringTable.A(774964253), fi.FieldType.ToString());
+            writer.WriteStartElement(StringTable.Get(774967847));
+            writer.WriteAttributeString(StringTable.Get(774965687), fi.Name);
+            writer.WriteAttributeString(StringTable.Get(774964253), fi.FieldType.ToString());
             if (fi.GetValue(o) == null)
             {
                 return null;
             }
-            writer.WriteAttributeString(StringTable.A(774967726), string.Empty);
-            writer.WriteAttributeString(StringTable.A(774965832), fi.GetValue(o).ToString());
+            writer.WriteAttributeString(StringTable.Get(774967726), string.Empty);
+            writer.WriteAttributeString(StringTable.Get(774965832), fi.GetValue(o).ToString());
             writer.WriteEndElement();
             writer.Close();
             stringWriter.Close();
@@ -269,15 +269,15 @@ namespace Core.ObjectSerializer
             var stringBuilder = new System.Text.StringBuilder();
             var stringWriter = new StringWriter(stringBuilder);
             var writer = new XmlTextWriter(stringWriter);
-            writer.WriteStartElement(StringTable.A(774967847));
-            writer.WriteAttributeString(StringTable.A(774965687), fi.Name);
-            writer.WriteAttributeString(StringTable.A(774964253), fi.FieldType.ToString());
+            writer.WriteStartElement(StringTable.Get(774967847));
+            writer.WriteAttributeString(StringTable.Get(774965687), fi.Name);
+            writer.WriteAttributeString(StringTable.Get(774964253), fi.FieldType.ToString());
             if (fi.GetValue(o) == null)
             {
                 return null;
             }
-            writer.WriteAttributeString(StringTable.A(774967726), StringTable.A(774967873));
-            writer.WriteAttributeString(StringTable.A(774967867), StringTable.A(774968001));
+            writer.WriteAttributeString(StringTable.Get(774967726), StringTable.Get(774967873));
+            writer.WriteAttributeString(StringTable.Get(774967867), StringTable.Get(774968001));
             var xmlObjectNode = new ObjectSaver2().SaveObject(fi.GetValue(o));
             writer.WriteRaw(xmlObjectNode);
             writer.WriteEndElement();
@@ -301,23 +301,23 @@ namespace Core.ObjectSerializer
             var stringBuilder = new System.Text.StringBuilder();
             var stringWriter = new StringWriter(stringBuilder);
             var writer = new XmlTextWriter(stringWriter);
-            writer.WriteStartElement(StringTable.A(774967847));
-            writer.WriteAttributeString(StringTable.A(774965687), fi.Name);
-            writer.WriteAttributeString(StringTable.A(774964253), fi.FieldType.ToString());
-            writer.WriteAttributeString(StringTable.A(774967726), StringTable.A(774968021));
-            writer.WriteStartElement(StringTable.A(774967736)); // Array element
+            writer.WriteStartElement(StringTable.Get(774967847));
+            writer.WriteAttributeString(StringTable.Get(774965687), fi.Name);
+            writer.WriteAttributeString(StringTable.Get(774964253), fi.FieldType.ToString());
+            writer.WriteAttributeString(StringTable.Get(774967726), StringTable.Get(774968021));
+            writer.WriteStartElement(StringTable.Get(774967736)); // Array element
             var list = (IDictionary)fi.GetValue(o);
             if (list != null)
-                writer.WriteAttributeString(StringTable.A(774968036), list.Count.ToString());
+                writer.WriteAttributeString(StringTable.Get(774968036), list.Count.ToString());
             foreach(DictionaryEntry map in list ?? new Hashtable())
             {
-                writer.WriteStartElement(StringTable.A(774963440));
+                writer.WriteStartElement(StringTable.Get(774963440));
                 if(GetObjectType(map.Key.GetType()) == ObjectType.Simple)
-                    writer.WriteAttributeString(StringTable.A(774963369), map.Key.ToString());
+                    writer.WriteAttributeString(StringTable.Get(774963369), map.Key.ToString());
                 else
                     writer.WriteRaw(new ObjectSaver2().SaveObject(map.Key));
                 if (map.Value != null && GetObjectType(map.Value.GetType()) == ObjectType.Simple)
-                    writer.WriteAttributeString(StringTable.A(774965832), map.Value.ToString());
+                    writer.WriteAttributeString(StringTable.Get(774965832), map.Value.ToString());
                 else if (map.Value != null)
                     writer.WriteRaw(new ObjectSaver2().SaveObject(map.Value));
                 writer.WriteEndElement();
@@ -334,36 +334,36 @@ namespace Core.ObjectSerializer
             var stringBuilder = new System.Text.StringBuilder();
             var stringWriter = new StringWriter(stringBuilder);
             var writer = new XmlTextWriter(stringWriter);
-            writer.WriteStartElement(StringTable.A(774967847));
-            writer.WriteAttributeString(StringTable.A(774965687), fi.Name);
-            writer.WriteAttributeString(StringTable.A(774964253), fi.FieldType.ToString());
+            writer.WriteStartElement(StringTable.Get(774967847));
+            writer.WriteAttributeString(StringTable.Get(774965687), fi.Name);
+            writer.WriteAttributeString(StringTable.Get(774964253), fi.FieldType.ToString());
             if (objectType == ObjectType.Array)
-                writer.WriteAttributeString(StringTable.A(774967726), StringTable.A(774967736));
+                writer.WriteAttributeString(StringTable.Get(774967726), StringTable.Get(774967736));
             else if (objectType == ObjectType.List)
-                writer.WriteAttributeString(StringTable.A(774967726), StringTable.A(774967884));
-            writer.WriteStartElement(StringTable.A(774967736)); // Array element
+                writer.WriteAttributeString(StringTable.Get(774967726), StringTable.Get(774967884));
+            writer.WriteStartElement(StringTable.Get(774967736)); // Array element
 
             Array arr = new object[] { };
             if(fi.GetValue(o) != null)
                 if (objectType == ObjectType.Array)
                 {
-                    writer.WriteAttributeString(StringTable.A(774968036), ((Array)fi.GetValue(o)).Length.ToString());
+                    writer.WriteAttributeString(StringTable.Get(774968036), ((Array)fi.GetValue(o)).Length.ToString());
                     arr = (Array)fi.GetValue(o);
                 }
                 else if (objectType == ObjectType.List)
                 {
-                    writer.WriteAttributeString(StringTable.A(774968036), ((IList)fi.GetValue(o)).Count.ToString());
+                    writer.WriteAttributeString(StringTable.Get(774968036), ((IList)fi.GetValue(o)).Count.ToString());
                     arr = new object[((IList)fi.GetValue(o)).Count];
                     ((IList)fi.GetValue(o)).CopyTo(arr, 0);
                 }
             var count = 0;
             foreach (var el in arr)
             {
-                writer.WriteStartElement(StringTable.A(774963440)); // Array part of element
-                writer.WriteAttributeString(StringTable.A(774968059), count.ToString());
-                writer.WriteStartElement(StringTable.A(774967951)); // Value part of element
+                writer.WriteStartElement(StringTable.Get(774963440)); // Array part of element
+                writer.WriteAttributeString(StringTable.Get(774968059), count.ToString());
+                writer.WriteStartElement(StringTable.Get(774967951)); // Value part of element
                 if (el != null && GetObjectType(el.GetType()) == ObjectType.Simple)
-                    writer.WriteAttributeString(StringTable.A(774965832), el.ToString());
+                    writer.WriteAttributeString(StringTable.Get(774965832), el.ToString());
                 else if (el != null)
                     writer.WriteRaw(new ObjectSaver2().SaveObject(el));
                 writer.WriteEndElement();
@@ -398,7 +398,7 @@ namespace Core.ObjectSerializer
             }
             else if (fieldType == ObjectType.Class)
             {
-                if (fi.FieldType.Module.Name == StringTable.A(774967936))
+                if (fi.FieldType.Module.Name == StringTable.Get(774967936))
                     return null;
                 else
                     return WriteObjectField(fi, o);
@@ -413,11 +413,11 @@ namespace Core.ObjectSerializer
         {
             var xml = new XmlDocument();
             xml.LoadXml(text);
-            var nodeArray = xml.GetElementsByTagName(StringTable.A(774967736));//array got items
+            var nodeArray = xml.GetElementsByTagName(StringTable.Get(774967736));//array got items
             if (nodeArray.Count != 1)
                 return null;
             var arrayNode = nodeArray[0];
-            var countAttr = arrayNode.Attributes[StringTable.A(774968036)];
+            var countAttr = arrayNode.Attributes[StringTable.Get(774968036)];
             var count = countAttr == null ? 0 : Convert.ToInt32(countAttr.InnerText);
             var arr = new object[count];
             var itemParts = arrayNode.ChildNodes;
@@ -426,7 +426,7 @@ namespace Core.ObjectSerializer
             {
                 var itemPart = item.ChildNodes[0];
                 if (itemPart.Attributes.Count == 1) //regular object
-                    arr[i] = itemPart.Attributes[StringTable.A(774965832)].InnerText;
+                    arr[i] = itemPart.Attributes[StringTable.Get(774965832)].InnerText;
                 else
                     arr[i] = new ObjectSaver2().LoadObject(itemPart.OuterXml); //complex object
                 i++;

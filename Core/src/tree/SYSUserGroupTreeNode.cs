@@ -17,7 +17,7 @@ namespace Core.tree
                 CustomAddres = Info.Number.ToString();
 
             if (string.IsNullOrEmpty(name) == false)
-                Text = string.Format(StringTable.A(774969305), CustomKey, name);
+                Text = string.Format(StringTable.Get(774969305), CustomKey, name);
             else
                 Text = CustomKey;
         }

@@ -24,7 +24,7 @@ namespace Core.tree
             node.ItemWeight = newInfo.ItemWeight();
             node.CustomAddres = newInfo.Number.ToString();
             node.CustomName = name;
-            node.Text = string.Format(StringTable.A(774974455), newInfo.TypeName, newInfo.Number, name);
+            node.Text = string.Format(StringTable.Get(774974455), newInfo.TypeName, newInfo.Number, name);
             if (newInfo.TableID > 0)
                 node.InfoID = newInfo.TableID;
             node.ParentNode = this;
@@ -55,7 +55,7 @@ namespace Core.tree
             node.ItemWeight = newInfo.ItemWeight();
             int index = Nodes.Count;
             node.CustomName = name;
-            node.Text = string.Format(StringTable.A(774974455), key, index + 1, name);
+            node.Text = string.Format(StringTable.Get(774974455), key, index + 1, name);
             node.ParentNode = this;
             node.ParentGuid = this.Guid;
             if (this.System != null)
@@ -78,9 +78,9 @@ namespace Core.tree
                 CustomAddres = Info.Number.ToString();
 
             if (string.IsNullOrEmpty(name) == true)
-                Text = string.Format(StringTable.A(774974336), CustomAddres, CustomKey);
+                Text = string.Format(StringTable.Get(774974336), CustomAddres, CustomKey);
             else
-                Text = string.Format(StringTable.A(774974358), CustomAddres, CustomKey, name);
+                Text = string.Format(StringTable.Get(774974358), CustomAddres, CustomKey, name);
         }
 
         public bool Load()

@@ -13,7 +13,7 @@ namespace Core.tree
             if (load == false)
                 CustomAddres = Info.Number.ToString();
 
-            Text = string.IsNullOrEmpty(name) ? CustomKey : string.Format(StringTable.A(774969305), CustomKey, name);
+            Text = string.IsNullOrEmpty(name) ? CustomKey : string.Format(StringTable.Get(774969305), CustomKey, name);
         }
 
         public bool Load()

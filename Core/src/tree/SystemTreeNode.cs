@@ -33,9 +33,9 @@ namespace Core.tree
         public override CustomTreeNode AddNode(string name, string key)
         {
             CustomTreeNode node;
-            if (string.Equals(key, StringTable.A(774974370)))
+            if (string.Equals(key, StringTable.Get(774974370)))
                 node = new SYSUserGroupTreeNode();
-            else if (string.Equals(key, StringTable.A(774974591)))
+            else if (string.Equals(key, StringTable.Get(774974591)))
                 node = new GlobalPartitionGroupTreeNode();
             else
             {
@@ -110,7 +110,7 @@ namespace Core.tree
             if (load == false)
                 CustomAddres = Info.Number.ToString();
 
-            Text = string.IsNullOrEmpty(name) ? CustomKey : string.Format(StringTable.A(774969305), CustomKey, name);
+            Text = string.IsNullOrEmpty(name) ? CustomKey : string.Format(StringTable.Get(774969305), CustomKey, name);
         }
 
         public bool Load()
