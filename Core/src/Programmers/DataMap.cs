@@ -93,19 +93,19 @@ namespace Core.Programmers
         public void set(DataMapItem item)
         {
             int index1 = item.Addres;
-            int num1 = item.Offset;
-            int num2 = item.Size;
+            int offset = item.Offset;
+            int size = item.Size;
             byte[] data = item.Data;
-            if (num2 >= 8)
+            if (size >= 8)
             {
-                for (int index2 = 0; index2 < num2 / 8; ++index2)
+                for (int index2 = 0; index2 < size / 8; ++index2)
                     this.data[index1 + index2] = data[index2];
             }
             else
             {
-                for (int index2 = 0; index2 < num2; ++index2)
+                for (int index2 = 0; index2 < size; ++index2)
                 {
-                    int index3 = (index2 + num1) % 8;
+                    int index3 = (index2 + offset) % 8;
                     if (((int)data[index2 / 8] & (int)DataMap.mask1[index2 % 8]) != 0)
                         this.data[index1] |= DataMap.mask1[index3];
                     else
@@ -362,19 +362,19 @@ namespace Core.Programmers
 
         public byte ToByte()
         {
-            byte num1 = 0;
-            int num2 = this.template.OffsetByte * 8 + this.template.OffsetBit;
-            int num3 = num2 + this.template.ByteSize * 8 + this.template.BitSize;
-            int num4 = Math.Min(8, num3 - num2);
-            for (int index1 = 0; index1 < num4; ++index1)
+            byte result = 0;
+            int startBit = this.template.OffsetByte * 8 + this.template.OffsetBit;
+            int endBit = startBit + this.template.ByteSize * 8 + this.template.BitSize;
+            int bitCount = Math.Min(8, endBit - startBit);
+            for (int index1 = 0; index1 < bitCount; ++index1)
             {
-                int index2 = num2 + index1;
+                int index2 = startBit + index1;
                 if (((int)this.parent.Data[index2 / 8] & (int)DataMap.mask1[index2 % 8]) != 0)
-                    num1 |= DataMap.mask1[index1];
+                    result |= DataMap.mask1[index1];
                 else
-                    num1 &= DataMap.mask0[index1];
+                    result &= DataMap.mask0[index1];
             }
-            return num1;
+            return result;
         }
 
         public short ToShort()
@@ -389,32 +389,32 @@ namespace Core.Programmers
 
         public int ToInt()
         {
-            int num1 = 0;
-            int num2 = this.template.OffsetByte * 8 + this.template.OffsetBit;
-            int num3 = num2 + this.template.ByteSize * 8 + this.template.BitSize;
-            int num4 = Math.Min(32, num3 - num2);
-            for (int index1 = 0; index1 < num4; ++index1)
+            int result = 0;
+            int startBit = this.template.OffsetByte * 8 + this.template.OffsetBit;
+            int endBit = startBit + this.template.ByteSize * 8 + this.template.BitSize;
+            int bitCount = Math.Min(32, endBit - startBit);
+            for (int index1 = 0; index1 < bitCount; ++index1)
             {
-                int index2 = num2 + index1;
+                int index2 = startBit + index1;
                 if (((int)this.parent.Data[index2 / 8] & (int)DataMap.mask1[index2 % 8]) != 0)
-                    num1 |= 1 << index1;
+                    result |= 1 << index1;
             }
-            return num1;
+            return result;
         }
 
         public uint ToUint()
         {
-            uint num1 = 0;
-            int num2 = this.template.OffsetByte * 8 + this.template.OffsetBit;
-            int num3 = num2 + this.template.ByteSize * 8 + this.template.BitSize;
-            int num4 = Math.Min(32, num3 - num2);
-            for (int index1 = 0; index1 < num4; ++index1)
+            uint result = 0;
+            int startBit = this.template.OffsetByte * 8 + this.template.OffsetBit;
+            int endBit = startBit + this.template.ByteSize * 8 + this.template.BitSize;
+            int bitCount = Math.Min(32, endBit - startBit);
+            for (int index1 = 0; index1 < bitCount; ++index1)
             {
-                int index2 = num2 + index1;
+                int index2 = startBit + index1;
                 if (((int)this.parent.Data[index2 / 8] & (int)DataMap.mask1[index2 % 8]) != 0)
-                    num1 |= 1U << index1;
+                    result |= 1U << index1;
             }
-            return num1;
+            return result;
         }
 
         public void SetValue(bool value)
@@ -429,34 +429,34 @@ namespace Core.Programmers
         public void SetValue(int value)
         {
             int index1 = this.template.OffsetByte * 8 + this.template.OffsetBit;
-            int num1 = index1 + this.template.ByteSize * 8 + this.template.BitSize;
-            int num2 = num1 - index1;
-            uint num3 = (uint)value;
-            for (int index2 = 0; index2 < num2; ++index2)
+            int endBit = index1 + this.template.ByteSize * 8 + this.template.BitSize;
+            int bitCount = endBit - index1;
+            uint bits = (uint)value;
+            for (int index2 = 0; index2 < bitCount; ++index2)
             {
                 int index3 = index1 + index2;
-                if (((int)num3 & 1) > 0)
+                if (((int)bits & 1) > 0)
                     this.parent.Data[index3 / 8] |= DataMap.mask1[index3 % 8];
                 else
                     this.parent.Data[index3 / 8] &= DataMap.mask0[index3 % 8];
-                num3 >>= 1;
+                bits >>= 1;
             }
         }
 
         public void SetValue(uint value)
         {
             int index1 = this.template.OffsetByte * 8 + this.template.OffsetBit;
-            int num1 = index1 + this.template.ByteSize * 8 + this.template.BitSize;
-            int num2 = num1 - index1;
-            uint num3 = value;
-            for (int index2 = 0; index2 < num2; ++index2)
+            int endBit = index1 + this.template.ByteSize * 8 + this.template.BitSize;
+            int bitCount = endBit - index1;
+            uint bits = value;
+            for (int index2 = 0; index2 < bitCount; ++index2)
             {
                 int index3 = index1 + index2;
-                if (((int)num3 & 1) > 0)
+                if (((int)bits & 1) > 0)
                     this.parent.Data[index3 / 8] |= DataMap.mask1[index3 % 8];
                 else
                     this.parent.Data[index3 / 8] &= DataMap.mask0[index3 % 8];
-                num3 >>= 1;
+                bits >>= 1;
             }
         }
 
