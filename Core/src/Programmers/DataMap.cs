@@ -25,7 +25,7 @@ namespace Core.Programmers
             this.mapType = type;
             this.data = new byte[size];
             for (int index = 0; index < size; ++index)
-                this.data[index] = (byte)0;
+                this.data[index] = 0;
             this.size = size;
             this.offset = offset;
         }
@@ -106,7 +106,7 @@ namespace Core.Programmers
                 for (int index2 = 0; index2 < size; ++index2)
                 {
                     int index3 = (index2 + offset) % 8;
-                    if (((int)data[index2 / 8] & (int)DataMap.mask1[index2 % 8]) != 0)
+                    if ((data[index2 / 8] & DataMap.mask1[index2 % 8]) != 0)
                         this.data[index1] |= DataMap.mask1[index3];
                     else
                         this.data[index1] &= DataMap.mask0[index3];
@@ -137,8 +137,8 @@ namespace Core.Programmers
         public override string ToString()
         {
             if (this.memSetter)
-                return string.Format("[DataMap Type={0} Offset=0x{1:X8} Size=0x{2:X8}, Mask=0x{3:X2}]", (object)this.MapType, (object)this.Offset, (object)this.Size, (object)this.Mask);
-            return string.Format("[DataMap Type={0} Offset=0x{1:X8} Size=0x{2:X8}]", (object)this.MapType, (object)this.Offset, (object)this.Size);
+                return string.Format("[DataMap Type={0} Offset=0x{1:X8} Size=0x{2:X8}, Mask=0x{3:X2}]", this.MapType, this.Offset, this.Size, this.Mask);
+            return string.Format("[DataMap Type={0} Offset=0x{1:X8} Size=0x{2:X8}]", this.MapType, this.Offset, this.Size);
         }
 
         protected static string ArrayToString(byte[] bytes, int offset)
@@ -165,8 +165,8 @@ namespace Core.Programmers
 
         protected static bool IsBetween(ushort lowBound, ushort highBound, ushort value)
         {
-            if ((int)value >= (int)lowBound)
-                return (int)value <= (int)highBound;
+            if (value >= lowBound)
+                return value <= highBound;
             return false;
         }
 
@@ -179,14 +179,14 @@ namespace Core.Programmers
 
         protected static byte[] Reverser(byte[] inBytes)
         {
-            Array.Reverse((Array)inBytes);
+            Array.Reverse(inBytes);
             return inBytes;
         }
 
         protected static ushort Reverser(ushort value)
         {
             byte[] bytes = BitConverter.GetBytes(value);
-            Array.Reverse((Array)bytes);
+            Array.Reverse(bytes);
             return BitConverter.ToUInt16(bytes, 0);
         }
 
@@ -257,9 +257,9 @@ namespace Core.Programmers
             this.size = 1;
             this.data = new byte[1];
             if (value)
-                this.data[0] = (byte)1;
+                this.data[0] = 1;
             else
-                this.data[0] = (byte)0;
+                this.data[0] = 0;
         }
 
         public DataMapItem(DataMap parent, byte value, int addres, int offset, int size)
@@ -357,7 +357,7 @@ namespace Core.Programmers
         public bool ToBool()
         {
             int index = this.template.OffsetByte * 8 + this.template.OffsetBit;
-            return ((int)this.parent.Data[index / 8] & (int)DataMap.mask1[index % 8]) > 0;
+            return (this.parent.Data[index / 8] & DataMap.mask1[index % 8]) > 0;
         }
 
         public byte ToByte()
@@ -369,7 +369,7 @@ namespace Core.Programmers
             for (int index1 = 0; index1 < bitCount; ++index1)
             {
                 int index2 = startBit + index1;
-                if (((int)this.parent.Data[index2 / 8] & (int)DataMap.mask1[index2 % 8]) != 0)
+                if ((this.parent.Data[index2 / 8] & DataMap.mask1[index2 % 8]) != 0)
                     result |= DataMap.mask1[index1];
                 else
                     result &= DataMap.mask0[index1];
@@ -396,7 +396,7 @@ namespace Core.Programmers
             for (int index1 = 0; index1 < bitCount; ++index1)
             {
                 int index2 = startBit + index1;
-                if (((int)this.parent.Data[index2 / 8] & (int)DataMap.mask1[index2 % 8]) != 0)
+                if ((this.parent.Data[index2 / 8] & DataMap.mask1[index2 % 8]) != 0)
                     result |= 1 << index1;
             }
             return result;
@@ -411,7 +411,7 @@ namespace Core.Programmers
             for (int index1 = 0; index1 < bitCount; ++index1)
             {
                 int index2 = startBit + index1;
-                if (((int)this.parent.Data[index2 / 8] & (int)DataMap.mask1[index2 % 8]) != 0)
+                if ((this.parent.Data[index2 / 8] & DataMap.mask1[index2 % 8]) != 0)
                     result |= 1U << index1;
             }
             return result;
@@ -435,7 +435,7 @@ namespace Core.Programmers
             for (int index2 = 0; index2 < bitCount; ++index2)
             {
                 int index3 = index1 + index2;
-                if (((int)bits & 1) > 0)
+                if ((bits & 1) > 0)
                     this.parent.Data[index3 / 8] |= DataMap.mask1[index3 % 8];
                 else
                     this.parent.Data[index3 / 8] &= DataMap.mask0[index3 % 8];
@@ -452,7 +452,7 @@ namespace Core.Programmers
             for (int index2 = 0; index2 < bitCount; ++index2)
             {
                 int index3 = index1 + index2;
-                if (((int)bits & 1) > 0)
+                if ((bits & 1) > 0)
                     this.parent.Data[index3 / 8] |= DataMap.mask1[index3 % 8];
                 else
                     this.parent.Data[index3 / 8] &= DataMap.mask0[index3 % 8];
@@ -477,7 +477,7 @@ namespace Core.Programmers
             int offsetByte = this.template.OffsetByte;
             int byteSize = this.template.ByteSize;
             if (byteSize != value.Length)
-                throw new ArgumentException(string.Format("Превышение длины Байт-массива {0} при {1}", (object)value.Length, (object)byteSize));
+                throw new ArgumentException(string.Format("Превышение длины Байт-массива {0} при {1}", value.Length, byteSize));
             for (int index = 0; index < byteSize; ++index)
                 this.parent.Data[index + offsetByte] = value[index];
         }
@@ -580,7 +580,7 @@ namespace Core.Programmers
 
         public override string ToString()
         {
-            return string.Format("  [DataMapRow Offset=0x{0:X8}, value=0x{1}]", (object)this.offset, (object)DataMap.ArrayToString(this.GetMap(), 0));
+            return string.Format("  [DataMapRow Offset=0x{0:X8}, value=0x{1}]", this.offset, DataMap.ArrayToString(this.GetMap(), 0));
         }
     }
 }
