@@ -169,12 +169,12 @@ namespace Core.Events
         {
             return String.Format("{0:dd.MM.yyyy, hh:mm:ss}", new object[]
                 {
-                     (object)this._day,
-                    (object) this._month,
-                    (object) this._year,
-                     (object)this._hour,
-                    (object) this._minute,
-                    (object) this._second
+                     this._day,
+                    this._month,
+                    this._year,
+                     this._hour,
+                    this._minute,
+                    this._second
                 });
         }
     }
