@@ -9,22 +9,22 @@ namespace Core.Controls
 	{
 		public static string Encrypt(string plainText, string secretKey)
 		{
-			byte[] bytes = Encoding.ASCII.GetBytes("IV_PLACEHOLDER_1");
-			byte[] bytes2 = Encoding.ASCII.GetBytes("SALT_PLACEHOLDER_1");
-			byte[] bytes3 = Encoding.UTF8.GetBytes(plainText);
-			PasswordDeriveBytes passwordDeriveBytes = new PasswordDeriveBytes(secretKey, bytes2, "SHA1", 3);
-			byte[] bytes4 = passwordDeriveBytes.GetBytes(16);
+			byte[] ivBytes = Encoding.ASCII.GetBytes("IV_PLACEHOLDER_1");
+			byte[] saltBytes = Encoding.ASCII.GetBytes("SALT_PLACEHOLDER_1");
+			byte[] plainTextBytes = Encoding.UTF8.GetBytes(plainText);
+			PasswordDeriveBytes passwordDeriveBytes = new PasswordDeriveBytes(secretKey, saltBytes, "SHA1", 3);
+			byte[] keyBytes = passwordDeriveBytes.GetBytes(16);
 			RijndaelManaged rijndaelManaged = new RijndaelManaged();
 			rijndaelManaged.Mode = CipherMode.CBC;
-			ICryptoTransform transform = rijndaelManaged.CreateEncryptor(bytes4, bytes);
+			ICryptoTransform transform = rijndaelManaged.CreateEncryptor(keyBytes, ivBytes);
 			MemoryStream memoryStream = new MemoryStream();
 			CryptoStream cryptoStream = new CryptoStream(memoryStream, transform, CryptoStreamMode.Write);
-			cryptoStream.Write(bytes3, 0, bytes3.Length);
+			cryptoStream.Write(plainTextBytes, 0, plainTextBytes.Length);
 			cryptoStream.FlushFinalBlock();
-			byte[] array = memoryStream.ToArray();
+			byte[] cipherBytes = memoryStream.ToArray();
 			memoryStream.Close();
 			cryptoStream.Close();
-			string result = Convert.ToBase64String(array);
+			string result = Convert.ToBase64String(cipherBytes);
 			return result;
 		}
 
@@ -44,33 +44,33 @@ namespace Core.Controls
 
 		public static string Decrypt(string vector, string salt, string cipherText, string passPhrase)
 		{
-			byte[] bytes = Encoding.ASCII.GetBytes(vector);
-			byte[] bytes2 = Encoding.ASCII.GetBytes(salt);
-			byte[] array = Convert.FromBase64String(cipherText);
-			PasswordDeriveBytes passwordDeriveBytes = new PasswordDeriveBytes(passPhrase, bytes2, "SHA1", 3);
-			byte[] bytes3 = passwordDeriveBytes.GetBytes(16);
+			byte[] ivBytes = Encoding.ASCII.GetBytes(vector);
+			byte[] saltBytes = Encoding.ASCII.GetBytes(salt);
+			byte[] cipherBytes = Convert.FromBase64String(cipherText);
+			PasswordDeriveBytes passwordDeriveBytes = new PasswordDeriveBytes(passPhrase, saltBytes, "SHA1", 3);
+			byte[] keyBytes = passwordDeriveBytes.GetBytes(16);
 			RijndaelManaged rijndaelManaged = new RijndaelManaged();
 			rijndaelManaged.Mode = CipherMode.CBC;
-			ICryptoTransform transform = rijndaelManaged.CreateDecryptor(bytes3, bytes);
-			MemoryStream memoryStream = new MemoryStream(array);
+			ICryptoTransform transform = rijndaelManaged.CreateDecryptor(keyBytes, ivBytes);
+			MemoryStream memoryStream = new MemoryStream(cipherBytes);
 			CryptoStream cryptoStream = new CryptoStream(memoryStream, transform, CryptoStreamMode.Read);
-			byte[] array2 = new byte[array.Length];
-			int count = cryptoStream.Read(array2, 0, array2.Length);
+			byte[] plainTextBytes = new byte[cipherBytes.Length];
+			int count = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
 			memoryStream.Close();
 			cryptoStream.Close();
-			string @string = Encoding.UTF8.GetString(array2, 0, count);
-			return @string;
+			string plainText = Encoding.UTF8.GetString(plainTextBytes, 0, count);
+			return plainText;
 		}
 
 		public static byte[] Encrypt(byte[] plainTextBytes, string secretKey)
 		{
-			byte[] bytes = Encoding.ASCII.GetBytes("IV_PLACEHOLDER_1");
-			byte[] bytes2 = Encoding.ASCII.GetBytes("SALT_PLACEHOLDER_1");
-			PasswordDeriveBytes passwordDeriveBytes = new PasswordDeriveBytes(secretKey, bytes2, "SHA1", 3);
-			byte[] bytes3 = passwordDeriveBytes.GetBytes(16);
+			byte[] ivBytes = Encoding.ASCII.GetBytes("IV_PLACEHOLDER_1");
+			byte[] saltBytes = Encoding.ASCII.GetBytes("SALT_PLACEHOLDER_1");
+			PasswordDeriveBytes passwordDeriveBytes = new PasswordDeriveBytes(secretKey, saltBytes, "SHA1", 3);
+			byte[] keyBytes = passwordDeriveBytes.GetBytes(16);
 			RijndaelManaged rijndaelManaged = new RijndaelManaged();
 			rijndaelManaged.Mode = CipherMode.CBC;
-			ICryptoTransform transform = rijndaelManaged.CreateEncryptor(bytes3, bytes);
+			ICryptoTransform transform = rijndaelManaged.CreateEncryptor(keyBytes, ivBytes);
 			MemoryStream memoryStream = new MemoryStream();
 			CryptoStream cryptoStream = new CryptoStream(memoryStream, transform, CryptoStreamMode.Write);
 			cryptoStream.Write(plainTextBytes, 0, plainTextBytes.Length);
@@ -83,13 +83,13 @@ namespace Core.Controls
 
 		public static byte[] Encrypt(byte[] plainTextBytes, int length, string secretKey)
 		{
-			byte[] bytes = Encoding.ASCII.GetBytes("IV_PLACEHOLDER_1");
-			byte[] bytes2 = Encoding.ASCII.GetBytes("SALT_PLACEHOLDER_1");
-			PasswordDeriveBytes passwordDeriveBytes = new PasswordDeriveBytes(secretKey, bytes2, "SHA1", 3);
-			byte[] bytes3 = passwordDeriveBytes.GetBytes(16);
+			byte[] ivBytes = Encoding.ASCII.GetBytes("IV_PLACEHOLDER_1");
+			byte[] saltBytes = Encoding.ASCII.GetBytes("SALT_PLACEHOLDER_1");
+			PasswordDeriveBytes passwordDeriveBytes = new PasswordDeriveBytes(secretKey, saltBytes, "SHA1", 3);
+			byte[] keyBytes = passwordDeriveBytes.GetBytes(16);
 			RijndaelManaged rijndaelManaged = new RijndaelManaged();
 			rijndaelManaged.Mode = CipherMode.CBC;
-			ICryptoTransform transform = rijndaelManaged.CreateEncryptor(bytes3, bytes);
+			ICryptoTransform transform = rijndaelManaged.CreateEncryptor(keyBytes, ivBytes);
 			MemoryStream memoryStream = new MemoryStream();
 			CryptoStream cryptoStream = new CryptoStream(memoryStream, transform, CryptoStreamMode.Write);
 			cryptoStream.Write(plainTextBytes, 0, length);
@@ -118,13 +118,13 @@ namespace Core.Controls
 		public static byte[] Decrypt(string vector, string salt, Stream stream, string passPhrase)
 		{
 			stream.Position = 0L;
-			byte[] bytes = Encoding.ASCII.GetBytes(vector);
-			byte[] bytes2 = Encoding.ASCII.GetBytes(salt);
-			PasswordDeriveBytes passwordDeriveBytes = new PasswordDeriveBytes(passPhrase, bytes2, "SHA1", 3);
-			byte[] bytes3 = passwordDeriveBytes.GetBytes(16);
+			byte[] ivBytes = Encoding.ASCII.GetBytes(vector);
+			byte[] saltBytes = Encoding.ASCII.GetBytes(salt);
+			PasswordDeriveBytes passwordDeriveBytes = new PasswordDeriveBytes(passPhrase, saltBytes, "SHA1", 3);
+			byte[] keyBytes = passwordDeriveBytes.GetBytes(16);
 			RijndaelManaged rijndaelManaged = new RijndaelManaged();
 			rijndaelManaged.Mode = CipherMode.CBC;
-			ICryptoTransform transform = rijndaelManaged.CreateDecryptor(bytes3, bytes);
+			ICryptoTransform transform = rijndaelManaged.CreateDecryptor(keyBytes, ivBytes);
 			byte[] result;
 			MemoryStream source = new MemoryStream();
 			stream.CopyTo(source);
