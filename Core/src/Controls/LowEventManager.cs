@@ -8,7 +8,7 @@ namespace Core.Controls
 	{
 		readonly Dictionary<EventType, CallFunction> dictionary = new Dictionary<EventType, CallFunction>();
 
-		readonly Dictionary<EventType, Type> dictionary1 = new Dictionary<EventType, Type>();
+		readonly Dictionary<EventType, Type> configuratorTypes = new Dictionary<EventType, Type>();
 
 		private LowEventManager()
 		{
@@ -45,9 +45,9 @@ namespace Core.Controls
 
 		public bool RegisterConfigurator(EventType type, Type controlType)
 		{
-			if (!dictionary1.ContainsKey(type))
+			if (!configuratorTypes.ContainsKey(type))
 				{
-				dictionary1.Add(type, controlType);
+				configuratorTypes.Add(type, controlType);
 				return true;
 			}
 			return false;
@@ -64,10 +64,10 @@ namespace Core.Controls
 			if (configuratorForm == null)
 				return;
 
-			if (dictionary1.ContainsKey(type))
+			if (configuratorTypes.ContainsKey(type))
 				{
-				Type t1 = dictionary1[type];
-				IConfiguratorControl icon = (IConfiguratorControl)t1.GetConstructor(
+				Type controlType = configuratorTypes[type];
+				IConfiguratorControl icon = (IConfiguratorControl)controlType.GetConstructor(
 					BindingFlags.Instance | BindingFlags.Public | BindingFlags.CreateInstance,
 					null, new Type[] { }, null).Invoke(new object[] { });
 
