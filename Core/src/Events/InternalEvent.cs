@@ -78,7 +78,7 @@ namespace Core.Events
 
         public override int GetEventType()
         {
-            int baseAddress = 1000;
+            int baseAddress = Consts.InternalEventTypeCode;
             return baseAddress + (int)this.EventType;
         }
 
