@@ -78,8 +78,7 @@ namespace Core.Events
 
         public override int GetEventType()
         {
-            int baseAddress = Consts.InternalEventTypeCode;
-            return baseAddress + (int)this.EventType;
+            return Consts.InternalEventTypeCode + (int)this.EventType;
         }
 
         public override string GetEventTime()
