@@ -55,8 +55,7 @@ namespace Localization
         public Dictionary<string, int> GetKeys(Dictionary<string, string> localeDic)
         {
             int nextId = 0;
-            var result = localeDic.ToDictionary(pair => pair.Key, pair => nextId++);
-            return result;
+            return localeDic.ToDictionary(pair => pair.Key, pair => nextId++);
         }
 
         #endregion

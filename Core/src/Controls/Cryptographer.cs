@@ -24,8 +24,7 @@ namespace Core.Controls
 			byte[] cipherBytes = memoryStream.ToArray();
 			memoryStream.Close();
 			cryptoStream.Close();
-			string result = Convert.ToBase64String(cipherBytes);
-			return result;
+			return Convert.ToBase64String(cipherBytes);
 		}
 
 		public static string Decrypt(string cipherText, string passPhrase)
@@ -58,8 +57,7 @@ namespace Core.Controls
 			int count = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
 			memoryStream.Close();
 			cryptoStream.Close();
-			string plainText = Encoding.UTF8.GetString(plainTextBytes, 0, count);
-			return plainText;
+			return Encoding.UTF8.GetString(plainTextBytes, 0, count);
 		}
 
 		public static byte[] Encrypt(byte[] plainTextBytes, string secretKey)
