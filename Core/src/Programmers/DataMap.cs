@@ -92,14 +92,14 @@ namespace Core.Programmers
 
         public void set(DataMapItem item)
         {
-            int index1 = item.Addres;
+            int address = item.Addres;
             int offset = item.Offset;
             int size = item.Size;
             byte[] data = item.Data;
             if (size >= 8)
             {
                 for (int index2 = 0; index2 < size / 8; ++index2)
-                    this.data[index1 + index2] = data[index2];
+                    this.data[address + index2] = data[index2];
             }
             else
             {
@@ -107,11 +107,11 @@ namespace Core.Programmers
                 {
                     int index3 = (index2 + offset) % 8;
                     if ((data[index2 / 8] & DataMap.mask1[index2 % 8]) != 0)
-                        this.data[index1] |= DataMap.mask1[index3];
+                        this.data[address] |= DataMap.mask1[index3];
                     else
-                        this.data[index1] &= DataMap.mask0[index3];
+                        this.data[address] &= DataMap.mask0[index3];
                     if (index3 == 7)
-                        --index1;
+                        --address;
                 }
             }
         }
@@ -428,13 +428,13 @@ namespace Core.Programmers
 
         public void SetValue(int value)
         {
-            int index1 = this.template.OffsetByte * 8 + this.template.OffsetBit;
-            int endBit = index1 + this.template.ByteSize * 8 + this.template.BitSize;
-            int bitCount = endBit - index1;
+            int startBit = this.template.OffsetByte * 8 + this.template.OffsetBit;
+            int endBit = startBit + this.template.ByteSize * 8 + this.template.BitSize;
+            int bitCount = endBit - startBit;
             uint bits = (uint)value;
             for (int index2 = 0; index2 < bitCount; ++index2)
             {
-                int index3 = index1 + index2;
+                int index3 = startBit + index2;
                 if ((bits & 1) > 0)
                     this.parent.Data[index3 / 8] |= DataMap.mask1[index3 % 8];
                 else
@@ -445,13 +445,13 @@ namespace Core.Programmers
 
         public void SetValue(uint value)
         {
-            int index1 = this.template.OffsetByte * 8 + this.template.OffsetBit;
-            int endBit = index1 + this.template.ByteSize * 8 + this.template.BitSize;
-            int bitCount = endBit - index1;
+            int startBit = this.template.OffsetByte * 8 + this.template.OffsetBit;
+            int endBit = startBit + this.template.ByteSize * 8 + this.template.BitSize;
+            int bitCount = endBit - startBit;
             uint bits = value;
             for (int index2 = 0; index2 < bitCount; ++index2)
             {
-                int index3 = index1 + index2;
+                int index3 = startBit + index2;
                 if ((bits & 1) > 0)
                     this.parent.Data[index3 / 8] |= DataMap.mask1[index3 % 8];
                 else
