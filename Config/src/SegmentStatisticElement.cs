@@ -17,8 +17,8 @@ internal abstract partial class SegmentStatisticElement : StatisticElementBase
 		List<CustomTreeNode> segments = this.dataController.GetSegments(this, Guid.Empty);
 		bool hasManySegments = segments.Count > 1;
 		this.statisticUnit.Clear();
-		this.AddUserPasswordStatistics(this.CollectUserGroups((CustomTreeNode)this.dataController.GetSystemTreeNode()));
-		this.FillStatisticNode((StatisticNode)statisticNode);
+		this.AddUserPasswordStatistics(this.CollectUserGroups(this.dataController.GetSystemTreeNode()));
+		this.FillStatisticNode(statisticNode);
 		foreach (CustomTreeNode segment in segments)
 		{
 			this.statisticUnit.Clear();
@@ -27,7 +27,7 @@ internal abstract partial class SegmentStatisticElement : StatisticElementBase
 			{
 				GroupStatisticNode segmentNode = this.CreateGroupNode(string.Format(StringTable.A(-625383667), LocString.KeyToString(StringTable.A(-625384193)), segment.Info.Number), true);
 				segmentNode.DrawNumber = false;
-				this.FillStatisticNode((StatisticNode)segmentNode);
+				this.FillStatisticNode(segmentNode);
 				if (segmentNode.Nodes.Any())
 				{
 					statisticNode.Nodes.Add(segmentNode);
@@ -35,7 +35,7 @@ internal abstract partial class SegmentStatisticElement : StatisticElementBase
 			}
 			else
 			{
-				this.FillStatisticNode((StatisticNode)statisticNode);
+				this.FillStatisticNode(statisticNode);
 			}
 		}
 		if (this.NeedLicenseData)

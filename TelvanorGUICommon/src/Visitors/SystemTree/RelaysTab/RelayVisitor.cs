@@ -83,7 +83,7 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.RelaysTab
 					if (pn2 is StreletcPartitionTreeNode)
 					{
 						pn = pn2;
-						add |= ((LocalPartitionTreeNode)(StreletcPartitionTreeNode)pn).PartitionInfo.LonPartition > 0;
+						add |= ((StreletcPartitionTreeNode)pn).PartitionInfo.LonPartition > 0;
 					}
 
 					if (add) break;

@@ -195,7 +195,7 @@ namespace Telvanor.GUI.Config.Forms
                 if (controller.GetRootNode(this) == null)
                     return;
                 bool drop;
-                var segments = controller.ImportSegment(dialog.FileName, ((Core.tree.CustomTreeNode)controller.GetSystemTreeNode()).Guid, ApplicationType.Configurator, out drop);
+                var segments = controller.ImportSegment(dialog.FileName, controller.GetSystemTreeNode().Guid, ApplicationType.Configurator, out drop);
                 if (segments == null)
                     return;
                 if (drop)

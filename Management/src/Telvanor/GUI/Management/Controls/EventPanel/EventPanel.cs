@@ -276,7 +276,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
 
         private bool IsMultiSegment()
         {
-            var sysNode = (SystemTreeNode) ApplicationManager.Instance.GetDataController().GetSystemTreeNode();
+            var sysNode = ApplicationManager.Instance.GetDataController().GetSystemTreeNode();
             if (sysNode == null)
             {
                 return false;
