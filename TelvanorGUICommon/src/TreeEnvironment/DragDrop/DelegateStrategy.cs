@@ -16,5 +16,5 @@ namespace Telvanor.GUI.Common.TreeEnvironment.DragDrop
     /// </summary>
     /// <typeparam name="T1">dragged node type</typeparam>
     /// <typeparam name="T2">target node type</typeparam>
-    public delegate void SomeDelegate<T1,T2>(IEnumerable<T1> DragedObj, T2 TargetObj, TreeEntity Entity);
+    public delegate void DragDropProcess<T1,T2>(IEnumerable<T1> DragedObj, T2 TargetObj, TreeEntity Entity);
 }

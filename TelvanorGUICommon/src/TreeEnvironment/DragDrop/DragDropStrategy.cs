@@ -60,7 +60,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment.DragDrop
         /// Передаёт обработчику перетаскиваемые узлы типа type (и его потомков), кроме тех,
         /// для которых стратегия вернула true; узел-приёмник должен быть типа T2.
         /// </summary>
-        public void ProcessDelegate<T1, T2>(Type type, SomeDelegate<T1, T2> process, Strategy strategy)
+        public void ProcessDelegate<T1, T2>(Type type, DragDropProcess<T1, T2> process, Strategy strategy)
         {
             ProcessDelegate(type, process, new List<Type>(), strategy);
         }
@@ -68,7 +68,7 @@ namespace Telvanor.GUI.Common.TreeEnvironment.DragDrop
         /// <summary>
         /// То же, но узлы, чей тип в списке exceptTypes, не передаются.
         /// </summary>
-        public void ProcessDelegate<T1, T2>(Type type, SomeDelegate<T1, T2> process, List<Type> exceptTypes, Strategy strategy)
+        public void ProcessDelegate<T1, T2>(Type type, DragDropProcess<T1, T2> process, List<Type> exceptTypes, Strategy strategy)
         {
             if (!(_target is T2))
                 return;
