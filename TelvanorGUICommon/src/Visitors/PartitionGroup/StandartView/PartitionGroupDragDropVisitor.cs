@@ -22,7 +22,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
 			return false;
 		}
 
-		private void SomeDelegate(IEnumerable<LonPartitionTreeNode> listPartition, SystemTreeNode systemTreeNode, TreeEntity entity)
+		private void DropPartitions(IEnumerable<LonPartitionTreeNode> listPartition, SystemTreeNode systemTreeNode, TreeEntity entity)
 		{
 				int nex = dataController.GetNextFreeGlobalPartGroupNumber();               
 				foreach (var segmentPartition in listPartition.GroupBy(r => r.SegmentGuid)
@@ -32,7 +32,7 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
 				}
 		}
 
-		private void SomeDelegate(IEnumerable<LonPartitionTreeNode> listPartition, GlobalPartitionGroupTreeNode node, TreeEntity entity)
+		private void DropPartitions(IEnumerable<LonPartitionTreeNode> listPartition, GlobalPartitionGroupTreeNode node, TreeEntity entity)
 		{
 			IEnumerable<IGrouping<Guid, LonPartitionTreeNode>> iid = listPartition.GroupBy(r => r.SegmentGuid).Select(r => r);
 			var guids = new List<Guid>(); 
@@ -68,14 +68,14 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
 		public override void Visit(TreeEnvironment.DragDrop.DragDropStrategy entity, SystemTreeNode node)
 		{
 			base.Visit(entity, node);
-			entity.ProcessDelegate<LonPartitionTreeNode,SystemTreeNode>(typeof(LonPartitionTreeNode),((listPartition, systemTreeNode, entityContainer) => SomeDelegate(listPartition, systemTreeNode, entityContainer)),
+			entity.ProcessDelegate<LonPartitionTreeNode,SystemTreeNode>(typeof(LonPartitionTreeNode),((listPartition, systemTreeNode, entityContainer) => DropPartitions(listPartition, systemTreeNode, entityContainer)),
 			(p) => false);
 		}
 
 		public override void Visit(TreeEnvironment.DragDrop.DragDropStrategy entity, GlobalPartitionGroupTreeNode node)
 		{
 			base.Visit(entity, node);
-			entity.ProcessDelegate<LonPartitionTreeNode, GlobalPartitionGroupTreeNode>(typeof(LonPartitionTreeNode), ((listPartition, systemTreeNode, entityContainer) => SomeDelegate(listPartition, systemTreeNode, entityContainer)),
+			entity.ProcessDelegate<LonPartitionTreeNode, GlobalPartitionGroupTreeNode>(typeof(LonPartitionTreeNode), ((listPartition, systemTreeNode, entityContainer) => DropPartitions(listPartition, systemTreeNode, entityContainer)),
 			(p) => false);
 		}
 	}
