@@ -34,19 +34,19 @@ namespace Telvanor.GUI.Common.Visitors.PartitionGroup.StandartView
 
 		private void DropPartitions(IEnumerable<LonPartitionTreeNode> listPartition, GlobalPartitionGroupTreeNode node, TreeEntity entity)
 		{
-			IEnumerable<IGrouping<Guid, LonPartitionTreeNode>> iid = listPartition.GroupBy(r => r.SegmentGuid).Select(r => r);
+			IEnumerable<IGrouping<Guid, LonPartitionTreeNode>> partitionsBySegment = listPartition.GroupBy(r => r.SegmentGuid).Select(r => r);
 			var guids = new List<Guid>(); 
 			
-			foreach (var segmentPartition_ in iid)
+			foreach (var segmentGroup in partitionsBySegment)
 			{
-				CustomTreeNode segmentPartition = dataController.GetNode(this, segmentPartition_.Key);
+				CustomTreeNode segmentPartition = dataController.GetNode(this, segmentGroup.Key);
 				if (segmentPartition != null)
 				{
 					var partitionGroup =
 						segmentPartition.Nodes.OfType<LonPartitionGroupTreeNode>().FirstOrDefault(r => r.SegmentGuid == segmentPartition.Guid);
 					
 					if (partitionGroup == null)
-						dataController.AddNode(this, segmentPartition_.Key, string.Empty, SegmentForm.LonPartitionGroupKey,
+						dataController.AddNode(this, segmentGroup.Key, string.Empty, SegmentForm.LonPartitionGroupKey,
 							(r => r.SegmentGuid == segmentPartition.Guid));
 					else
 					{
