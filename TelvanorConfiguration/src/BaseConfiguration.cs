@@ -297,7 +297,7 @@ namespace Telvanor.Configuration
 		/// </summary>
 		public virtual void LoadFromFile()
 		{
-			bool result = LoadFromFile(GetDefaultFileName());
+			LoadFromFile(GetDefaultFileName());
 		}
 
 		/// <summary>

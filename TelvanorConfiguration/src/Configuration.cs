@@ -294,7 +294,7 @@ namespace Telvanor.Configuration
 		/// </summary>
 		public override void LoadFromFile()
 		{
-			bool result = LoadFromFile(GetDefaultFileName());
+			LoadFromFile(GetDefaultFileName());
 			SetParameter("InstallerRoot", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "setup"));
 		}
 
@@ -306,7 +306,7 @@ namespace Telvanor.Configuration
 		public XmlNode Load(Guid guid)
 		{
 			XmlNode value;
-			bool result = storage.TryGetValue(guid, out value);
+			storage.TryGetValue(guid, out value);
 
 			return value;
 		}
