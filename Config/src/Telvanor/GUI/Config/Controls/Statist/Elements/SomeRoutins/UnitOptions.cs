@@ -3,7 +3,7 @@ namespace Telvanor.GUI.Config.Controls.Statist.Elements.SomeRoutins
     public class UnitOptions
     {
         private string groupTitle;
-        private object[] p;
+        private object[] parameters;
         private bool always;
         private bool needSum;
 
@@ -15,8 +15,8 @@ namespace Telvanor.GUI.Config.Controls.Statist.Elements.SomeRoutins
 
         public object[] Parameters
         {
-            get { return p; }
-            set { p = value; }
+            get { return parameters; }
+            set { parameters = value; }
         }
 
         public bool AlwaysShown
@@ -39,7 +39,7 @@ namespace Telvanor.GUI.Config.Controls.Statist.Elements.SomeRoutins
         public UnitOptions(string groupTitle, object[] parameters, bool alwaysShown)
         {
             this.groupTitle = groupTitle;
-            p = parameters;
+            this.parameters = parameters;
             always = alwaysShown;
             needSum = true;
         }
