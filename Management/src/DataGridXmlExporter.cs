@@ -16,8 +16,7 @@ internal static partial class DataGridXmlExporter
 
         try
         {
-            var configPath = Telvanor.Configuration.Configuration.Instance.GetParameter(Strings.XsltPathConst);
-            xsltPath = configPath;
+            xsltPath = Telvanor.Configuration.Configuration.Instance.GetParameter(Strings.XsltPathConst);
             xslt.Load(xsltPath);
         }
         catch (Exception)
