@@ -497,8 +497,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             if (data == null)
                 return String.Empty;
 
-            var evDesc = data.Row["DESCRIPTION"] as string;
-            return evDesc;
+            return data.Row["DESCRIPTION"] as string;
         }
 
         private void copyGuidToolStripMenuItem_Click(object sender, EventArgs e)
