@@ -7,7 +7,7 @@ namespace Telvanor.GUI.Config.MenuBuilders
 	{
 		protected override int GetViewMode()
 		{
-			return 7;
+			return Core.Commands.ViewMode.AllNodes;
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace Telvanor.GUI.Config.MenuBuilders
 	{
 		protected override int GetViewMode()
 		{
-			return 2;
+			return Core.Commands.ViewMode.Partitions;
 		}
 	}
 }

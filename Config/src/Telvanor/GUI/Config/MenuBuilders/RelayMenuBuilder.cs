@@ -9,7 +9,7 @@ namespace Telvanor.GUI.Config.MenuBuilders
 	{
 		protected override int GetViewMode()
 		{
-			return 4;
+			return Core.Commands.ViewMode.Relay;
 		}
 
 		protected override void SaveNodesGuid(ICollection<PairNodes> nodes)

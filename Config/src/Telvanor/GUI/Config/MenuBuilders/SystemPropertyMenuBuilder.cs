@@ -8,7 +8,7 @@ namespace Telvanor.GUI.Config.MenuBuilders
 	{
 		protected override int GetViewMode()
 		{
-			return 1;
+			return Core.Commands.ViewMode.SystemProperties;
 		}
 
 		protected override void AddMenuGroups()

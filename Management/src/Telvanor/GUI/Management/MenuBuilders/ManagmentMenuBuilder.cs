@@ -11,7 +11,7 @@ namespace Telvanor.GUI.Management.MenuBuilders
     {
         protected override int GetViewMode()
         {
-            return 6;
+            return Core.Commands.ViewMode.Managment;
         }
 
 
@@ -41,7 +41,7 @@ namespace Telvanor.GUI.Management.MenuBuilders
     {
         protected override int GetViewMode()
         {
-            return 8;
+            return Core.Commands.ViewMode.TreeInfo;
         }
 
         protected override bool VisiblePropertiesItem
