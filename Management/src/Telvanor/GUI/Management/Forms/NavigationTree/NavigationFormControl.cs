@@ -142,7 +142,7 @@ namespace Telvanor.GUI.Management.Forms.NavigationTree
 
 		public override int GetViewMode()
 		{
-			return (int)Core.Commands.ViewMode.Null;
+			return Core.Commands.ViewMode.Null;
 		}
 
 		protected override void SetVisitor()
