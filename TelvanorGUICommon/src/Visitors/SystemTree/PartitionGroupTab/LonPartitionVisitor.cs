@@ -16,7 +16,7 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.PartitionGroupTab
         public LonPartitionVisitor(CommonTreeModel mymodel, NodesList nl, DataController controller, TreeHolder mytree)
             : base(mymodel, nl, controller, mytree)
         {
-            viewMode = 103;
+            viewMode = (int)Consts.ViewModes.PartitionGroupsDetail;
         }
 
         // обработка устройства управления РЕЙС2 системы Telvanor                

@@ -23,7 +23,7 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.PartitionsTab
                                            TreeHolder holder)
             : base(treeModel, actualNodes, controller, holder)
         {
-            viewMode = 102;
+            viewMode = (int)Consts.ViewModes.PartitionsDetail;
         }
 
         public override void Visit(TreeEntity ent, Bshes8PartitionTreeNode elem)

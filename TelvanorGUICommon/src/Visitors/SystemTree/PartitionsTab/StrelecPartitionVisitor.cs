@@ -14,7 +14,7 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.PartitionsTab
         public StrelecPartitionVisitor(CommonTreeModel treeModel, NodesList selectedNode, Engine.DataController dataController, TreeHolder treeHolder)
             : base(treeModel, selectedNode, dataController, treeHolder)
         {
-            viewMode = 102;
+            viewMode = (int)Consts.ViewModes.PartitionsDetail;
         }
 
         public override void Visit(TreeEntity entity, Bshes8PartitionTreeNode node)

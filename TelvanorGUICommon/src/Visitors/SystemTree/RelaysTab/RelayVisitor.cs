@@ -12,7 +12,7 @@ namespace Telvanor.GUI.Common.Visitors.SystemTree.RelaysTab
 		public RelayVisitor(CommonTreeModel treeModel, NodesList selectedNode, Engine.DataController dataController, TreeHolder treeHolder)
 			: base(treeModel, selectedNode, dataController, treeHolder)
 		{
-			viewMode = 104;
+			viewMode = (int)Consts.ViewModes.OutputsDetail;
 		}
 
 		public override void Visit(TreeEntity entity, RootTreeNode node)
