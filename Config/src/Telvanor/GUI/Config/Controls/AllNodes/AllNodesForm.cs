@@ -15,7 +15,7 @@ namespace Telvanor.GUI.Config.Controls.AllNodes
     {
         public override int GetViewMode()
         {
-            return 6;
+            return (int)Telvanor.GUI.Common.Consts.ViewModes.AllNodes;
         }
 
         protected override IMenuBuilder GetMenuBuilder()

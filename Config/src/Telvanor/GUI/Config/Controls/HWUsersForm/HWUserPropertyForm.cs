@@ -28,7 +28,7 @@ namespace Telvanor.GUI.Config.Controls.HWUsersForm
 
         public override int GetViewMode()
         {
-            return 5;
+            return (int)Telvanor.GUI.Common.Consts.ViewModes.HWUsersConfig;
         }
 
         protected override void SetVisitor()

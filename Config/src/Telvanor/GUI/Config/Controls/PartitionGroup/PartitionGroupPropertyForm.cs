@@ -27,7 +27,7 @@ namespace Telvanor.GUI.Config.Controls.PartitionGroup
 
         public override int GetViewMode()
         {
-            return 3;
+            return (int)Telvanor.GUI.Common.Consts.ViewModes.PartitionGroupsConfig;
         }
 
         private void SetDragVisitors(BuilderTypeEnum modelType)

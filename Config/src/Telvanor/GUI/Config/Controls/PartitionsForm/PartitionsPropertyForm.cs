@@ -28,7 +28,7 @@ namespace Telvanor.GUI.Config.Controls.PartitionsForm
 
         public override int GetViewMode()
         {
-            return 2;
+            return (int)Telvanor.GUI.Common.Consts.ViewModes.PartitionsConfig;
         }
 
         protected override void SetVisitor()

@@ -30,7 +30,7 @@ namespace Telvanor.GUI.Config.Controls.PropertiesForm
 
         public override int GetViewMode()
         {
-            return 1;
+            return (int)Telvanor.GUI.Common.Consts.ViewModes.SystemConfig;
         }
 
         protected override void SetVisitor()

@@ -38,7 +38,7 @@ namespace Telvanor.GUI.Config.Controls.RelaysForm
 
         public override int GetViewMode()
         {
-            return 4;
+            return (int)Telvanor.GUI.Common.Consts.ViewModes.OutputsConfig;
         }
 
         protected override void SetVisitor()
