@@ -34,8 +34,8 @@ internal sealed partial class FirmwareUpdateIcon : NodeStateIcon
 		{
 			return;
 		}
-		Configuration.Instance.SetParameter(StringTable.A(-625383879), ApplicationManager.Instance.FirmwareUpdater.GetFirmwareFileName());
-		ApplicationManager.Instance.GetProgrammer().Run(new Guid(StringTable.A(-625383920)), entity.CustomNode.Guid, null);
+		Configuration.Instance.SetParameter(StringTable.Get(-625383879), ApplicationManager.Instance.FirmwareUpdater.GetFirmwareFileName());
+		ApplicationManager.Instance.GetProgrammer().Run(new Guid(StringTable.Get(-625383920)), entity.CustomNode.Guid, null);
 	}
 
 	private sealed class NodeToolTipProvider : IToolTipProvider
@@ -46,7 +46,7 @@ internal sealed partial class FirmwareUpdateIcon : NodeStateIcon
 			int version;
 			if (FirmwareUpdateIcon.IsUpdateAvailable(entity, out version))
 			{
-				return string.Format(LocString.KeyToString(StringTable.A(-625383820)), version);
+				return string.Format(LocString.KeyToString(StringTable.Get(-625383820)), version);
 			}
 			return string.Empty;
 		}

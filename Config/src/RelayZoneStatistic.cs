@@ -71,34 +71,34 @@ internal sealed class RelayZoneStatistic : SegmentStatisticElement
 			}
 		}
 		if (relayCount > 0) {
-			outputs.Add(LocString.KeyToString(StringTable.A(-625384409)), relayCount);
+			outputs.Add(LocString.KeyToString(StringTable.Get(-625384409)), relayCount);
 		}
 		if (alertCount > 0) {
-			outputs.Add(LocString.KeyToString(StringTable.A(-625384447)), alertCount);
+			outputs.Add(LocString.KeyToString(StringTable.Get(-625384447)), alertCount);
 		}
-		this.statisticUnit.items.Add(outputs, new UnitOptions(LocString.KeyToString(StringTable.A(-625384822)), null));
+		this.statisticUnit.items.Add(outputs, new UnitOptions(LocString.KeyToString(StringTable.Get(-625384822)), null));
 		if (relayGroupCount > 0) {
-			groups.Add(LocString.KeyToString(StringTable.A(-625384859)), relayGroupCount);
+			groups.Add(LocString.KeyToString(StringTable.Get(-625384859)), relayGroupCount);
 		}
 		if (alertZoneCount > 0) {
-			groups.Add(LocString.KeyToString(StringTable.A(-625384896)), alertZoneCount);
+			groups.Add(LocString.KeyToString(StringTable.Get(-625384896)), alertZoneCount);
 		}
 		if (extinguisherZoneCount > 0) {
-			groups.Add(LocString.KeyToString(StringTable.A(-625384925)), extinguisherZoneCount);
+			groups.Add(LocString.KeyToString(StringTable.Get(-625384925)), extinguisherZoneCount);
 		}
-		this.statisticUnit.items.Add(groups, new UnitOptions(LocString.KeyToString(StringTable.A(-625384859)), null));
+		this.statisticUnit.items.Add(groups, new UnitOptions(LocString.KeyToString(StringTable.Get(-625384859)), null));
 		if (nodes.ContainsKey(typeof(SegmentTreeNode))) {
 			CustomTreeNode segment = nodes[typeof(SegmentTreeNode)].FirstOrDefault();
 			if (segment != null) {
 				IModelCounter counter = this.dataController.GetCounter(segment.Guid, typeof(Relay));
 				if (counter != null) {
 					Dictionary<string, int> dictionary = new Dictionary<string, int>();
-					this.statisticUnit.items.Add(dictionary, new UnitOptions(LocString.KeyToString(StringTable.A(-625384930)), null, true)
+					this.statisticUnit.items.Add(dictionary, new UnitOptions(LocString.KeyToString(StringTable.Get(-625384930)), null, true)
 					{
 						NeedSum = false
 					});
 					int canAddCount = counter.GetCanAddCount2(typeof(Relay), segment.Guid);
-					dictionary.Add(LocString.KeyToString(StringTable.A(-625383965)), canAddCount);
+					dictionary.Add(LocString.KeyToString(StringTable.Get(-625383965)), canAddCount);
 				}
 			}
 		}

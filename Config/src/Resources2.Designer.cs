@@ -20,7 +20,7 @@ internal sealed class Resources2
 		{
 			if (object.ReferenceEquals(resourceMan, null))
 			{
-				ResourceManager manager = new ResourceManager(StringTable.A(-625383689), typeof(Resources2).Assembly);
+				ResourceManager manager = new ResourceManager(StringTable.Get(-625383689), typeof(Resources2).Assembly);
 				resourceMan = manager;
 			}
 			return resourceMan;
@@ -44,7 +44,7 @@ internal sealed class Resources2
 	{
 		get
 		{
-			object obj = ResourceManager.GetObject(StringTable.A(-625383739), resourceCulture);
+			object obj = ResourceManager.GetObject(StringTable.Get(-625383739), resourceCulture);
 			return (Bitmap)obj;
 		}
 	}

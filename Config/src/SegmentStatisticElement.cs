@@ -25,7 +25,7 @@ internal abstract partial class SegmentStatisticElement : StatisticElementBase
 			this.AddStatisticUnits(this.CollectUserGroups(segment));
 			if (hasManySegments)
 			{
-				GroupStatisticNode segmentNode = this.CreateGroupNode(string.Format(StringTable.A(-625383667), LocString.KeyToString(StringTable.A(-625384193)), segment.Info.Number), true);
+				GroupStatisticNode segmentNode = this.CreateGroupNode(string.Format(StringTable.Get(-625383667), LocString.KeyToString(StringTable.Get(-625384193)), segment.Info.Number), true);
 				segmentNode.DrawNumber = false;
 				this.FillStatisticNode(segmentNode);
 				if (segmentNode.Nodes.Any())

@@ -2,7 +2,7 @@ using Aga.Controls.Tree;
 
 internal class StatisticNode : Node
 {
-	private string m_count = StringTable.A(-625383563);
+	private string m_count = StringTable.Get(-625383563);
 
 	private bool m_drawNumber = true;
 

@@ -45,7 +45,7 @@ internal static class StringTable
 		{ -625383739, "UpdateAvailable" },
 	};
 
-	public static string A(int id)
+	public static string Get(int id)
 	{
 		return strings[id];
 	}

@@ -12,7 +12,7 @@ internal sealed class TitleStatisticNode : StatisticNode
 	{
 		get
 		{
-			return StringTable.A(-625385294);
+			return StringTable.Get(-625385294);
 		}
 		set
 		{

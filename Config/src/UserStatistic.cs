@@ -59,7 +59,7 @@ internal sealed class UserStatistic : SegmentStatisticElement
 			{
 				dictionary.Add(LocString.KeyToString("STR_SPRUT_PASSWORD_TYPE_TIME_DEPENDENT"), timeDependentCount);
 			}
-			this.statisticUnit.items.Add(dictionary, new UnitOptions(LocString.KeyToString(StringTable.A(-625384557)), null));
+			this.statisticUnit.items.Add(dictionary, new UnitOptions(LocString.KeyToString(StringTable.Get(-625384557)), null));
 		}
 		int groupCount = 0;
 		if (nodes.ContainsKey(typeof(SYSUserGroupTreeNode)))
@@ -74,7 +74,7 @@ internal sealed class UserStatistic : SegmentStatisticElement
 					LocString.KeyToString("STR_SPRUT_USER_GROUPS"),
 					groupCount
 				}
-			}, new UnitOptions(LocString.KeyToString(StringTable.A(-625384655)), null));
+			}, new UnitOptions(LocString.KeyToString(StringTable.Get(-625384655)), null));
 		}
 	}
 

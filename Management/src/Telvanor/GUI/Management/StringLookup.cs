@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Telvanor.GUI.Management
 {
 	/// <summary>
-	/// Таблица строк, на которые ссылается код Management через StringLookup.A(id).
+	/// Таблица строк, на которые ссылается код Management через StringLookup.Get(id).
 	/// Значение выбрано по месту использования: имя элемента управления из дизайнера (одно id
 	/// встречается в разных формах с одним и тем же именем), его текст до локализации, имя шрифта,
 	/// GUID формы.
@@ -60,7 +60,7 @@ namespace Telvanor.GUI.Management
 			{ 1286852911, "btnBlink" },
 		};
 
-		public static string A(int id)
+		public static string Get(int id)
 		{
 			return strings[id];
 		}

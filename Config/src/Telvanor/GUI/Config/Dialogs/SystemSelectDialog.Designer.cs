@@ -46,20 +46,20 @@ namespace Telvanor.GUI.Config.Dialogs
             this.gbSystemType.Controls.Add(this.rbMshs);
             this.gbSystemType.Controls.Add(this.rbBshs);
             this.gbSystemType.Location = new System.Drawing.Point(12, 12);
-            this.gbSystemType.Name = StringTable.A(-625381705);
+            this.gbSystemType.Name = StringTable.Get(-625381705);
             this.gbSystemType.Size = new System.Drawing.Size(342, 100);
             this.gbSystemType.TabIndex = 1;
             this.gbSystemType.TabStop = false;
-            this.gbSystemType.Text = StringTable.A(-625381721);
+            this.gbSystemType.Text = StringTable.Get(-625381721);
             // 
             // rbMshs
             // 
             this.rbMshs.AutoSize = true;
             this.rbMshs.Location = new System.Drawing.Point(16, 51);
-            this.rbMshs.Name = StringTable.A(-625381758);
+            this.rbMshs.Name = StringTable.Get(-625381758);
             this.rbMshs.Size = new System.Drawing.Size(288, 17);
             this.rbMshs.TabIndex = 1;
-            this.rbMshs.Text = StringTable.A(-625381748);
+            this.rbMshs.Text = StringTable.Get(-625381748);
             this.rbMshs.UseVisualStyleBackColor = true;
             // 
             // rbBshs
@@ -67,21 +67,21 @@ namespace Telvanor.GUI.Config.Dialogs
             this.rbBshs.AutoSize = true;
             this.rbBshs.Checked = true;
             this.rbBshs.Location = new System.Drawing.Point(16, 19);
-            this.rbBshs.Name = StringTable.A(-625381843);
+            this.rbBshs.Name = StringTable.Get(-625381843);
             this.rbBshs.Size = new System.Drawing.Size(267, 17);
             this.rbBshs.TabIndex = 0;
             this.rbBshs.TabStop = true;
-            this.rbBshs.Text = StringTable.A(-625381860);
+            this.rbBshs.Text = StringTable.Get(-625381860);
             this.rbBshs.UseVisualStyleBackColor = true;
             // 
             // chIgnoreChecks
             // 
             this.chIgnoreChecks.AutoSize = true;
             this.chIgnoreChecks.Location = new System.Drawing.Point(12, 9);
-            this.chIgnoreChecks.Name = StringTable.A(-625381447);
+            this.chIgnoreChecks.Name = StringTable.Get(-625381447);
             this.chIgnoreChecks.Size = new System.Drawing.Size(143, 17);
             this.chIgnoreChecks.TabIndex = 4;
-            this.chIgnoreChecks.Text = StringTable.A(-625381463);
+            this.chIgnoreChecks.Text = StringTable.Get(-625381463);
             this.chIgnoreChecks.UseVisualStyleBackColor = true;
             this.chIgnoreChecks.Visible = false;
             // 
@@ -90,8 +90,8 @@ namespace Telvanor.GUI.Config.Dialogs
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.ClientSize = new System.Drawing.Size(366, 152);
             this.Controls.Add(this.gbSystemType);
-            this.Name = StringTable.A(-625381510);
-            this.Text = StringTable.A(-625381551);
+            this.Name = StringTable.Get(-625381510);
+            this.Text = StringTable.Get(-625381551);
             this.Controls.SetChildIndex(this.panel1, 0);
             this.Controls.SetChildIndex(this.gbSystemType, 0);
             this.panel1.ResumeLayout(false);

@@ -36,9 +36,9 @@ namespace Telvanor.GUI.Config.Forms
 
     void UpdateText()
     {
-      m_PartitionsTabPage.Text = LocString.KeyToString(StringTable.A(-625382573));
+      m_PartitionsTabPage.Text = LocString.KeyToString(StringTable.Get(-625382573));
       m_HwUsersTabPage.Text = LocString.KeyToString("LocalizedString:3986eec2-f523-47b1-bac2-645f2b7f9f07");
-      m_SystemTabPage.Text = LocString.KeyToString(StringTable.A(-625382639));
+      m_SystemTabPage.Text = LocString.KeyToString(StringTable.Get(-625382639));
       m_RelaysTabPage.Text = LocString.KeyToString("LocalizedString:8d583982-d02d-453a-9ace-5fc6e7e8721c");
 
       Text = LocString.KeyToString("LocalizedString:76af1868-c459-469d-832c-02c476f99cef");

@@ -71,7 +71,7 @@ namespace Telvanor.GUI.Management.Controls
             SuspendLayout();
             toolBoxPanel.BackColor = Color.FromArgb(225, 225, 225);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
-            Name = StringLookup.A(1286850888);
+            Name = StringLookup.Get(1286850888);
             Enter += ManagmentToolBoxOnEnter;
             ResumeLayout(false);
         }

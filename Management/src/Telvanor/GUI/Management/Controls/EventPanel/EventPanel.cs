@@ -1162,7 +1162,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             dataGridViewEvents.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
             cellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
             cellStyle.BackColor = SystemColors.Window;
-            cellStyle.Font = new Font(StringLookup.A(1286856046), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(204)));
+            cellStyle.Font = new Font(StringLookup.Get(1286856046), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(204)));
             cellStyle.ForeColor = SystemColors.ControlText;
             cellStyle.SelectionBackColor = SystemColors.Window;
             cellStyle.SelectionForeColor = SystemColors.ControlText;
@@ -1171,7 +1171,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             dataGridViewEvents.Dock = DockStyle.Fill;
             dataGridViewEvents.Location = new Point(0, 0);
             dataGridViewEvents.MultiSelect = false;
-            dataGridViewEvents.Name = StringLookup.A(1286856049);
+            dataGridViewEvents.Name = StringLookup.Get(1286856049);
             dataGridViewEvents.ReadOnly = true;
             dataGridViewEvents.RowHeadersVisible = false;
             dataGridViewEvents.ScrollBars = ScrollBars.Vertical;
@@ -1189,10 +1189,10 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
                 btnColor,
                 btnColorFilter});
             showSoundConfig.Location = new Point(3, 0);
-            showSoundConfig.Name = StringLookup.A(1286856026);
+            showSoundConfig.Name = StringLookup.Get(1286856026);
             showSoundConfig.Size = new Size(89, 25);
             showSoundConfig.TabIndex = 6;
-            showSoundConfig.Text = StringLookup.A(1286856026);
+            showSoundConfig.Text = StringLookup.Get(1286856026);
             showSoundConfig.Visible = false;
             // 
             // btnSound
@@ -1201,7 +1201,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             btnSound.DisplayStyle = ToolStripItemDisplayStyle.Image;
             btnSound.Image = ImageResources.SoundOn;
             btnSound.ImageTransparentColor = Color.Magenta;
-            btnSound.Name = StringLookup.A(1286855851);
+            btnSound.Name = StringLookup.Get(1286855851);
             btnSound.Size = new Size(23, 22);
             // 
             // btnColor
@@ -1210,9 +1210,9 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             btnColor.DisplayStyle = ToolStripItemDisplayStyle.Image;
             btnColor.Image = ImageResources.ColorOn;
             btnColor.ImageTransparentColor = Color.Magenta;
-            btnColor.Name = StringLookup.A(1286855822);
+            btnColor.Name = StringLookup.Get(1286855822);
             btnColor.Size = new Size(23, 22);
-            btnColor.Text = StringLookup.A(1286855825);
+            btnColor.Text = StringLookup.Get(1286855825);
             // 
             // btnColorFilter
             // 
@@ -1220,18 +1220,18 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             btnColorFilter.DisplayStyle = ToolStripItemDisplayStyle.Image;
             btnColorFilter.Image = ImageResources.ColorOn;
             btnColorFilter.ImageTransparentColor = Color.Magenta;
-            btnColorFilter.Name = StringLookup.A(1286855928);
+            btnColorFilter.Name = StringLookup.Get(1286855928);
             btnColorFilter.Size = new Size(23, 22);
-            btnColorFilter.Text = StringLookup.A(1286855900);
+            btnColorFilter.Text = StringLookup.Get(1286855900);
             // 
             // filtrationOutToolStripButton
             // 
             filtrationOutToolStripButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
             filtrationOutToolStripButton.Image = ImageResources.EventsReadAll;
             filtrationOutToolStripButton.ImageTransparentColor = Color.Magenta;
-            filtrationOutToolStripButton.Name = StringLookup.A(1286855721);
+            filtrationOutToolStripButton.Name = StringLookup.Get(1286855721);
             filtrationOutToolStripButton.Size = new Size(23, 22);
-            filtrationOutToolStripButton.Text = StringLookup.A(1286855689);
+            filtrationOutToolStripButton.Text = StringLookup.Get(1286855689);
             filtrationOutToolStripButton.Click += toolStripButton2_Click;
             // 
             // eventsFromFileToolStripButton
@@ -1239,17 +1239,17 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             eventsFromFileToolStripButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
             eventsFromFileToolStripButton.Image = ImageResources.EventsFromFile;
             eventsFromFileToolStripButton.ImageTransparentColor = Color.Magenta;
-            eventsFromFileToolStripButton.Name = StringLookup.A(1286855798);
+            eventsFromFileToolStripButton.Name = StringLookup.Get(1286855798);
             eventsFromFileToolStripButton.Size = new Size(23, 22);
-            eventsFromFileToolStripButton.Text = StringLookup.A(1286855762);
+            eventsFromFileToolStripButton.Text = StringLookup.Get(1286855762);
             eventsFromFileToolStripButton.Visible = false;
             eventsFromFileToolStripButton.Click += toolStripButton3_Click;
             // 
             // tbxIds
             // 
-            filtrationOutToolStripButton.Name = StringLookup.A(1286856597);
+            filtrationOutToolStripButton.Name = StringLookup.Get(1286856597);
             tbxIds.Size = new Size(60, 22);
-            tbxIds.Text = StringLookup.A(1286856695);
+            tbxIds.Text = StringLookup.Get(1286856695);
             // 
             // healthStatusPanel
             // 
@@ -1270,10 +1270,10 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
                 tbxIds,
                 eventsFromFileToolStripButton});
             healthStatusPanel.Location = new Point(92, 0);
-            healthStatusPanel.Name = StringLookup.A(1286856649);
+            healthStatusPanel.Name = StringLookup.Get(1286856649);
             healthStatusPanel.Size = new Size(93, 25);
             healthStatusPanel.TabIndex = 5;
-            healthStatusPanel.Text = StringLookup.A(1286856649);
+            healthStatusPanel.Text = StringLookup.Get(1286856649);
             // 
             // toolStripButton1
             // 
@@ -1281,10 +1281,10 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             toolStripButton1.Enabled = true;
             toolStripButton1.Image = ImageResources.EventsReadAll;
             toolStripButton1.ImageTransparentColor = Color.Magenta;
-            toolStripButton1.Name = StringLookup.A(1286856666);
+            toolStripButton1.Name = StringLookup.Get(1286856666);
             toolStripButton1.Size = new Size(23, 22);
-            toolStripButton1.Text = StringLookup.A(1286856481);
-            toolStripButton1.ToolTipText = StringLookup.A(1286856481);
+            toolStripButton1.Text = StringLookup.Get(1286856481);
+            toolStripButton1.ToolTipText = StringLookup.Get(1286856481);
             // 
             // tsAutoscroll
             // 
@@ -1294,10 +1294,10 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             tsAutoscroll.Checked = true;
             tsAutoscroll.Image = ImageResources.ScrollList;
             tsAutoscroll.ImageTransparentColor = Color.Magenta;
-            tsAutoscroll.Name = StringLookup.A(1286856466);
+            tsAutoscroll.Name = StringLookup.Get(1286856466);
             tsAutoscroll.Size = new Size(23, 22);
-            tsAutoscroll.Text = StringLookup.A(1286856573);
-            tsAutoscroll.ToolTipText = StringLookup.A(1286856573);
+            tsAutoscroll.Text = StringLookup.Get(1286856573);
+            tsAutoscroll.ToolTipText = StringLookup.Get(1286856573);
             tsAutoscroll.CheckedChanged += tsAutoscroll_CheckedChanged;
             // 
             // toolStripButton2
@@ -1305,13 +1305,13 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             toolStripButton2.DisplayStyle = ToolStripItemDisplayStyle.Image;
             toolStripButton2.Image = ImageResources.EventsClear;
             toolStripButton2.ImageTransparentColor = Color.Magenta;
-            toolStripButton2.Name = StringLookup.A(1286856356);
+            toolStripButton2.Name = StringLookup.Get(1286856356);
             toolStripButton2.Size = new Size(23, 22);
-            toolStripButton2.Text = StringLookup.A(1286856371);
+            toolStripButton2.Text = StringLookup.Get(1286856371);
             // 
             // toolStripSeparator6
             // 
-            toolStripSeparator6.Name = StringLookup.A(1286856424);
+            toolStripSeparator6.Name = StringLookup.Get(1286856424);
             toolStripSeparator6.Size = new Size(6, 25);
             // 
             // toolStripButton4
@@ -1320,39 +1320,39 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             toolStripButton4.Enabled = false;
             toolStripButton4.Image = ImageResources.Export;
             toolStripButton4.ImageTransparentColor = Color.Magenta;
-            toolStripButton4.Name = StringLookup.A(1286856434);
+            toolStripButton4.Name = StringLookup.Get(1286856434);
             toolStripButton4.Size = new Size(23, 22);
-            toolStripButton4.Text = StringLookup.A(1286856434);
-            toolStripButton4.ToolTipText = StringLookup.A(1286856409);
+            toolStripButton4.Text = StringLookup.Get(1286856434);
+            toolStripButton4.ToolTipText = StringLookup.Get(1286856409);
             toolStripButton4.Click += toolStripButton1_Click;
             // 
             // toolStripSeparator5
             // 
-            toolStripSeparator5.Name = StringLookup.A(1286856244);
+            toolStripSeparator5.Name = StringLookup.Get(1286856244);
             toolStripSeparator5.Size = new Size(6, 25);
             toolStripSeparator5.Visible = false;
             // 
             // toolStripProgressBar1
             // 
-            toolStripProgressBar1.Name = StringLookup.A(1286856222);
+            toolStripProgressBar1.Name = StringLookup.Get(1286856222);
             toolStripProgressBar1.Size = new Size(200, 22);
             toolStripProgressBar1.Visible = false;
             // 
             // itemCount
             // 
-            itemCount.Name = StringLookup.A(1286856290);
+            itemCount.Name = StringLookup.Get(1286856290);
             itemCount.Size = new Size(186, 15);
-            itemCount.Text = StringLookup.A(1286856306);
+            itemCount.Text = StringLookup.Get(1286856306);
             itemCount.Visible = false;
             // 
             // lblFilterStatus
             // 
-            lblFilterStatus.Name = StringLookup.A(1286853043);
+            lblFilterStatus.Name = StringLookup.Get(1286853043);
             lblFilterStatus.Size = new Size(0, 22);
             // 
             // toolStripSeparator3
             // 
-            toolStripSeparator3.Name = StringLookup.A(1286853019);
+            toolStripSeparator3.Name = StringLookup.Get(1286853019);
             toolStripSeparator3.Size = new Size(6, 25);
             toolStripSeparator3.Visible = false;
             // 
@@ -1360,15 +1360,15 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             // 
             lblFilterIndicator.IsLink = true;
             lblFilterIndicator.LinkBehavior = LinkBehavior.HoverUnderline;
-            lblFilterIndicator.Name = StringLookup.A(1286853117);
+            lblFilterIndicator.Name = StringLookup.Get(1286853117);
             lblFilterIndicator.Size = new Size(78, 15);
-            lblFilterIndicator.Text = StringLookup.A(1286853064);
+            lblFilterIndicator.Text = StringLookup.Get(1286853064);
             lblFilterIndicator.Visible = false;
             lblFilterIndicator.Click += ClearColumnFilters;
             // 
             // btnBlink
             // 
-            btnBlink.Name = StringLookup.A(1286852911);
+            btnBlink.Name = StringLookup.Get(1286852911);
             btnBlink.Size = new Size(23, 23);
             // 
             // actionList
@@ -1386,23 +1386,23 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             // action2
             // 
             action2.Image = ImageResources.ColorOn;
-            action2.Text = StringLookup.A(1286855825);
-            action2.ToolTipText = StringLookup.A(1286855825);
+            action2.Text = StringLookup.Get(1286855825);
+            action2.ToolTipText = StringLookup.Get(1286855825);
             action2.Visible = false;
             action2.Execute += CommonColorAction_Execute;
             // 
             // action3
             // 
             action3.Image = ImageResources.ColorOn;
-            action3.Text = StringLookup.A(1286855900);
-            action3.ToolTipText = StringLookup.A(1286855900);
+            action3.Text = StringLookup.Get(1286855900);
+            action3.ToolTipText = StringLookup.Get(1286855900);
             action3.Execute += LegendAction_Execute;
             // 
             // EventPanel
             // 
             AutoScaleDimensions = new SizeF(6F, 13F);
             AutoScaleMode = AutoScaleMode.Font;
-            Font = new Font(StringLookup.A(1286856046), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(204)));
+            Font = new Font(StringLookup.Get(1286856046), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(204)));
             Name = "EventPanel";
             Size = new Size(658, 212);
             toolStripContainer.ContentPanel.ResumeLayout(false);

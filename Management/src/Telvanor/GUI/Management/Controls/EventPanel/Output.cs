@@ -111,7 +111,7 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             this.webBrowser.Dock = System.Windows.Forms.DockStyle.Fill;
             this.webBrowser.Location = new System.Drawing.Point(0, 25);
             this.webBrowser.MinimumSize = new System.Drawing.Size(20, 20);
-            this.webBrowser.Name = StringLookup.A(1286853872);
+            this.webBrowser.Name = StringLookup.Get(1286853872);
             this.webBrowser.Size = new System.Drawing.Size(650, 496);
             this.webBrowser.TabIndex = 0;
             // 
@@ -121,19 +121,19 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             this.toolStripButtonSave,
             this.toolStripButtonClose});
             this.toolStrip.Location = new System.Drawing.Point(0, 0);
-            this.toolStrip.Name = StringLookup.A(1286856649);
+            this.toolStrip.Name = StringLookup.Get(1286856649);
             this.toolStrip.Size = new System.Drawing.Size(650, 25);
             this.toolStrip.TabIndex = 1;
-            this.toolStrip.Text = StringLookup.A(1286856649);
+            this.toolStrip.Text = StringLookup.Get(1286856649);
             // 
             // toolStripButtonSave
             // 
             this.toolStripButtonSave.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
             this.toolStripButtonSave.Image = (System.Drawing.Image)ImageResources.OutputSave;
             this.toolStripButtonSave.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.toolStripButtonSave.Name = StringLookup.A(1286856666);
+            this.toolStripButtonSave.Name = StringLookup.Get(1286856666);
             this.toolStripButtonSave.Size = new System.Drawing.Size(23, 22);
-            this.toolStripButtonSave.Text = StringLookup.A(1286853826);
+            this.toolStripButtonSave.Text = StringLookup.Get(1286853826);
             this.toolStripButtonSave.Click += new System.EventHandler(this.toolStripButtonSave_Click);
             // 
             // toolStripButtonClose
@@ -141,9 +141,9 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             this.toolStripButtonClose.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
             this.toolStripButtonClose.Image = (System.Drawing.Image)ImageResources.OutputClose;
             this.toolStripButtonClose.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.toolStripButtonClose.Name = StringLookup.A(1286856356);
+            this.toolStripButtonClose.Name = StringLookup.Get(1286856356);
             this.toolStripButtonClose.Size = new System.Drawing.Size(23, 22);
-            this.toolStripButtonClose.Text = StringLookup.A(1286853689);
+            this.toolStripButtonClose.Text = StringLookup.Get(1286853689);
             this.toolStripButtonClose.Click += new System.EventHandler(this.toolStripButtonClose_Click);
             // 
             // Output
@@ -153,10 +153,10 @@ namespace Telvanor.GUI.Management.Controls.EventPanel
             this.ClientSize = new System.Drawing.Size(650, 521);
             this.Controls.Add(this.webBrowser);
             this.Controls.Add(this.toolStrip);
-            this.Name = StringLookup.A(1286853638);
+            this.Name = StringLookup.Get(1286853638);
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
-            this.Text = StringLookup.A(1286853638);
+            this.Text = StringLookup.Get(1286853638);
             this.toolStrip.ResumeLayout(false);
             this.toolStrip.PerformLayout();
             this.ResumeLayout(false);

@@ -15,7 +15,7 @@ namespace Telvanor.GUI.Management.Forms.Segments
 {
     public class SegmentsForm : RegisteredForm
     {
-        public static readonly Guid ID = new Guid(StringLookup.A(1286848692));
+        public static readonly Guid ID = new Guid(StringLookup.Get(1286848692));
         private IContainer components;
         private SegmentsControl segmentsControl;
         private readonly DataController dataController = ApplicationManager.Instance.GetDataController();
@@ -124,7 +124,7 @@ namespace Telvanor.GUI.Management.Forms.Segments
             // 
             this.segmentsControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.segmentsControl.Location = new System.Drawing.Point(0, 0);
-            this.segmentsControl.Name = StringLookup.A(1286848745);
+            this.segmentsControl.Name = StringLookup.Get(1286848745);
             this.segmentsControl.Size = new System.Drawing.Size(358, 83);
             this.segmentsControl.TabIndex = 0;
             // 
@@ -134,8 +134,8 @@ namespace Telvanor.GUI.Management.Forms.Segments
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(358, 83);
             this.Controls.Add(this.segmentsControl);
-            this.Name = StringLookup.A(1286848759);
-            this.Text = StringLookup.A(1286848706);
+            this.Name = StringLookup.Get(1286848759);
+            this.Text = StringLookup.Get(1286848706);
             this.ResumeLayout(false);
         }
         #endregion
