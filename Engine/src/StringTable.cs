@@ -184,7 +184,7 @@ namespace Engine
 			string value;
 			if (strings.TryGetValue(id, out value))
 				return value;
-			throw new KeyNotFoundException("Нет строки с идентификатором " + id + " в таблице Engine.v");
+			throw new KeyNotFoundException("Нет строки с идентификатором " + id + " в таблице Engine.StringTable");
 		}
 	}
 }
