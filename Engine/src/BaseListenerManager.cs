@@ -673,7 +673,14 @@ namespace Engine
                 var eventss = events.Where(e => e != null).Where(e => e is InternalEvent).Cast<InternalEvent>().ToArray();
                 foreach (var eventt in eventss)
                 {
-                    ProcessEvent(eventt);
+                    try
+                    {
+                        ProcessEvent(eventt);
+                    }
+                    catch (Exception exception)
+                    {
+                        ApplicationManager.Instance.GetLogger().Error(string.Format("Ошибка в {0} при попытке обработать NewEvents", GetType().Name), exception);
+                    }
                 }
             }
             catch (Exception exception)
