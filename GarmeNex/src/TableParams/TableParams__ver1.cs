@@ -6,7 +6,7 @@ namespace GarmeNex.TableParams
 {
     public class TableParams__ver1 : DataMapTable
     {
-        private const int rowLenght = 1199;
+        private const int rowLenght = 1200;
         private const int rowsCount = 1;
         private readonly DataMapRow row;   
         private byte controlFreq;

@@ -51,7 +51,7 @@ namespace Telvanor.Tests.Device
                 DeviceCustomInfo info = stand.Mshs4.GetDeviceInfo();
                 Assert.Equal("GarmeNex.Programmers.Prog_ver1", info.Programmer.GetType().FullName);
                 List<DataMap> maps = info.Programmer.GetDataMaps();
-                Assert.Equal(1199, maps[0].Size);
+                Assert.Equal(1200, maps[0].Size);
                 foreach (DataMap map in maps)
                     Assert.Equal(map.GetMap(), Rom(stand, map.Offset, map.Size));
                 byte[] record = LastEvent(stand);

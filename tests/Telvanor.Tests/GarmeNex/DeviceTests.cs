@@ -59,12 +59,18 @@ namespace Telvanor.Tests.GarmeNex
 
             // the parameters table, then (with ReadWriteDescriptions) the partition and user descriptions
             Assert.Equal(new[] { 0, 512, 640 }, maps.Select(m => m.Offset));
-            Assert.Equal(new[] { 1199, 8 * 16, 32 * 16 }, maps.Select(m => m.GetMap().Length));
+            Assert.Equal(new[] { 1200, 8 * 16, 32 * 16 }, maps.Select(m => m.GetMap().Length));
 
             // trails 1..4 get table IDs 128..131 and relays 1..2 IDs 132..133, as words from byte 1184
             byte[] main = maps[0].GetMap();
             Assert.Equal(new[] { 128, 129, 130, 131, 132, 133 }, Enumerable.Range(0, 6).Select(i => main[1184 + 2 * i] | main[1185 + 2 * i] << 8));
             Assert.Equal(new[] { 128, 129, 130, 131 }, device.Nodes.OfType<Bshes8TrailTreeNode>().Select(n => n.Info.TableID));
+
+            // the eighth address is the row's last word
+            Type table = programmer.GetType().Assembly.GetType("GarmeNex.TableParams.TableParams__ver1");
+            var row = (DataMap)Activator.CreateInstance(table);
+            table.GetMethod("SetTrailAddress").Invoke(row, new object[] { 7, 0x1234 });
+            Assert.Equal(new byte[] { 0x34, 0x12 }, row.GetMap().Skip(1198));
 
             // a description is its cp1251 text ended by 0xDA, in the row of its partition / user number
             Assert.Equal(Cp1251("Склад").Concat(new byte[] { 0xDA }), maps[1].GetMap().Take(6));
