@@ -36,9 +36,9 @@ namespace Core.DeviceTypes
                 return;
             }
             var nodeDevices = nodeList[0];
-            try
+            foreach (XmlNode node in nodeDevices.ChildNodes)
             {
-                foreach (XmlNode node in nodeDevices.ChildNodes)
+                try
                 {
                     int type = 255, subType = 255, exportKey = 0;
                     string description = string.Empty, group = string.Empty, key = string.Empty, name = string.Empty, defIcon=string.Empty;
@@ -167,9 +167,9 @@ namespace Core.DeviceTypes
                         }
                     }
                 }
-            }
-            catch (Exception)
-            {
+                catch (Exception)
+                {
+                }
             }
         }
 

@@ -88,8 +88,8 @@ namespace Core.Managment
                                 description.AddFlags(flagsType, flags);
                             }
                         }
-                        this.events.Add(id, description);
                     }
+                    this.events.Add(id, description);
                 }
             }
         }
