@@ -34,6 +34,17 @@ namespace Core
         }
 
         /// <summary>
+        /// Копия со своими списками связей: связи копии не меняют связей исходного объекта
+        /// </summary>
+        public override object Clone()
+        {
+            BaseLinkedInfo clone = (BaseLinkedInfo)base.Clone();
+            clone.childLinkedEntities = new List<Guid>(childLinkedEntities);
+            clone.ownerLinkedEntities = new List<Guid>(ownerLinkedEntities);
+            return clone;
+        }
+
+        /// <summary>
         /// Возвращает объекты, которые связаны с текущим окружением
         /// </summary>
         public List<Guid> GetChildEntities()

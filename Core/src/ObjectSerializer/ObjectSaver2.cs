@@ -86,7 +86,7 @@ namespace Core.ObjectSerializer
                     try
                     {
                         var valuestr = fieldNode.Attributes[StringTable.Get(774965832)].InnerText;
-                        var valueobj = Convert.ChangeType(valuestr, field.FieldType);
+                        var valueobj = field.FieldType.IsEnum ? Enum.Parse(field.FieldType, valuestr) : Convert.ChangeType(valuestr, field.FieldType);
                         field.SetValue(obj, valueobj);
                     }
                     catch (Exception)
@@ -182,7 +182,7 @@ namespace Core.ObjectSerializer
                     try
                     {
                         var valuestr = fieldNode.Attributes[StringTable.Get(774965832)].InnerText;
-                        var valueobj = Convert.ChangeType(valuestr, field.FieldType);
+                        var valueobj = field.FieldType.IsEnum ? Enum.Parse(field.FieldType, valuestr) : Convert.ChangeType(valuestr, field.FieldType);
                         field.SetValue(obj, valueobj);
                         break;
                     }

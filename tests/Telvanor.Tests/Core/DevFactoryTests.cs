@@ -2,12 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
+using System.IO;
 using System.Linq;
+using System.Text;
 using System.Windows.Forms;
 using Core;
 using Core.Commands;
 using Core.Commands.Params;
 using Core.Common;
+using Core.DeviceTypes;
+using Core.Managment;
+using Core.ObjectSerializer;
 using Core.Programmers;
 using Core.tree;
 using Xunit;
@@ -71,6 +76,11 @@ namespace Telvanor.Tests.Core
         public override bool Clear(DeviceTreeNode node) { return true; }
         public override List<DataMap> GetDataMapsFor(DeviceCustomInfo info) { return null; }
         public override void MapToObj(BaseCustomInfo ci, DataMap map) { }
+    }
+
+    public class SavedSettings
+    {
+        public AlertMode Mode;
     }
 
     public class DevFactoryTests : IDisposable
@@ -157,6 +167,37 @@ namespace Telvanor.Tests.Core
             DefaultEditorShower.Show(info, "Note");
 
             Assert.Equal("Вход 2", info.Note);
+        }
+
+        private static Stream Xml(string text)
+        {
+            return new MemoryStream(Encoding.UTF8.GetBytes(text));
+        }
+
+        [Fact]
+        public void TheDeviceAndEventTablesLoadEveryEntryTheyHold()
+        {
+            var devices = new DevicesCollection();
+            devices.LoadFromStream(Xml("<HWDevices><!-- МШС4 --><device type='22' subtype='4' oldKey='3' group='Контроллеры' name='МШС4' key='МШС4' description='МШС4' /></HWDevices>"));
+            Assert.Equal("МШС4", devices.GetDeviceDescription(22, 4).Key);
+
+            var events = (EventCollection)Activator.CreateInstance(typeof(EventCollection), true);
+            events.LoadFromStream(Xml("<HardwareEvents><event id='200' type='1' subtype='0' group='g' newDescriptionKey='n' restoreDescriptionKey='r' scheme='1' /></HardwareEvents>"));
+            Assert.Equal(200, events.GetEvent(200).ID);
+        }
+
+        [Fact]
+        public void ACopyKeepsItsOwnLinksAndSavedEnumsLoadBack()
+        {
+            var group = new CustomPartitionGroup();
+            var copy = (CustomPartitionGroup)group.Clone();
+            copy.AddChildLink(new LonPartitionGroupTreeNode(), new LonPartitionTreeNode { Info = new CustomPartitionGroup() });
+            Assert.Empty(group.GetChildEntities());
+
+            var saver = new ObjectSaver2();
+            var loaded = new SavedSettings();
+            Assert.True(saver.LoadObject(saver.SaveObject(new SavedSettings { Mode = AlertMode.AlertZone }), loaded));
+            Assert.Equal(AlertMode.AlertZone, loaded.Mode);
         }
     }
 }
