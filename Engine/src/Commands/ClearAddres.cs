@@ -11,6 +11,8 @@ namespace Engine.Commands
 
     using Engine.Utils;
 
+    using Localization;
+
     using MessageBox = System.Windows.Forms.MessageBox;
 
     /// <summary>
@@ -53,7 +55,7 @@ namespace Engine.Commands
                 return;
             }
 
-            var msg = string.Format("Engine.Clear.Addres.Caption", this.CurrNode.Text);
+            var msg = string.Format(LocString.KeyToString("Engine.Clear.Addres.Caption"), this.CurrNode.Text);
             if (DialogResult.No == MessageBox.Show(msg, "Error", MessageBoxButtons.YesNo, MessageBoxIcon.Warning))
             {
                 return;
