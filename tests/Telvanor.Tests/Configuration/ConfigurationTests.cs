@@ -72,6 +72,7 @@ namespace Telvanor.Tests.Configuration
         [Fact]
         public void AnotherUserDoesNotGetTheModuleSettingsOfThePreviousUser()
         {
+            FirstRun.Settings();
             string home = Path.Combine(Path.GetTempPath(), "telvanor-settings-" + Guid.NewGuid());
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
             Settings settings = Settings.Instance;
